@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace BeldeVia
+{
+	public static class Extension
+	{
+        public static byte[] ToArray(this Stream stream)
+        {
+            // A MemoryStream is copied whole from position zero, whereas other streams are read
+            // from their current position to the end.
+            if (stream is MemoryStream)
+                return ((MemoryStream)stream).ToArray();
+            using (var ms = new MemoryStream())
+            {
+                stream.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Copies from the current position of src to the end, leaving both streams open.
+        /// </summary>
+        public static void EfficientCopyTo(this Stream src, Stream dst)
+        {
+            src.CopyTo(dst);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace BeldeVia.Training.UI
+{
+	public interface IWorkspaceBrowser
+	{
+		IControl Control { get; set; }
+        IWorkspace CurrentWorkspace { get; set; }
+        ItemCollection StatusItemContainer { get; set; }
+        /// <summary>
+        /// Raised when the user selects a workspace.
+        /// </summary>
+        event WorkspaceSelectedHandler WorkspaceSelected;
+    }
+}

@@ -1,0 +1,48 @@
+namespace BeldeVia.Runtime
+{
+	/// <summary>
+	/// Describes the parameters of a node of the type 'RedHighDetail'.
+	/// </summary>
+	public interface IRedHighDetailParameters
+	{
+		/// <summary>
+		/// Gets or sets the threshold for the acceptance of a found result.
+		/// </summary>
+		Interval Threshold { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value, which indicates if regions should be used.
+		/// </summary>
+		bool SimpleRegions { get; set; }
+
+		/// <summary>
+		/// Gets or sets an optional regions filter.
+		/// </summary>
+		string RegionFilter { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value, which indicates if the batch size should be optimized.
+		/// </summary>
+		bool OptimizedBatchSizeOn { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value, which indicates if the region smoothing is activated
+		/// </summary>
+		bool RegionSmoothing { get; set; }
+
+		/// <summary>
+		/// Gets or sets the max down sampling size, which is tested if the network indicates a NG sample.
+		/// </summary>
+		int MaxDownSamplingSize { get; set; }
+
+		/// <summary>
+		/// Gets or sets the mode for auto-threshold: offset or factor. Optional.
+		/// </summary>
+		AutoThresholdMode AutoThresholdMode { get; set; }
+
+		/// <summary>
+		/// Gets or sets if the auto-threshold computation is activated. Optional.
+		/// </summary>
+		bool AutoThresholdOn { get; set; }
+	}
+}

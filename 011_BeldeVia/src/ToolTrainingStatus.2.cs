@@ -1,0 +1,11 @@
+namespace BeldeVia
+{
+    /// <summary>
+    /// None is 0, meaning no special status.
+    /// </summary>
+    public enum ToolTrainingStatus
+    {
+        None = 0,
+        ConvergeDelayed = 1
+    }
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Xml;
+using BeldeVia.Training.UI.ViewModels;
+
+namespace BeldeVia.Training.UI
+{
+    /// <summary>
+    /// Tool types that share a tooltip collapse onto one resource key, e.g. LocateDualScale uses
+    /// "LocateFilterToolTip"; items that are not tools get the generic "FilterToolTip".
+    /// </summary>
+    class ToolFilterToolTipSelector : DataTemplateSelector
+    {
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            if (item is ITool tool)
+            {
+                var type = tool.Type;
+
+                if (type == ToolType.LocateDualScale)
+                    type = ToolType.Locate;
+                else if (type == ToolType.Detect3DMeasure || type == ToolType.GenericMeasure)
+                    type = ToolType.Measure;
+                else if (type == ToolType.OCR || type == ToolType.OCRMax)
+                    type = ToolType.Detect2DOCR;
+
+                // FindResource throws when no resource with the composed key exists, so each
+                // mapped type needs a matching "<type>FilterToolTip" template.
+                return (container as FrameworkElement).FindResource($"{type}FilterToolTip") as DataTemplate;
+            }
+
+            return (container as FrameworkElement).FindResource("FilterToolTip") as DataTemplate;
+        }
+    }
+
+    public class ActionSelector : DataTemplateSelector
+    {
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            if (item is ToolDatabaseExplorerViewModel)
+            {
+                return (container as FrameworkElement).FindResource("DatabaseExplorerMenuTemplate") as DataTemplate;
+            }
+
+            return (container as FrameworkElement).FindResource("DatabaseExplorerDatabaseMenuTemplate") as DataTemplate;
+        }
+    }
+
+    /// <summary>
+    /// Picks an overview template colour family from the tool type attribute of a database summary
+    /// document; unknown types or non-XML items get no template.
+    /// </summary>
+    class ToolTypeSelector : DataTemplateSelector
+    {
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            var xmlDocument = item as XmlDocument;
+            if (xmlDocument == null) return null;
+
+            switch (ToolTypeExt.Parse(xmlDocument.SelectSingleNode("database_summary/tool/@type")?.Value))
+            {
+                case ToolType.Locate:
+                case ToolType.LocateDualScale:
+                    return (container as FrameworkElement).FindResource("BlueDatabaseOverviewTemplate") as DataTemplate;
+
+                case ToolType.Detect2DOCR:
+                case ToolType.OCR:
+                case ToolType.OCRMax:
+                    return (container as FrameworkElement).FindResource("RedDatabaseOverviewTemplate") as DataTemplate;
+
+                case ToolType.Measure:
+                case ToolType.Detect3DMeasure:
+                case ToolType.GenericMeasure:
+                    return (container as FrameworkElement).FindResource("GreenDatabaseOverviewTemplate") as DataTemplate;
+
+                default:
+                    return null;
+            }
+        }
+    }
+}

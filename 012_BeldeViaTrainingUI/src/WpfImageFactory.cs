@@ -1,0 +1,16 @@
+using System.IO;
+using BeldeVia.UI;
+
+namespace BeldeVia.Training.UI
+{
+	public class WpfImageFactory : IImageFactory
+	{
+		/// <summary>
+		/// Wraps the stream in a WPF image.
+		/// </summary>
+		public IImage Create(Stream stream)
+		{
+			return new WpfImage(stream);
+		}
+	}
+}

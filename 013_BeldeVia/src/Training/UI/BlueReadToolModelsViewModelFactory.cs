@@ -1,0 +1,15 @@
+using BeldeVia.Training.UI.ViewModels;
+
+namespace BeldeVia.Training.UI
+{
+    public class BlueReadToolModelsViewModelFactory : IToolModelsViewModelFactory
+    {
+        /// <summary>
+        /// Builds the read-only variant of the Blue models view.
+        /// </summary>
+        public IToolModelsViewModel Create(IBlueTool tool)
+        {
+            return new BlueReadToolModelsViewModel(tool);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using BeldeVia.Training;
+using BeldeVia.Training.UI.ViewModels;
+
+namespace BeldeVia.UI
+{
+	public interface IDatabaseOverviewViewModelFactory
+	{
+		/// <summary>
+		/// Builds the overview for one database.
+		/// </summary>
+		IDatabaseOverviewViewModel Create(IDatabase database);
+	}
+}

@@ -1,0 +1,13 @@
+using BeldeVia.Training;
+using BeldeVia.Training.UI.ViewModels;
+
+namespace BeldeVia.UI
+{
+	public interface IModelEditorViewModelFactory
+	{
+		/// <summary>
+		/// Builds an editor for one model that belongs to the given tool.
+		/// </summary>
+		IModelEditorViewModel Create(IBlueTool tool, IModel model);
+	}
+}

@@ -1,0 +1,13 @@
+using BeldeVia.Training;
+using BeldeVia.Training.UI.ViewModels;
+
+namespace BeldeVia.UI
+{
+	public interface IToolModelsViewModelFactory
+	{
+		/// <summary>
+		/// Builds the models view for one tool, as used by the model editor service.
+		/// </summary>
+		IToolModelsViewModel Create(IBlueTool tool);
+	}
+}

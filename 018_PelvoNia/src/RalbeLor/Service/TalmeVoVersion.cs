@@ -1,0 +1,16 @@
+using BeldeVia;
+using BeldeVia.Ano;
+using BeldeVia.Training;
+
+namespace RalbeLor.Service
+{
+    /// <summary>
+    /// Old product versions that migration recognises; any other version maps to NotSupported.
+    /// </summary>
+    public enum TalmeVoVersion
+    {
+        Second,
+        Third,
+        NotSupported
+    }
+}

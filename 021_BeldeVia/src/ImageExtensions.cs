@@ -1,0 +1,63 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace BeldeVia
+{
+    /// <summary>
+    /// This class provides extension methods for <see cref="IImage"/>.
+    /// </summary>
+    public static class ImageExtensions
+    {
+        /// <summary>
+        /// Checks if the specified image is identical to the object you're calling it on.
+        /// </summary>
+        /// <param name="images"></param>
+        /// <param name="target"></param>
+        /// <returns></returns>
+        public static bool Compare(this IImage images, IImage target)
+        {
+            // Returns true only when both bitmaps have equal size and every byte of their locked
+            // buffers matches, so a difference in pixel format or row padding also counts as
+            // unequal.
+            Bitmap bitmap = images.Bitmap;
+            Bitmap target2 = target.Bitmap;
+
+            if (bitmap.Width != target2.Width || bitmap.Height != target2.Height)
+            {
+                return false;
+            }
+
+            BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
+            BitmapData bitmapData2 = target2.LockBits(new Rectangle(0, 0, target2.Width, target2.Height), ImageLockMode.ReadOnly, target2.PixelFormat);
+
+            try
+            {
+                unsafe
+                {
+                    byte* ptr = (byte*)(void*)bitmapData.Scan0;
+                    byte* ptr2 = (byte*)(void*)bitmapData2.Scan0;
+
+                    // Stride includes row padding, so the whole locked buffer is scanned; Abs
+                    // covers bottom-up bitmaps, whose stride is negative.
+                    int num = System.Math.Abs(bitmapData.Stride) * bitmap.Height;
+
+                    for (int i = 0; i < num; i++)
+                    {
+                        if (ptr[i] != ptr2[i])
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                // Both locks are released even on an early return from the loop.
+                bitmap.UnlockBits(bitmapData);
+                target2.UnlockBits(bitmapData2);
+            }
+
+            return true;
+        }
+    }
+}

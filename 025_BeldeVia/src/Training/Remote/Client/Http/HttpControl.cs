@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using RalteFen.Cloud.Common.UserManagement;
+using RalteFen.Cloud.Client.Http;
+using BeldeVia.Remote;
+using BeldeVia.Remote.Client.Http;
+using BeldeVia.Remote.Client.Http.Requester;
+using RalteFen.NET.Remote.Properties;
+
+namespace BeldeVia.Training.Remote.Client.Http
+{
+    /// <summary>
+    /// Implementation of IControl for HTTP connection.
+    /// </summary>
+    public class HttpControl : BeldeVia.Remote.Client.Http.HttpControl, IControl
+    {
+        public HttpControl( IImageFactory imageFactory) : this(imageFactory, new LibraryAccess())
+        {
+        }
+
+        public HttpControl( IImageFactory imageFactory, LibraryAccess libraryAccess) : base(libraryAccess, imageFactory)
+        {
+        }
+
+        #region IControl
+		private WorkspaceList workspaces = null;
+		protected override INameList<IWorkspace> GetWorkspaces()
+		{
+			return workspaces;
+		}
+		public IWorkspaceList Workspaces => workspaces;
+
+        public override void Connect(string uri, System.Threading.SynchronizationContext context = null)
+        {
+			base.Connect(uri, null);
+			
+			lock (initPerServiceCounter)
+			{
+				if (initPerServiceCounter.ContainsKey(ServiceUri) && initPerServiceCounter[ServiceUri])
+					throw new LogicException(string.Format(Resources.YouAreNotAllowedToInstantiateMoreThanOneControlOn, ServiceUri));
+
+				if (ServiceInfos.ServiceType != LibraryTypeEnum.Training && ServiceInfos.ServiceType != LibraryTypeEnum.TrainingAndRuntime)
+					throw new BeldeVia.Exception(Resources.TryingToConnectedToARuntimeServiceWithATraining);
+
+				initPerServiceCounter[ServiceUri] = true;
+			}
+
+			IsConnected = true;
+
+			// Authenticate IUserAuthenticationSink if required
+			userAuthenticationRequester = new HttpAuthenticationRequester(_httpClientContainer.Requester, new AzureActiveDirectoryTokenRequester());
+			if (ServiceInfos.ServiceRequiresUserAuthentication)
+			{
+				if (!userAuthenticationRequester.Authenticate(ServiceInfos.ServiceResourceID))
+					throw new System.UnauthorizedAccessException(Resources.FailedToLogin);
+				libraryAccessRequester.ConfigureAuthentication(userAuthenticationRequester, ServiceInfos.ServiceResourceID);
+			}
+
+			workspaces = new WorkspaceList(this, base.LibraryAccess as ILibraryAccess);
+			Workspaces.SynchronizationContext = context;
+		}
+
+		public string GetUserName()
+		{
+			return userAuthenticationRequester.UserName;
+		}
+
+		~HttpControl()
+        {
+            Dispose();
+        }
+
+        public override void Dispose()
+        {
+			if(IsConnected)
+			{
+				lock (initPerServiceCounter)
+				{
+					initPerServiceCounter[ServiceUri] = false;
+				}
+			}
+            base.Dispose();
+        }
+
+		// Initialized per service uri : When a Client is instanciated this bool is set to true
+		// and set back to false when the Client is released.
+		// Thus trying to instanciate more than one Client like this will fail : var client1 = new HttpControl(imageFactory); var client2 = new HttpControl(imageFactory);
+		// but this works : var client1 = new HttpControl(imageFactory); { var client2 = new HttpControl(imageFactory); }
+
+		static Dictionary<string, bool> initPerServiceCounter = new Dictionary<string, bool>();
+        #endregion
+    }
+}
