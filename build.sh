@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Builds everything (native stand-ins and BeldeVia.sln) and runs all tests on Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+for mk in stubs/*/Makefile; do [ -f "$mk" ] && make -s -C "$(dirname "$mk")"; done
+dotnet build BeldeVia.sln -v:q -nologo
+log=$(mktemp)
+status=0
+for t in tests/*/*.Tests.csproj; do
+  dotnet test "$t" --no-build -nologo 2>&1 | tee -a "$log" || status=1
+done
+passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
+failed=$(grep -oE 'Failed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
+echo "tests: $passed passed, $failed failed"
+exit $status
