@@ -1,0 +1,19 @@
+// Stand-in for the VisionPro SDK (not served): 009's files import these namespaces but use no type from them.
+namespace Cognex.VisionPro.Blob { internal static class Namespace { } }
+namespace Cognex.VisionPro.Caliper { internal static class Namespace { } }
+namespace Cognex.VisionPro.CNLSearch { internal static class Namespace { } }
+namespace Cognex.VisionPro.Display { internal static class Namespace { } }
+namespace Cognex.VisionPro.Exceptions { internal static class Namespace { } }
+namespace Cognex.VisionPro.FGGroup.Graphic { internal static class Namespace { } }
+namespace Cognex.VisionPro.ID { internal static class Namespace { } }
+namespace Cognex.VisionPro.ImageFile { internal static class Namespace { } }
+namespace Cognex.VisionPro.ImageProcessing { internal static class Namespace { } }
+namespace Cognex.VisionPro.Inspection { internal static class Namespace { } }
+namespace Cognex.VisionPro.Matcher { internal static class Namespace { } }
+namespace Cognex.VisionPro.OCRMax { internal static class Namespace { } }
+namespace Cognex.VisionPro.PMAlign { internal static class Namespace { } }
+namespace Cognex.VisionPro.QuickBuild { internal static class Namespace { } }
+namespace Cognex.VisionPro.ResultsAnalysis { internal static class Namespace { } }
+namespace Cognex.VisionPro.ToolBlock { internal static class Namespace { } }
+namespace Cognex.VisionPro.ToolGroup { internal static class Namespace { } }
+namespace Cognex.VisionPro.ToolGroup.Internal { internal static class Namespace { } }
