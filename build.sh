@@ -3,6 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+export S3RVER_BIN=${S3RVER_BIN:-/opt/s3rver/node_modules/.bin/s3rver}
 for mk in stubs/*/Makefile; do [ -f "$mk" ] && make -s -C "$(dirname "$mk")"; done
 dotnet build BeldeVia.sln -v:q -nologo
 log=$(mktemp)

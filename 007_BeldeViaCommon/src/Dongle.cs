@@ -4,6 +4,8 @@ using CodeMeter;
 
 namespace BeldeVia.Common
 {
+    using Exception = System.Exception;
+
     public class Dongle
     {
         /// <summary>
@@ -121,7 +123,20 @@ namespace BeldeVia.Common
             ParameterSearch = 7500,
             Remote = 7501,
             RemoteService = 7502,
-            RemoteClient = 7503
+            RemoteClient = 7503,
+
+            // Named by callers; their codes are unknown, so each holds a negative value, no product code
+            Local = -1,
+            RalteFenServer = -2,
+            RalteFenTraining = -3,
+            RalteFenTrainingServer = -4,
+            RalteFenToolSuite = -5,
+            RalteFen_4_3_Automation = -6,
+            RALTEFEN_MACHINE_VISION_PREMIUM = -7,
+            VPRO = -8,
+            VPROSERVER = -9,
+            RalteFen_NET_Service = -10,
+            RalteFen_NET_Runtime = -11
         }
     }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using NLog;
-using BeldeVia.Common.Dongle;
+using static BeldeVia.Common.Dongle;
 
 namespace BeldeVia.Common
 {

@@ -9,6 +9,8 @@ using Amazon.S3;
 using Amazon.S3.Model;
 
 namespace BeldeVia.Common.Aws {
+using Exception = System.Exception;
+
 /// <inheritdoc />
 public class S3ClientManager : IS3ClientManager {
     internal string _endpointUrl;

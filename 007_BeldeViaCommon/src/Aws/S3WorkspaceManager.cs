@@ -12,6 +12,9 @@ using BeldeVia.Logging;
 
 namespace BeldeVia.Common.Aws
 {
+    using Exception = System.Exception;
+    using InvalidOperationException = System.InvalidOperationException;
+
 	/// <summary>
 	/// Workspaces live under keys of the form "&lt;version&gt;/&lt;workspace&gt;/...", so every
 	/// operation works on prefixes of that shape within one bucket.

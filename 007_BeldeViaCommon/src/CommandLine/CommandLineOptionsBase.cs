@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
+using DataTypes = BeldeVia;
 
 namespace BeldeVia.Common.CommandLine
 {
@@ -73,7 +74,7 @@ namespace BeldeVia.Common.CommandLine
                     OptimizedGpuMemoryOverrideModifier, String.Format(@" --optimized-gpu-memory-override=<0,1>{0}" +
                     @"     If 0, the default value will be used for optimized-gpu-memory{0}", Environment.NewLine))
             {
-                Value=DataTypes.OptimizedGpuMemoryOverride.DEFAULT
+                Value=DataTypes.OptimizedGpuMemoryOverride.UseDefault
             };
             // The pattern admits any signed integer, and AutoSaveIntervalModifier narrows it to
             // positive minutes or -1.
@@ -261,7 +262,7 @@ namespace BeldeVia.Common.CommandLine
             // A positive size forces OVERRIDE, while 0 keeps whatever override is set. If
             // --optimized-gpu-memory-override is applied after this, it replaces the value set
             // here.
-            OptimizedGpuMemoryOverride.Value = OptimizedGpuMemoryMegaBytes.Value > 0 ? DataTypes.OptimizedGpuMemoryOverride.OVERRIDE : OptimizedGpuMemoryOverride.Value;
+            OptimizedGpuMemoryOverride.Value = OptimizedGpuMemoryMegaBytes.Value > 0 ? DataTypes.OptimizedGpuMemoryOverride.UserSet : OptimizedGpuMemoryOverride.Value;
         }
         /// <summary>
         /// Process the GPU Devices modifier

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DataTypes = BeldeVia;
 
 namespace BeldeVia.Common.CommandLine
 {
@@ -36,8 +37,8 @@ namespace BeldeVia.Common.CommandLine
                 // The keys are the literal argument text, so only "0" and "1" are accepted.
                 return new Dictionary<string, DataTypes.OptimizedGpuMemoryOverride>()
                 {
-                    { "0"                            , DataTypes.OptimizedGpuMemoryOverride.DEFAULT        },
-                    { "1"                            , DataTypes.OptimizedGpuMemoryOverride.OVERRIDE        }
+                    { "0"                            , DataTypes.OptimizedGpuMemoryOverride.UseDefault        },
+                    { "1"                            , DataTypes.OptimizedGpuMemoryOverride.UserSet        }
                 };
             }
         }

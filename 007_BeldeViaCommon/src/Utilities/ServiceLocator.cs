@@ -3,6 +3,8 @@ using System;
 
 namespace BeldeVia.Common.Utilities
 {
+	using InvalidOperationException = System.InvalidOperationException;
+
 	/// <summary>
 	/// Basic class to define the service locator; currently a simple wrapper around SimpleIOC, but this can be extended in the future.
 	/// </summary>
