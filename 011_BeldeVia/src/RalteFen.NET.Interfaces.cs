@@ -179,7 +179,15 @@ namespace BeldeVia
         // Summary:
         //     Cycle learning deferred (applies to Encore and GO versions) *** Deprecated item
         //     ***
-        Deferred = -1
+        Deferred = -1,
+        //
+        // Summary:
+        //     Pick a GPU when there is one (engine number unknown)
+        Auto = 2,
+        //
+        // Summary:
+        //     Require a GPU (engine number unknown)
+        ForceGpu = 3
     }
 
     /// <summary>

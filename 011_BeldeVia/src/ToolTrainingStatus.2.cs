@@ -6,6 +6,10 @@ namespace BeldeVia
     public enum ToolTrainingStatus
     {
         None = 0,
-        ConvergeDelayed = 1
+        ConvergeDelayed = 1,
+        /// <summary>
+        /// Training has run the set number of epochs.
+        /// </summary>
+        Stop = 2
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 
 using RalteFen.NET.Interfaces;
 
-using BeldeVia.Training.ExternalModelProvider;
 
 namespace BeldeVia.Training
 {
@@ -118,6 +117,15 @@ namespace BeldeVia.Training
 
         [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
         Stream ExportToolToMemory(WorkspaceName workspace, StreamName stream, ToolName tool, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void ImportToolFromFile(WorkspaceName workspace, StreamName stream, ToolName tool, string fileName, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void ExportToolToFile(WorkspaceName workspace, StreamName stream, ToolName tool, string fileName, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void MakeTargetCompatible(WorkspaceName workspace, StreamName stream, ToolName tool, DeploymentTarget target, ILibraryAccessContext context = null);
 
         [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
         void ImportTalmeVoModelFromMemory(WorkspaceName workspace, StreamName streamName, ToolName tool, Stream stream, ILibraryAccessContext context = null);
@@ -399,6 +407,36 @@ namespace BeldeVia.Training
 
         [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
         void ChangeSetColor(WorkspaceName workspace, StreamName stream, string setName, string color, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void AddSamplesToProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, string set, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void RemoveSamplesFromProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void ChangeProductSetColor(WorkspaceName workspace, StreamName stream, string setName, string color, ILibraryAccessContext context = null);
+
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void RenameProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string oldSet, string newSet, ILibraryAccessContext context = null);
+
+        /// <summary>
+        /// XML with the tool's product sets ("product_set" elements); productSet "" lists all.
+        /// </summary>
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        string GetProductVariantSetInfo(WorkspaceName workspace, StreamName stream, ToolName tool, string productSet, ILibraryAccessContext context = null);
+
+        /// <summary>
+        /// XML of the polygons where the view's heat map exceeds threshold.
+        /// </summary>
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        string GreenHeatmapToPolygons(WorkspaceName workspace, StreamName stream, ToolName tool, string viewKey, double threshold, ILibraryAccessContext context = null);
+
+        /// <summary>
+        /// Labels redTool's regions from tool's heat maps; allowedTags is newline separated.
+        /// </summary>
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void GreenHeatmapToLabels(WorkspaceName workspace, StreamName stream, ToolName tool, string redTool, double threshold, string allowedTags, ILibraryAccessContext context = null);
 
         [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
         void RemoveImages(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context = null);
