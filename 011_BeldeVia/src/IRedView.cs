@@ -62,6 +62,11 @@ namespace BeldeVia
         /// </summary>
         /// <seealso cref="BeldeVia.IRegion"/>
         ReadOnlyDictionary<string, double> Scores { get; }
+
+        /// <summary>
+        /// Scores of the regions left after filtering, by region name.
+        /// </summary>
+        ReadOnlyDictionary<string, double> FilteredScores { get; }
         
         /// <summary>
         /// Thresholds for each region

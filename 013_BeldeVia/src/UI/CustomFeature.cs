@@ -90,7 +90,7 @@ namespace BeldeVia.UI
         /// The rectangle and the ellipse share the same centre and bounds, so switching shape keeps
         /// the feature's footprint.
         /// </summary>
-        protected override void OnRender(DrawingContext dc)
+        protected override void OnRender(System.Windows.Media.DrawingContext dc)
         {
             if (ShowRectangularFeatureGraphics)
             {
@@ -99,7 +99,7 @@ namespace BeldeVia.UI
                          dc.DrawRectangle(
                         null,
                         new Pen(Brush, 2),
-                        new Rect(new System.Windows.Point(CenterX-Size.Width/2, CenterY-Size.Height/2), Size.wpf()));
+                        new System.Windows.Rect(new System.Windows.Point(CenterX-Size.Width/2, CenterY-Size.Height/2), Size.wpf()));
             }
             else
             {

@@ -9,7 +9,7 @@ public class FeatureOverlayViewModelFactory : IFeatureOverlayViewModelFactory
 {
     public virtual IFeatureOverlayViewModel Create(IBlueViewOverlayViewModel parent, IFeature feature)
     {
-        return parent.View.Parent.ToolType == ToolType.Read ?
+        return parent.View.Parent.ToolType == ToolType.BlueRead ?
             new ReadFeatureOverlayViewModel(parent) { Feature = feature } : 
             new FeatureOverlayViewModel(parent) { Feature = feature };
     }

@@ -15,7 +15,7 @@ public class MatchOverlayViewModelFactory : IMatchOverlayViewModelFactory
             // Node matches are checked first, so a match that is both node and read type takes
             // this branch.
             case INodeModelMatch nodeMatch: 
-                return parent.View.Parent.ToolType == ToolType.Read ? 
+                return parent.View.Parent.ToolType == ToolType.BlueRead ? 
                     new ReadMatchOverlayViewModel(parent) { Match = (IReadModelMatch)nodeMatch } : 
                     new NodeMatchOverlayViewModel(parent) { Match = nodeMatch };
             case IReadModelMatch readMatch: 

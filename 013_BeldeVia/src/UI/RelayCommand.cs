@@ -61,7 +61,7 @@ namespace BeldeVia.UI
             {
                 base.Execute(parameter);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 if (ServiceLocator.IsInitialized && ServiceLocator.Instance.IsRegistered<IErrorHandlerService>())
                 {

@@ -84,7 +84,7 @@ namespace BeldeVia.UI
             {
                 // Bits per channel: Bgra32 gives 32 / 4 = 8 and Rgb48 gives 48 / 3 = 16. Any
                 // result other than 8 is reported as 16 bit.
-                return source.Format.BitsPerPixel / Channels == 8 ? ImageChannelDepth.bit8 : ImageChannelDepth.bit16;
+                return source.Format.BitsPerPixel / Channels == 8 ? ImageChannelDepth.Depth8 : ImageChannelDepth.Depth16;
             }
         }
 
@@ -94,7 +94,7 @@ namespace BeldeVia.UI
             {
                 if (source == null)
                     return null;
-                if (ChannelDepth != ImageChannelDepth.bit8 || Channels == 2)
+                if (ChannelDepth != ImageChannelDepth.Depth8 || Channels == 2)
                     throw new NotSupportedException();
                 // The GDI+ format is picked by channel count alone; its byte layout has to match
                 // the WPF source for the raw copy below.
@@ -160,7 +160,7 @@ namespace BeldeVia.UI
             public int Step
             {
                 // Row size in bytes without padding: width 100, 3 channels, 8 bit gives 300.
-                get { return parent.Width * parent.Channels * (parent.ChannelDepth == ImageChannelDepth.bit8 ? 1 : 2); }
+                get { return parent.Width * parent.Channels * (parent.ChannelDepth == ImageChannelDepth.Depth8 ? 1 : 2); }
             }
 
             public IntPtr PixelData

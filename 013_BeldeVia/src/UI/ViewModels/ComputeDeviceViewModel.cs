@@ -42,7 +42,7 @@ namespace BeldeVia.UI.ViewModels
                         control.OptimizedGPUMemory(DesiredOptimizedGpuMemorySize << 20);
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     // Refreshes the bindings so that a toggle left unchanged by the failed call
                     // shows the real state again.

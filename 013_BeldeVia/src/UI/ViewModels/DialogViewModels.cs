@@ -99,12 +99,12 @@ namespace BeldeVia.UI.ViewModels
 		private bool UsersFilter(object obj)
 		{
 			// Recipients of any other type appear in neither view.
-			return obj is WorkspaceRecipient user && user.Type == WorkspaceRecipientType.SingleUser;
+			return obj is WorkspaceRecipient user && user.Type == WorkspaceRecipientType.User;
 		}
 
 		private bool GroupsFilter(object obj)
 		{
-			return obj is WorkspaceRecipient group && group.Type == WorkspaceRecipientType.ActiveDirectoryGroup;
+			return obj is WorkspaceRecipient group && group.Type == WorkspaceRecipientType.Group;
 		}
 	}
 

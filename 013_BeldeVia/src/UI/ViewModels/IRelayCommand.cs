@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace BeldeVia.UI.ViewModels
+namespace BeldeVia.UI
 {
     public interface IRelayCommand : ICommand
     {

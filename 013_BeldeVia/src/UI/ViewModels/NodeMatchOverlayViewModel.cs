@@ -27,7 +27,7 @@ namespace BeldeVia.UI.ViewModels
             set { base.Match = value; }
         }
 
-        public Matrix Pose { get { return Match.Pose.wpf(); } }
+        public System.Windows.Media.Matrix Pose { get { return Match.Pose.wpf(); } }
         public PointCollection Points { get { return new PointCollection(Match.NodePoints.Select(f => f.toPoint())); } }
         public PointCollection FeaturePoints { get { return new PointCollection((Match as IMatch).Features.Select(f => f.Position.toPoint())); } }
         /// <summary>

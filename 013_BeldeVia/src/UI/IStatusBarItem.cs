@@ -1,0 +1,7 @@
+namespace BeldeVia.UI
+{
+    public interface IStatusBarItem
+    {
+        object Content { get; set; }
+    }
+}

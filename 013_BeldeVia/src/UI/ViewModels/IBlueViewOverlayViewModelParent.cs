@@ -1,0 +1,7 @@
+namespace BeldeVia.UI.ViewModels
+{
+    public interface IBlueViewOverlayViewModelParent : IViewOverlayViewModelParent
+    {
+        IRelayCommand CopySelectionCommand { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BeldeVia.UI.ViewModels
+{
+    public interface IReadFeatureOverlayViewModel : IFeatureOverlayViewModel
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace BeldeVia.UI.ViewModels
+{
+    public delegate void ToolSelectedHandler(ITool tool);
+}
