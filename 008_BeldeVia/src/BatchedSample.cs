@@ -14,7 +14,7 @@ namespace BeldeVia
       get; private set;
     }
 
-    private ILibraryAccess LibraryAccess
+    private Runtime.ILibraryAccess LibraryAccess
     {
       get; set;
     }
@@ -31,7 +31,7 @@ namespace BeldeVia
     private object docMutex = new object();
     private object mutex = new object();
 
-    internal BatchedSample(ILibraryAccess libraryAccess, IStream stream)
+    internal BatchedSample(Runtime.ILibraryAccess libraryAccess, IStream stream)
     {
       // A fresh Guid per instance, so several samples on one stream get distinct names in the
       // native calls.

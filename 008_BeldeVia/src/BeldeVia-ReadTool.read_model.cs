@@ -163,7 +163,7 @@ namespace BeldeVia
         /// <summary>
         /// Builds fresh region objects on every call.
         /// </summary>
-        public ReadOnlyCollection<ILayoutModelMatchRegion> Regions { get { return new ReadOnlyCollection<ILayoutModelMatchRegion>(element.SelectNodes("region").Cast<XmlElement>().Select(e => new LayoutModelMatchRegion{ element = e, parent = this }).ToList()); } }
+        public ReadOnlyCollection<ILayoutModelMatchRegion> Regions { get { return new ReadOnlyCollection<ILayoutModelMatchRegion>(element.SelectNodes("region").Cast<XmlElement>().Select(e => new LayoutModelMatchRegion{ element = e, parent = this }).ToList<ILayoutModelMatchRegion>()); } }
         /// <summary>
         /// A region passes when its occurrence count equals its number of features. With no regions
         /// this is true, since 0 equals 0.

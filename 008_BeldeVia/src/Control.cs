@@ -120,7 +120,7 @@ namespace BeldeVia
         /// <summary>
         /// Provides read access to the sent log messages
         /// </summary>
-        public XmlDocument LogMessagesFromStream(Stream stream)
+        public XmlDocument LogMessagesFromStream(System.IO.Stream stream)
         {
             using (var sr = new StreamReader(LibraryAccess.ReadLogMessages(stream), Encoding.UTF8))
             {
@@ -219,12 +219,12 @@ namespace BeldeVia
         /// <param name="devicesList">The compute devices to use.</param>
         public void InitializeComputeDevices(Enum mode, List<int> devicesList)
         {
-            // Any enum other than GpuMode throws. GpuMode.None skips the library call, yet still
+            // Any enum other than GpuMode throws. GpuMode.NoSupport skips the library call, yet still
             // clears the device cache below.
             if (mode is GpuMode GPUMode)
             {
                 //Initialize with GPUMode.None is prohibited.
-                if (GPUMode != GpuMode.None)
+                if (GPUMode != GpuMode.NoSupport)
                 {
                     LibraryAccess.InitializeComputeDevices((int)GPUMode, Helper.DeviceListToString(devicesList));
                 }

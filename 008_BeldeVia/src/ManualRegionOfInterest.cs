@@ -33,11 +33,11 @@ namespace BeldeVia
 
         public bool External
         {
-            get => Parameters.Mode != ManualRegionOfInterestMode.disabled;
+            get => Parameters.Mode != ManualRegionOfInterestMode.Internal;
             // Setting true picks fixedSize when either dimension of Size is nonzero, else
             // externalSize: 0x0 gives externalSize, 640x0 gives fixedSize. Setting false gives
             // disabled. Reading returns true for any mode other than disabled.
-            set => Parameters.Mode = value ? (Parameters.Size.Width !=0 || Parameters.Size.Height != 0) ? ManualRegionOfInterestMode.fixedSize : ManualRegionOfInterestMode.externalSize : ManualRegionOfInterestMode.disabled;
+            set => Parameters.Mode = value ? (Parameters.Size.Width !=0 || Parameters.Size.Height != 0) ? ManualRegionOfInterestMode.External : ManualRegionOfInterestMode.ExternalSize : ManualRegionOfInterestMode.Internal;
         }
         public ManualRegionOfInterestMode Mode { get => Parameters.Mode; set => Parameters.Mode = value; }
         public UnitsMode Units { get => Parameters.Units; set => Parameters.Units = value; }

@@ -45,7 +45,7 @@ namespace BeldeVia
 			}
 		}
 
-		public Stream Export()
+		public System.IO.Stream Export()
 		{
 			return parent.LibraryAccess.BlueExportModel(Tool.Stream.Workspace.UniqueName, Tool.Stream.Name, Tool.Name, name);
 		}

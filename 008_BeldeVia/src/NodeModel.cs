@@ -78,6 +78,6 @@ namespace BeldeVia
         }
 
 
-        public override ModelType Type { get { return ModelType.Nodes; } }
+        public override ModelType Type { get { return ModelType.Node; } }
     }
 }

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
-using BeldeVia.Internal;
 using BeldeVia.Properties;
 
 namespace BeldeVia
@@ -311,7 +310,7 @@ namespace BeldeVia
 				RaisePropertyChanged("SplittingGrid");
 				// Offset and Size are re-announced only in relative units. Reading Units here
 				// throws if no unit value is stored.
-				if (Units == UnitsMode.Relative)
+				if (Units == UnitsMode.Percent)
 				{
 					RaisePropertyChanged("Offset");
 					RaisePropertyChanged("Size");
@@ -625,7 +624,7 @@ namespace BeldeVia
 			{
 				// Takes the model name from a filter such as "name='Gear'", which gives "Gear". It
 				// returns null when the filter has no name or that model no longer exists.
-				Match match = Regex.Match(Parameters.MatchFilter, "name='(.+)'");
+				System.Text.RegularExpressions.Match match = Regex.Match(Parameters.MatchFilter, "name='(.+)'");
 				if (match.Success)
 				{
 					string value = match.Groups[1].Value;

@@ -55,12 +55,12 @@ namespace BeldeVia
             doc = new XmlDocument();
             doc.LoadXml(info.GetString("xmlData"));
 
-            images.Add(Factory.Load(new MemoryStream((Byte[])info.GetValue("image", typeof(Byte[]))), ImageFormat.Bmp));
+            images.Add(Factory.Load(new MemoryStream((Byte[])info.GetValue("image", typeof(Byte[]))), ImageFormat.BMP));
 
             var resourceImages = (Dictionary<Guid, byte[]>)info.GetValue("resourceImages", typeof(Dictionary<Guid, byte[]>));
             // Resource images come only from the serialized dictionary. An unknown uuid throws
             // KeyNotFoundException.
-            resourceImageProvider = uuid => Factory.Load(new MemoryStream(resourceImages[uuid]), ImageFormat.Bmp);
+            resourceImageProvider = uuid => Factory.Load(new MemoryStream(resourceImages[uuid]), ImageFormat.BMP);
             frames = Marking.CreateSample(doc, resourceImageProvider, (toolName, frameIndex, viewIndex) => { throw new NotSupportedException(); },
                                           (toolName, frameIndex, viewIndex, options) => { throw new NotSupportedException(); });
         }
@@ -126,7 +126,7 @@ namespace BeldeVia
                 using (var ms = new MemoryStream())
                 {
                     // A resource whose provider returns null is stored as an empty byte array.
-                    resourceImageProvider(uuid)?.Save(ms, ImageFormat.Bmp);
+                    resourceImageProvider(uuid)?.Save(ms, ImageFormat.BMP);
                     resourceImages[uuid] = ms.ToArray();
                 }
             }
@@ -137,7 +137,7 @@ namespace BeldeVia
             {
                 // The main image uses the ImageFormat passed as the streaming context, and BMP
                 // otherwise.
-                Image.Save( ms, (context.Context is ImageFormat) ? (ImageFormat)context.Context : ImageFormat.Bmp);
+                Image.Save( ms, (context.Context is ImageFormat) ? (ImageFormat)context.Context : ImageFormat.BMP);
                 info.AddValue("image", ms.ToArray(), typeof(Byte[]));
             }
             info.AddValue("resourceImages", resourceImages, resourceImages.GetType());

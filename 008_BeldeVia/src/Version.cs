@@ -69,6 +69,11 @@ namespace BeldeVia
         }
 
         /// <summary>
+        /// Major version used in the names of the bin folder and its environment variable.
+        /// </summary>
+        public static int MajorForVPDLPath => 2;
+
+        /// <summary>
         /// Gets the VPDL product path including dependent version numbers.
         /// </summary>
         /// <value>

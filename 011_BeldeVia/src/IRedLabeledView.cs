@@ -8,7 +8,7 @@ namespace BeldeVia
     /// <summary>
     /// Interface with all IRedView properties, plus IRedLabeledView.
     /// </summary>
-    public interface IRedLabeledView : IRedView
+    public interface IRedLabeledView : IRedView, ILabeledView
     {
         /// <summary>
         /// Named regions, found in every frame.

@@ -8,6 +8,7 @@ namespace BeldeVia
     public interface IWorkspace
     {
         IControl Control { get; }
+        IWorkspaceParameters Parameters { get; }
 
         /// <summary>
         /// UniqueName identifies the workspace; DisplayName is only for display.

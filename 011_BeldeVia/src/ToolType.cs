@@ -48,5 +48,10 @@ namespace BeldeVia
         /// GreenStandard with Product Variant
         /// </summary>
         GreenProductVariant = 9,
+
+        /// <summary>
+        /// Red product variant tool whose training set leaves out the defective views it trained on.
+        /// </summary>
+        ProductVariant_RedOrder_Dynamic = 10,
     }
 }

@@ -135,6 +135,21 @@ namespace BeldeVia
             }
         }
 
+        /// <summary>
+        /// Byte order of the color channels, read from the pixel format; gray images have none.
+        /// </summary>
+        public ImageRGBOrder RGBOrder
+        {
+            get
+            {
+                if (source.Format == PixelFormats.Rgb24 || source.Format == PixelFormats.Rgb48 || source.Format == PixelFormats.Rgba64)
+                    return ImageRGBOrder.RGB;
+                if (Channels == 1)
+                    return ImageRGBOrder.None;
+                return ImageRGBOrder.BGR;
+            }
+        }
+
         public IImageLock Lock
         {
             get
@@ -159,11 +174,11 @@ namespace BeldeVia
         {
             BitmapEncoder encoder;
             // Any format other than JPEG, PNG or BMP is written as TIFF.
-            if (imageFormat == ImageFormat.Jpeg)
+            if (imageFormat == ImageFormat.JPEG)
                 encoder = new JpegBitmapEncoder();
-            else if (imageFormat == ImageFormat.Png)
+            else if (imageFormat == ImageFormat.PNG)
                 encoder = new PngBitmapEncoder();
-            else if (imageFormat == ImageFormat.Bmp)
+            else if (imageFormat == ImageFormat.BMP)
                 encoder = new BmpBitmapEncoder();
             else
                 encoder = new TiffBitmapEncoder();

@@ -13,16 +13,16 @@ namespace BeldeVia.Runtime
             // For any other tool type, no parameters object is assigned here.
             switch (Type)
             {
-                case ToolType.ClassificationStandard:
+                case ToolType.GreenStandard:
                     parameters = new GreenStandardParameters(this);
                     break;
 
 
-                case ToolType.ClassificationLegacy:
+                case ToolType.GreenLegacy:
                     parameters = new GreenLegacyParameters(this);
                     break;
 
-                case ToolType.ClassificationProductVariant:
+                case ToolType.GreenProductVariant:
                     parameters = new GreenProductVariantParameters(this);
                     break;
             }

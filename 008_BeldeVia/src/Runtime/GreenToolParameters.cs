@@ -20,5 +20,11 @@ namespace BeldeVia.Runtime
 			get { return Double.Parse(this["post_processing/green/threshold"], CultureInfo.InvariantCulture); }
 			set { this["post_processing/green/threshold"] = value.ToString(CultureInfo.InvariantCulture); }
 		}
+
+		public System.Collections.Generic.IReadOnlyDictionary<string, double> TagThresholds
+		{
+			get { return BeldeVia.Data.Converter.ToReadOnlyDictionaryStringDouble(this["post_processing/green/tag_thresholds"]); }
+			set { this["post_processing/green/tag_thresholds"] = BeldeVia.Data.Converter.ToJson(value); }
+		}
 	}
 }

@@ -8,7 +8,6 @@ using System.IO;
 using BeldeVia;
 using BeldeVia.Data;
 using BeldeVia.Local;
-using BeldeVia.Operation;
 using BeldeVia.Training;
 
 namespace BeldeVia.Runtime
@@ -331,7 +330,7 @@ namespace BeldeVia.Runtime
             var retval = new XmlDocument();
             // The listing comes back rooted at /parameters with the full workspace/stream/tool
             // nesting.
-            retval.LoadXml(LibraryAccess.ListParameters(BasePath));
+            retval.LoadXml(LibraryAccess.ListParameters(BasePath, -1));
             // The second load replaces the document with just this tool's element, so callers see
             // the tool as the root. If the element is not found, SelectSingleNode returns null and
             // this line throws.

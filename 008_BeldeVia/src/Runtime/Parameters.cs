@@ -29,5 +29,9 @@ namespace BeldeVia.Runtime
         /// </summary>
         protected abstract string BasePath { get; }
         public abstract XmlDocument List { get; }
+
+        public event ParameterChangedHandler Changed;
+        public event ParameterChangedHandler ChangedAsync;
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 }

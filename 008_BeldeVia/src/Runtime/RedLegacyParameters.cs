@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using BeldeVia.Data;
 using BeldeVia.Local;
-using BeldeVia.Training.Local;
 
 namespace BeldeVia.Runtime
 {

@@ -5,9 +5,7 @@ using System.Xml;
 using BeldeVia;
 using BeldeVia.Data;
 using BeldeVia.Local;
-using BeldeVia.Operation;
 
-using Bitmap = BeldeVia.Data.Bitmap;
 using System.Collections.ObjectModel;
 
 namespace BeldeVia.Runtime
@@ -20,16 +18,16 @@ namespace BeldeVia.Runtime
          // parameters as the base constructor set it.
          switch (Type)
          {
-            case ToolType.DeepLearningByExample:
+            case ToolType.RedStandard:
                parameters = new RedStandardParameters(this);
                break;
             case ToolType.AnomalyDetection:
                parameters = new AnomalyDetectionParameters(this);
                break;
-            case ToolType.DeepLearning:
+            case ToolType.RedLegacy:
                parameters = new RedLegacyParameters(this);
                break;
-            case ToolType.DeepLearningByExampleProductVariant:
+            case ToolType.RedProductVariant:
                parameters = new RedProductVariantParameters(this);
                break;
          }

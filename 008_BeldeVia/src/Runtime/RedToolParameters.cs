@@ -34,6 +34,18 @@ namespace BeldeVia.Runtime
 			set{ this["post_processing/red/threshold"] = value.ToString(CultureInfo.InvariantCulture); AutoThresholdOn = false; }
 		}
 	
+		public System.Collections.Generic.IReadOnlyDictionary<string, double> RegionThresholds
+		{
+			get { return BeldeVia.Data.Converter.ToReadOnlyDictionaryStringDouble(this["post_processing/red/region_thresholds"]); }
+			set { this["post_processing/red/region_thresholds"] = BeldeVia.Data.Converter.ToJson(value); AutoThresholdOn = false; }
+		}
+
+		public System.Collections.Generic.IReadOnlyDictionary<string, string> RegionColors
+		{
+			get { return BeldeVia.Data.Converter.ToReadOnlyDictionaryStringString(this["post_processing/red/region_colors"]); }
+			set { this["post_processing/red/region_colors"] = BeldeVia.Data.Converter.ToJson(value); }
+		}
+
 		public bool SimpleRegions
 		{
 			get { return this["post_processing/red/simple_regions"] == "true"; }

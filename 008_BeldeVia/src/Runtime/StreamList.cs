@@ -13,7 +13,7 @@ namespace BeldeVia.Runtime
         {
         }
 
-        protected override ILibraryAccess LibraryAccess
+        protected override BeldeVia.ILibraryAccess LibraryAccess
         {
             get { return workspace.LibraryAccess; }
         }

@@ -29,7 +29,7 @@ namespace BeldeVia.Runtime
 			get
 			{
 				XmlDocument xml = new XmlDocument();
-				xml.LoadXml(LibraryAccess.ListParameters(BasePath + "parameters"));
+				xml.LoadXml(LibraryAccess.ListParameters(BasePath + "parameters", -1));
 				// The library returns the whole parameter tree; this narrows the document to the
 				// one stream element. If no such element exists, SelectSingleNode returns null and
 				// this line throws.

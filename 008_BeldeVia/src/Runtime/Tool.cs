@@ -88,17 +88,17 @@ namespace BeldeVia.Runtime
                     // segmentation family red, and the identify/compute family green.
                     switch (this.Parent.Type)
                     {
-                        case BeldeVia.ToolType.Locate:
+                        case BeldeVia.ToolType.Blue:
                             this.regionOfInterest = new BeldeVia.BlueRegionOfInterest(this.Stream.Workspace.LibraryAccess, this, true);
                             break;
-                        case BeldeVia.ToolType.Segmentation:
-                        case BeldeVia.ToolType.ProductNetLearn:
-                        case BeldeVia.ToolType.ProductNetRegion:
+                        case BeldeVia.ToolType.RedStandard:
+                        case BeldeVia.ToolType.RedProductVariant:
+                        case BeldeVia.ToolType.RedLegacy:
                             this.regionOfInterest = new BeldeVia.RedRegionOfInterest(this.Stream.Workspace.LibraryAccess, this, true);
                             break;
-                        case BeldeVia.ToolType.Identify:
-                        case BeldeVia.ToolType.Compute:
-                        case BeldeVia.ToolType.ProductNetFingerprint:
+                        case BeldeVia.ToolType.GreenStandard:
+                        case BeldeVia.ToolType.GreenLegacy:
+                        case BeldeVia.ToolType.GreenProductVariant:
                             this.regionOfInterest = new BeldeVia.GreenRegionOfInterest(this.Stream.Workspace.LibraryAccess, this, true);
                             break;
                         // Nothing is cached on this path, so every later access throws again.
@@ -122,22 +122,22 @@ namespace BeldeVia.Runtime
             // "workspaces/W/streams/S/tools/T/tool_type".
             var typeParam = "workspaces/" + this.Stream.Workspace.UniqueName + "/streams/" + this.Stream.Name + "/tools/" + this.Name + "/tool_type";
             var type = BeldeVia.ToolTypeExt.Parse(this.Stream.Workspace.LibraryAccess.GetParameter(typeParam));
-            if (type == BeldeVia.ToolType.Segmentation)
+            if (type == BeldeVia.ToolType.RedStandard)
             {
                 var pk = this.Stream.Workspace.LibraryAccess.GetParameter(ProductVariantProductKnowledgeParamPath);
                 var input_data_type = this.Stream.Workspace.LibraryAccess.GetParameter(ProductVariantInputDataTypeParamPath);
                 if ((pk == "true" && input_data_type == "single") || (pk == "false" && input_data_type == "multi"))
                 {
-                    type = BeldeVia.ToolType.ProductNetLearn;
+                    type = BeldeVia.ToolType.RedProductVariant;
                 }
             }
-            else if (type == BeldeVia.ToolType.Identify)
+            else if (type == BeldeVia.ToolType.GreenStandard)
             {
                 var pk = this.Stream.Workspace.LibraryAccess.GetParameter(ProductVariantProductKnowledgeParamPath);
                 var input_data_type = this.Stream.Workspace.LibraryAccess.GetParameter(ProductVariantInputDataTypeParamPath);
                 if ((pk == "true" && input_data_type == "single") || (pk == "false" && input_data_type == "multi"))
                 {
-                    type = BeldeVia.ToolType.ProductNetFingerprint;
+                    type = BeldeVia.ToolType.GreenProductVariant;
                 }
             }
             return type;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using BeldeVia;
 using BeldeVia.Data;
 using BeldeVia.Local;
-using BeldeVia.Training.Local;
-using BeldeVia.FileSystem;
 
 namespace BeldeVia.Runtime
 {
@@ -19,7 +17,7 @@ namespace BeldeVia.Runtime
         {
         }
 
-        protected override ILibraryAccess LibraryAccess
+        protected override BeldeVia.ILibraryAccess LibraryAccess
         {
             get { return stream.Workspace.LibraryAccess; }
         }
@@ -32,17 +30,17 @@ namespace BeldeVia.Runtime
         {
             switch (ToolTypeExt.Parse(tool.Type.ToLower()))
             {
-                case ToolType.Red:
-                case ToolType.RedAdd:
-                case ToolType.RedAnomaly:
-                case ToolType.RedPVT:
+                case ToolType.RedLegacy:
+                case ToolType.RedStandard:
+                case ToolType.AnomalyDetection:
+                case ToolType.RedProductVariant:
                     return new RedTool(stream, parent, tool);
                 case ToolType.Blue:
-                case ToolType.BlueFind:
+                case ToolType.BlueRead:
                     return new BlueTool(stream, parent, tool);
-                case ToolType.Green:
-                case ToolType.GreenPredict:
-                case ToolType.GreenLocate:
+                case ToolType.GreenStandard:
+                case ToolType.GreenLegacy:
+                case ToolType.GreenProductVariant:
                     return new GreenTool(stream, parent, tool);
                 default:
                     throw new InvalidArgumentException("unknown tool type");

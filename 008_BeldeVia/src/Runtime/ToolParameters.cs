@@ -29,7 +29,7 @@ namespace BeldeVia.Runtime
             get
             {
                 var toolParameters = new XmlDocument();
-                toolParameters.LoadXml(LibraryAccess.ListParameters(BasePath));
+                toolParameters.LoadXml(LibraryAccess.ListParameters(BasePath, -1));
 
                 // Reloads the document so the tool's own group element becomes its root. The
                 // listing must contain that group, or OuterXml is read on null.
@@ -80,6 +80,8 @@ namespace BeldeVia.Runtime
         /// values that bool.Parse rejects.
         /// </summary>
         public bool Inverted => this["sampling/inverted"] == "true";
+
+        public string TrainingMode => this["training/mode"];
 
         public bool LowPrecision
         {

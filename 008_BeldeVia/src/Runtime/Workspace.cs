@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
+using WorkspaceModel = BeldeVia.Training.WorkspaceModel;
 
 namespace BeldeVia.Runtime
 {
@@ -15,12 +16,15 @@ namespace BeldeVia.Runtime
             this.workspaceList = workspaceList;
             this.UniqueName = name;
             this.Streams = new StreamList(this);
+            this.Parameters = new WorkspaceParameters(this);
             // Each wrapper instance gets a new ObjectId, unlike Uuid, which comes from the
             // library's workspace list.
             this.ObjectId = Guid.NewGuid();
         }
 
         public Guid ObjectId { get; }
+
+        public IWorkspaceParameters Parameters { get; protected set; }
 
         public string UniqueName { get; }
 

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
+using WorkspaceListModel = BeldeVia.Training.WorkspaceListModel;
 
 namespace BeldeVia.Runtime
 {

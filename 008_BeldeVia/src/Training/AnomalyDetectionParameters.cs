@@ -121,7 +121,7 @@ namespace BeldeVia.Training
 				AutoThresholdOn = false;
 
 				tool.Database.Update("", true, true);
-				tool.StartWatchDog(null, false, ToolTask.PostProcessing);
+				tool.StartWatchDog(null, false, ToolTask.Processing);
 
 				RaisePropertyChanged("RegionThresholds");
 			}
@@ -163,7 +163,7 @@ namespace BeldeVia.Training
 					this["processing/red/use_baseline"] = "true";
 
 					tool.Database.RedMeasureBaseline(true);
-					tool.StartWatchDog(new List<ViewKey>(), false, ToolTask.PostProcessing);
+					tool.StartWatchDog(new List<ViewKey>(), false, ToolTask.Processing);
 
 					// The notification waits on a pool thread for the tool to finish. The setter
 					// doesn't block, and listeners run off the caller's thread.
@@ -190,7 +190,7 @@ namespace BeldeVia.Training
 				this["post_processing/red/region_filter"] = value;
 
 				tool.Database.Update("", true, true);
-				tool.StartWatchDog(null, false, ToolTask.PostProcessing);
+				tool.StartWatchDog(null, false, ToolTask.Processing);
 
 				RaisePropertyChanged("RegionFilter");
 			}

@@ -27,7 +27,7 @@ namespace BeldeVia.Training
 
             // Model-match mode needs at least one model in the parent blue tool; if the parent is
             // not a blue tool the check is skipped.
-            if (check.TargetMode == BlueRegionOfInterestTargetMode.UseModelMatch && parent != null && parent.Models.Count < 1)
+            if (check.TargetMode == BlueRegionOfInterestTargetMode.Matches && parent != null && parent.Models.Count < 1)
                 throw new InvalidOperationException(Resources.NoModelDefinedInPrecedingBlueTool);
 
             var results = RegionOfInterestHelper.Preview(key, tool as Tool);
@@ -37,11 +37,11 @@ namespace BeldeVia.Training
             {
                 switch (check.TargetMode)
                 {
-                    case BlueRegionOfInterestTargetMode.UseModelMatch:
+                    case BlueRegionOfInterestTargetMode.Matches:
                         throw new ArgumentException(Resources.CannotDefineROIPrecedingBlueToolHasNoMatches);
-                    case BlueRegionOfInterestTargetMode.UseFeature:
+                    case BlueRegionOfInterestTargetMode.Features:
                         throw new ArgumentException(Resources.CannotDefineROIPrecedingBlueToolHasNoFeatures);
-                    case BlueRegionOfInterestTargetMode.UseNode:
+                    case BlueRegionOfInterestTargetMode.MatchItems:
                         throw new ArgumentException(Resources.CannotDefineROIPrecedingBlueToolHasNoNodesRegions);
                     default:
                         throw new Exception("created 0 views");

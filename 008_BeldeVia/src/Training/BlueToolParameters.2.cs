@@ -26,7 +26,7 @@ namespace BeldeVia.Training
                 // Training results were produced under the old setting, so they are cleared before
                 // labels are rebuilt; the later label update and change signal then see an
                 // untrained state.
-                tool.Database.ClearViews("", ClearViewMode.Training);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
 
                 // Update label data.
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
@@ -50,7 +50,7 @@ namespace BeldeVia.Training
             set
             {
                 this["blue/oriented_features"] = value ? "true" : "false";
-                tool.Database.ClearViews("", ClearViewMode.Training);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
 
                 // Update label data.
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
@@ -72,7 +72,7 @@ namespace BeldeVia.Training
             set
             {
                 this["blue/scaled_features"] = value ? "true" : "false";
-                tool.Database.ClearViews("", ClearViewMode.Training);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
 
                 // Update label data.
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
@@ -95,7 +95,7 @@ namespace BeldeVia.Training
             set
             {
                 this["blue/aspected_features"] = value ? "true" : "false";
-                tool.Database.ClearViews("", ClearViewMode.Training);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
 
                 // Update label data.
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
@@ -120,7 +120,7 @@ namespace BeldeVia.Training
             set
             {
                 this["sampling/feature_detail"] = value.ToString(CultureInfo.InvariantCulture);
-                tool.Database.ClearViews("", ClearViewMode.Training);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
 
                 // Events.

@@ -16,7 +16,7 @@ namespace BeldeVia.Training
             d.LoadXml(libraryAccess.ListParameters("workspaces/" + tool.Stream.Workspace.UniqueName + "/" + 
                         "streams/" + tool.Stream.Name + "/" +
                         "tools/" + tool.Name + "/" +
-                        "roi"));
+                        "roi", -1));
 
             // The listing comes wrapped in the full workspace/stream/tool tree; reloading from the
             // roi group's outer XML leaves that group as the document root, which the indexer

@@ -101,7 +101,7 @@ namespace BeldeVia.Training
       return result;
     }
 
-    public ICollection<SortedViewKey> List(string filter, string sort = "", bool ascend = true)
+    public ICollection<SortedViewKey> List(string filter = "", string sort = "", bool ascend = true)
     {
       // A null filter is treated as the empty filter, which lists everything.
       if (filter == null)
@@ -166,7 +166,7 @@ namespace BeldeVia.Training
       return Marking.Create(
         this.markingsCache.GetValue(Tuple.Create(frameKey.ToString(), axisFilter)),
         uuid => this.libraryAccess.ResourceGetImage(uuid.ToString(), true),
-        (toolName, viewIndex) => this.Stream.Workspace.ImageCache?.Get(this.Stream, frameKey, this.GetMarking(frameKey).Added) ?? this.libraryAccess.ToolGetImage(this.Stream.Workspace.UniqueName, this.Stream.Name, this.ToolName, new ViewKey(frameKey, viewIndex).ToString()),
+        (toolName, viewIndex) => this.Stream.Workspace.ImageCache?.Get(this.Stream, frameKey, this.GetMarking(frameKey).Added) ?? this.libraryAccess.ToolGetImage(this.Stream.Workspace.UniqueName, this.Stream.Name, this.ToolName, new ViewKey(frameKey, viewIndex).ToString(), "", 0),
         (toolName, viewIndex, options) => this.Stream.Workspace.LibraryAccess.ToolGetOverlay(this.Stream.Workspace.UniqueName, this.Stream.Name, this.ToolName, new ViewKey(frameKey, viewIndex).ToString(), 0, options));
     }
 
@@ -286,7 +286,7 @@ namespace BeldeVia.Training
       return new Database.Deferrer(this);
     }
 
-    internal virtual void SignalChanged(List<ViewKey> vks, bool workspaceIsModified = true)
+    internal virtual void SignalChanged(List<ViewKey> vks = null, bool workspaceIsModified = true)
     {
       this.summaryCache.Invalidate();
       this.markingsCache.Invalidate();

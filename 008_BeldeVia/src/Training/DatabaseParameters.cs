@@ -14,6 +14,12 @@ namespace BeldeVia.Training
   {
     #region Instance Management
     protected Tool tool;
+
+    internal DatabaseParameters(Tool tool)
+      : base(tool.LibraryAccess, new SingleValueCache<XmlDocument>(() => ToolParameters.LoadTree(tool, "database_parameters"), tool.LibraryAccess.UseCaching))
+    {
+      this.tool = tool;
+    }
     #endregion
 
 

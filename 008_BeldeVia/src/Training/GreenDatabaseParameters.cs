@@ -19,7 +19,7 @@ namespace BeldeVia.Training
                 this["exclusive"] = value.ToString().ToLower();
                 // Labels are rebuilt from the new value before listeners are notified, so handlers
                 // see the updated labels.
-                tool.Database.UpdateLabels(force: true);
+                tool.Database.UpdateLabels(true, true);
                 RaisePropertyChanged(nameof(Exclusive));
                 tool.Database.SignalChanged(null);
             }

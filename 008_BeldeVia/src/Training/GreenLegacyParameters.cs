@@ -45,7 +45,7 @@ namespace BeldeVia.Training
 				this["post_processing/green/tag_thresholds"] = Converter.ToJson(value);
 
 				tool.Database.Update("", true, true);
-				tool.StartWatchDog(null, false, ToolTask.PostProcessing);
+				tool.StartWatchDog(null, false, ToolTask.Processing);
 
 				RaisePropertyChanged("TagThresholds");
 			}

@@ -4,7 +4,6 @@ namespace BeldeVia.Training
 	using System.Collections.Generic;
 	using System.Globalization;
 	using System.Linq;
-	using Base;
 	using Data;
 
 	/// <summary>

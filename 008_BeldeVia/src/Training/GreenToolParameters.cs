@@ -38,6 +38,16 @@ namespace BeldeVia.Training
             }
         }
 
+        public IReadOnlyDictionary<string, double> TagThresholds
+        {
+            get { return BeldeVia.Data.Converter.ToReadOnlyDictionaryStringDouble(this["post_processing/green/tag_thresholds"]); }
+            set
+            {
+                this["post_processing/green/tag_thresholds"] = BeldeVia.Data.Converter.ToJson(value);
+                RaisePropertyChanged("TagThresholds");
+            }
+        }
+
         public Dictionary<string, string> TagColors
         {
             get

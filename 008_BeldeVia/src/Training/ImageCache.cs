@@ -129,7 +129,7 @@ namespace BeldeVia.Training
             {
                 // Width 0 is stored as PNG and other widths as JPEG. CalculateFolderSize treats
                 // the same "0" folder as full resolution.
-                image.Save(fileStream, width == 0 ? ImageFormat.Png : ImageFormat.Jpeg);
+                image.Save(fileStream, width == 0 ? ImageFormat.PNG : ImageFormat.JPEG);
             }
         }
 

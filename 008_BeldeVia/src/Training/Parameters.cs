@@ -118,12 +118,18 @@ namespace BeldeVia.Training
             set { LibraryAccess.SetParameter(BasePath + name, value); }
         }
 
+        private XmlDocument list;
+
+        /// <summary>
+        /// A document a derived class sets is kept; otherwise the cached one is read.
+        /// </summary>
         public XmlDocument List
         {
             get
             {
-                return CachedXml;
+                return list ?? CachedXml;
             }
+            protected set { list = value; }
         }
 
         public XmlDocument CachedXml

@@ -60,7 +60,7 @@ namespace BeldeVia.Training
                 tool.Reset();
                 this["training_parameters/network_type"] = value;
                 RaisePropertyChanged("NetworkType");
-                tool.Database.ClearViews("", ClearViewMode.TrainingSetOnly);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
                 tool.Database.SignalChanged();
             }
@@ -81,7 +81,7 @@ namespace BeldeVia.Training
             {
                 base.NetworkModel = value;
                 RaisePropertyChanged("NetworkModel");
-                tool.Database.ClearViews("", ClearViewMode.TrainingSetOnly);
+                tool.Database.ClearViews("", ClearViewMode.Marking);
                 tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView);
                 tool.Database.SignalChanged();
             }

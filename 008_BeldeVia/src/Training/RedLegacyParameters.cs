@@ -100,7 +100,7 @@ namespace BeldeVia.Training
 				AutoThresholdOn = false;
 
 				tool.Database.Update("", true, true);
-				tool.StartWatchDog(null, false, ToolTask.PostProcessing);
+				tool.StartWatchDog(null, false, ToolTask.Processing);
 
 				RaisePropertyChanged("RegionThresholds");
 			}
@@ -143,7 +143,7 @@ namespace BeldeVia.Training
 					this["processing/red/use_baseline"] = "true";
 
 					tool.Database.RedMeasureBaseline(true);
-					tool.StartWatchDog(new List<ViewKey>(), false, ToolTask.PostProcessing);
+					tool.StartWatchDog(new List<ViewKey>(), false, ToolTask.Processing);
 
 					// The change event waits on a pool thread for the tool to finish. The setter
 					// returns at once, and listeners hear of the change off the caller's thread.
@@ -170,7 +170,7 @@ namespace BeldeVia.Training
 				this["post_processing/red/region_filter"] = value;
 
 				tool.Database.Update("", true, true);
-				tool.StartWatchDog(null, false, ToolTask.PostProcessing);
+				tool.StartWatchDog(null, false, ToolTask.Processing);
 
 				RaisePropertyChanged("RegionFilter");
 			}

@@ -48,16 +48,16 @@ namespace BeldeVia.Training
 			// as Auto.
 			get
 			{
-				if (AdaptiveDownsampling == 0) return AdaptiveDownsamplingMode.Off;
-				else if (AdaptiveDownsampling == 1) return AdaptiveDownsamplingMode.On;
+				if (AdaptiveDownsampling == 0) return AdaptiveDownsamplingMode.None;
+				else if (AdaptiveDownsampling == 1) return AdaptiveDownsamplingMode.Manual;
 				else return AdaptiveDownsamplingMode.Auto;
 			}
 			// Setting Auto writes nothing and keeps the current fraction. It reads back as Auto
 			// only if that fraction is already strictly between 0 and 1.
 			set
 			{
-				if (value == AdaptiveDownsamplingMode.Off) AdaptiveDownsampling = 0.0;
-				else if (value == AdaptiveDownsamplingMode.On) AdaptiveDownsampling = 1.0;
+				if (value == AdaptiveDownsamplingMode.None) AdaptiveDownsampling = 0.0;
+				else if (value == AdaptiveDownsamplingMode.Manual) AdaptiveDownsampling = 1.0;
 			}
 		}
 

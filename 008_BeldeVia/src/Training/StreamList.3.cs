@@ -13,7 +13,7 @@ namespace BeldeVia.Training
         {
         }
 
-        protected override ILibraryAccess LibraryAccess => workspace.LibraryAccess;
+        protected override BeldeVia.ILibraryAccess LibraryAccess => workspace.LibraryAccess;
 
         protected override Stream CreateStream(string name)
         {

@@ -10,7 +10,7 @@ namespace BeldeVia.Training
     {
         protected Stream stream;
 
-        internal StreamParameters(Stream stream) : base(stream.Workspace.LibraryAccess, stream.Workspace.Streams.Cache, d =>
+        internal StreamParameters(Stream stream) : base(stream.Workspace.LibraryAccess, new SingleValueCache<XmlDocument>(() => { var x = new XmlDocument(); x.LoadXml(stream.Workspace.LibraryAccess.ListStreams(stream.Workspace.UniqueName)); return x; }, stream.Workspace.LibraryAccess.UseCaching), d =>
         {
             var nd = new XmlDocument();
             // Picks the stream by its id attribute, which holds the stream name, and keeps only

@@ -25,7 +25,7 @@ namespace BeldeVia.Training
 
         private void WaitThenInvalidate(ToolTask taskType, bool quiet)
         {
-            LibraryAccess.WaitOnTask(Stream.Workspace.UniqueName, Stream.Name, _name, taskType);
+            LibraryAccess.WaitOnTask(Stream.Workspace.UniqueName, Stream.Name, _name, taskType, 0);
             Status.Invalidate(true);
 
             // Quiet runs still block and refresh Status. They only suppress the Progress event and
@@ -35,16 +35,16 @@ namespace BeldeVia.Training
             RaisePropertyChanged("Progress");
             // The reporter is awaited synchronously on the watchdog thread, so a slow reporter
             // delays the next library wait.
-            if (taskType == ToolTask.Train)
+            if (taskType == ToolTask.Training)
                 TrainingProgressReporter?.ReportProgressAsync(Progress).Wait();
         }
 
-        internal void StartWatchDog(List<ViewKey> vks, bool quiet, ToolTask task)
+        internal void StartWatchDog(List<ViewKey> vks = null, bool quiet = false, ToolTask task = ToolTask.Processing)
         {
             Watchdog watchdog = null;
             switch (task)
             {
-                case ToolTask.Train:
+                case ToolTask.Training:
                 case ToolTask.LabelCheck:
                     // Train and LabelCheck share one watchdog, and Processing and CalcMaxBuffSize
                     // share the other. Starting a second task of the same group replaces that
@@ -79,7 +79,7 @@ namespace BeldeVia.Training
                         string message = "";
                         switch (task)
                         {
-                            case ToolTask.Train:
+                            case ToolTask.Training:
                                 message = Status.LastTrainingErrorMessage;
                                 busy = Status.Training.IsBusy;
                                 break;
@@ -141,6 +141,10 @@ namespace BeldeVia.Training
                 }
             });
         }
+
+        internal void StartWatchDogProcess(List<ViewKey> vks, bool quiet = false) => StartWatchDog(vks, quiet, ToolTask.Processing);
+
+        internal void StartWatchDogTrain(List<ViewKey> vks, bool quiet = false) => StartWatchDog(vks, quiet, ToolTask.Training);
 
         internal class Watchdog
         {
@@ -342,7 +346,7 @@ namespace BeldeVia.Training
 
         public event ToolModifiedEventHandler Modified;
 
-        public void SignalModified(bool reset)
+        public void SignalModified(bool reset = false)
         {
             if (Modified != null)
                 Modified(this, reset);
@@ -399,7 +403,7 @@ namespace BeldeVia.Training
         {
             LibraryAccess.Train(Stream.Workspace.UniqueName, Stream.Name, _name, Helper.DeviceListToString(gpuDevices), trainingArtifactKey);
             Status.Invalidate(true);
-            StartWatchDog(new List<ViewKey>(), false, ToolTask.Train);
+            StartWatchDog(new List<ViewKey>(), false, ToolTask.Training);
         }
 
         public void LabelChecker(List<int> gpuDevices)
@@ -422,6 +426,33 @@ namespace BeldeVia.Training
             // false.
             SignalModified(true);
             Database.Update("", false, true);
+        }
+
+        /// <summary>
+        /// Compatibility with every deployment target, read from the tool's parameters. High-detail
+        /// parameters nest the setting under "tool/".
+        /// </summary>
+        public IDictionary<DeploymentTarget, ITargetCompatibility> TargetCompatibility
+        {
+            get
+            {
+                string path = ParametersBase is IToolParametersHighDetail ? "tool/processing/target_compatibility" : "processing/target_compatibility";
+                var doc = new XmlDocument { XmlResolver = null };
+                doc.LoadXml(ParametersBase[path]);
+
+                var result = new Dictionary<DeploymentTarget, ITargetCompatibility>();
+                foreach (DeploymentTarget target in System.Enum.GetValues(typeof(DeploymentTarget)))
+                    result[target] = new TargetCompatibility(doc.SelectSingleNode("/compatibility/target[@id='" + target + "']"));
+                return result;
+            }
+        }
+
+        public void MakeTargetCompatible(DeploymentTarget target)
+        {
+            LibraryAccess.MakeTargetCompatible(Stream.Workspace.UniqueName, Stream.Name, _name, target);
+            ParametersBase.SignalChanged("");
+            RaisePropertyChanged("Parameters");
+            RaisePropertyChanged("ParametersBase");
         }
 
         public bool Wait(uint timeout)
@@ -473,7 +504,7 @@ namespace BeldeVia.Training
                 case ToolTask.Processing:
                     return _generalWatchdog.Wait(timeout);
                 case ToolTask.LabelCheck:
-                case ToolTask.Train:
+                case ToolTask.Training:
                     return _trainWatchdog.Wait(timeout);
                 default:
                     throw new RuntimeException("invalid tool task");
@@ -518,7 +549,7 @@ namespace BeldeVia.Training
                     _generalWatchdog.Wait();
                     break;
                 case ToolTask.LabelCheck:
-                case ToolTask.Train:
+                case ToolTask.Training:
                     _trainWatchdog.Wait();
                     break;
                 default:
@@ -671,10 +702,10 @@ namespace BeldeVia.Training
 
             Database.UpdateLabels(true, true);
 
-            if (Type == ToolType.Green)
+            if (Type == ToolType.GreenStandard)
                 Database.UpdateLabeledTags();
 
-            Database.ClearViews("all", ClearViewMode.Complete);
+            Database.ClearViews("all", ClearViewMode.Both);
 
             // This monitors any work the library started for the imported tool. It returns at once
             // if the tool is idle.
@@ -690,10 +721,10 @@ namespace BeldeVia.Training
 
             Database.UpdateLabels(true, true);
 
-            if (Type == ToolType.Green)
+            if (Type == ToolType.GreenStandard)
                 Database.UpdateLabeledTags();
 
-            Database.ClearViews("all", ClearViewMode.Complete);
+            Database.ClearViews("all", ClearViewMode.Both);
 
             ParametersBase.SignalChanged(""); // need to alert the UI that the tool parameters may have changed
             RaisePropertyChanged("Parameters");
@@ -738,7 +769,7 @@ namespace BeldeVia.Training
 
             // Classes of a ready tool of plain Green type cannot be renamed or removed. Other
             // types are not checked here.
-            if (Status.IsReady && _type == ToolType.Green)
+            if (Status.IsReady && _type == ToolType.GreenStandard)
                 throw new InvalidOperationException(Resources.ClassCannotBeEdited);
 
             Stream.Workspace.LibraryAccess.RenameClass(Stream.Workspace.UniqueName, Stream.Name, Name, className, newClassName);
@@ -752,7 +783,7 @@ namespace BeldeVia.Training
 
         public void RemoveClass(string className)
         {
-            if (Status.IsReady && _type == ToolType.Green)
+            if (Status.IsReady && _type == ToolType.GreenStandard)
                 throw new InvalidOperationException(Resources.ClassCannotBeEdited);
 
             Stream.Workspace.LibraryAccess.RemoveClass(Stream.Workspace.UniqueName, Stream.Name, Name, className);
@@ -929,7 +960,7 @@ namespace BeldeVia.Training
             private ToolTask CurrentTask()
             {
                 if (_status.Training.IsBusy)
-                    return ToolTask.Train;
+                    return ToolTask.Training;
                 if (_status.Processing.IsBusy)
                     return ToolTask.Processing;
                 if (_status.LabelCheck.IsBusy)
@@ -1003,7 +1034,7 @@ namespace BeldeVia.Training
                     var isProcessing = _status.Processing.IsBusy;
 
                     // if we're in training or processing, we need to prefix with what type of data we're training/processing
-                    if (!(isTraining || isProcessing) || (thiz.Type != ToolType.ProductVariant_GreenOrder && thiz.Type != ToolType.ProductVariant_RedOrder))
+                    if (!(isTraining || isProcessing) || (thiz.Type != ToolType.GreenProductVariant && thiz.Type != ToolType.RedProductVariant))
                         return Description;
 
                     var productVariantParam = (IProductVariantParameters)thiz.ParametersBase;
@@ -1086,7 +1117,7 @@ namespace BeldeVia.Training
                     var currentTask = CurrentTask();
                     // Elapsed time and the loss values are reported only while training. Other
                     // tasks give 0.
-                    if (currentTask != ToolTask.Train)
+                    if (currentTask != ToolTask.Training)
                         return 0;
 
                     var tasks = _status.tool.Stream.Tools.CachedObj.GetAllTools().FirstOrDefault(t => t.Id == _status.tool.Name)?.Status?.Tasks;
@@ -1113,7 +1144,7 @@ namespace BeldeVia.Training
                 get
                 {
                     var currentTask = CurrentTask();
-                    if (currentTask != ToolTask.Train)
+                    if (currentTask != ToolTask.Training)
                         return 0;
 
                     var tasks = _status.tool.Stream.Tools.CachedObj.GetAllTools().FirstOrDefault(t => t.Id == _status.tool.Name)?.Status?.Tasks;
@@ -1140,7 +1171,7 @@ namespace BeldeVia.Training
                 get
                 {
                     var currentTask = CurrentTask();
-                    if (currentTask != ToolTask.Train)
+                    if (currentTask != ToolTask.Training)
                         return 0;
 
                     var tasks = _status.tool.Stream.Tools.CachedObj.GetAllTools().FirstOrDefault(t => t.Id == _status.tool.Name)?.Status?.Tasks;
@@ -1167,7 +1198,7 @@ namespace BeldeVia.Training
                 get
                 {
                     var currentTask = CurrentTask();
-                    if (currentTask != ToolTask.Train)
+                    if (currentTask != ToolTask.Training)
                         return 0;
 
                     var tasks = _status.tool.Stream.Tools.CachedObj.GetAllTools().FirstOrDefault(t => t.Id == _status.tool.Name)?.Status?.Tasks;
@@ -1194,7 +1225,7 @@ namespace BeldeVia.Training
                 get
                 {
                     var currentTask = CurrentTask();
-                    if (currentTask != ToolTask.Train)
+                    if (currentTask != ToolTask.Training)
                         return 0;
 
                     var tasks = _status.tool.Stream.Tools.CachedObj.GetAllTools().FirstOrDefault(t => t.Id == _status.tool.Name)?.Status?.Tasks;
@@ -1251,9 +1282,9 @@ namespace BeldeVia.Training
         {
             LibraryAccess.UpdateParameters(Stream.Workspace.UniqueName, Stream.Name, Name);
 
-            if (Type == ToolType.Red)
+            if (Type == ToolType.RedLegacy)
             {
-                Database.ClearViews("", ClearViewMode.Complete);
+                Database.ClearViews("", ClearViewMode.Both);
                 Database.UpdateLabels(true, true);
             }
             ParametersBase.SignalChanged("");
@@ -1345,7 +1376,7 @@ namespace BeldeVia.Training
                 {
                     do
                     {
-                        LibraryAccess.Wait(Stream.Workspace.UniqueName, Stream.Name, _name);
+                        LibraryAccess.Wait(Stream.Workspace.UniqueName, Stream.Name, _name, 0);
                         Status.Invalidate(true);
                         RaisePropertyChanged("Progress");
 
@@ -1361,7 +1392,7 @@ namespace BeldeVia.Training
                 }
                 finally
                 {
-                    LibraryAccess.Wait(Stream.Workspace.UniqueName, Stream.Name, _name);
+                    LibraryAccess.Wait(Stream.Workspace.UniqueName, Stream.Name, _name, 0);
                     Status.Invalidate(true);
                     RaisePropertyChanged("Progress");
 
@@ -1399,18 +1430,18 @@ namespace BeldeVia.Training
             switch (type)
             {
                 case ToolType.Blue:
-                case ToolType.PrimaryBlue:
+                case ToolType.BlueRead:
                     tool = new BlueTool(stream, parent, name, type);
                     break;
-                case ToolType.Red:
-                case ToolType.RedProductVariant:
+                case ToolType.RedLegacy:
+                case ToolType.RedStandard:
                 case ToolType.ProductVariant_RedOrder_Dynamic:
-                case ToolType.ProductVariant_RedOrder:
+                case ToolType.RedProductVariant:
                     tool = new RedTool(stream, parent, name, type);
                     break;
-                case ToolType.PrimaryGreen:
-                case ToolType.Green:
-                case ToolType.ProductVariant_GreenOrder:
+                case ToolType.GreenLegacy:
+                case ToolType.GreenStandard:
+                case ToolType.GreenProductVariant:
                     tool = new GreenTool(stream, parent, name, type);
                     break;
                 default:
@@ -1430,7 +1461,7 @@ namespace BeldeVia.Training
 
         private ToolType ConvertType(ToolType type)
         {
-            if (type == ToolType.RedProductVariant)
+            if (type == ToolType.RedStandard)
             {
                 string pk = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantProductKnowledgeParamPath);
                 string idt = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantInputDataTypeParamPath);
@@ -1441,17 +1472,17 @@ namespace BeldeVia.Training
                 // or standard type.
                 if ((pk == "true" && idt == "single") || (pk == "false" && idt == "multi"))
                 {
-                    return ToolType.ProductVariant_RedOrder;
+                    return ToolType.RedProductVariant;
                 }
             }
-            else if (type == ToolType.Green)
+            else if (type == ToolType.GreenStandard)
             {
                 string pk = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantProductKnowledgeParamPath);
                 string idt = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantInputDataTypeParamPath);
 
                 if ((pk == "true" && idt == "single") || (pk == "false" && idt == "multi"))
                 {
-                    return ToolType.ProductVariant_GreenOrder;
+                    return ToolType.GreenProductVariant;
                 }
             }
 
@@ -1469,24 +1500,24 @@ namespace BeldeVia.Training
             var param_path = "workspaces/" + Stream.Workspace.UniqueName + "/streams/" + Stream.Name + "/tools/" + Name + "/tool_type";
             var hack_type = ToolTypeExt.Parse(Stream.Workspace.LibraryAccess.GetParameter(param_path));
 
-            if (hack_type == ToolType.RedProductVariant)
+            if (hack_type == ToolType.RedStandard)
             {
                 string pk = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantProductKnowledgeParamPath);
                 string idt = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantInputDataTypeParamPath);
 
                 if ((pk == "true" && idt == "single") || (pk == "false" && idt == "multi"))
                 {
-                    return ToolType.ProductVariant_RedOrder;
+                    return ToolType.RedProductVariant;
                 }
             }
-            else if (hack_type == ToolType.Green)
+            else if (hack_type == ToolType.GreenStandard)
             {
                 string pk = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantProductKnowledgeParamPath);
                 string idt = Stream.Workspace.LibraryAccess.GetParameter(ProductVariantInputDataTypeParamPath);
 
                 if ((pk == "true" && idt == "single") || (pk == "false" && idt == "multi"))
                 {
-                    return ToolType.ProductVariant_GreenOrder;
+                    return ToolType.GreenProductVariant;
                 }
             }
 
@@ -1509,19 +1540,19 @@ namespace BeldeVia.Training
             // differs from the library.
             _type = type;
 
-            if (type == ToolType.ProductVariant_RedOrder)
+            if (type == ToolType.RedProductVariant)
             {
                 ConvertToRedProductVariant();
             }
-            else if (type == ToolType.ProductVariant_GreenOrder)
+            else if (type == ToolType.GreenProductVariant)
             {
                 ConvertToGreenProductVariant();
             }
-            else if (type == ToolType.RedProductVariant)
+            else if (type == ToolType.RedStandard)
             {
                 ConvertToRedStandard();
             }
-            else if (type == ToolType.Green)
+            else if (type == ToolType.GreenStandard)
             {
                 ConvertToGreenStandard();
             }
@@ -1543,7 +1574,7 @@ namespace BeldeVia.Training
             // The library keeps RedProductVariant as the core type, and the order variant is
             // expressed only through the training parameters. Only the red conversion refreshes
             // the database and watches the resulting processing.
-            SetCoreType(ToolType.RedProductVariant);
+            SetCoreType(ToolType.RedStandard);
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantProductKnowledgeParamPath, "true");
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantInputDataTypeParamPath, "single");
             Stream.Workspace.LibraryAccess.SetParameter(TrainingModeParamPath, "product_variant");
@@ -1554,7 +1585,7 @@ namespace BeldeVia.Training
 
         private void ConvertToGreenProductVariant()
         {
-            SetCoreType(ToolType.Green);
+            SetCoreType(ToolType.GreenStandard);
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantProductKnowledgeParamPath, "true");
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantInputDataTypeParamPath, "single");
             Stream.Workspace.LibraryAccess.SetParameter(TrainingModeParamPath, "product_variant");
@@ -1562,7 +1593,7 @@ namespace BeldeVia.Training
 
         private void ConvertToRedStandard()
         {
-            SetCoreType(ToolType.RedProductVariant);
+            SetCoreType(ToolType.RedStandard);
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantProductKnowledgeParamPath, "false");
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantInputDataTypeParamPath, "single");
             Stream.Workspace.LibraryAccess.SetParameter(TrainingModeParamPath, "accurate");
@@ -1570,7 +1601,7 @@ namespace BeldeVia.Training
 
         private void ConvertToGreenStandard()
         {
-            SetCoreType(ToolType.Green);
+            SetCoreType(ToolType.GreenStandard);
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantProductKnowledgeParamPath, "false");
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantInputDataTypeParamPath, "single");
             Stream.Workspace.LibraryAccess.SetParameter(TrainingModeParamPath, "accurate");

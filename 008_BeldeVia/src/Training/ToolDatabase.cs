@@ -81,7 +81,7 @@ namespace BeldeVia.Training
         {
             // ClearAll is not SetAllToTrainingSet, so this writes train = 0 through SetViewTrain.
             // It uses no dedicated clear call, unlike ClearValidationSet.
-            SetTrainFlag( "", TrainingFlagMode.ClearAll );
+            SetTrainFlag( "", TrainingFlagMode.Never );
         }
 
         public void ClearValidationSet()
@@ -91,7 +91,7 @@ namespace BeldeVia.Training
             SignalChanged( viewKeys );
         }
 
-        public void ClearViews( string filter, ClearViewMode choice )
+        public void ClearViews( string filter = "", ClearViewMode choice = ClearViewMode.Marking )
         {
             var viewKeys = List( filter ).Cast<ViewKey>().ToList();
             libraryAccess.ClearViews( tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, filter, (int)choice );
@@ -104,11 +104,11 @@ namespace BeldeVia.Training
             var viewKeys = List( filter ).Cast<ViewKey>().ToList();
             libraryAccess.AcceptViews( tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, filter );
             // No SignalChanged here: the view keys go to the watchdog, started non-blocking.
-            tool.StartWatchDog( viewKeys, false, ToolTask.Run );
+            tool.StartWatchDog( viewKeys, false, ToolTask.Processing );
             Parameters?.Invalidate();
         }
 
-        internal override void SignalChanged( List<ViewKey> vks, bool workspaceIsModified = true )
+        internal override void SignalChanged( List<ViewKey> vks = null, bool workspaceIsModified = true )
         {
             // Both parameter notifications fire on every change, even for an empty key list, and
             // before the base signal.
@@ -118,25 +118,31 @@ namespace BeldeVia.Training
             base.SignalChanged( vks, workspaceIsModified );
         }
 
+        /// <summary>
+        /// Raised with the views a filter matches just before they are processed.
+        /// </summary>
+        public event BeforeProcessHandler BeforeProcess;
+
         public void Process( string filter, bool async, List<int> gpuDevices )
         {
             // Product-variant tools push defect knowledge into their parameters before processing.
             // Parameters that do not implement IProductVariantParameters are skipped silently.
-            if( Tool.Type == ToolType.DefectDetectionProductVariant || Tool.Type == ToolType.DefectDetectionProductVariantFixturing )
+            if( Tool.Type == ToolType.RedProductVariant || Tool.Type == ToolType.GreenProductVariant )
             {
                 (Tool.ParametersBase as IProductVariantParameters)?.SetDefectKnowledge();
             }
 
             var viewKeys = List( filter ).Cast<ViewKey>().ToList();
+            BeforeProcess?.Invoke( viewKeys );
 
             libraryAccess.ProcessDatabase( tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, filter, Helper.DeviceListToString( gpuDevices ) );
             // The watchdog is started before waiting, and blocks only when the call is
             // synchronous.
-            tool.StartWatchDog( null, !async, ToolTask.Run );
+            tool.StartWatchDog( null, !async, ToolTask.Processing );
 
             if( !async )
             {
-                tool.Wait( ToolTask.Run );
+                tool.Wait( ToolTask.Processing );
             }
         }
 
@@ -146,21 +152,21 @@ namespace BeldeVia.Training
 
             // Always asynchronous, with no GPU list.
             libraryAccess.ProcessDatabase( tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, filter, Helper.DeviceListToString( null ) );
-            tool.StartWatchDog( null, false, ToolTask.Run );
+            tool.StartWatchDog( null, false, ToolTask.Processing );
         }
 
         public void RedMeasureBaseline( bool async )
         {
             libraryAccess.RedMeasureBaseline( tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name );
-            tool.StartWatchDog( null, !async, ToolTask.Run );
+            tool.StartWatchDog( null, !async, ToolTask.Processing );
 
             if( !async )
             {
-                tool.Wait( ToolTask.Run );
+                tool.Wait( ToolTask.Processing );
             }
         }
 
-        public void Update( string filter, bool async, bool updateCurrentViews )
+        public void Update( string filter = "", bool async = true, bool updateCurrentViews = true )
         {
             var viewKeys = List( filter ).Cast<ViewKey>().ToList();
 
@@ -168,10 +174,10 @@ namespace BeldeVia.Training
 
             if( updateCurrentViews )
             {
-                tool.StartWatchDog( viewKeys, !async, ToolTask.Run );
+                tool.StartWatchDog( viewKeys, !async, ToolTask.Processing );
                 if( !async )
                 {
-                    tool.Wait( ToolTask.Run );
+                    tool.Wait( ToolTask.Processing );
                 }
             }
 
@@ -180,18 +186,18 @@ namespace BeldeVia.Training
             SignalChanged( viewKeys, false );
         }
 
-        public void UpdateLabels( bool async, bool updateCurrentViews )
+        public void UpdateLabels( bool async = true, bool updateCurrentViews = true )
         {
             var viewKeys = List( "" ).Cast<ViewKey>().ToList();
             libraryAccess.UpdateDatabaseLabels( tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name );
 
             if( updateCurrentViews )
             {
-                tool.StartWatchDog( viewKeys, !async, ToolTask.Run );
+                tool.StartWatchDog( viewKeys, !async, ToolTask.Processing );
 
                 if( !async )
                 {
-                    tool.Wait( ToolTask.Run );
+                    tool.Wait( ToolTask.Processing );
                 }
             }
             SignalChanged( viewKeys, false );
@@ -226,7 +232,7 @@ namespace BeldeVia.Training
         public void SetTrainFlag( string filter, TrainingFlagMode train )
         {
             // Every mode other than SetAllToTrainingSet clears the flag.
-            SetTrainFlag( filter, train == TrainingFlagMode.SetAllToTrainingSet );
+            SetTrainFlag( filter, train == TrainingFlagMode.Always );
         }
 
         public void SetValidationFlag( string filter, bool validation )
@@ -272,7 +278,7 @@ namespace BeldeVia.Training
                 {
                     var view = viewKeyPair.Item2 as IRedLabeledView;
 
-                    if( tool.Type == ToolType.DefectDetectionAddIn || tool.Type == ToolType.DefectDetection || tool.Type == ToolType.DefectDetectionProductVariant )
+                    if( tool.Type == ToolType.RedLegacy || tool.Type == ToolType.RedStandard || tool.Type == ToolType.RedProductVariant )
                     {
                         // Only the first labelled region is checked for zero area.
                         // ProductVariantFixturing tools take neither branch.
@@ -282,7 +288,7 @@ namespace BeldeVia.Training
                             continue;
                         }
                     }
-                    else if( tool.Type == ToolType.FixturingAddIn )
+                    else if( tool.Type == ToolType.AnomalyDetection )
                     {
                         if( view.LabeledRegions.Count() != 0 )
                         {
@@ -386,7 +392,7 @@ namespace BeldeVia.Training
         {
             // Only product-variant tools have a set; for others this returns null, and
             // HasProductKnowledgeModel returns false.
-            if( Tool.Type != ToolType.DefectDetectionProductVariant && Tool.Type != ToolType.DefectDetectionProductVariantFixturing )
+            if( Tool.Type != ToolType.RedProductVariant && Tool.Type != ToolType.GreenProductVariant )
             {
                 return null;
             }

@@ -80,6 +80,7 @@ namespace BeldeVia.Training
         }
 
         internal ToolParametersHighDetail(Tool tool)
+            : base(tool.LibraryAccess, new SingleValueCache<XmlDocument>(() => ToolParameters.LoadTree(tool, null), tool.LibraryAccess.UseCaching))
         {
             this.tool = tool;
             this.List = new XmlDocument();
@@ -88,7 +89,7 @@ namespace BeldeVia.Training
             // the tool element. That makes DocumentElement the tool node, where every lookup in
             // the indexer starts. The tool element must be present, or SelectSingleNode yields
             // null.
-            this.List.LoadXml(tool.LibraryAccess.ListParameters(string.Format(@"workspaces/{0}/streams/{1}/tools/{2}", tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name)));
+            this.List.LoadXml(tool.LibraryAccess.ListParameters(string.Format(@"workspaces/{0}/streams/{1}/tools/{2}", tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name), -1));
             this.List.LoadXml(List.SelectSingleNode(string.Format("/parameters/group[@name='workspaces']/workspace[@name='{0}']/group[@name='streams']/stream[@name='{1}']/group[@name='tools']/tool[@name='{2}']", tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name)).OuterXml);
             PropertyChanged += (o, e) =>
                                    {

@@ -19,6 +19,12 @@ namespace BeldeVia.Training
 		/// </summary>
 		protected Tool tool;
 
+		internal ToolParametersStandard(Tool tool)
+			: base(tool.LibraryAccess, new SingleValueCache<XmlDocument>(() => ToolParameters.LoadTree(tool, null), tool.LibraryAccess.UseCaching))
+		{
+			this.tool = tool;
+		}
+
 		/// <summary>
 		/// base path of these parameters
 		/// </summary>
@@ -103,7 +109,7 @@ namespace BeldeVia.Training
 				RaisePropertyChanged(nameof(TensorRTMode));
 				tool.Database.Update();
 				// wait for (also implicit) postprocessing in order to avoid trouble with mode change
-				tool.Wait(Local.ToolTask.tpProcessing);
+				tool.Wait(ToolTask.Processing);
 			}
 		}
 

@@ -22,10 +22,10 @@ namespace BeldeVia.Training
 		internal ToolStatus(Tool tool)
 		{
 			this.tool = tool;
-			TrainingStatus = new TaskStatus(Local.ToolTask.tpTraining, this, "Training");
-			ProcessingStatus = new TaskStatus(Local.ToolTask.tpProcessing, this, "Processing");
-			CalcMaxBuffSizeStatus = new TaskStatus(Local.ToolTask.tpCalcMaxBuffSize, this, "CalcMaxBuffSize");
-			LabelCheckStatus = new TaskStatus(Local.ToolTask.tpLabelCheck, this, "LabelCheck");
+			TrainingStatus = new TaskStatus(ToolTask.Training, this, "Training");
+			ProcessingStatus = new TaskStatus(ToolTask.Processing, this, "Processing");
+			CalcMaxBuffSizeStatus = new TaskStatus(ToolTask.CalcMaxBuffSize, this, "CalcMaxBuffSize");
+			LabelCheckStatus = new TaskStatus(ToolTask.LabelCheck, this, "LabelCheck");
 
 			// On a "Status" change the cache is refreshed first, so the notifications below read
 			// new values. IsReady and IsBusy are also raised on the stream and the workspace.
@@ -76,7 +76,7 @@ namespace BeldeVia.Training
 			get => ToolTreeExtension.GetAllTools(tool.Stream.Tools.CachedObj).FirstOrDefault(t => t.Id == tool.Name)?.Status?.Error;
 		}
 
-		private string LastTaskErrorMessage(Local.ToolTask tooltask)
+		private string LastTaskErrorMessage(ToolTask tooltask)
 		{
 			var tasks = ToolTreeExtension.GetAllTools(tool.Stream.Tools.CachedObj).FirstOrDefault(t => t.Id == tool.Name)?.Status?.Tasks;
 			if (tasks != null)
@@ -93,13 +93,13 @@ namespace BeldeVia.Training
 			return "";
 		}
 
-		public string LastTrainingErrorMessage { get => LastTaskErrorMessage(Local.ToolTask.tpTraining); }
+		public string LastTrainingErrorMessage { get => LastTaskErrorMessage(ToolTask.Training); }
 
-		public string LastProcessingErrorMessage { get => LastTaskErrorMessage(Local.ToolTask.tpProcessing); }
+		public string LastProcessingErrorMessage { get => LastTaskErrorMessage(ToolTask.Processing); }
 
-		public string LastCalcMaxBuffErrorMessage { get => LastTaskErrorMessage(Local.ToolTask.tpCalcMaxBuffSize); }
+		public string LastCalcMaxBuffErrorMessage { get => LastTaskErrorMessage(ToolTask.CalcMaxBuffSize); }
 
-		public string LastLabelCheckErrorMessage { get => LastTaskErrorMessage(Local.ToolTask.tpLabelCheck); }
+		public string LastLabelCheckErrorMessage { get => LastTaskErrorMessage(ToolTask.LabelCheck); }
 
 
 		/// <summary>
@@ -139,16 +139,16 @@ namespace BeldeVia.Training
 		}
 
 
-		public string TaskName(Local.ToolTask toolTask)
+		public string TaskName(ToolTask toolTask)
 		{
 			// These lowercase names differ from the Name values given to the TaskStatus objects,
 			// such as "Training".
 			return toolTask switch
 			{
-				Local.ToolTask.tpTraining => "training",
-				Local.ToolTask.tpProcessing => "processing",
-				Local.ToolTask.tpCalcMaxBuffSize => "calcmaxbuff",
-				Local.ToolTask.tpLabelCheck => "labelcheck",
+				ToolTask.Training => "training",
+				ToolTask.Processing => "processing",
+				ToolTask.CalcMaxBuffSize => "calcmaxbuff",
+				ToolTask.LabelCheck => "labelcheck",
 				_ => throw new RuntimeException("invalid tool task"),
 			};
 		}
@@ -211,10 +211,10 @@ namespace BeldeVia.Training
 		internal class TaskStatus : ITaskStatus
 		{
 			private readonly ToolStatus ToolStatus;
-			private readonly Local.ToolTask ToolTask;
+			private readonly ToolTask ToolTask;
 
 
-			internal TaskStatus(Local.ToolTask toolTask, ToolStatus toolStatus, string name)
+			internal TaskStatus(ToolTask toolTask, ToolStatus toolStatus, string name)
 			{
 				ToolTask = toolTask;
 				ToolStatus = toolStatus;

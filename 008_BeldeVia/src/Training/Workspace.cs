@@ -216,9 +216,9 @@ namespace BeldeVia.Training
         public void UpdateCacheLocal()
         {
             //Recompute IsReady
-            var readyValues = new ReadOnlyCollection<string>(Streams.CachedXml.SelectNodes(".//@ready").Cast<XmlAttribute>().Select(a => a.Value).ToList());
+            var readyValues = new ReadOnlyCollection<string>(Streams.CachedObj.Streams.Select(s => s.Ready ? "1" : "0").ToList());
             //Recompute IsBusy
-            var busyValues = new ReadOnlyCollection<string>(Streams.CachedXml.SelectNodes(".//@busy").Cast<XmlAttribute>().Select(a => a.Value).ToList());
+            var busyValues = new ReadOnlyCollection<string>(Streams.CachedObj.Streams.Select(s => s.Busy ? "1" : "0").ToList());
 
             // The stream listing uses "1" for true. With no ready attributes All gives true, and
             // with no busy attributes Any gives false.
@@ -336,16 +336,30 @@ namespace BeldeVia.Training
         }
 
         /// <inheritdoc />
-        public System.IO.Stream ExportRuntimeWorkspace()
+        public System.IO.Stream ExportRuntimeWorkspace(string exportOption = "")
         {
             try
             {
                 this.IsExporting = true;
-                return LibraryAccess.ExportRuntimeWorkspaceToMemory(UniqueName);
+                return LibraryAccess.ExportRuntimeWorkspaceToMemory(UniqueName, exportOption);
             }
             finally
             {
                 this.IsExporting = false;
+            }
+        }
+
+        /// <inheritdoc />
+        public void ExportRuntimeWorkspaceToFile(string exportWorkspaceName, string exportOption = "")
+        {
+            try
+            {
+                IsExporting = true;
+                LibraryAccess.ExportRuntimeWorkspaceToFile(UniqueName, exportWorkspaceName, exportOption);
+            }
+            finally
+            {
+                IsExporting = false;
             }
         }
 

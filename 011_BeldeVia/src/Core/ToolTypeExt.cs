@@ -22,6 +22,7 @@ namespace BeldeVia
             (ToolType.AnomalyDetection, "anomaly_detection"),
             (ToolType.RedProductVariant, "red_product_variant"),
             (ToolType.GreenProductVariant, "green_product_variant"),
+            (ToolType.ProductVariant_RedOrder_Dynamic, "red_product_variant_dynamic"),
         };
 
         public static string ToLibraryName(this ToolType type) => names.First(n => n.Type == type).Name;
@@ -33,13 +34,13 @@ namespace BeldeVia
         public static bool IsBlue(this ToolType type) => type == ToolType.Blue || type == ToolType.BlueRead;
 
         public static bool IsRed(this ToolType type) =>
-            type == ToolType.RedLegacy || type == ToolType.RedStandard || type == ToolType.RedProductVariant || type == ToolType.AnomalyDetection;
+            type == ToolType.RedLegacy || type == ToolType.RedStandard || type == ToolType.RedProductVariant || type == ToolType.AnomalyDetection || type == ToolType.ProductVariant_RedOrder_Dynamic;
 
         public static bool IsGreen(this ToolType type) =>
             type == ToolType.GreenLegacy || type == ToolType.GreenStandard || type == ToolType.GreenProductVariant;
 
         /// <summary>Tools whose parameters are IToolParametersStandard (trained by epochs).</summary>
         public static bool IsStandard(this ToolType type) =>
-            type == ToolType.RedStandard || type == ToolType.GreenStandard || type == ToolType.RedProductVariant || type == ToolType.GreenProductVariant;
+            type == ToolType.RedStandard || type == ToolType.GreenStandard || type == ToolType.RedProductVariant || type == ToolType.GreenProductVariant || type == ToolType.ProductVariant_RedOrder_Dynamic;
     }
 }

@@ -173,6 +173,10 @@ namespace BeldeVia.Training
         /// elsewhere.
         /// </summary>
         void OptimizeTensorRT(TensorRTMode mode, int gpuIndex, int width, int height, int batch_size = 1);
+
+        IDictionary<DeploymentTarget, ITargetCompatibility> TargetCompatibility { get; }
+
+        void MakeTargetCompatible(DeploymentTarget target);
     }
 
     public interface IToolDatabase : IDatabase
@@ -224,6 +228,8 @@ namespace BeldeVia.Training
         IImage GetViewImage(ViewKey viewKey, string format = "", uint width = 0);
 
         void Process(string filter = "", bool asynchronous = true, List<int> devices = null);
+
+        event BeforeProcessHandler BeforeProcess;
         void ProductKnowledgeProcess(string filter = "");
         void Update(string filter = "", bool asynchronous = true, bool updateCurrentViews = true);
         void UpdateLabels(bool asynchronous = true, bool updateCurrentViews = true);
@@ -673,6 +679,7 @@ namespace BeldeVia.Training
     public interface IWorkspace : BeldeVia.IWorkspace
     {
         IControl Control { get; }
+        new IWorkspaceParameters Parameters { get; }
         new string DisplayName { get; set; }
 
         new long Size { get; }

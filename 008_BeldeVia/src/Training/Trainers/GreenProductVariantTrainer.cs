@@ -1,4 +1,3 @@
-using BeldeVia.Training.Local;
 
 namespace BeldeVia.Training.Trainers
 {

@@ -183,7 +183,7 @@ namespace BeldeVia.Training.Trainers
         {
             try
             {
-                status = ProductVariantTrainerStatus.ProcessingDefectKnowledge;
+                status = ProductVariantTrainerStatus.DefectKnowledgeProcessing;
                 Parameters.SetDefectKnowledge();
                 var trained = GetTrainedProductSets().ToArray();
                 // With no trained sets, the filter matches every row with a non-empty product set.
@@ -209,7 +209,7 @@ namespace BeldeVia.Training.Trainers
         {
             try
             {
-                status = ProductVariantTrainerStatus.TrainingDefectKnowledge;
+                status = ProductVariantTrainerStatus.DefectKnowledgeTraining;
                 SetParametersForDefectKnowledge(targetProducts);
                 gd.Train(null);
                 gd.Wait();
@@ -232,9 +232,9 @@ namespace BeldeVia.Training.Trainers
             var previousProductSet = Parameters.ProductSet;
             try
             {
-                status = ProductVariantTrainerStatus.ProcessingProductKnowledge;
+                status = ProductVariantTrainerStatus.ProductKnowledgeProcessing;
                 SetParametersForProductKnowledge(productSet);
-                Database.ClearViews("", ClearViewMode.All);
+                Database.ClearViews("", ClearViewMode.Both);
                 Database.ProductKnowledgeProcess("");
                 gd.Wait();
             }
@@ -250,7 +250,7 @@ namespace BeldeVia.Training.Trainers
             var previousProductSet = Parameters.ProductSet;
             try
             {
-                status = ProductVariantTrainerStatus.TrainingProductKnowledge;
+                status = ProductVariantTrainerStatus.ProductKnowledgeTraining;
                 SetParametersForProductKnowledge(productSet);
                 gd.Train(null);
                 gd.Wait();

@@ -27,13 +27,13 @@ namespace BeldeVia.Training.Trainers
                 return;
             switch (mode)
             {
-                case AutoThresholdMode.AllViews:
+                case AutoThresholdMode.Views:
                     Tool.StatsSelected = 0;
                     break;
                 case AutoThresholdMode.UntrainedViews:
                     Tool.StatsSelected = 1;
                     break;
-                case AutoThresholdMode.AllRegions:
+                case AutoThresholdMode.Regions:
                     Tool.StatsSelected = 2;
                     break;
                 case AutoThresholdMode.UntrainedRegions:
@@ -43,13 +43,13 @@ namespace BeldeVia.Training.Trainers
             string xpath = null;
             switch (mode)
             {
-                case AutoThresholdMode.AllViews:
+                case AutoThresholdMode.Views:
                     xpath = "database_summary/all/views";
                     break;
                 case AutoThresholdMode.UntrainedViews:
                     xpath = "database_summary/untrained/views";
                     break;
-                case AutoThresholdMode.AllRegions:
+                case AutoThresholdMode.Regions:
                     xpath = "database_summary/all/regions";
                     break;
                 case AutoThresholdMode.UntrainedRegions:
@@ -69,7 +69,7 @@ namespace BeldeVia.Training.Trainers
             // Set again after the assignment so the flag stays on whatever the RegionThresholds
             // setter does to it.
             Parameters.AutoThresholdOn = true;
-            Tool.Wait(ToolTask.StatsCalculation);
+            Tool.Wait(ToolTask.Processing);
         }
     }
 }

@@ -64,16 +64,16 @@ namespace BeldeVia.Training.ToolExtensions
             string selectSingleNodeName = null;
             switch (autoThresholdMode)
             {
-                case AutoThresholdMode.OptimalView:
+                case AutoThresholdMode.Views:
                     selectSingleNodeName = "database_summary/all/views";
                     break;
-                case AutoThresholdMode.UntrainedOptimalView:
+                case AutoThresholdMode.UntrainedViews:
                     selectSingleNodeName = "database_summary/untrained/views";
                     break;
-                case AutoThresholdMode.OptimalRegion:
+                case AutoThresholdMode.Regions:
                     selectSingleNodeName = "database_summary/all/regions";
                     break;
-                case AutoThresholdMode.UntrainedOptimalRegion:
+                case AutoThresholdMode.UntrainedRegions:
                     selectSingleNodeName = "database_summary/untrained/regions";
                     break;
             }
@@ -138,7 +138,7 @@ namespace BeldeVia.Training.ToolExtensions
 
             // Color classifiers and every other red type except anomaly detection take the same
             // path.
-            if (tool.Type == ToolType.ColorClassifier)
+            if (tool.Type == ToolType.RedStandard)
             {
                 SetOptimizedThreshold(tool);
             }
@@ -158,7 +158,7 @@ namespace BeldeVia.Training.ToolExtensions
         /// <param name="tool">Red or pixwise tool object.</param>
         public static void ParameterSearchAutoThreshold(this IRedTool tool)
         {
-            if (tool.Type != ToolType.ColorClassifier && tool.Type != ToolType.PixelWise)
+            if (tool.Type != ToolType.RedStandard && tool.Type != ToolType.RedLegacy)
             {
                 return;
             }
