@@ -3,7 +3,7 @@ using CodeMeter;
 namespace BeldeVia
 {
     using System;
-    using BeldeVia.Common.Dongle;
+    using static BeldeVia.Common.Dongle;
 
     /// <summary>
     /// Digital signature is a technic relying on public/private key and a hash of the data which covers most of the cryptology 

@@ -2,16 +2,15 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
-using BeldeVia.Online.DataTypes;
 using RalteFen.NET.Interfaces;
 using RalteFen.NET.Remote;
-using BeldeVia.Users;
-using BeldeVia.Workspace;
 using BeldeVia.Remote.Client.Requester;
 
 
 namespace BeldeVia.Remote.Client
 {
+    using Stream = System.IO.Stream;
+
     /// <summary>
     /// Proxy for ILibraryAccess in which every member forwards to the requester and nothing runs
     /// locally. Each call passes the training flag, the reflection info of the calling method and
@@ -48,7 +47,7 @@ namespace BeldeVia.Remote.Client
         {
             // Tests the runtime type, so a derived class that implements Training.ILibraryAccess
             // gets true here even while this base constructor is running.
-            isTraining = this is Training.ILibraryAccess;
+            isTraining = this is BeldeVia.Training.ILibraryAccess;
         }
 
         internal Requester.ILibraryAccessRequester LibraryAccessRequester
@@ -85,9 +84,9 @@ namespace BeldeVia.Remote.Client
             return libraryAccessRequester.MakeRequest(isTraining, System.Reflection.MethodBase.GetCurrentMethod(), new object[] { context });
         }
 
-        IImage ILibraryAccess.ResourceGetImage(string uuid, ILibraryAccessContext context)
+        IImage ILibraryAccess.ResourceGetImage(string uuid, bool fetch_from_cache, ILibraryAccessContext context)
         {
-            return libraryAccessRequester.MakeRequest(isTraining, System.Reflection.MethodBase.GetCurrentMethod(), new object[] { uuid, context });
+            return libraryAccessRequester.MakeRequest(isTraining, System.Reflection.MethodBase.GetCurrentMethod(), new object[] { uuid, fetch_from_cache, context });
         }
 
         string ILibraryAccess.ListWorkspaces(string prefix, ILibraryAccessContext context)

@@ -6,7 +6,7 @@ using BeldeVia.Remote.Requester;
 using BeldeVia.Remote.Stream;
 using BeldeVia.Remote.Socket;
 using BeldeVia.Remote.ImageSerialization;
-using BeldeVia.Common.Dongle;
+using static BeldeVia.Common.Dongle;
 using BeldeVia.Remote.Message;
 using BeldeVia.Logging;
 using BeldeVia.Remote.Connection;
@@ -22,7 +22,7 @@ namespace BeldeVia.Remote.Service
         protected readonly IHttpRequester LocalBackendServiceHttpRequester;
 
         protected ILibraryAccess libraryAccess;
-        protected IImageFactory imageFactory = WpfImage.Factory;
+        protected IImageFactory imageFactory;
 
         internal IOutgoingStreamService streamService;
         internal Router router;
@@ -50,8 +50,7 @@ namespace BeldeVia.Remote.Service
                 }
             }
 
-            if (imageFactory != null)
-                this.imageFactory = imageFactory;
+            this.imageFactory = imageFactory ?? WpfImage.Factory;
 
             LocalBackendServiceHttpRequester = new HttpClientWrapper();
             LocalBackendServiceHttpRequester.Timeout = TimeSpan.FromSeconds(10);
@@ -62,7 +61,7 @@ namespace BeldeVia.Remote.Service
 
         #region Private
 
-        private static Cognex.Diagnostics.Logging.ILogger _logger = RalteFenLogManager.GetLogger<BeldeVia.Remote.Socket.BiDirectionalSocket>();
+        private static NLog.ILogger _logger = RalteFenLogManager.GetLogger(typeof(BeldeVia.Remote.Socket.BiDirectionalSocket));
 
         /// <summary>
         /// Method to check a port is available or  not

@@ -7,7 +7,7 @@ namespace BeldeVia.Remote.Client.Handshake
 	{
 		public AzureOAuthUserAuthenticationStep(IBiDirectionalSocket authenticationSocket, string resourceToAuthenticateWith) : base(authenticationSocket, resourceToAuthenticateWith)
 		{
-			TokenService = new AzureActiveDirectoryTokenProvider();
+			TokenService = new AzureActiveDirectoryTokenRequester();
 		}
 
 		protected override IRequestTokens TokenService { get; }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BeldeVia.Common.Dongle;
+using static BeldeVia.Common.Dongle;
 using BeldeVia.Remote.RequestHandler;
 using BeldeVia.Remote.Requester;
 using BeldeVia.Remote.Socket;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BeldeVia.Remote.Resources;
+using UserManagerRsx = RalteFen.NET.Remote.Properties.Resources;
 using BeldeVia.Remote.Socket;
 
 namespace BeldeVia.Remote.Client.Handshake

@@ -39,8 +39,8 @@ namespace BeldeVia.Remote.Client.Handshake
     {
       // The && short-circuits, so the server is only asked to check a token when TryRequestToken
       // produced one; a failed token request returns false without any socket traffic.
-      return TokenService.TryRequestToken(ResourceToAuthenticateWith, out string accessToken)
-              && AuthenticationRequester.AuthenticateUser(accessToken);
+      return TokenService.TryRequestToken(ResourceToAuthenticateWith, out RequestedToken accessToken)
+              && AuthenticationRequester.AuthenticateUser(accessToken.Token);
     }
   }
 }

@@ -22,7 +22,7 @@ namespace BeldeVia.Remote.Client.Training
 			if (propagate)
 				this.workspaceNotifier.NotifyWorkspaceListChanged();
 		}
-		internal override void RaiseCollectionChanged()
+		public override void RaiseCollectionChanged()
 		{
 			this.RaiseCollectionChangedWithPropagation(true);
 		}

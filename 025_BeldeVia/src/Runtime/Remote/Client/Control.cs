@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using BeldeVia.Remote.Message;
+using BeldeVia.Remote;
 using BeldeVia.Remote.Client.Runtime;
-using BeldeVia.Remote.Resources;
+using UserManagerRsx = RalteFen.NET.Remote.Properties.Resources;
 
 namespace BeldeVia.Runtime.Remote.Client
 {
@@ -16,7 +16,7 @@ namespace BeldeVia.Runtime.Remote.Client
         /// </summary>
         /// <param name="imageFactory">Object for image processing</param>
         public Control(BeldeVia.IImageFactory imageFactory)
-            : this(imageFactory, new BeldeVia.Remote.Client.LibraryAccess())
+            : this(imageFactory, new LibraryAccess())
         {
         }
 
@@ -58,7 +58,7 @@ namespace BeldeVia.Runtime.Remote.Client
                 Control.initPerServiceCounter[this.ServiceUri] = true;
             }
 
-            this.workspaces = new WorkspaceList(this, LibraryAccess as BeldeVia.ILibraryAccess, this.workspaceNotifier, this.workspaceNotificationHandler);
+            this.workspaces = new BeldeVia.Remote.Client.Runtime.WorkspaceList(this, LibraryAccess as BeldeVia.Runtime.ILibraryAccess, this.workspaceNotifier, this.workspaceNotificationHandler);
             // Dispose checks this flag before releasing, so only a control that passed both checks
             // clears the entry.
             this.IsConnected = true;

@@ -1,13 +1,11 @@
 using System.IO;
 using System.Reflection;
 using BeldeVia.Remote;
-using BeldeVia.Remote.Client.Http;
-using BeldeVia.Remote.Client.Http.Requester;
-using BeldeVia.Remote.Internal.ServiceLibrary;
-using BeldeVia.Runtime.Remote.Internal.ServiceLibrary;
 
 namespace BeldeVia.Runtime.Remote.Client
 {
+    using Stream = System.IO.Stream;
+
     /// <summary>
     /// Interface for accessing the library functions
     /// </summary>

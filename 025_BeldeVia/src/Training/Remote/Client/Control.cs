@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using BeldeVia.Remote.Message;
+using BeldeVia.Remote;
 using BeldeVia.Remote.Client.Training;
-using BeldeVia.Remote.Resources;
+using UserManagerRsx = RalteFen.NET.Remote.Properties.Resources;
 
 namespace BeldeVia.Training.Remote.Client
 {
@@ -17,7 +17,7 @@ namespace BeldeVia.Training.Remote.Client
         /// </summary>
         /// <param name="imageFactory">Object for image processing</param>
         public Control(BeldeVia.IImageFactory imageFactory)
-            : this(imageFactory, new BeldeVia.Remote.Client.LibraryAccess())
+            : this(imageFactory, new LibraryAccess())
         {
         }
 
@@ -63,7 +63,7 @@ namespace BeldeVia.Training.Remote.Client
                 Control.initPerServiceCounter[this.ServiceUri] = true;
             }
 
-            this.workspaces = new WorkspaceList(this, LibraryAccess as BeldeVia.ILibraryAccess, this.workspaceNotifier, this.workspaceNotificationHandler);
+            this.workspaces = new BeldeVia.Remote.Client.Training.WorkspaceList(this, LibraryAccess as BeldeVia.Training.ILibraryAccess, this.workspaceNotifier, this.workspaceNotificationHandler);
             // This is set last because Dispose releases the address only when it is true. A
             // rejected control therefore never frees another control's claim.
             this.IsConnected = true;

@@ -7,6 +7,8 @@ using BeldeVia.Remote.Client;
 
 namespace BeldeVia.Training.Remote.Client
 {
+    using Stream = System.IO.Stream;
+
     /// <summary>
     /// Client-side proxy for the training interface. Every member forwards its call to the remote
     /// server through the inherited requester and returns whatever the server sends back.
@@ -718,6 +720,57 @@ namespace BeldeVia.Training.Remote.Client
         void ILibraryAccess.OptimizeTensorRT(WorkspaceName workspace, StreamName stream, ToolName tool, TensorRTMode mode, int gpuIndex, int width, int height, int batch_size, ILibraryAccessContext context)
         {
             libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, mode, gpuIndex, width, height, batch_size, context });
+        }
+    
+
+        void ILibraryAccess.AddSamplesToProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, string set, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, filter, set, context });
+        }
+
+        void ILibraryAccess.ChangeProductSetColor(WorkspaceName workspace, StreamName stream, string setName, string color, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, setName, color, context });
+        }
+
+        void ILibraryAccess.ExportToolToFile(WorkspaceName workspace, StreamName stream, ToolName tool, string fileName, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, fileName, context });
+        }
+
+        string ILibraryAccess.GetProductVariantSetInfo(WorkspaceName workspace, StreamName stream, ToolName tool, string productSet, ILibraryAccessContext context)
+        {
+            return libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, productSet, context });
+        }
+
+        void ILibraryAccess.GreenHeatmapToLabels(WorkspaceName workspace, StreamName stream, ToolName tool, string redTool, double threshold, string allowedTags, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, redTool, threshold, allowedTags, context });
+        }
+
+        string ILibraryAccess.GreenHeatmapToPolygons(WorkspaceName workspace, StreamName stream, ToolName tool, string viewKey, double threshold, ILibraryAccessContext context)
+        {
+            return libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, viewKey, threshold, context });
+        }
+
+        void ILibraryAccess.ImportToolFromFile(WorkspaceName workspace, StreamName stream, ToolName tool, string fileName, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, fileName, context });
+        }
+
+        void ILibraryAccess.MakeTargetCompatible(WorkspaceName workspace, StreamName stream, ToolName tool, DeploymentTarget target, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, target, context });
+        }
+
+        void ILibraryAccess.RemoveSamplesFromProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, filter, context });
+        }
+
+        void ILibraryAccess.RenameProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string oldSet, string newSet, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, oldSet, newSet, context });
         }
     }
 }

@@ -10,23 +10,24 @@ using BeldeVia.Remote.Stream;
 using BeldeVia.Remote.Requester;
 using BeldeVia.Remote.Socket;
 using BeldeVia.Logging;
-using BeldeVia.Remote.Requester.Properties;
 using System.Threading;
 using BeldeVia.Remote.Connection;
 
 
 namespace BeldeVia.Remote.Service.RequestHandler
 {
+    using Stream = System.IO.Stream;
+
     internal class LibraryAccessRequestHandler : IRequestHandler
     {
-        private static Cognex.Diagnostics.Logging.ILogger _logger = RalteFenLogManager.GetLogger<LibraryAccessRequestHandler>();
+        private static NLog.ILogger _logger = RalteFenLogManager.GetLogger(typeof(LibraryAccessRequestHandler));
 
         private ILibraryAccess libraryAccess;
         private IStreamRequester streamRequester;
         private IBiDirectionalSocket streamDealer;
         private IOutgoingStreamService streamService;
         private IClientManager clientManager;
-        private IImageFactory imageFactory = WpfImage.Factory;
+        private IImageFactory imageFactory;
         private Dictionary<string, MethodInfo> methodInfos = new Dictionary<string, MethodInfo>();
         private IImageSerializationContextFactory imageSerializationFactory = new SizedBasedImageSerializationContextFactory();
 
@@ -84,6 +85,8 @@ namespace BeldeVia.Remote.Service.RequestHandler
                         var sp = param as BeldeVia.Remote.Stream.IOutgoingStream;
                         param = new IncomingStream(streamRequester, sp.StreamId, sp.HostId);
                     }
+                    else if (paramType == typeof(ILibraryAccessContext))
+                        param = new LibraryAccessContext.SocketIdContext(lam.LocalSocketID);
                     parameters.Add(param);
                     index++;
                 }

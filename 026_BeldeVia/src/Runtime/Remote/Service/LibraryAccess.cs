@@ -3,7 +3,6 @@ using BeldeVia.Remote.ImageSerialization;
 using BeldeVia.Remote.Stream;
 using BeldeVia.Remote.Requester;
 using BeldeVia;
-using BeldeVia.Remote.Requester.Properties;
 using BeldeVia.Logging;
 using BeldeVia.Remote.Connection;
 

@@ -5,7 +5,7 @@ namespace BeldeVia.Training.Remote.Service
 {
 	public class LibraryAccess : Local.LibraryAccess
 	{
-		public LibraryAccess(IWorkspaceManager workspaceManager) : base(workspaceManager) { }
+		public LibraryAccess(ITrainingWorkspaceManager workspaceManager) : base(workspaceManager) { }
 		internal IClientManager LockedWorkspaceManager
 		{
 			get;

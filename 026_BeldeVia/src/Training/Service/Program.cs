@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using BeldeVia.Common;
+using BeldeVia.Common.Aws;
+
+namespace BeldeVia.Training.Service
+{
+    /// <summary>
+    /// The service program: starts the training (and, when enabled, runtime) service over ZMQ on its
+    /// port and runs until stopped (Ctrl+C). The engine is initialised through the local controls,
+    /// which check the licence first.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(args, new RalteFenServiceCommandLineOptions());
+            if (options.HelpRequested.Value)
+            {
+                Console.WriteLine(options.HelpText);
+                return 0;
+            }
+            if (options.UseHTTP.Value)
+            {
+                Console.Error.WriteLine("the HTTP service is not built yet: start with --use-http=0");
+                return 2;
+            }
+            try
+            {
+                using (var stop = new ManualResetEventSlim())
+                using (Start(options, Type.GetType("Mono.Runtime") != null ? FormsImage.Factory : WpfImage.Factory))
+                {
+                    Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+                    Console.WriteLine("service started");
+                    stop.Wait();
+                }
+                return 0;
+            }
+            catch (System.Exception e)
+            {
+                Console.Error.WriteLine(e.GetType().FullName + ": " + e.Message);
+                return 1;
+            }
+            finally
+            {
+                NetMQ.NetMQConfig.Cleanup(false);
+            }
+        }
+
+        /// <summary>The local controls and the services they serve; disposing stops them.</summary>
+        internal class Started : IDisposable
+        {
+            internal readonly List<IDisposable> Parts = new List<IDisposable>();
+
+            public void Dispose()
+            {
+                foreach (var part in Enumerable.Reverse(Parts))
+                    part.Dispose();
+            }
+        }
+
+        internal static Started Start(RalteFenServiceCommandLineOptions options, IImageFactory imageFactory)
+        {
+            var started = new Started();
+            var gpuDevices = options.GpuDevices.Value?.ToList() ?? new List<int>();
+            try
+            {
+                if (!options.RuntimeOnly.Value)
+                {
+                    var factory = new WorkspaceManagerFactory(Local.WorkspaceDirectory.CreateWorkspaceManager);
+                    factory.Register(S3WorkspaceManager.CreateWorkspaceManager, S3ClientManager.IsS3Path);
+                    var libraryAccess = new Remote.Service.LibraryAccess(factory.Create(options.TrainingWorkspacePath.Value));
+                    started.Parts.Add(new Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
+                    var service = new BeldeVia.Remote.Service.Service(libraryAccess, imageFactory);
+                    started.Parts.Add(service);
+                    service.Start((int)options.TrainingPort.Value);
+                }
+                if (options.EnableRuntime.Value || options.RuntimeOnly.Value)
+                {
+                    var workspaces = new Runtime.Local.WorkspaceDirectory();
+                    if (!string.IsNullOrEmpty(options.RuntimeWorkspacePath.Value))
+                        workspaces.Path = options.RuntimeWorkspacePath.Value;
+                    var libraryAccess = new Runtime.Remote.Service.LibraryAccess(workspaces);
+                    started.Parts.Add(new Runtime.Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
+                    var service = new BeldeVia.Remote.Service.Service(libraryAccess, imageFactory);
+                    started.Parts.Add(service);
+                    service.Start((int)options.RuntimePort.Value);
+                }
+                return started;
+            }
+            catch
+            {
+                started.Dispose();
+                throw;
+            }
+        }
+    }
+}
