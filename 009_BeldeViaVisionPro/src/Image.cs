@@ -73,10 +73,10 @@ namespace BeldeVia.VisionPro
             {
                 // 16-bit root images count as U16 as well. Any type not listed here throws, and so
                 // do the members that read this.
-                if (_image is ICogImage8GreyData) return ImageChannelDepth.U8;
-                if (_image is ICogImage24PlanarColorData) return ImageChannelDepth.U8;
-                if (_image is ICogImage16GreyData) return ImageChannelDepth.U16;
-                if (_image is ICogImage16Root) return ImageChannelDepth.U16;
+                if (_image is ICogImage8GreyData) return ImageChannelDepth.Depth8;
+                if (_image is ICogImage24PlanarColorData) return ImageChannelDepth.Depth8;
+                if (_image is ICogImage16GreyData) return ImageChannelDepth.Depth16;
+                if (_image is ICogImage16Root) return ImageChannelDepth.Depth16;
                 throw new NotSupportedException($"unsupported image type {_image.GetType()}");
             }
         }
@@ -130,7 +130,7 @@ namespace BeldeVia.VisionPro
 
                 // One channel at U8 depth means 8-bit grey data here. The pixel memory is disposed
                 // once Create has copied it.
-                if (ChannelDepth == ImageChannelDepth.U8)
+                if (ChannelDepth == ImageChannelDepth.Depth8)
                 {
                     var format = System.Windows.Media.PixelFormats.Gray8;
                     using (var data = ((ICogImage8GreyData)InternalImage).Get8GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, InternalImage.Width, InternalImage.Height))
@@ -194,15 +194,15 @@ namespace BeldeVia.VisionPro
         {
             // Any format other than Jpeg, Png or Bmp is written as TIFF.
             BitmapEncoder imageEncoder;
-            if (imageFormat == ImageFormat.Jpeg)
+            if (imageFormat == ImageFormat.JPEG)
             {
                 imageEncoder = new JpegBitmapEncoder();
             }
-            else if (imageFormat == ImageFormat.Png)
+            else if (imageFormat == ImageFormat.PNG)
             {
                 imageEncoder = new PngBitmapEncoder();
             }
-            else if (imageFormat == ImageFormat.Bmp)
+            else if (imageFormat == ImageFormat.BMP)
             {
                 imageEncoder = new BmpBitmapEncoder();
             }
@@ -387,7 +387,7 @@ namespace BeldeVia.VisionPro
             switch (source.Channels)
             {
                 case 1:
-                    if (source.ChannelDepth == ImageChannelDepth.U16)
+                    if (source.ChannelDepth == ImageChannelDepth.Depth16)
                         return new CogImage16Grey(source.Bitmap);
                     return new CogImage8Grey(source.Bitmap);
                 case 3:
@@ -418,7 +418,7 @@ namespace BeldeVia.VisionPro
             switch (source.Channels)
             {
                 case 1:
-                    if (source.ChannelDepth == ImageChannelDepth.U16)
+                    if (source.ChannelDepth == ImageChannelDepth.Depth16)
                     {
                         using (var src = source.Lock)
                         {
@@ -507,7 +507,7 @@ namespace BeldeVia.VisionPro
             switch (source.Channels)
             {
                 case 1:
-                    if (source.ChannelDepth == ImageChannelDepth.U16)
+                    if (source.ChannelDepth == ImageChannelDepth.Depth16)
                     {
                         var image = new CogImage16Grey(source.Width, source.Height);
                         var dstMem = image.Get16GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, source.Width, source.Height);

@@ -72,6 +72,20 @@ namespace Cognex.VisionPro
         }
     }
 
+    /// <summary>A text label whose top-left corner is at X, Y.</summary>
+    public class CogGraphicLabel : ICogShape
+    {
+        public double X { get; set; }
+
+        public double Y { get; set; }
+
+        public string Text { get; set; }
+
+        public CogColorConstants Color { get; set; }
+
+        public string SelectedSpaceName { get; set; }
+    }
+
     /// <summary>Closed polygon; the result of mapping a shape.</summary>
     public class CogPolygon : ICogShape
     {

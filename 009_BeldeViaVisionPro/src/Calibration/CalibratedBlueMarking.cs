@@ -9,7 +9,7 @@ namespace BeldeVia.VisionPro.Calibration
     /// Wraps a blue marking so views, features and matches report positions mapped through the
     /// calibration transform; Init must run before any member is used.
     /// </summary>
-    public class CalibratedBlueMarking : CalibratedMarking, Local.IBlueMarking
+    public class CalibratedBlueMarking : CalibratedMarking, IBlueMarking
     {
         private IBlueMarking _blueMarking;
         private ReadOnlyCollection<IBlueView> _blueViews;

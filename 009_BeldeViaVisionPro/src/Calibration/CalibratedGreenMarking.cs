@@ -9,7 +9,7 @@ namespace BeldeVia.VisionPro.Calibration
     /// Green marking wrapper; Init must run first, and a marking that is not an IGreenMarking makes
     /// the view loop throw.
     /// </summary>
-    public class CalibratedGreenMarking : CalibratedMarking, Local.IGreenMarking
+    public class CalibratedGreenMarking : CalibratedMarking, IGreenMarking
     {
         private IGreenMarking _greenMarking;
         private ReadOnlyCollection<IGreenView> _greenViews;

@@ -25,6 +25,8 @@ namespace BeldeVia.VisionPro.Calibration
 
         public double Threshold => _greenView.Threshold;
 
+        public ReadOnlyDictionary<string, double> TagThresholds => _greenView.TagThresholds;
+
         public double Uncertainty => _greenView.Uncertainty;
 
         /// <summary>

@@ -40,6 +40,12 @@ namespace BeldeVia.VisionPro.Calibration
 
         public IEnumerable<ISetInfo> Sets => _marking.Sets;
 
+        public IProductSetInfo Product => _marking.Product;
+
+        public bool HasSets => _marking.HasSets;
+
+        public bool HasProduct => _marking.HasProduct;
+
         public DateTime Processed => _marking.Processed;
 
         public string ToolName => _marking.ToolName;

@@ -2,6 +2,7 @@ using Cognex.VisionPro;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
+using BeldeVia.VisionPro.Library;
 
 namespace BeldeVia.VisionPro.Calibration
 {

@@ -9,7 +9,7 @@ namespace BeldeVia.VisionPro.Calibration
     /// Red marking wrapper; Init must run first, and a marking that is not an IRedMarking makes the
     /// view loop throw.
     /// </summary>
-    public class CalibratedRedMarking : CalibratedMarking, Local.IRedMarking, IMarking
+    public class CalibratedRedMarking : CalibratedMarking, IRedMarking, IMarking
     {
         private IRedMarking _redMarking;
         private ReadOnlyCollection<IRedView> _redViews;

@@ -47,6 +47,8 @@ namespace BeldeVia.VisionPro.Calibration
 
         public ReadOnlyDictionary<string, double> Scores => _redView.Scores;
 
+        public ReadOnlyDictionary<string, double> FilteredScores => _redView.FilteredScores;
+
         public ReadOnlyCollection<IMap> ScoreMaps => _redView.ScoreMaps;
 
         public ReadOnlyCollection<IMap> FilteredScoreMaps => _redView.FilteredScoreMaps;

@@ -1,4 +1,5 @@
 using Cognex.VisionPro;
+using BeldeVia.VisionPro.Library;
 
 namespace BeldeVia.VisionPro.Records
 {
