@@ -5,6 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using BeldeVia;
 using BeldeVia.Training;
+using ITool = BeldeVia.Training.ITool;
+using IStream = BeldeVia.Training.IStream;
+using Point = System.Windows.Point;
 
 namespace RalbeLor.Interface
 {

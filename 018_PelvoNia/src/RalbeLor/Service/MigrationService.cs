@@ -5,14 +5,12 @@ using RalbeLor.Interface;
 using RalbeLor.Model;
 using PelvoNia.ProjectService.ProjectLoader.OldModels.DrawingModels;
 using PelvoNia.ProjectService.ProjectLoader.OldModels.TrainModels;
-using PelvoNia.ProjectService.ProjectLoader.OldModels.TrainModels.ApplyModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using BeldeVia.Train.UI;
 
 namespace RalbeLor.Service
 {

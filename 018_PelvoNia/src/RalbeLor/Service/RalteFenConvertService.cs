@@ -14,6 +14,11 @@ using BeldeVia.Common;
 using BeldeVia.Training;
 using BeldeVia.UI;
 using ITool = BeldeVia.Training.ITool;
+using IStream = BeldeVia.Training.IStream;
+using IRedTool = BeldeVia.Training.IRedTool;
+using IImageInfo = RalbeLor.Interface.IImageInfo;
+using IGreenTool = BeldeVia.Training.IGreenTool;
+using Exception = System.Exception;
 using IManualRegionOfInterest = BeldeVia.Training.IManualRegionOfInterest;
 using Point = System.Windows.Point;
 using Size = System.Windows.Size;
@@ -70,13 +75,13 @@ namespace RalbeLor.Service
                         // A classification tool is created as an automatic tool and its type is
                         // then switched. The cast yields null if Add returns something else, which
                         // ends in the catch below.
-                        var greenTool = stream.Tools.Add(toolName, ToolType.Automatic) as IGreenTool;
-                        greenTool.Type = ToolType.Classification;
+                        var greenTool = stream.Tools.Add(toolName, ToolType.GreenLegacy) as IGreenTool;
+                        greenTool.Type = ToolType.GreenStandard;
                         return greenTool;
 
                     case SupportedMode.Segmentation:
-                        var redTool = stream.Tools.Add(toolName, ToolType.Manual) as IRedTool;
-                        redTool.Type = ToolType.Segmentation;
+                        var redTool = stream.Tools.Add(toolName, ToolType.RedLegacy) as IRedTool;
+                        redTool.Type = ToolType.RedStandard;
                         return redTool;
                     default:
                         return null;
@@ -515,7 +520,7 @@ namespace RalbeLor.Service
             }
 
             // Label setting at red tools only
-            if (tool.Type == ToolType.Segmentation || tool.Type == ToolType.Manual)
+            if (tool.Type == ToolType.RedStandard || tool.Type == ToolType.RedLegacy)
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -547,7 +552,7 @@ namespace RalbeLor.Service
         public void SetROI(ITool tool)
         {
             var roi = tool.RegionOfInterest as IManualRegionOfInterest;
-            roi.Parameters.Units = UnitsMode.Absolute;
+            roi.Parameters.Units = UnitsMode.Pixel;
             roi.Parameters.Offset = new BeldeVia.Point(minX, minY);
             roi.Parameters.Size = new BeldeVia.Size(maxX - minX, maxY - minY);
             tool.Database.Process("", false, null);
@@ -731,7 +736,7 @@ namespace RalbeLor.Service
 
             // The parameter set is chosen from the tool type; a failed cast gives null, which the
             // matching method quietly ignores.
-            if (tool.Type == ToolType.Classification)
+            if (tool.Type == ToolType.GreenStandard)
             {
                 var classificationParams = ((BeldeVia.ITool)tool).ParametersBase as IGreenHighDetailParameters;
                 MatchingParametersEachTool(classificationParams, modelParam, model);

@@ -1,5 +1,4 @@
 using BeldeVia;
-using BeldeVia.Ano;
 using BeldeVia.Training;
 
 namespace RalbeLor.Service

@@ -17,6 +17,13 @@ using System.Xml;
 using BeldeVia;
 using BeldeVia.Training;
 using BeldeVia.UI;
+using BeldeVia.Training.UI;
+using IWorkspace = BeldeVia.Training.IWorkspace;
+using IStream = BeldeVia.Training.IStream;
+using ILibraryAccess = BeldeVia.Training.ILibraryAccess;
+using WpfImage = BeldeVia.UI.WpfImage;
+using Exception = System.Exception;
+using InvalidOperationException = System.InvalidOperationException;
 
 
 namespace RalbeLor.ViewModel

@@ -8,6 +8,7 @@ namespace PelvoNia.ProjectService.ProjectLoader.OldModels.ProjectModels
     {
         Segmentation,
         Classification,
-        Detection
+        Detection,
+        Defect
     }
 }
