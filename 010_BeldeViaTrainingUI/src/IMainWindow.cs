@@ -16,6 +16,12 @@ namespace BeldeVia.Training.UI
         IDatabaseExplorer DatabaseExplorer { get; }
         IDatabaseOverview DatabaseOverview { get; }
         ISampleViewer SampleViewer { get; }
+        ViewModels.IToolChainViewModel ToolChainViewModel { get; }
+        ViewModels.IWorkspaceBrowserViewModel WorkspaceBrowserViewModel { get; }
+        /// <summary>
+        /// The loss graph window shared by all tool pills; created on first use.
+        /// </summary>
+        Window LossGraphWindow { get; set; }
 
 		bool IsFullScreen { get; set; }
         bool IsProductionMode { get; set; }

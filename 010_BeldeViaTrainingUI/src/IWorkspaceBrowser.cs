@@ -12,5 +12,12 @@ namespace BeldeVia.Training.UI
         /// Raised when the user selects a workspace.
         /// </summary>
         event WorkspaceSelectedHandler WorkspaceSelected;
+
+        MessageBoxResult ShowMessageBox(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon);
+        /// <summary>
+        /// Fits the column widths to the workspace and tool names shown.
+        /// </summary>
+        void AutoSizeColumns();
+        void RefreshItemsSourceCollection();
     }
 }

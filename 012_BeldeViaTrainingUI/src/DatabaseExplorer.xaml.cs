@@ -62,7 +62,7 @@ namespace BeldeVia.Training.UI
             }
             else if (files != null)
             {
-                var file = new FileInfo(files.First());
+                var file = new System.IO.FileInfo(files.First());
 
                 // Database files are accepted only when the view model has an
                 // ImageDatabaseFileHandler, while image extensions need no handler.
@@ -263,7 +263,7 @@ namespace BeldeVia.Training.UI
 
         MessageBoxResult IDatabaseExplorerView.ShowMessageBox(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
-            return WindowService.ShowMessageBox(this, messageBoxText, caption, button, icon);
+            return WindowService.ShowMessageBox(messageBoxText, caption, button, icon);
         }
 
         public double ItemWidth
@@ -307,7 +307,7 @@ namespace BeldeVia.Training.UI
                     ViewModel.PropertyChanged -= SelectedViewChangedHandler;
                 }
 
-                (ViewModel as IViewModelBase)?.Cleanup();
+                (ViewModel as BeldeVia.UI.ViewModels.IViewModelBase)?.Cleanup();
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(this);
                 CommandBindings.Clear();
 

@@ -22,7 +22,7 @@ namespace BeldeVia.Training.UI
 
             // If LabeledFeatures is null the sum is null, the comparison is false, and the base
             // selector decides.
-            if( item is IFeatureOverlayViewModel featureOverlayViewModel &&
+            if( item is ViewModels.IFeatureOverlayViewModel featureOverlayViewModel &&
                 featureOverlayViewModel.Context.PreferSimpleGraphics &&
                 (featureOverlayViewModel.Parent.Features.Count + featureOverlayViewModel.Parent.LabeledFeatures?.Count) > 100 &&
                 SimplifiedFeatureOverlayDataTemplate != null )

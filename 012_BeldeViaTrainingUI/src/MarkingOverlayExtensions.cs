@@ -85,7 +85,7 @@ namespace BeldeVia.Training.UI {
     /// <param name="includeImage">FALSE if the original image should not be embedded in the target image with Markings overlayed.<br /> 
     /// Leaves the target image of the same size but without image content.</param>
     /// <returns>RalteFen NET IImage object containing original image with overlayed Markings</returns>
-    public static IImage OverlayImage(this ISample sample, IDrawingContext context = null, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPG, double zoom = 1, bool includeImage = true) {
+    public static IImage OverlayImage(this ISample sample, IDrawingContext context = null, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true) {
       // Only the dispatcher's presence is checked here; services and resources are not verified.
       if (Application.Current?.Dispatcher == null) {
         throw new InvalidOperationException("The overlay environment has not been set up. Call SetupOverlayEnvironment.");
@@ -107,7 +107,7 @@ namespace BeldeVia.Training.UI {
     /// <param name="includeImage">FALSE if the original image should not be embedded in the target image with Markings overlayed.<br /> 
     /// Leaves the target image of the same size but without image content.</param>
     /// <returns>RalteFen NET IImage object containing original image with overlayed Markings</returns>
-    public static IImage OverlayImage(this IMarking marking, IDrawingContext context = null, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPG, double zoom = 1, bool includeImage = true) {
+    public static IImage OverlayImage(this IMarking marking, IDrawingContext context = null, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true) {
       if (Application.Current?.Dispatcher == null) {
         throw new InvalidOperationException("The overlay environment has not been set up. Call SetupOverlayEnvironment.");
       }
@@ -126,7 +126,7 @@ namespace BeldeVia.Training.UI {
     /// <param name="includeImage">FALSE if the original image should not be embedded in the target image with Markings overlayed.<br /> 
     /// Leaves the target image of the same size but without image content.</param>
     /// <returns>RalteFen NET IImage object containing original image with overlayed Markings</returns>
-    public static IImage OverlayImage(this IView view, IDrawingContext context = null, ImageFormat format = ImageFormat.JPG, double zoom = 1, bool includeImage = true) {
+    public static IImage OverlayImage(this IView view, IDrawingContext context = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true) {
       if (Application.Current?.Dispatcher == null) {
         throw new InvalidOperationException("The overlay environment has not been set up. Call SetupOverlayEnvironment.");
       }

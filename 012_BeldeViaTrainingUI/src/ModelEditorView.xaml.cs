@@ -58,7 +58,7 @@ namespace BeldeVia.Training.UI
             // box.
             if (e.Action == ValidationErrorEventAction.Added)
             {
-                WindowService.ShowMessageBox(this, e.Error.Exception.Message, BeldeVia.UI.Properties.Resources.RenamingModel,
+                WindowService.ShowMessageBox(e.Error.Exception.Message, BeldeVia.UI.Properties.Resources.RenamingModel,
                     MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }

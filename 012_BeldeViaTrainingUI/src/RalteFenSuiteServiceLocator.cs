@@ -51,6 +51,16 @@ namespace BeldeVia.Training.UI
 			Common.Utilities.ServiceLocator.Instance.Register<IProgressControlFactory>(() => new ProgressControlFactory());
 			Common.Utilities.ServiceLocator.Instance.Register<IImageFactory>(() => new WpfImageFactory());
 			Common.Utilities.ServiceLocator.Instance.Register<IStatusBarItemFactory>(() => new StatusBarItemFactory());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.ViewModels.IQueryNameData>(() => new BeldeVia.UI.ViewModels.QueryNameData());
+			Common.Utilities.ServiceLocator.Instance.Register<IEditDeploymentTargetViewModel>(() => new EditDeploymentTargetViewModel());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IMessageBoxService>(() => new MessageBoxService());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IErrorMessageBoxService>(() => new ErrorMessageBoxService());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IWarningMessageBoxService>(() => new WarningMessageBoxService());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IExclamationMessageBoxService>(() => new ExclamationMessageBoxService());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IQuestionMessageBoxService>(() => new QuestionMessageBoxService());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IConfirmationMessageBoxService>(() => new ConfirmationMessageBoxService());
+			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IOpenFileDialog>(() => new BeldeVia.UI.DefaultOpenFileDialog());
+			Common.Utilities.ServiceLocator.Instance.Register<Common.Utilities.IBusyService>(() => new BusyService());
 			Common.Utilities.ServiceLocator.Instance.Register<IWindowManager>(() => new WindowManagerBase());
 			// The window manager is resolved when the waiter is first created, so IWindowManager
 			// must be registered before this.

@@ -38,7 +38,7 @@ namespace BeldeVia.Training.UI
                 // instance does nothing.
                 if ((IToolChainViewModel)DataContext != value)
                 {
-                    ((IViewModelBase)(IToolChainViewModel)DataContext)?.Cleanup();
+                    ((BeldeVia.UI.ViewModels.IViewModelBase)(IToolChainViewModel)DataContext)?.Cleanup();
                     DataContext = value;
                     RaisePropertyChanged("ViewModel");
                 }
@@ -89,7 +89,6 @@ namespace BeldeVia.Training.UI
                     : e.Error.Exception.Message;
 
                 WindowService.ShowMessageBox(
-                    this,
                     message,
                     BeldeVia.UI.Properties.Resources.StreamCommands_Rename,
                     MessageBoxButton.OK,

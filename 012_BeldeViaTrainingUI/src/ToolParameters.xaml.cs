@@ -132,7 +132,7 @@ namespace BeldeVia.Training.UI
             set
             {
                 // Cleanup the old view model, if it exits
-                ((IViewModelBase)ViewModel)?.Cleanup();
+                ((BeldeVia.UI.ViewModels.IViewModelBase)ViewModel)?.Cleanup();
 
                 // Create a new view model and keep reference for ourselves
                 ViewModel = ServiceLocator.Instance.GetNewInstance<IToolParametersViewModelFactory>().Create(value);
@@ -406,7 +406,7 @@ namespace BeldeVia.Training.UI
 
         MessageBoxResult IToolParametersView.ShowMessageBox(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
-            return WindowService.ShowMessageBox(this, messageBoxText, caption, button, icon);
+            return WindowService.ShowMessageBox(messageBoxText, caption, button, icon);
         }
 
         public bool IsExpertMode

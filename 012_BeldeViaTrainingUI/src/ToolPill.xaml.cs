@@ -135,7 +135,6 @@ namespace BeldeVia.Training.UI
 				catch (BeldeVia.Exception exception)
 				{
 					BeldeVia.UI.WindowService.ShowMessageBox(
-						this,
 						exception.Message,
 						BeldeVia.UI.Properties.Resources.StreamCommands_MoveTool,
 						MessageBoxButton.OK,

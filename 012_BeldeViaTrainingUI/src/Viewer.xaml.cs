@@ -183,7 +183,7 @@ namespace BeldeVia.Training.UI
         /// <returns></returns>
         MessageBoxResult IViewerView.ShowMessageBox(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
-            return WindowService.ShowMessageBox(this, messageBoxText, caption, button, icon);
+            return WindowService.ShowMessageBox(messageBoxText, caption, button, icon);
         }
 
         public Size DisplaySize { get { return new Size(ActualWidth, ActualHeight); } }
@@ -248,7 +248,7 @@ namespace BeldeVia.Training.UI
             get { return (ViewModel as IViewSetsViewModel)?.Database; }
             set
             {
-                (ViewModel as IViewModelBase)?.Cleanup();
+                (ViewModel as BeldeVia.UI.ViewModels.IViewModelBase)?.Cleanup();
                 // Bindings made for the old view model are dropped. The new view model replaces
                 // the DataContext and goes through the DataContextChanged handler.
                 CommandBindings.Clear();

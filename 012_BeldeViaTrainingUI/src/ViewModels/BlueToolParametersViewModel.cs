@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using GalaSoft.MvvmLight.Command;
-using BeldeVia.Training.UI.ToolParameters;
+using static BeldeVia.Training.UI.ToolParameters;
 using Size = BeldeVia.Size;
 
 namespace BeldeVia.Training.UI.ViewModels

@@ -21,7 +21,6 @@ using BeldeVia.Training.UI.ViewModels.DatabaseExplorer;
 using BeldeVia.UI;
 using BeldeVia.UI.ViewModels;
 using GalaSoft.MvvmLight.Messaging;
-using static BeldeVia.Training.UI.UIView;
 using Forms = System.Windows.Forms;
 using GalaSoft.MvvmLight.Threading;
 using System.Windows.Media.Effects;
@@ -295,7 +294,7 @@ namespace BeldeVia.Training.UI.ViewModels {
         }
 
         private void StreamPropertyChangedHandler(object o, PropertyChangedEventArgs e) {
-            if (e.PropertyName == nameof(BasicResourceImpl.IsBusy)) {
+            if (e.PropertyName == nameof(IStream.IsBusy)) {
                 // These commands include the stream-busy state in their enablement, so they are
                 // re-queried whenever the busy state changes.
                 var delegatesWithBusyCheck = new HashSet<IRelayCommand> { AddImages, AddImagesRecursive, AddSamplesToSet, AddSampleToSet, EditSampleMode, RemoveSamples, RemoveSamplesFromSet, RenameSamples };
@@ -304,7 +303,7 @@ namespace BeldeVia.Training.UI.ViewModels {
                 }
             }
 
-            if (e.PropertyName == nameof(StreamProxy.SampleNameRegex)) {
+            if (e.PropertyName == nameof(IStream.SampleNameRegex)) {
                 RaisePropertyChanged(nameof(ImageOrSampleText));
                 RaisePropertyChanged(nameof(ImagesOrSamplesText));
             }
@@ -894,7 +893,7 @@ namespace BeldeVia.Training.UI.ViewModels {
             set {
                 _canAddImages = value;
                 RaisePropertyChanged(nameof(CanAddImages));
-                AddImages.RaiseCanExecuteChanged(invokeAsBeginInvokeOnUserInterfaceThread: true);
+                AddImages.RaiseCanExecuteChanged(true);
             }
         }
         #endregion

@@ -284,7 +284,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
     private void StreamPropertyChangedHandler(object o, System.ComponentModel.PropertyChangedEventArgs e)
     {
-      if (e.PropertyName == nameof(IGrabberBase.SampleNameRegex))
+      if (e.PropertyName == nameof(IStream.SampleNameRegex))
       {
         RaisePropertyChanged(nameof(ImagesOrSamplesText));
       }
@@ -455,7 +455,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
     private void ToolStatusChangedHandler(object o, System.ComponentModel.PropertyChangedEventArgs e)
     {
-      if (e.PropertyName == nameof(ToolStatus.IsBusy))
+      if (e.PropertyName == nameof(IStatus.IsBusy))
       {
         // Status changes can arrive on another thread, so the CanExecute refresh is sent to the UI
         // thread.

@@ -250,7 +250,7 @@ namespace BeldeVia.Training.UI.ViewModels
             }
         }
 
-        public override IMatchOverlayViewModel Match { get => base.Match; set { base.Match = value; RaisePropertyChanged(nameof(this.IsCoverConflicted)); } }
+        public override BeldeVia.UI.ViewModels.IMatchOverlayViewModel Match { get => base.Match; set { base.Match = value; RaisePropertyChanged(nameof(this.IsCoverConflicted)); } }
 
         public override BeldeVia.Point Position { get => base.Position; set { base.Position = value; RaisePropertyChanged(nameof(this.PositionAfterResize)); } }
         public override BeldeVia.Size Size { get => base.Size; set { base.Size = value; RaisePropertyChanged(nameof(this.SizeAfterResize)); } }

@@ -305,7 +305,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 mask.AddDirtyRect(new Int32Rect(0, 0, mask.PixelWidth, mask.PixelHeight));
                 mask.Unlock();
 
-                WpfImage _mask = new BeldeVia.UI.WpfImage(mask);
+                var _mask = new BeldeVia.UI.WpfImage(mask);
                 return _mask.BitmapSource.ToOpacityMask();
             }
         }

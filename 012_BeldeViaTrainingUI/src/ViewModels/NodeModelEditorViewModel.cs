@@ -221,7 +221,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 }
             }
 
-            MoveBackCommand.RaiseCanExecuteChanged(activate: true);
+            MoveBackCommand.RaiseCanExecuteChanged(true);
         }
 
         public void Reorder()
@@ -247,14 +247,14 @@ namespace BeldeVia.Training.UI.ViewModels
             this.RaisePropertyChanged(nameof(RenderTransform));
             this.RaisePropertyChanged(nameof(Points));
 
-            DragInitiatedCommand.RaiseCanExecuteChanged(activate:true);
-            DragCompletedCommand.RaiseCanExecuteChanged(activate: true);
-            AddNodeCommand.RaiseCanExecuteChanged(activate: true);
-            RemoveNodesCommand.RaiseCanExecuteChanged(activate: true);
-            MoveOriginCommand.RaiseCanExecuteChanged(activate: true);
-            MoveBackCommand.RaiseCanExecuteChanged(activate: true);
-            ReorderCommand.RaiseCanExecuteChanged(activate: true);
-            OptimizeModelCommand.RaiseCanExecuteChanged(activate: true);
+            DragInitiatedCommand.RaiseCanExecuteChanged(true);
+            DragCompletedCommand.RaiseCanExecuteChanged(true);
+            AddNodeCommand.RaiseCanExecuteChanged(true);
+            RemoveNodesCommand.RaiseCanExecuteChanged(true);
+            MoveOriginCommand.RaiseCanExecuteChanged(true);
+            MoveBackCommand.RaiseCanExecuteChanged(true);
+            ReorderCommand.RaiseCanExecuteChanged(true);
+            OptimizeModelCommand.RaiseCanExecuteChanged(true);
         }
 
         protected override void OnToolParametersChanged(string name)

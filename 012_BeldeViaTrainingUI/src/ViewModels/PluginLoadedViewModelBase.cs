@@ -18,7 +18,7 @@ namespace BeldeVia.Training.UI.ViewModels
 		private IRelayCommand _ShowRegexHelperCommand;
 		public IRelayCommand ShowRegexHelperCommand { get { return _ShowRegexHelperCommand; } private set { Set(ref _ShowRegexHelperCommand, value); } }
 
-		protected PluginLoadedViewModelBase(bool defaultIsExpertMode = false, bool defaultIsRegexPluginLoaded = false, IRelayCommand defaultShowRegexHelperCommand = null) : base(defaultIsExpertMode)
+		protected PluginLoadedViewModelBase(bool defaultIsExpertMode = false, bool defaultIsRegexPluginLoaded = false, IRelayCommand defaultShowRegexHelperCommand = null, bool searchEntryPoint = true) : base(defaultIsExpertMode, searchEntryPoint)
 		{
 			Messenger.Default.Register<IsRegexPluginLoadedChangedMessage>(this, m =>
 			{

@@ -30,7 +30,7 @@ namespace BeldeVia.Training.UI.ViewModels
 		public BeldeVia.UI.ViewModels.IMatchOverlayViewModel Covers => MatchOverlayViewModel.Covers;
 		public bool IsLabeled => MatchOverlayViewModel.IsLabeled;
 
-		public override IEnumerable<IFeatureOverlayViewModel> MissingFeatures => MatchOverlayViewModel.MissingFeatures;
+		public override IEnumerable<BeldeVia.UI.ViewModels.IFeatureOverlayViewModel> MissingFeatures => MatchOverlayViewModel.MissingFeatures;
 
 		public IRelayCommand Accept => MatchOverlayViewModel.Accept;
 		public IRelayCommand Delete => MatchOverlayViewModel.Delete;

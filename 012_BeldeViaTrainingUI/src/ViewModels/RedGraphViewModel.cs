@@ -165,7 +165,7 @@ namespace BeldeVia.Training.UI.ViewModels
 				var colors = ClassesColors();
 				// Only a single selected class takes its own colour; otherwise the default fill
 				// and stroke are used.
-				if (Selected.Mode == GroupedClasses.DisplayMode.one)
+				if (Selected.Mode == GroupedClasses.DisplayMode.perclass)
 				{
 					if (colors.ContainsKey(Selected.Name))
 					{
@@ -296,7 +296,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			get
 			{
 				if (NegNode != null)
-					return NegNode.InnerText.ParseScores();
+					return ToolExtensions.ToolExtensions.ParseScores(NegNode.InnerText);
 				return new List<double>();
 			}
 		}
@@ -308,7 +308,7 @@ namespace BeldeVia.Training.UI.ViewModels
 				// A single supervised, non-exclusive class reads its own named child; every other
 				// case reads the aggregate negatives element.
 				if (IsSupervised
-					&& Selected.Mode == GroupedClasses.DisplayMode.one
+					&& Selected.Mode == GroupedClasses.DisplayMode.perclass
 					&& !IsExclusive)
 				{
 					return SelectNamedChild("negative");
@@ -322,7 +322,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			get
 			{
 				if (IsSupervised
-					&& Selected.Mode == GroupedClasses.DisplayMode.one
+					&& Selected.Mode == GroupedClasses.DisplayMode.perclass
 					&& !IsExclusive)
 				{
 					return SelectNamedChild("positive");
@@ -355,7 +355,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			get
 			{
 				if (PosNode != null)
-					return PosNode.InnerText.ParseScores();
+					return ToolExtensions.ToolExtensions.ParseScores(PosNode.InnerText);
 				return new List<double>();
 			}
 		}

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Windows;
 using System.ComponentModel;
 using GalaSoft.MvvmLight.Messaging;
-using BeldeVia.Training.UI.ToolParameters;
+using static BeldeVia.Training.UI.ToolParameters;
 using BeldeVia.UI;
 using BeldeVia.UI.Properties;
 using BeldeVia.Training.UI.Annotations;

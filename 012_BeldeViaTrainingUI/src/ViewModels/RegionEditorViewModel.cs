@@ -124,7 +124,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // Non-OCR tools with a nonzero mode name new classes "deviation", all others
                 // "defect".
-                if (Tool.Type != ToolType.OCR && Tool.Type != ToolType.OCR_Legacy && Tool.Parameters.Mode != 0)
+                if (Tool.Type != BeldeVia.ToolType.OCR && Tool.Type != BeldeVia.ToolType.OCR_Legacy && Tool.Parameters.Mode != 0)
                 {
                     return "deviation";
                 }

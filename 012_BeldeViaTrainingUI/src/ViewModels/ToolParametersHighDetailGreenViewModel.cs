@@ -12,13 +12,14 @@ using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using BeldeVia.Common.Utilities;
 using BeldeVia.Training.UI;
-using BeldeVia.Training.UI.ToolParameters;
+using static BeldeVia.Training.UI.ToolParameters;
 using BeldeVia.UI;
 using BeldeVia.UI.SuaResize;
-using Properties = BeldeVia.UI.Properties.Resources;
 
 namespace BeldeVia.Training.UI.ViewModels
 {
+    using Properties = BeldeVia.UI.Properties.Resources;
+
     public class ToolParametersHighDetailGreenViewModel : ToolParametersHighDetailViewModel, IDataErrorInfo
     {
         private BeldeVia.Size _resizeSize;
@@ -274,7 +275,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 else if (element.GetValue(Parameters).ToString() != val.ToString())
                 {
                     element.SetValue(Parameters, val);
-                    if (element.Name == nameof(BeldeVia.Training.IHighDetailParameters.ResizeSize))
+                    if (element.Name == nameof(BeldeVia.Training.IGreenHighDetailParameters.ResizeSize))
                     {
                         var val2 = (BeldeVia.Size)val;
                         // The properties are found by name through reflection, so renaming
@@ -306,8 +307,8 @@ namespace BeldeVia.Training.UI.ViewModels
         protected override void ExecuteUpdate()
         {
             base.ExecuteUpdate();
-            RaisePropertyChanged(nameof(ToolParametersGreenViewModel.NetworkModel));
-            RaisePropertyChanged(nameof(ToolParametersGreenViewModel.AvailableNetworkModels));
+            RaisePropertyChanged(nameof(NetworkModel));
+            RaisePropertyChanged(nameof(AvailableNetworkModels));
         }
 
         #region Idataerrorinfo

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Reflection;
 using BeldeVia.UI;
-using BeldeVia.Training.UI.ToolParameters;
+using static BeldeVia.Training.UI.ToolParameters;
 
 namespace BeldeVia.Training.UI.ViewModels
 {
@@ -22,16 +22,16 @@ namespace BeldeVia.Training.UI.ViewModels
         /// QuickHighDetail and ignores any other value.
         /// </summary>
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; } = new ObservableCollection<ToolTypeNameValueModel> {
-            new ToolTypeNameValueModel(ToolType.Focused, Properties.Resources.ToolParameterGreenRedMode_Focused),
-            new ToolTypeNameValueModel(ToolType.HighDetail, Properties.Resources.ToolParameterGreenRedMode_High_Detail),
-            new ToolTypeNameValueModel(ToolType.QuickHighDetail, Properties.Resources.ToolParameterGreenRedMode_Quick_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.Focused, Properties.Resources.ToolParameterGreenRedMode_Focused),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.HighDetail, Properties.Resources.ToolParameterGreenRedMode_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.QuickHighDetail, Properties.Resources.ToolParameterGreenRedMode_Quick_High_Detail),
         };
 
         public ToolParametersHighDetailRedViewModel(ITool tool) : base(tool)
         {
             // Assigned to the backing field so construction raises no change and runs no status
             // check.
-            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == ToolType.HighDetail);
+            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.HighDetail);
             _Update = new Lazy<IRelayCommand>(() => new RelayCommand(ExecuteUpdate, CanExecuteUpdate));
         }
 
@@ -149,7 +149,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // was.
                 switch (value?.Value)
                 {
-                    case ToolType.Focused:
+                    case BeldeVia.ToolType.Focused:
                         if (!CheckToolStatusBeforeRaiseProperty(nameof(SelectedToolParameterMode)))
                             return;
 
@@ -159,11 +159,11 @@ namespace BeldeVia.Training.UI.ViewModels
                         {
                             Tool.Database.ClearViews("all", ClearViewMode.ClearPropertiesOnly);
                             base.SelectedToolParameterMode = value;
-                            ToolType = ToolType.Focused.ToLibraryName();
+                            ToolType = BeldeVia.ToolType.Focused.ToLibraryName();
                             ((IRedToolParameters)((IRedTool)Tool).Parameters).AutoThresholdOn = true;
                         }
                         break;
-                    case ToolType.QuickHighDetail:
+                    case BeldeVia.ToolType.QuickHighDetail:
                         if (!CheckToolStatusBeforeRaiseProperty(nameof(SelectedToolParameterMode)))
                             return;
 
@@ -171,7 +171,7 @@ namespace BeldeVia.Training.UI.ViewModels
                         {
                             Tool.Database.ClearViews("all", ClearViewMode.ClearPropertiesOnly);
                             base.SelectedToolParameterMode = value;
-                            ToolType = ToolType.QuickHighDetail.ToLibraryName();
+                            ToolType = BeldeVia.ToolType.QuickHighDetail.ToLibraryName();
                             ((IRedHighDetailParameters)(Tool as IRedTool).ParametersBase).AutoThresholdOn = true;
                         }
                         break;

@@ -236,7 +236,7 @@ namespace BeldeVia.Training.UI.ViewModels
         /// A ready tool asks for confirmation before a change; on Cancel the property is raised so
         /// bindings revert, and on OK listeners are told to reset.
         /// </summary>
-        public bool CheckToolStatusBeforeRaiseProperty(string propName)
+        public bool CheckToolStatusBeforeRaiseProperty([System.Runtime.CompilerServices.CallerMemberName] string propName = null)
         {
             if (Tool.Status.IsReady)
             {

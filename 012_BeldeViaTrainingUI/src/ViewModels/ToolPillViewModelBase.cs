@@ -272,8 +272,8 @@ namespace BeldeVia.Training.UI.ViewModels
 				// A cancelled run counts as Complete when KeepTrainedData is set, because the
 				// stopped result is kept and then processed like a finished run.
 				var taskStatus = isTrainingCanceled && !tool.Status.KeepTrainedData
-					? ToolStatusChangedMessage.TaskStatus.Cancel
-					: ToolStatusChangedMessage.TaskStatus.Complete;
+					? ToolStatusChangedMessage.TaskStatus.Aborted
+					: ToolStatusChangedMessage.TaskStatus.Completed;
 				Messenger.Default.Send(new ToolStatusChangedMessage(tool, ToolStatusChangedMessage.TaskType.Training, taskStatus), tool);
 				Messenger.Default.Send(new ToolStatusChangedMessage(tool, ToolStatusChangedMessage.TaskType.Training, taskStatus));
 				// refresh the roi in selected view  to makese shown up the fitting model
@@ -437,8 +437,8 @@ namespace BeldeVia.Training.UI.ViewModels
 				}
 				var isProcessCanceled = tool.Status.Processing?.IsCanceled ?? false;
 				var taskStatus = isProcessCanceled
-					? ToolStatusChangedMessage.TaskStatus.Cancel
-					: ToolStatusChangedMessage.TaskStatus.Complete;
+					? ToolStatusChangedMessage.TaskStatus.Aborted
+					: ToolStatusChangedMessage.TaskStatus.Completed;
 				Messenger.Default.Send(new ToolStatusChangedMessage(tool, ToolStatusChangedMessage.TaskType.ProcessingOnly, taskStatus), tool);
 				Messenger.Default.Send(new ToolStatusChangedMessage(tool, ToolStatusChangedMessage.TaskType.ProcessingOnly, taskStatus));
 				// refresh the roi in selected view  to makese shown up the fitting model

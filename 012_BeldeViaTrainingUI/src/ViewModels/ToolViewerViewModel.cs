@@ -144,7 +144,7 @@ namespace BeldeVia.Training.UI.ViewModels
         if (dialog.ShowDialog() == true)
         {
           // Any extension other than .png is saved as JPEG.
-          var imageFormat = Path.GetExtension(dialog.FileName).ToLower() == ".png" ? ImageFormat.Png : ImageFormat.Jpg;
+          var imageFormat = Path.GetExtension(dialog.FileName).ToLower() == ".png" ? ImageFormat.PNG : ImageFormat.JPEG;
           if (data.Marking)
           {
             var ctx = new DrawingContext { ShowLabels = data.Labels };

@@ -62,11 +62,11 @@ namespace BeldeVia.Training.UI.ViewModels
             ViewOverlayViewModel.Update();
         }
 
-        public ObservableCollection<IRegionOverlayViewModel> LabeledRegions => ViewOverlayViewModel.LabeledRegions;
+        public ObservableCollection<BeldeVia.UI.ViewModels.IRegionOverlayViewModel> LabeledRegions => ViewOverlayViewModel.LabeledRegions;
         public IRelayCommand LabelView => ViewOverlayViewModel.LabelView;
         public IRelayCommand ToggleLabel => ViewOverlayViewModel.ToggleLabel;
         public IRelayCommand DeleteSelectedRegions => ViewOverlayViewModel.DeleteSelectedRegions;
-        ObservableCollection<IRegionOverlayViewModel> IRedViewOverlayViewModel.LabeledRegions => ViewOverlayViewModel.LabeledRegions;
+        ObservableCollection<BeldeVia.UI.ViewModels.IRegionOverlayViewModel> IRedViewOverlayViewModel.LabeledRegions => ViewOverlayViewModel.LabeledRegions;
 
         /// <summary>
         /// Unsubscribe before cleanup so the inner overlay no longer holds this wrapper through the

@@ -146,7 +146,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 return ViewKey?.ToString() ?? string.Empty;
             }
         }
-        public virtual Matrix InvViewPose { get { return Matrix.Identity; } }
+        public virtual System.Windows.Media.Matrix InvViewPose { get { return System.Windows.Media.Matrix.Identity; } }
 
         // updated on ViewKey update
         protected IMarking marking;
@@ -207,7 +207,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // read of Image fetches it from the database again.
                 using (var image = Database.GetImage(ViewKey, DisplayChannelFormat, 0))
                 {
-                    return ImageExtensions.BitmapSource(image);
+                    return image.BitmapSource();
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace BeldeVia.Training.UI.ViewModels
 	using Microsoft.Win32;
 
 	using BeldeVia.Common.Utilities;
-	using BeldeVia.Training.UI.ToolParameters;
+	using static BeldeVia.Training.UI.ToolParameters;
 	using BeldeVia.UI;
 	using BeldeVia.UI.ViewModels;
 	using Panel = System.Windows.Controls.Panel;

@@ -3,7 +3,7 @@ using BeldeVia.Training;
 using BeldeVia.Training.UI.ViewModels;
 using BeldeVia.UI.ViewModels;
 
-namespace BeldeVia.UI
+namespace BeldeVia.Training.UI
 {
 	public interface IModelEditorService
 	{

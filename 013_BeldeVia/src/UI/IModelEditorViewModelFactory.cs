@@ -1,7 +1,7 @@
 using BeldeVia.Training;
 using BeldeVia.Training.UI.ViewModels;
 
-namespace BeldeVia.UI
+namespace BeldeVia.Training.UI
 {
 	public interface IModelEditorViewModelFactory
 	{

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Media;
+using BeldeVia.Training.UI.ViewModels;
 
 namespace BeldeVia.Training.UI
 {

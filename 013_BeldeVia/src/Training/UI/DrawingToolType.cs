@@ -11,6 +11,8 @@ namespace BeldeVia.Training.UI
 	{
 		Line,
 		Circle,
-		Fill
+		Fill,
+		Pen,
+		Eraser
 	}
 }

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using BeldeVia.Training;
+using BeldeVia.UI;
 using BeldeVia.UI.ViewModels;
 
 namespace BeldeVia.Training.UI.ViewModels
@@ -21,7 +22,7 @@ namespace BeldeVia.Training.UI.ViewModels
         /// <summary>
         /// Inverse of the view pose, for mapping positions on screen back into image coordinates.
         /// </summary>
-        Matrix InvViewPose { get; }
+        System.Windows.Media.Matrix InvViewPose { get; }
 
         IRelayCommand ResetZoom { get; }
         IRelayCommand Remove { get; }
