@@ -24,7 +24,7 @@ namespace Remote.Tests
     [Collection("service")]
     public class RemoteTests : IDisposable
     {
-        class DongleDouble : IDongle
+        internal class DongleDouble : IDongle
         {
             public bool TestRalteFenProductCode(ProductCode productCode) => productCode == ProductCode.NET || productCode == ProductCode.RalteFenToolSuite;
             public bool TestRalteFenProductCode(ProductCode productCode, string serialNumber) => TestRalteFenProductCode(productCode);
@@ -122,7 +122,9 @@ namespace Remote.Tests
             var tool = stream.Tools.Add("tool", ToolType.GreenStandard);
             for (int i = 0; i < 4; i++)
                 stream.Database.AddImage(Image(64 + 8 * i, 64), "image" + i);
-            tool.Database.SelectTrainingSet("", 1);
+            var green = (BeldeVia.Training.IGreenDatabase)tool.Database;
+            green.Tag("name='image[02]*'", "small");
+            green.Tag("name='image[13]*'", "large");
             tool.Train();
             tool.Wait();
             var lib = (BeldeVia.Training.ILibraryAccess)control.LibraryAccess;
@@ -149,7 +151,7 @@ namespace Remote.Tests
             second.workspaceNotificationHandler.WorkspacesPropertiesChanged += (s, e) => { if (e.ContainsKey(workspace.UniqueName)) released.Set(); };
             first.Dispose();
             Assert.True(released.Wait(TimeSpan.FromSeconds(40)));
-            Assert.False(seen.IsLocked);
+            Assert.True(seen.TryLock());
         }
 
         [Fact]

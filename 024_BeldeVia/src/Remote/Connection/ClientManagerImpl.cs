@@ -196,15 +196,20 @@ namespace BeldeVia.Remote.Connection
     /// </summary>
     internal class ConnectionMonitor : IConnectionMonitor
     {
-        private readonly IBiDirectionalSocket socket;
+        private readonly string uri;
         private readonly IServerIdRequester requester;
         private readonly CancellationTokenSource cts = new CancellationTokenSource();
         private Task task;
         private Guid? serverId;
 
-        public ConnectionMonitor(IBiDirectionalSocket socket, IServerIdRequester requester)
+        public ConnectionMonitor(IBiDirectionalSocket socket, IServerIdRequester requester) : this(socket.Uri, requester)
         {
-            this.socket = socket;
+        }
+
+        /// <summary>Reports events with uri as the server's address (HTTP has no socket).</summary>
+        public ConnectionMonitor(string uri, IServerIdRequester requester)
+        {
+            this.uri = uri;
             this.requester = requester;
         }
 
@@ -247,20 +252,20 @@ namespace BeldeVia.Remote.Connection
                 if (id == null)
                 {
                     if (connected)
-                        ServerTimedOut?.Invoke(this, socket.Uri);
+                        ServerTimedOut?.Invoke(this, uri);
                     connected = false;
                 }
                 else if (serverId != null && id != serverId)
                 {
                     serverId = id;
                     connected = true;
-                    ServerHasChanged?.Invoke(this, socket.Uri);
+                    ServerHasChanged?.Invoke(this, uri);
                 }
                 else if (!connected)
                 {
                     serverId = id;
                     connected = true;
-                    ServerConnectionRecovered?.Invoke(this, socket.Uri);
+                    ServerConnectionRecovered?.Invoke(this, uri);
                 }
             }
         }

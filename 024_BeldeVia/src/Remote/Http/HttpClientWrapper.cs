@@ -15,6 +15,13 @@ namespace BeldeVia.Remote.Http
         [DataMember] public string Type { get; set; }
     }
 
+    /// <summary>The JSON body of a library access result that is neither an image nor a stream.</summary>
+    [DataContract]
+    public class LibraryAccessJsonResult
+    {
+        [DataMember] public object Result { get; set; }
+    }
+
     /// <summary>IHttpRequester over HttpClient, with its own cookie container.</summary>
     public class HttpClientWrapper : IHttpRequester
     {

@@ -13,14 +13,12 @@ namespace BeldeVia.Remote.LibraryAccessContext
         public Guid SocketId { get; }
     }
 
-    /// <summary>Who calls over HTTP: the client's id (cookie).</summary>
+    /// <summary>Who calls over HTTP: the client's id and session (cookies).</summary>
     public class RequesterIDContext : ILibraryAccessContext
     {
-        public RequesterIDContext(Guid clientID)
-        {
-            ClientID = clientID;
-        }
+        public Guid ClientID { get; set; }
 
-        public Guid ClientID { get; }
+        /// <summary>The SessionID cookie, null when none was set.</summary>
+        public byte[] SessionID { get; set; }
     }
 }

@@ -8,9 +8,9 @@ using BeldeVia.Common.Aws;
 namespace BeldeVia.Training.Service
 {
     /// <summary>
-    /// The service program: starts the training (and, when enabled, runtime) service over ZMQ on its
-    /// port and runs until stopped (Ctrl+C). The engine is initialised through the local controls,
-    /// which check the licence first.
+    /// The service program: starts the training (and, when enabled, runtime) service over HTTP on its
+    /// address (--use-http=1) or over ZMQ on its port, and runs until stopped (Ctrl+C). The engine is
+    /// initialised through the local controls, which check the licence first.
     /// </summary>
     public static class Program
     {
@@ -21,11 +21,6 @@ namespace BeldeVia.Training.Service
             {
                 Console.WriteLine(options.HelpText);
                 return 0;
-            }
-            if (options.UseHTTP.Value)
-            {
-                Console.Error.WriteLine("the HTTP service is not built yet: start with --use-http=0");
-                return 2;
             }
             try
             {
@@ -65,17 +60,31 @@ namespace BeldeVia.Training.Service
         {
             var started = new Started();
             var gpuDevices = options.GpuDevices.Value?.ToList() ?? new List<int>();
+            BeldeVia.Remote.Service.Http.Service http = null;
+            // HTTP: one service on the HTTP (and HTTPS) address serves both libraries; ZMQ: one service per port.
+            void Serve(BeldeVia.ILibraryAccess libraryAccess, uint port)
+            {
+                if (options.UseHTTP.Value)
+                {
+                    if (http == null)
+                        started.Parts.Add(http = new BeldeVia.Remote.Service.Http.Service(imageFactory, new[] { options.HttpAddress.Value, options.HttpsAddress.Value }.Where(a => a != "").ToArray()));
+                    http.Start(libraryAccess);
+                    return;
+                }
+                var service = new BeldeVia.Remote.Service.Service(libraryAccess, imageFactory);
+                started.Parts.Add(service);
+                service.Start((int)port);
+            }
             try
             {
                 if (!options.RuntimeOnly.Value)
                 {
                     var factory = new WorkspaceManagerFactory(Local.WorkspaceDirectory.CreateWorkspaceManager);
                     factory.Register(S3WorkspaceManager.CreateWorkspaceManager, S3ClientManager.IsS3Path);
-                    var libraryAccess = new Remote.Service.LibraryAccess(factory.Create(options.TrainingWorkspacePath.Value));
+                    var workspaceManager = factory.Create(options.TrainingWorkspacePath.Value);
+                    var libraryAccess = options.UseHTTP.Value ? new Remote.Service.Http.HttpLibraryAccess(workspaceManager) : (Local.LibraryAccess)new Remote.Service.LibraryAccess(workspaceManager);
                     started.Parts.Add(new Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
-                    var service = new BeldeVia.Remote.Service.Service(libraryAccess, imageFactory);
-                    started.Parts.Add(service);
-                    service.Start((int)options.TrainingPort.Value);
+                    Serve(libraryAccess, options.TrainingPort.Value);
                 }
                 if (options.EnableRuntime.Value || options.RuntimeOnly.Value)
                 {
@@ -84,9 +93,7 @@ namespace BeldeVia.Training.Service
                         workspaces.Path = options.RuntimeWorkspacePath.Value;
                     var libraryAccess = new Runtime.Remote.Service.LibraryAccess(workspaces);
                     started.Parts.Add(new Runtime.Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
-                    var service = new BeldeVia.Remote.Service.Service(libraryAccess, imageFactory);
-                    started.Parts.Add(service);
-                    service.Start((int)options.RuntimePort.Value);
+                    Serve(libraryAccess, options.RuntimePort.Value);
                 }
                 return started;
             }

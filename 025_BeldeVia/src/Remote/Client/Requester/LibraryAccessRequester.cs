@@ -36,13 +36,13 @@ namespace BeldeVia.Remote.Client.Requester
       this.streamService = streamService;
     }
 
-    /// <summary>Default time limit of a call.</summary>
+    /// <summary>Default time limit of a call; a zero limit (a wait with timeout 0, "infinity") means none.</summary>
     internal static readonly TimeSpan DefaultTimeout = TimeSpan.FromMinutes(10);
 
     private static readonly ConcurrentDictionary<RuntimeMethodHandle, MethodInfo> interfaceMethods = new ConcurrentDictionary<RuntimeMethodHandle, MethodInfo>();
 
     /// <summary>The ILibraryAccess method the calling method implements (explicitly or not).</summary>
-    private static MethodInfo InterfaceMethod(MethodBase method)
+    internal static MethodInfo InterfaceMethod(MethodBase method)
     {
       return interfaceMethods.GetOrAdd(method.MethodHandle, h =>
       {
@@ -80,7 +80,7 @@ namespace BeldeVia.Remote.Client.Requester
           request.Parameters.Add(Tuple.Create(value, parameters[i].ParameterType));
         }
         _logger.Debug("request {0}", request.MethodName);
-        var reply = (LibraryAccessReplyMessage)dealer.Send(request, overriddenTimespan ?? DefaultTimeout);
+        var reply = (LibraryAccessReplyMessage)dealer.Send(request, overriddenTimespan == TimeSpan.Zero ? null : overriddenTimespan ?? DefaultTimeout);
         if (reply.Result is IImageSerializationContext context)
           return context.GetImage(imageFactory, streamRequester);
         if (reply.Result is IOutgoingStream outgoing)

@@ -6,6 +6,8 @@ using System.Web;
 
 namespace BeldeVia.Remote.Service.Http
 {
+    using Stream = System.IO.Stream;
+
     class HttpListenerRequestWrapper : IHttpListenerRequest
     {
         private HttpListenerRequest request;

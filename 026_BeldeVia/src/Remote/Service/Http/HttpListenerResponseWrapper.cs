@@ -4,6 +4,8 @@ using System.Text;
 
 namespace BeldeVia.Remote.Service.Http
 {
+    using Stream = System.IO.Stream;
+
     class HttpListenerResponseWrapper : IHttpListenerResponse
     {
         private HttpListenerResponse response;

@@ -1,4 +1,3 @@
-using Cognex.Diagnostics.Logging;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -15,7 +14,7 @@ namespace BeldeVia.Remote.Service.Http
     {
         #region Fields
 
-        static ILogger _logger = RalteFenLogManager.GetLogger<Service>();
+        static NLog.ILogger _logger = RalteFenLogManager.GetLogger(typeof(Service));
 
         internal Guid ServerId { get; } = Guid.NewGuid();
         protected string[] address;
@@ -23,7 +22,7 @@ namespace BeldeVia.Remote.Service.Http
         internal IHttpClientManager clientManager;
         internal ServiceInfosRequestHandler serviceInfosRequestHandler;
         internal List<LibraryAccessRequestHandler> listLibraryAccessRequestHandler = new List<LibraryAccessRequestHandler>();
-        protected IImageFactory imageFactory = WpfImage.Factory;
+        protected IImageFactory imageFactory;
         protected List<ILibraryAccess> libraryAccesses = new List<ILibraryAccess>();
 
         private bool firstStart = true; // this property is used to start just 1x the servers if no library was registered before, e.g. no LocalTraining of LocalRuntime is given
@@ -39,10 +38,7 @@ namespace BeldeVia.Remote.Service.Http
         public Service(IImageFactory imageFactory = null, string[] address = null)
         {
             this.address = address;
-            if (imageFactory != null)
-            {
-                this.imageFactory = imageFactory;
-            }
+            this.imageFactory = imageFactory ?? WpfImage.Factory;
 
             LocalBackendServiceHttpRequester = new HttpClientWrapper();
             LocalBackendServiceHttpRequester.Timeout = TimeSpan.FromSeconds(10);

@@ -9,6 +9,8 @@ using RalteFen.NET.Remote.Properties;
 
 namespace BeldeVia.Runtime.Remote.Client.Http
 {
+	using Resources = RalteFen.NET.Remote.Properties.Resources; // namespace BeldeVia.Resources (024) would be found first
+
 	public class HttpControl : BeldeVia.Remote.Client.Http.HttpControl, IControl
 	{
 		public HttpControl(IImageFactory imageFactory) : this(imageFactory, new LibraryAccess())
@@ -32,7 +34,7 @@ namespace BeldeVia.Runtime.Remote.Client.Http
 				if (initPerServiceCounter.ContainsKey(ServiceUri) && initPerServiceCounter[ServiceUri])
 					throw new LogicException(string.Format(Resources.YouAreNotAllowedToInstantiateMoreThanOneControlOn, ServiceUri));
 
-				if (ServiceInfos.ServiceType != LibraryTypeEnum.Runtime && ServiceInfos.ServiceType != LibraryTypeEnum.TrainingAndRuntime)
+				if (ServiceInfos.ServiceType != LibraryTypeEnum.Runtime && ServiceInfos.ServiceType != LibraryTypeEnum.Both)
 					throw new BeldeVia.Exception(Resources.TryingToConnectedToATrainingServiceWithARuntime);
 
 				initPerServiceCounter[ServiceUri] = true;
@@ -56,7 +58,7 @@ namespace BeldeVia.Runtime.Remote.Client.Http
 		#region IControl
 
 		private WorkspaceList workspaces = null;
-		protected override INameList<IWorkspace> GetWorkspaces()
+		protected override INameList<BeldeVia.IWorkspace> GetWorkspaces()
 		{
 			return workspaces;
 		}

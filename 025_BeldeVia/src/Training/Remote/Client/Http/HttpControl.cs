@@ -8,6 +8,8 @@ using RalteFen.NET.Remote.Properties;
 
 namespace BeldeVia.Training.Remote.Client.Http
 {
+	using Resources = RalteFen.NET.Remote.Properties.Resources; // namespace BeldeVia.Resources (024) would be found first
+
     /// <summary>
     /// Implementation of IControl for HTTP connection.
     /// </summary>
@@ -23,7 +25,7 @@ namespace BeldeVia.Training.Remote.Client.Http
 
         #region IControl
 		private WorkspaceList workspaces = null;
-		protected override INameList<IWorkspace> GetWorkspaces()
+		protected override INameList<BeldeVia.IWorkspace> GetWorkspaces()
 		{
 			return workspaces;
 		}
@@ -38,7 +40,7 @@ namespace BeldeVia.Training.Remote.Client.Http
 				if (initPerServiceCounter.ContainsKey(ServiceUri) && initPerServiceCounter[ServiceUri])
 					throw new LogicException(string.Format(Resources.YouAreNotAllowedToInstantiateMoreThanOneControlOn, ServiceUri));
 
-				if (ServiceInfos.ServiceType != LibraryTypeEnum.Training && ServiceInfos.ServiceType != LibraryTypeEnum.TrainingAndRuntime)
+				if (ServiceInfos.ServiceType != LibraryTypeEnum.Training && ServiceInfos.ServiceType != LibraryTypeEnum.Both)
 					throw new BeldeVia.Exception(Resources.TryingToConnectedToARuntimeServiceWithATraining);
 
 				initPerServiceCounter[ServiceUri] = true;

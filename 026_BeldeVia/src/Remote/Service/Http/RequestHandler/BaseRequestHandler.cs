@@ -1,7 +1,5 @@
-using Cognex.Diagnostics.Logging;
 using BeldeVia.Logging;
 using BeldeVia.Remote.Http;
-using BeldeVia.Remote.Http.RequestHandler;
 using BeldeVia.Remote.ImageSerialization;
 using BeldeVia.Remote.Service.Http;
 using BeldeVia.Remote.Service.Properties;
@@ -28,7 +26,7 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
         internal static Guid ServerGuid { get; } = Guid.NewGuid();
 
 
-        static ILogger _logger = RalteFenLogManager.GetLogger<BaseRequestHandler>();
+        static NLog.ILogger _logger = RalteFenLogManager.GetLogger(typeof(BaseRequestHandler));
 
 
         private IHttpListener _listener;
@@ -152,7 +150,7 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
                                         }
                                         catch
                                         {
-                                            _logger.Warn(Resources.FailedToRespondToAClient);
+                                            _logger.Warn(Properties.Resources.FailedToRespondToAClient);
                                         }
                                     }
                                 }, NotifyAndGetContext());

@@ -1,9 +1,7 @@
-using Cognex.Diagnostics.Logging;
 using RalteFen.NET.Interfaces;
 using BeldeVia;
 using BeldeVia.Logging;
 using BeldeVia.Remote.Http;
-using BeldeVia.Remote.Http.RequestHandler;
 using BeldeVia.Remote.ImageSerialization;
 using BeldeVia.Remote.Service.Http;
 using BeldeVia.Remote.Service.Properties;
@@ -25,10 +23,12 @@ using System.Globalization;
 
 namespace BeldeVia.Remote.Service.Http.RequestHandler
 {
+    using Stream = System.IO.Stream;
+
     [System.Reflection.Obfuscation(Exclude = true, Feature = "renaming")]
     internal class LibraryAccessRequestHandler : BaseRequestHandler
     {
-        static ILogger _logger = RalteFenLogManager.GetLogger<LibraryAccessRequestHandler>();
+        static NLog.ILogger _logger = RalteFenLogManager.GetLogger(typeof(LibraryAccessRequestHandler));
 
         ILibraryAccess libraryAccess;
 
@@ -149,9 +149,9 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
             {
                 o = uint.Parse(queryString[p.Name], CultureInfo.InvariantCulture);
             }
-            else if (p.ParameterType == typeof(List<System.Windows.Point>))
+            else if (p.ParameterType == typeof(List<BeldeVia.Point>))
             {
-                o = new List<System.Windows.Point>();
+                o = new List<BeldeVia.Point>();
 
 
                 var values = queryString[p.Name].Split(';');
@@ -160,15 +160,15 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
                 {
                     if (value != "" && value != null)
                     {
-                        (o as List<System.Windows.Point>).Add(System.Windows.Point.Parse(value));
+                        (o as List<BeldeVia.Point>).Add(BeldeVia.Point.Parse(value));
                     }
                 }
 
 
             }
-            else if (p.ParameterType == typeof(List<List<System.Windows.Point>>))
+            else if (p.ParameterType == typeof(List<List<BeldeVia.Point>>))
             {
-                o = new List<List<System.Windows.Point>>();
+                o = new List<List<BeldeVia.Point>>();
 
                 var segmentStrings = queryString[p.Name].Split('|');
 
@@ -176,15 +176,15 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
                 {
                     if (contour != "" && contour != null)
                     {
-                        var contourPoints = new List<System.Windows.Point>();
-                        (o as List<List<System.Windows.Point>>).Add(contourPoints);
+                        var contourPoints = new List<BeldeVia.Point>();
+                        (o as List<List<BeldeVia.Point>>).Add(contourPoints);
 
                         var values = contour?.Split(';');
                         foreach (string value in values)
                         {
                             if (value != "" && value != null)
                             {
-                                contourPoints.Add(System.Windows.Point.Parse(value));
+                                contourPoints.Add(BeldeVia.Point.Parse(value));
                             }
                         }
                     }

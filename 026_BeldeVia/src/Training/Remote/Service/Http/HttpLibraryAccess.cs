@@ -5,7 +5,7 @@ namespace BeldeVia.Training.Remote.Service.Http
 {
 	public class HttpLibraryAccess : Local.LibraryAccess
 	{
-		public HttpLibraryAccess(IWorkspaceManager workspaceManager) : base(workspaceManager) { }
+		public HttpLibraryAccess(ITrainingWorkspaceManager workspaceManager) : base(workspaceManager) { }
 		internal IHttpClientManager LockedWorkspaceManager
 		{
 			get;
