@@ -25,7 +25,7 @@ namespace BeldeVia.Local
         #endregion
 
         // specify if memory is allocated by the library or by .NET
-        internal Buffer(bool libraryAllocation)
+        internal Buffer(bool libraryAllocation = true)
         {
             this.libraryAllocation = libraryAllocation;
             // Native block sized for the struct layout; it is handed to the engine and freed last

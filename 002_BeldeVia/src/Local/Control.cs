@@ -74,9 +74,9 @@ namespace BeldeVia.Local
 					try
 					{
 						// Don't initialize compute devices for CPU mode
-						if (gpuMode != GpuMode.CPU)
+						if (gpuMode != GpuMode.NoSupport)
 						{
-							LibraryAccess.InitializeComputeDevices((int)gpuMode, gpuDevices.DeviceListToString(), null);
+							LibraryAccess.InitializeComputeDevices((int)gpuMode, Helper.DeviceListToString(gpuDevices), null);
 						}
 					}
 					catch (Exception initException)
@@ -123,6 +123,8 @@ namespace BeldeVia.Local
 		public void GlobalConfig(string options) { LibraryAccess.GlobalConfig(options); }
 
 		public void OptimizedGPUMemory(UInt64 MemorySize) { LibraryAccess.OptimizedGPUMemory(MemorySize); }
+
+		public void OptimizedGPUMemoryMaxBinSize(UInt64 size) { GlobalConfig("optimized_gpu_memory_max_bin_size=" + size); }
 	}
 	#endregion helper functions
 }

@@ -304,7 +304,7 @@ namespace BeldeVia.Local
 				}
 				else
 				{
-					Version version = Assembly.GetExecutingAssembly().GetName().Version;
+					System.Version version = Assembly.GetExecutingAssembly().GetName().Version;
 					return String.Format("raltefen_{0}{1}.dll", version.Major, version.Minor);
 				}
 			}

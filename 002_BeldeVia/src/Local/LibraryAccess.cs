@@ -442,7 +442,7 @@ namespace BeldeVia.Local
             using (var image = new LibraryImage(ImageFormat.Invalid))
             {
                 // The bool is passed to the native call as 1 or 0.
-                Library.Check(Library.raltefen_resource_get_image(uuid, (UInt32)(fetch_from_cache ? 1 : 0), image.Ptr));
+                Library.Check(Library.raltefen_resource_get_image(uuid, image.Ptr));
                 return image.GetImage();
             }
         }
@@ -459,7 +459,7 @@ namespace BeldeVia.Local
         public static string Version()
         {
             // ensure that library is loaded
-            Library.Load(GpuMode.None);
+            Library.Load(GpuMode.NoSupport);
 
             using (Buffer buffer = new Buffer(true))
             {

@@ -117,7 +117,7 @@ namespace BeldeVia.Local
 					{
 						switch (image.ChannelDepth)
 						{
-							case ImageChannelDepth.Bit8:
+							case ImageChannelDepth.Depth8:
 								unsafe
 								{
 									byte* pixelData = (byte*)nativeStruct.data;
@@ -127,7 +127,7 @@ namespace BeldeVia.Local
 									// width*channels, so the swap also touches padding bytes.
 									// Example: Step 30, Height 2 gives 60 bytes and swaps at 0, 3,
 									// 6 and so on.
-									int imageSize = image.Lock.Step * image.Height / ((int)ImageChannelDepth.Bit8 + 1);
+									int imageSize = image.Lock.Step * image.Height / ((int)ImageChannelDepth.Depth8 + 1);
 
 									for (int i = 0; i < imageSize; i += channels)
 									{
@@ -137,7 +137,7 @@ namespace BeldeVia.Local
 									}
 								}
 								break;
-							case ImageChannelDepth.Bit16:
+							case ImageChannelDepth.Depth16:
 								unsafe
 								{
 									short* pixelData = (short*)nativeStruct.data;
@@ -145,7 +145,7 @@ namespace BeldeVia.Local
 									int channels = image.Channels;
 									// Step is in bytes, so dividing by 2 turns it into a count of
 									// 16-bit elements. Example: Step 60, Height 2 gives 60 shorts.
-									int imageSize = image.Lock.Step * image.Height / ((int)ImageChannelDepth.Bit16 + 1);
+									int imageSize = image.Lock.Step * image.Height / ((int)ImageChannelDepth.Depth16 + 1);
 
 									for (int i = 0; i < imageSize; i += channels)
 									{
@@ -195,11 +195,11 @@ namespace BeldeVia.Local
 			{
 				if (nativeStruct.channel_depth == 0)
 				{
-					return ImageChannelDepth.Bit8;
+					return ImageChannelDepth.Depth8;
 				}
 				else
 				{
-					return ImageChannelDepth.Bit16;
+					return ImageChannelDepth.Depth16;
 				}
 			}
 		}
@@ -380,7 +380,7 @@ namespace BeldeVia.Local
 						Library.Check(Library.raltefen_load_image_from_memory(buffer.Ptr, (uint)hint, image.Ptr));
 						// This uses explicit 1 or 2 bytes per channel instead of channel_depth +
 						// 1, which gives the same result only while channel_depth is 0 or 1.
-						image.referenceCounter.MemoryPressure = (image.Height * image.Width * image.Channels) * (image.ChannelDepth == ImageChannelDepth.Bit8 ? 1 : 2);
+						image.referenceCounter.MemoryPressure = (image.Height * image.Width * image.Channels) * (image.ChannelDepth == ImageChannelDepth.Depth8 ? 1 : 2);
 				    }
 				    return image;
                 }

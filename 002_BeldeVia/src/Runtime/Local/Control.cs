@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BeldeVia.Local;
 using BeldeVia.Logging;
-using BeldeVia.Common.Dongle;
+using static BeldeVia.Common.Dongle;
 using BeldeVia.Local.Properties;
 
 namespace BeldeVia.Runtime.Local
@@ -17,7 +17,7 @@ namespace BeldeVia.Runtime.Local
         private static object localInitializationMut = new object();
         private WorkspaceList workspaces;
 
-        public Control(GpuMode gpuMode = GpuMode.Normal)
+        public Control(GpuMode gpuMode = GpuMode.Default)
             : this(gpuMode, new List<int>())
         { }
 
@@ -30,7 +30,7 @@ namespace BeldeVia.Runtime.Local
             GpuMode gpuMode,
             List<int> gpuDevices,
             bool activateDebugLogging = false,
-            CudaLoadMode cudaLoadMode = CudaLoadMode.Windows
+            CudaLoadMode cudaLoadMode = CudaLoadMode.Legacy
         ) : base(libraryAccess, gpuMode, gpuDevices, activateDebugLogging, cudaLoadMode)
         {
             Library.InitFunctionPointers();

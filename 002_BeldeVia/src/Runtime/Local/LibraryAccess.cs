@@ -242,7 +242,7 @@ namespace BeldeVia.Runtime.Local
 		{
 			// Overlays are requested as VR_PNG, while SampleGetViewImage uses VR_VRIM. GetImage
 			// must run before the native image is disposed.
-			using (var result = new LibraryImage(ImageFormat.VR_PNG))
+			using (var result = new LibraryImage(ImageFormat.PNG))
 			{
 				BeldeVia.Local.Library.Check(Library.raltefen_runtime_sample_get_overlay(workspace.Name, stream.Name, tool.Name, view_key, options, result.Ptr));
 				return result.GetImage();
@@ -251,7 +251,7 @@ namespace BeldeVia.Runtime.Local
 
 		protected override IImage SampleGetViewImage(WorkspaceName workspace, StreamName stream, ToolName tool, string view_key, string format, ILibraryAccessContext context = null)
 		{
-			using (var result = new LibraryImage(ImageFormat.VR_VRIM))
+			using (var result = new LibraryImage(ImageFormat.NATIVE))
 			{
 				BeldeVia.Local.Library.Check(Library.raltefen_runtime_sample_get_image(workspace.Name, stream.Name, tool.Name, view_key, format, result.Ptr));
 				return result.GetImage();

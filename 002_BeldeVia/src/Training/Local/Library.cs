@@ -10,7 +10,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_list_workspaces delegate
         /// </summary>
-        private delegate uint raltefen_training_list_workspaces_delegate(IntPtr workspace_list);
 
         /// <summary>
         /// Static, so one value serves every caller in the process. It is null until assigned, and
@@ -35,9 +34,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_create_workspace delegate
         /// </summary>
-        private delegate uint raltefen_training_create_workspace_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path);
 
         /// <summary>
         /// Like every delegate type in this class, the declaration carries no
@@ -65,8 +61,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_save_workspace delegate
         /// </summary>
-        private delegate uint raltefen_training_save_workspace_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, uint flag);
 
         private static raltefen_training_save_workspace_delegate raltefen_training_save_workspace_func;
 
@@ -84,9 +78,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_save_workspace2 delegate
         /// </summary>
-        private delegate uint raltefen_training_save_workspace2_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, uint flag,
-            [In][MarshalAs(UnmanagedType.FunctionPtr)] callback_after_save_delegate callback_after_save);
 
         /// <summary>
         /// The callback goes across as a bare function pointer. The native side gets no object
@@ -115,9 +106,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_open_workspace delegate
         /// </summary>
-        private delegate uint raltefen_training_open_workspace_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path, uint recover_from_auto_save);
 
         private static raltefen_training_open_workspace_delegate raltefen_training_open_workspace_func;
 
@@ -137,8 +125,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_close_workspace delegate
         /// </summary>
-        private delegate uint raltefen_training_close_workspace_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, uint discard_auto_save);
 
         private static raltefen_training_close_workspace_delegate raltefen_training_close_workspace_func;
 
@@ -156,10 +142,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_import_workspace_from_file delegate
         /// </summary>
-        private delegate uint raltefen_training_import_workspace_from_file_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_archive);
 
         private static raltefen_training_import_workspace_from_file_delegate
             raltefen_training_import_workspace_from_file_func;
@@ -181,9 +163,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_import_workspace_from_memory delegate
         /// </summary>
-        private delegate uint raltefen_training_import_workspace_from_memory_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path, IntPtr workspace_data);
 
         private static raltefen_training_import_workspace_from_memory_delegate
             raltefen_training_import_workspace_from_memory_func;
@@ -204,9 +183,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_export_workspace_to_file delegate
         /// </summary>
-        private delegate uint raltefen_training_export_workspace_to_file_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path, int with_images);
 
         private static raltefen_training_export_workspace_to_file_delegate
             raltefen_training_export_workspace_to_file_func;
@@ -227,9 +203,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_export_workspace_to_memory delegate
         /// </summary>
-        private delegate uint raltefen_training_export_workspace_to_memory_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            int with_images, IntPtr workspace_data);
 
         private static raltefen_training_export_workspace_to_memory_delegate
             raltefen_training_export_workspace_to_memory_func;
@@ -250,9 +223,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_export_runtime_workspace_to_file delegate
         /// </summary>
-        private delegate uint raltefen_training_export_runtime_workspace_to_file_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path);
 
         private static raltefen_training_export_runtime_workspace_to_file_delegate
             raltefen_training_export_runtime_workspace_to_file_func;
@@ -271,8 +241,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_export_runtime_workspace_to_memory delegate
         /// </summary>
-        private delegate uint raltefen_training_export_runtime_workspace_to_memory_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, IntPtr workspace_data);
 
         private static raltefen_training_export_runtime_workspace_to_memory_delegate
             raltefen_training_export_runtime_workspace_to_memory_func;
@@ -292,10 +260,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_export_runtime_workspace_to_file2 delegate
         /// </summary>
-        private delegate uint raltefen_training_export_runtime_workspace_to_file2_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_path,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string export_option);
 
         private static raltefen_training_export_runtime_workspace_to_file2_delegate
             raltefen_training_export_runtime_workspace_to_file2_func;
@@ -316,10 +280,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_export_runtime_workspace_to_memory2 delegate
         /// </summary>
-        private delegate uint raltefen_training_export_runtime_workspace_to_memory2_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            IntPtr workspace_data, 
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string export_option);
 
         private static raltefen_training_export_runtime_workspace_to_memory2_delegate
             raltefen_training_export_runtime_workspace_to_memory2_func;
@@ -342,9 +302,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_add_stream delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_add_stream_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name);
 
         private static raltefen_training_workspace_add_stream_delegate raltefen_training_workspace_add_stream_func;
 
@@ -358,8 +315,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_list_streams delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_list_streams_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, IntPtr streams);
 
         private static raltefen_training_workspace_list_streams_delegate raltefen_training_workspace_list_streams_func;
 
@@ -377,10 +332,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_clone_stream delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_clone_stream_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string clone_stream_name);
 
         private static raltefen_training_workspace_clone_stream_delegate raltefen_training_workspace_clone_stream_func;
 
@@ -400,10 +351,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_rename_stream delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_rename_stream_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string new_stream_name);
 
         private static raltefen_training_workspace_rename_stream_delegate raltefen_training_workspace_rename_stream_func;
 
@@ -423,10 +370,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_move_stream delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_move_stream_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string target_workspace_name);
 
         private static raltefen_training_workspace_move_stream_delegate raltefen_training_workspace_move_stream_func;
 
@@ -446,9 +389,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_remove_stream delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_remove_stream_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name);
 
         private static raltefen_training_workspace_remove_stream_delegate raltefen_training_workspace_remove_stream_func;
 
@@ -466,9 +406,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_get_parameter delegate
         /// </summary>
-        private delegate uint raltefen_training_get_parameter_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string parameter_path,
-            [In] IntPtr parameter_value);
 
         private static raltefen_training_get_parameter_delegate raltefen_training_get_parameter_func;
 
@@ -487,9 +424,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_set_parameter delegate
         /// </summary>
-        private delegate uint raltefen_training_set_parameter_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string parameter_path,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string parameter_value);
 
         private static raltefen_training_set_parameter_delegate raltefen_training_set_parameter_func;
 
@@ -510,9 +444,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_list_parameters delegate
         /// </summary>
-        private delegate uint raltefen_training_list_parameters_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string parameter_path,
-            int depth, IntPtr val);
 
         /// <summary>
         /// val is an output address like the one in get_parameter. Its memory stays with the
@@ -539,8 +470,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_save_new_version delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_save_new_version_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name);
 
         private static raltefen_training_workspace_save_new_version_delegate raltefen_training_workspace_save_new_version_func;
 
@@ -557,8 +486,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_delete_current_version delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_delete_current_version_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name);
 
         private static raltefen_training_workspace_delete_current_version_delegate
             raltefen_training_workspace_delete_current_version_func;
@@ -575,8 +502,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_delete_later_version delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_delete_later_version_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, int version);
 
         private static raltefen_training_workspace_delete_later_version_delegate
             raltefen_training_workspace_delete_later_version_func;
@@ -595,8 +520,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_workspace_switch_version delegate
         /// </summary>
-        private delegate uint raltefen_training_workspace_switch_version_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name, int version);
 
         private static raltefen_training_workspace_switch_version_delegate
             raltefen_training_workspace_switch_version_func;
@@ -619,10 +542,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_sample_mode delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_sample_mode_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string sample_name_expr, int frame_window);
 
         private static raltefen_training_stream_sample_mode_delegate raltefen_training_stream_sample_mode_func;
 
@@ -643,12 +562,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_add_samples_to_set delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_add_samples_to_set_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string set);
 
         private static raltefen_training_stream_add_samples_to_set_delegate
             raltefen_training_stream_add_samples_to_set_func;
@@ -671,12 +584,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_remove_samples_from_set delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_remove_samples_from_set_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string set);
 
         private static raltefen_training_stream_remove_samples_from_set_delegate
             raltefen_training_stream_remove_samples_from_set_func;
@@ -700,11 +607,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_change_set_color delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_change_set_color_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string set_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string color);
 
         private static raltefen_training_stream_change_set_color_delegate
             raltefen_training_stream_change_set_color_func;
@@ -726,11 +628,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_remove_images delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_remove_images_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter);
 
         private static raltefen_training_stream_remove_images_delegate raltefen_training_stream_remove_images_func;
 
@@ -751,13 +648,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_get_sample_image delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_get_sample_image_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string sample_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string format,
-            int width,
-            [In] IntPtr image);
 
         private static raltefen_training_stream_get_sample_image_delegate
             raltefen_training_stream_get_sample_image_func;
@@ -782,12 +672,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_get_image delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_get_image_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string image_name,
-            int width,
-            [In] IntPtr image);
 
         private static raltefen_training_stream_get_image_delegate raltefen_training_stream_get_image_func;
 
@@ -809,12 +693,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_rename_images delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_rename_images_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string prefix, uint mode);
 
         private static raltefen_training_stream_rename_images_delegate
             raltefen_training_stream_rename_images_func;
@@ -838,10 +716,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_list_tools delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_list_tools_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In] IntPtr response);
 
         private static raltefen_training_stream_list_tools_delegate raltefen_training_stream_list_tools_func;
 
@@ -860,11 +734,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_add_image_to_database delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_add_image_to_database_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In] IntPtr image,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string image_name);
 
         private static raltefen_training_stream_add_image_to_database_delegate
             raltefen_training_stream_add_image_to_database_func;
@@ -887,11 +756,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_add_image_from_memory delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_add_image_from_memory_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In] IntPtr image_data,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string image_name);
 
         private static raltefen_training_stream_add_image_from_memory_delegate
             raltefen_training_stream_add_image_from_memory_func;
@@ -913,12 +777,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_add_image delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_add_image_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In] IntPtr image,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string image_name,
-            [In] IntPtr added_image_name);
 
         private static raltefen_training_stream_add_image_delegate raltefen_training_stream_add_image_func;
 
@@ -941,12 +799,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_add_encoded_image delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_add_encoded_image_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In] IntPtr image_data,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string image_name,
-            [In] IntPtr added_image_name);
 
         private static raltefen_training_stream_add_encoded_image_delegate
             raltefen_training_stream_add_encoded_image_func;
@@ -969,12 +821,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_add_tool delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_add_tool_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_parent,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string type);
 
         private static raltefen_training_stream_add_tool_delegate raltefen_training_stream_add_tool_func;
 
@@ -996,10 +842,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_remove_tool delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_remove_tool_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name);
 
         private static raltefen_training_stream_remove_tool_delegate raltefen_training_stream_remove_tool_func;
 
@@ -1018,11 +860,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_rename_tool delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_rename_tool_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string new_name);
 
         private static raltefen_training_stream_rename_tool_delegate raltefen_training_stream_rename_tool_func;
 
@@ -1043,11 +880,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_clone_tool delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_clone_tool_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string clone_name);
 
         private static raltefen_training_stream_clone_tool_delegate raltefen_training_stream_clone_tool_func;
 
@@ -1067,11 +899,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_move_tool delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_move_tool_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string new_parent);
 
         private static raltefen_training_stream_move_tool_delegate raltefen_training_stream_move_tool_func;
 
@@ -1092,11 +919,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_stream_set_sample_title delegate
         /// </summary>
-        private delegate uint raltefen_training_stream_set_sample_title_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            int sample_index,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string sample_title);
 
         private static raltefen_training_stream_set_sample_title_delegate
             raltefen_training_stream_set_sample_title_func;
@@ -1118,14 +940,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_list_database delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_list_database_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string sort,
-            int ascending,
-            IntPtr res_buffer);
 
         private static raltefen_training_tool_list_database_delegate raltefen_training_tool_list_database_func;
 
@@ -1151,12 +965,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_process_database delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_process_database_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string gpu_list);
 
         private static raltefen_training_tool_process_database_delegate
             raltefen_training_tool_process_database_func;
@@ -1178,11 +986,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_update_database delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_update_database_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter);
 
         private static raltefen_training_tool_update_database_delegate
             raltefen_training_tool_update_database_func;
@@ -1203,10 +1006,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_update_database_labels delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_update_database_labels_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string ws_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name);
 
         private static raltefen_training_tool_update_database_labels_delegate
             raltefen_training_tool_update_database_labels_func;
@@ -1225,12 +1024,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_rename_class delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_rename_class_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string new_name);
 
         private static raltefen_training_tool_rename_class_delegate raltefen_training_tool_rename_class_func;
 
@@ -1252,11 +1045,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_remove_class delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_remove_class_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string name);
 
         private static raltefen_training_tool_remove_class_delegate raltefen_training_tool_remove_class_func;
 
@@ -1276,12 +1064,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_set_class_color delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_set_class_color_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string color);
 
         private static raltefen_training_tool_set_class_color_delegate
             raltefen_training_tool_set_class_color_func;
@@ -1304,12 +1086,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_set_bookmark delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_set_bookmark_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            uint bookmark);
 
         private static raltefen_training_tool_set_bookmark_delegate raltefen_training_tool_set_bookmark_func;
 
@@ -1331,12 +1107,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_set_memo delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_set_memo_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string filter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string memo);
 
         private static raltefen_training_tool_set_memo_delegate raltefen_training_tool_set_memo_func;
 
@@ -1358,11 +1128,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_list_parameters delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_list_parameters_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In] IntPtr val);
 
         private static raltefen_training_tool_list_parameters_delegate
             raltefen_training_tool_list_parameters_func;
@@ -1383,12 +1148,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_set_parameter delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_set_parameter_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string parameter,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string val);
 
         private static raltefen_training_tool_set_parameter_delegate raltefen_training_tool_set_parameter_func;
 
@@ -1410,12 +1169,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_get_parameter delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_get_parameter_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string parameter,
-            [In] IntPtr val);
 
         private static raltefen_training_tool_get_parameter_delegate raltefen_training_tool_get_parameter_func;
 
@@ -1439,13 +1192,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_exec_command delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_exec_command_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string command,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string arguments,
-            [In] IntPtr result);
 
         private static raltefen_training_tool_exec_command_delegate raltefen_training_tool_exec_command_func;
 
@@ -1468,11 +1214,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_train delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_train_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string gpu_list);
 
         private static raltefen_training_tool_train_delegate raltefen_training_tool_train_func;
 
@@ -1492,13 +1233,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_train2 delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_train2_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string options,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string gpu_list,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string training_artifact_key);
 
         private static raltefen_training_tool_train2_delegate raltefen_training_tool_train2_func;
 
@@ -1521,14 +1255,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_train3 delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_train3_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string options,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string gpu_list,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string training_artifact_key,
-            callback_train_cancelled_delegate callback_train_cancelled);
 
         /// <summary>
         /// Unlike the save callback, this field's delegate type marks its callback parameter with
@@ -1562,10 +1288,6 @@ namespace BeldeVia.Training.Local
         /// <summary>
         /// Function raltefen_training_tool_reset delegate
         /// </summary>
-        private delegate uint raltefen_training_tool_reset_delegate(
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string workspace_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string stream_name,
-            [In][MarshalAs(UnmanagedType.LPUTF8Str)] string tool_name);
 
         private static raltefen_training_tool_reset_delegate raltefen_training_tool_reset_func;
 

@@ -423,7 +423,7 @@ namespace BeldeVia.Training.Local
 
             // A Read tool starts from a pretrained template. The template is imported only after
             // the tool exists, so the import targets the new tool.
-            if (type == ToolType.Read.ToLibraryName())
+            if (type == ToolType.BlueRead.ToLibraryName())
             {
                 var path = System.IO.Path.Combine(Helper.GetToolTemplatesPath(), "BlueReadTrained.vbta");
 
@@ -829,7 +829,7 @@ namespace BeldeVia.Training.Local
                 // GetSize is used as the element count for the int copy that follows.
                 var int_len = outputBuffer.GetSize();
                 var int_val = new int[int_len];
-                Marshal.Copy(outputBuffer.GetDataPtr(), int_val, 0, int_len);
+                Marshal.Copy(outputBuffer.GetDataPtr(), int_val, 0, (int)int_len);
 
                 var res_points = new List<uint>();
                 for (int i = 0; i < int_len; ++i)
@@ -2317,6 +2317,64 @@ namespace BeldeVia.Training.Local
                 width,
                 height,
                 batch_size));
+        }
+
+        void ILibraryAccess.ExportToolToFile(WorkspaceName workspace, StreamName stream, ToolName tool, string fileName, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_tool_export_to_file(workspace.Name, stream.Name, tool.Name, fileName));
+        }
+
+        void ILibraryAccess.ImportToolFromFile(WorkspaceName workspace, StreamName stream, ToolName tool, string fileName, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_tool_import_from_file(workspace.Name, stream.Name, tool.Name, fileName));
+        }
+
+        void ILibraryAccess.MakeTargetCompatible(WorkspaceName workspace, StreamName stream, ToolName tool, DeploymentTarget target, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_tool_make_target_compatible(workspace.Name, stream.Name, tool.Name, target.ToString()));
+        }
+
+        void ILibraryAccess.AddSamplesToProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, string set, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_stream_add_samples_to_product_set(workspace.Name, stream.Name, tool.Name, filter, set));
+        }
+
+        void ILibraryAccess.RemoveSamplesFromProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_stream_remove_samples_from_product_set(workspace.Name, stream.Name, tool.Name, filter));
+        }
+
+        void ILibraryAccess.ChangeProductSetColor(WorkspaceName workspace, StreamName stream, string setName, string color, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_stream_change_product_set_color(workspace.Name, stream.Name, setName, color));
+        }
+
+        void ILibraryAccess.RenameProductSet(WorkspaceName workspace, StreamName stream, ToolName tool, string oldSet, string newSet, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_stream_rename_product_set(workspace.Name, stream.Name, tool.Name, oldSet, newSet));
+        }
+
+        string ILibraryAccess.GetProductVariantSetInfo(WorkspaceName workspace, StreamName stream, ToolName tool, string productSet, ILibraryAccessContext context)
+        {
+            using (var outputBuffer = new BeldeVia.Local.Buffer(true))
+            {
+                BeldeVia.Local.Library.Check(Library.raltefen_training_tool_get_product_variant_set_info(workspace.Name, stream.Name, tool.Name, productSet, outputBuffer.Ptr));
+                return outputBuffer.ToString();
+            }
+        }
+
+        void ILibraryAccess.GreenHeatmapToLabels(WorkspaceName workspace, StreamName stream, ToolName tool, string redTool, double threshold, string allowedTags, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_green_heatmap_to_labels(workspace.Name, stream.Name, tool.Name, redTool, threshold, allowedTags));
+        }
+
+        string ILibraryAccess.GreenHeatmapToPolygons(WorkspaceName workspace, StreamName stream, ToolName tool, string viewKey, double threshold, ILibraryAccessContext context)
+        {
+            using (var outputBuffer = new BeldeVia.Local.Buffer(true))
+            {
+                BeldeVia.Local.Library.Check(Library.raltefen_training_green_heatmap_to_polygons(workspace.Name, stream.Name, tool.Name, viewKey, threshold, outputBuffer.Ptr));
+                return outputBuffer.ToString();
+            }
         }
     }
 }

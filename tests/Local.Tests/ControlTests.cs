@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using BeldeVia;
+using Xunit;
+using static BeldeVia.Common.Dongle;
+
+namespace Local.Tests
+{
+    public class ControlTests
+    {
+        [Fact]
+        public void StartTrainingEngine_ReadsVersionDevicesLicence()
+        {
+            using (var control = Engine.Training())
+            {
+                Assert.Equal(1, control.CLibraryVersion.Major);
+                Assert.Empty(control.ComputeDevices);
+                Assert.Equal(LicenseType.Unavailable, control.License.Type);
+                Assert.Empty(control.Workspaces);
+            }
+        }
+
+        [Fact]
+        public void WithoutTrainingLicence_ControlRefusesToStart()
+        {
+            BeldeVia.Training.Local.LibraryAccess.LibraryPath = Engine.LibraryPath;
+            var access = new BeldeVia.Training.Local.LibraryAccess(new BeldeVia.Training.Local.WorkspaceDirectory());
+            Engine.Dongle(null);
+            var none = Assert.Throws<LicenseException>(() => new BeldeVia.Training.Local.Control(access, GpuMode.SingleDevicePerTool, new List<int>()));
+            Engine.Dongle(ProductCode.Local);
+            var runtimeOnly = Assert.Throws<LicenseException>(() => new BeldeVia.Training.Local.Control(access, GpuMode.SingleDevicePerTool, new List<int>()));
+            Assert.NotEqual(none.Message, runtimeOnly.Message);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System.Diagnostics;
+using System.Threading;
+using BeldeVia.Training;
+using Xunit;
+using ToolType = BeldeVia.ToolType;
+
+namespace Local.Tests
+{
+    public class TrainingTests
+    {
+        [Fact]
+        public void Train_WaitReadsStatusAndProgress_InterruptCancels()
+        {
+            using (var control = Engine.Training())
+            {
+                var tool = control.Workspaces.Add("train").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                var db = (IGreenDatabase)tool.Database;
+                for (int i = 0; i < 4; i++)
+                    db.AddImage(ArrayImage.Grey(16, (x, y) => (byte)(i % 2 == 0 ? 30 + x : 220 - x)), "img" + i + ".png");
+                db.Tag("name='img[02]*'", "dark");
+                db.Tag("name='img[13]*'", "bright");
+                db.SelectTrainingSet("", 1);
+                tool.ParametersBase["training_parameters/count_epochs"] = "3";
+                Assert.True(tool.Status.NeedsTraining);
+                tool.Train();
+                tool.Wait(ToolTask.Training);
+                Assert.False(tool.Status.NeedsTraining);
+                Assert.False(tool.Status.IsBusy);
+                Assert.True(tool.Status.IsReady);
+
+                tool.ParametersBase["training_parameters/count_epochs"] = "500";
+                tool.Train();
+                Assert.True(tool.Status.IsBusy);
+                var watch = Stopwatch.StartNew();
+                while (tool.Progress.Value <= 0 && watch.ElapsedMilliseconds < 10000)
+                {
+                    Thread.Sleep(20);
+                    tool.Stream.Tools.Invalidate();
+                }
+                Assert.InRange(tool.Progress.Value, 1e-6, 0.5);
+                Assert.StartsWith("epoch", tool.Progress.Description);
+                tool.Interrupt();
+                tool.Wait(ToolTask.Training);
+                Assert.False(tool.Status.IsBusy);
+                Assert.True(tool.Status.Training.IsCanceled);
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Linq;
+using BeldeVia.Training;
+using Xunit;
+
+namespace Local.Tests
+{
+    public class WorkspaceTests
+    {
+        [Fact]
+        public void Workspaces_CreateListOpenSaveCloseRenameRemoveExportImport()
+        {
+            using (var control = Engine.Training())
+            {
+                IWorkspace ws = control.Workspaces.Add("alpha");
+                Assert.True(ws.IsOpen);
+                ws.Streams.Add("s").Tools.Add("r", BeldeVia.ToolType.RedStandard);
+                ws.Save();
+                Assert.False(ws.IsModified);
+                ws.Close();
+                Assert.False(control.Workspaces["alpha"].IsOpen);
+                Assert.Equal(new[] { "alpha" }, control.Workspaces.Names);
+
+                ws = control.Workspaces["alpha"];
+                ws.Open();
+                Assert.Equal(new[] { "r" }, ws.Streams["s"].Tools.Names);
+                ws.DisplayName = "beta";
+                Assert.Contains("beta", control.Workspaces.Select(w => w.DisplayName));
+
+                using (var exported = ws.Export())
+                {
+                    var copy = control.Workspaces.Add("gamma", exported);
+                    Assert.Equal(new[] { "r" }, copy.Streams["s"].Tools.Names);
+                }
+                control.Workspaces.Remove(ws.UniqueName);
+                Assert.DoesNotContain("beta", control.Workspaces.Select(w => w.DisplayName));
+                Assert.Single(control.Workspaces);
+            }
+        }
+    }
+}
