@@ -1,11 +1,13 @@
 /* Stand-in for the native deep-learning engine that part 002 binds by name -- NOT the engine.
    A plain CPU library exporting the same C ABI, written from the managed callers: state is kept per
    workspace on disk, results are computed from the caller's images and labels with simple statistics
-   (Red: mean absolute difference to the mean good image, regions from the thresholded difference;
-   Green: nearest class mean; Blue: bright local maxima). Exports no job reaches answer 5000.
+   (Red: how far each grid cell leaves the range of the good images, regions from the cells past half of that;
+   Green: nearest class mean; Blue: bright local maxima standing out of their surroundings).
+   Exports no job reaches answer 5000.
    On disk, per workspace folder: workspace_<version>.vws (text records), workspace_<version>.vws~ (autosave),
    current (version number), images/<uuid>.vimg (raw pixels); exports and runtime workspaces are VARC1 archives.
-   View keys are "<image>/<frame>/<view>"; VENGINE_CONFIG="epoch_ms=N" sets the pause per training epoch. */
+   Keys are "sample[frame]" and "sample[frame][view]" (read from the right; view -1 = the whole frame), intervals
+   "[lower,upper]"; VENGINE_CONFIG="epoch_ms=N" sets the pause per training epoch. */
 #define _GNU_SOURCE
 #include "vengine.h"
 #include <stdio.h>
@@ -37,7 +39,7 @@ typedef struct { int64_t n; void* d; } RBuf;
 #define TF(b) ((b) ? "true" : "false")
 
 /* ---------- errors, log, locking ---------- */
-static __thread char emsg[1024], ebef[256], eaft[256];
+static __thread char emsg[1024], ebef[256], eaft[256], eexp[128];
 static __thread U ecode;
 static FILE *logf_, *dbgf_;
 static int inited, epoch_ms = 30;
@@ -326,7 +328,7 @@ static U ienc(const RImg* m, int fmt, S* o) { /* 1 PNG (stored deflate), 2 BMP, 
 typedef struct { char* cls; int inner, n; double* p; } Poly;
 typedef struct { char id[64]; double x, y, a, w, h; } Feat;
 typedef struct { double x0, y0, x1, y1, area, score, cx, cy; } Rg;
-typedef struct { int ok, nrg, ntg, nft, hw, hh; double score, thr, unc, dur; Rg* rg; int* ti; double* ts; Feat* ft; unsigned char* heat; } Res;
+typedef struct { int ok, nrg, ntg, nft, hw, hh; double score, thr, th2, unc, dur; Rg* rg; int* ti; double* ts; Feat* ft; unsigned char* heat; } Res;
 typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv; char *grp, *memo; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
 typedef struct { int idx; double el, minl, curl, mine, cure; } LG;
 struct Stream;
@@ -335,7 +337,7 @@ typedef struct Tool {
   int trained, needs, busy, canceled, stop, ep, nep, minep, nlg, waiters; char err[512]; double t0, curl, minl; LG* lg; pthread_cond_t cv;
 } Tool;
 typedef struct { char *name, file[48]; uint32_t w, h, c, dep; double added; char* sets; RImg px; } Img;
-typedef struct { char* name; RImg* im; int nim; char* xml; } Samp;
+typedef struct { char* name; RImg* im; int nim; char* xml; KVs done; } Samp; /* done: tools it was processed with */
 typedef struct WS WS;
 typedef struct Stream { char *name, uuid[40], *rx; int fw, nim, nt, nsm; WS* ws; Img* im; Tool** t; Samp* sm; KVs tit, setc; } Stream;
 struct WS { char *name, *path, uuid[40]; int rt, mod, modas, ver, ns; double lastmod; KVs p; Stream** s; };
@@ -346,17 +348,23 @@ static Stream* fst(WS* w, cs n) { for (int i = 0; i < w->ns; i++) if (!strcmp(w-
 static Tool* fto(Stream* s, cs n) { for (int i = 0; i < s->nt; i++) if (!strcmp(s->t[i]->name, Z(n))) return s->t[i]; return 0; }
 static int fimi(Stream* s, cs n) { for (int i = 0; i < s->nim; i++) if (!strcmp(s->im[i].name, n)) return i; return -1; }
 static Samp* fsm(Stream* s, cs n) { for (int i = 0; i < s->nsm; i++) if (!strcmp(s->sm[i].name, Z(n))) return &s->sm[i]; return 0; }
-typedef struct { char b[3][1024]; int fr[3], n; } Key;
-static void pkey(cs k, Key* o) { /* "name", "name/frame" or "name/frame/view" */
-  char b[1024]; int num[2] = {0, 0}; snprintf(b, sizeof b, "%s", Z(k)); o->n = 0;
-  for (int i = 0; i < 3; i++) {
-    strcpy(o->b[i], b); o->fr[i] = i == 0 ? 0 : i == 1 ? num[0] : num[1]; o->n++;
-    char* q = strrchr(b, '/'); if (i == 2 || !q || !q[1] || strspn(q + 1, "0123456789") != strlen(q + 1)) break;
-    num[i] = atoi(q + 1); *q = 0;
+typedef struct { char b[3][1024]; int fr[3], vw[3], n; } Key;
+static int tkix(char* b, int* v) { /* strips a trailing "[n]" into v */
+  size_t l = strlen(b); char *o = strrchr(b, '['), *e; if (!o || l < 3 || b[l - 1] != ']') return 0;
+  long x = strtol(o + 1, &e, 10); if (e == o + 1 || e != b + l - 1) return 0;
+  *v = (int)x; *o = 0; return 1;
+}
+static void pkey(cs k, Key* o) { /* "sample[frame][view]", "sample[frame]" or a bare name; most indices first */
+  char b[1024]; int ix[2]; snprintf(b, sizeof b, "%s", Z(k)); o->n = 0;
+  int n = tkix(b, &ix[0]); n += n && tkix(b, &ix[1]);
+  for (int i = n; i >= 0; i--) { /* i indices taken from the right */
+    char c[1024]; snprintf(c, sizeof c, "%s", Z(k)); int d;
+    for (int j = 0; j < i; j++) tkix(c, &d);
+    strcpy(o->b[o->n], c); o->fr[o->n] = i == 2 ? ix[1] : i == 1 ? ix[0] : 0; o->vw[o->n++] = i == 2 ? ix[0] : -1;
   }
 }
-static Img* fkey(Stream* s, cs k) { Key K; pkey(k, &K); for (int i = 0; i < K.n; i++) { int j = fimi(s, K.b[i]); if (j >= 0) return &s->im[j]; } return 0; }
-static Samp* fskey(Stream* s, cs k, int* fr) { Key K; pkey(k, &K); for (int i = 0; i < K.n; i++) { Samp* m = fsm(s, K.b[i]); if (m) { *fr = K.fr[i]; return m; } } return 0; }
+static Img* fkey(Stream* s, cs k) { Key K; pkey(k, &K); for (int i = 0; i < K.n; i++) { int j = fimi(s, K.b[i]); if (j >= 0 && !K.fr[i] && K.vw[i] <= 0) return &s->im[j]; } return 0; }
+static Samp* fskey(Stream* s, cs k, int* fr) { Key K; pkey(k, &K); for (int i = 0; i < K.n; i++) { Samp* m = fsm(s, K.b[i]); if (m && K.vw[i] <= 0) { *fr = K.fr[i]; return m; } } return 0; }
 static View* fvw(Tool* t, cs img, int mk) {
   for (int i = 0; i < t->nv; i++) if (!strcmp(t->v[i].img, img)) return &t->v[i];
   if (!mk) return 0;
@@ -376,7 +384,7 @@ static void tfree(Tool* t) {
   free(t->v); free(t->m); free(t->cls); free(t->lg); kfree(&t->col); free(t->name); free(t->parent); free(t->type);
   pthread_cond_destroy(&t->cv); free(t);
 }
-static void smfree(Samp* m) { for (int i = 0; i < m->nim; i++) free(m->im[i].d); free(m->im); free(m->name); free(m->xml); }
+static void smfree(Samp* m) { for (int i = 0; i < m->nim; i++) free(m->im[i].d); free(m->im); free(m->name); free(m->xml); kfree(&m->done); }
 static void tstop(Tool* t) { t->stop = 1; while (t->busy || t->waiters) pthread_cond_wait(&t->cv, &G); } /* then nobody waits on t */
 static void sfree(Stream* s) {
   for (int i = 0; i < s->nt; i++) tstop(s->t[i]);
@@ -403,12 +411,12 @@ static cs TDEF = /* category (* all, r red, g green, b blue) directory|key=value
   "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=normal\n*roi/|update_available=false;"
   "scale=1x1;manual/mode=full;manual/size=0x0;manual/offset=0x0;manual/angle=0;manual/units=pixels;manual/splitting_grid=1x1\n"
   "*database_parameters/|labeled_tags={\"list\":[]}\nrdatabase_parameters/|exclusive=false\ngdatabase_parameters/|exclusive=true\n"
-  "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=0.1,0.1;auto_threshold_on=true;auto_threshold_mode=default;"
+  "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=[0.1,0.1];auto_threshold_on=true;auto_threshold_mode=default;"
   "simple_regions=false;region_smoothing=0;region_filter=;region_colors={\"map\":{}};region_thresholds={\"map\":{}}\n"
   "rprocessing/red/|use_baseline=false;sampling_iterations=1\nrtraining/red/|capacity=1;training_passes=1\n"
   "rsampling/red/|centered=false\ngpost_processing/green/|threshold=0.5;tag_thresholds={\"map\":{}};tag_colors={\"map\":{}};"
-  "tag_uncertainties={\"map\":{}}\ngprocessing/green/|tag_colors={\"map\":{}}\nbprocessing/blue/|threshold=0.5;size_range=0.5 2;"
-  "angle_range=-180 180;aspect_ratio_range=1 1;precision=normal\nbpost_processing/blue/|feature_filter=\n"
+  "tag_uncertainties={\"map\":{}}\ngprocessing/green/|tag_colors={\"map\":{}}\nbprocessing/blue/|threshold=0.5;size_range=[0.5,2];"
+  "angle_range=[-180,180];aspect_ratio_range=[1,1];precision=normal\nbpost_processing/blue/|feature_filter=\n"
   "bpost_processing/display/blue/|show_feature_chiclets=true;show_rectangular_features=false\n";
 static cs TP(Tool* t) { return F("streams/%s/tools/%s/", t->st->name, t->name); }
 static cs tpar(Tool* t, cs k) { return kget(&t->st->ws->p, F("%s%s", TP(t), k)); }
@@ -434,13 +442,13 @@ static void trefresh(Tool* t) { /* computed parameter: tags in use */
   }
   sa(&s, "]}"); kset(&t->st->ws->p, F("%sdatabase_parameters/labeled_tags", TP(t)), s.p); free(s.p); free(seen);
 }
-static cs pnorm(cs rel) { /* runtime and high-detail aliases onto the stored keys */
+static cs pnorm(cs rel) { /* aliases onto the stored keys: tools/T/tool/x (legacy and blue) = tools/T/x (standard) */
   char b[2048]; snprintf(b, sizeof b, "%s", Z(rel)); char* sg[64]; int n = 0;
   for (char* p = strtok(b, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
   S o = {0};
   for (int i = 0; i < n; i++) {
     if ((i == 0 && !strcmp(sg[i], "parameters")) || (i == 2 && !strcmp(sg[0], "streams") && !strcmp(sg[i], "parameters")) ||
-        (i == 4 && !strcmp(sg[2], "tools") && !strcmp(sg[i], "tool"))) continue;
+        (i == 4 && !strcmp(sg[0], "streams") && !strcmp(sg[2], "tools") && !strcmp(sg[4], "tool"))) continue;
     sa(&o, "%s%s", o.n ? "/" : "", !strcmp(sg[i], "post_process_parameters") ? "post_processing" : sg[i]);
   }
   return ring(&o);
@@ -483,7 +491,7 @@ static U xparams(S* o, int rt, cs path) {
     for (int i = 0; i < NW[rt]; i++) { WS* x = WL[rt][i]; for (int j = 0; j < x->ns; j++) for (int k = 0; k < x->s[j]->nt; k++) trefresh(x->s[j]->t[k]); sa(o, "<workspace name=\"%s\">", E(x->name)); xsub(o, x, ""); sa(o, "</workspace>"); }
   } else {
     reftools(w, pnorm(rel)); sa(o, "<workspace name=\"%s\">", E(w->name));
-    char rb[2048]; snprintf(rb, sizeof rb, "%s", rel); cs sg[64]; int n = 0;
+    char rb[2048]; snprintf(rb, sizeof rb, "%s", pnorm(rel)); cs sg[64]; int n = 0;
     for (char* p = strtok(rb, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
     for (int i = 0; i < n; i++) sa(o, "<%s name=\"%s\">", ename(sg, i), E(sg[i]));
     xsub(o, w, pnorm(rel));
@@ -501,10 +509,11 @@ static U pget(int rt, cs path, S* o) {
 }
 
 /* ---------- creation ---------- */
-static char tcat(cs ty) {
-  char b[128]; int i = 0; for (; ty && ty[i] && i < 127; i++) b[i] = tolower(ty[i]); b[i] = 0;
-  return strstr(b, "red") || strstr(b, "segment") || strstr(b, "anomaly") ? 'r' : strstr(b, "green") || strstr(b, "identif") || strstr(b, "classif") ? 'g' :
-         strstr(b, "blue") || strstr(b, "locate") || strstr(b, "read") ? 'b' : 0;
+static char tcat(cs ty) { /* the library's tool type names */
+  static cs N = " blue b blue_read b red_legacy r red_standard r anomaly_detection r red_product_variant r red_product_variant_dynamic r"
+                " green_legacy g green_standard g green_product_variant g ";
+  char b[128]; snprintf(b, sizeof b, " %s ", Z(ty)); for (char* p = b; *p; p++) *p = tolower(*p);
+  cs f = strlen(b) > 3 ? strstr(N, b) : 0; return f ? f[strlen(b)] : 0;
 }
 static Tool* tnew(Stream* s, cs name, cs parent, cs type) {
   Tool* t = calloc(1, sizeof *t); t->name = sdup(name); t->parent = sdup(parent); t->type = sdup(type); t->cat = tcat(type); t->st = s;
@@ -652,9 +661,10 @@ static U ipx(Img* m, WS* w) { /* pixels of a database image, loaded on demand */
   U e = idec((unsigned char*)b, n, &m->px, 0); free(b); return e;
 }
 
-/* ---------- processing: Red mean-image difference, Green nearest class mean, Blue bright maxima ---------- */
+/* ---------- processing: Red range of the good images, Green nearest class mean, Blue bright maxima ---------- */
 #define GR 64
 #define GD 67
+#define RD .1f /* Red: a cell this far outside the good range scores 1 */
 typedef struct { char id[40]; RImg im; } Rsc;
 static Rsc RS[256]; static int nrs;
 static cs rsadd(const unsigned char* px, int w, int h) { Rsc* r = &RS[nrs++ % 256]; free(r->im.d); uuid(r->id); r->im = (RImg){w, h, 1, malloc(w * h), 0, w}; memcpy(r->im.d, px, w * h); return r->id; }
@@ -677,20 +687,33 @@ static int comps(const unsigned char* mk, const float* val, int gw, int gh, Rg**
   }
   free(lab); free(q); return n;
 }
-static double redthr(Tool* t) { return tnum(t, "post_processing/red/threshold", t->nm > 2 ? t->m[2] : 0.1); }
+static double rdev(const float* lo, const float* hi, const float* x, int g, float* d) { /* cells outside [lo,hi], 3x3 averaged (drops specks); max */
+  float* e = malloc(sizeof(float) * g * g); double mx = 0;
+  for (int i = 0; i < g * g; i++) e[i] = fminf(1, fmaxf(0, fmaxf(lo[i] - x[i], x[i] - hi[i])) / RD);
+  for (int y = 0; y < g; y++) for (int x0 = 0; x0 < g; x0++) {
+    double sum = 0; for (int dy = -1; dy <= 1; dy++) for (int dx = -1; dx <= 1; dx++) { int yy = y + dy, xx = x0 + dx; if (yy >= 0 && xx >= 0 && yy < g && xx < g) sum += e[yy * g + xx]; }
+    d[y * g + x0] = sum / 9; mx = fmax(mx, sum / 9);
+  }
+  free(e); return mx;
+}
+static int ivl(cs v, double* lo, double* hi) { /* "[lower,upper]" (a single number is both) */
+  if (!v || !*v) return 0; int k = sscanf(v, " [ %lf , %lf ]", lo, hi); if (k == 2) return 1;
+  if (sscanf(v, "%lf", lo) != 1) return 0; *hi = *lo; return 1;
+}
+static void redthr(Tool* t, Res* r) { r->thr = r->th2 = t->nm > 2 ? t->m[2] : 0.1; ivl(tpar(t, "post_processing/red/threshold"), &r->thr, &r->th2); }
 static void proc(Tool* t, const RImg* im, Res* r) {
   double t0 = now(); memset(r, 0, sizeof *r);
   if (!t->trained || t->nm < 4) return;
   r->ok = 1;
   if (t->cat == 'r') {
-    int g = (int)t->m[1]; float *M = t->m + 4, *x = malloc(sizeof(float) * g * g), *d = malloc(sizeof(float) * g * g); unsigned char* mk = malloc(g * g);
-    grid(im, g, g, x); double s = 0, pt = t->m[3];
-    for (int i = 0; i < g * g; i++) { d[i] = fabsf(x[i] - M[i]); s += d[i]; mk[i] = d[i] > pt; }
-    r->score = s / (g * g); r->thr = redthr(t); r->nrg = comps(mk, d, g, g, &r->rg);
+    int g = (int)t->m[1]; float *x = malloc(sizeof(float) * g * g), *d = malloc(sizeof(float) * g * g); unsigned char* mk = malloc(g * g);
+    grid(im, g, g, x);
+    r->score = rdev(t->m + 4, t->m + 4 + g * g, x, g, d); for (int i = 0; i < g * g; i++) mk[i] = d[i] > t->m[3];
+    redthr(t, r); r->nrg = comps(mk, d, g, g, &r->rg);
     double sx = (double)im->w / g, sy = (double)im->h / g;
     for (int i = 0; i < r->nrg; i++) { Rg* q = &r->rg[i]; q->x0 *= sx; q->x1 *= sx; q->y0 *= sy; q->y1 *= sy; q->cx *= sx; q->cy *= sy; q->area *= sx * sy; }
     r->hw = r->hh = g; r->heat = malloc(g * g);
-    for (int i = 0; i < g * g; i++) { double v = d[i] / (2 * pt) * 255; r->heat[i] = v > 255 ? 255 : (unsigned char)v; }
+    for (int i = 0; i < g * g; i++) r->heat[i] = (unsigned char)(d[i] * 255 + .5);
     free(x); free(d); free(mk);
   } else if (t->cat == 'g') {
     int nc = (int)t->m[2]; double T = t->m[3], z = 0; float f[GD]; gfeat(im, f);
@@ -704,12 +727,13 @@ static void proc(Tool* t, const RImg* im, Res* r) {
     float* g = malloc(sizeof(float) * bw * bh); grid(im, bw, bh, g);
     int nid = (int)t->m[1]; double thr = t->m[2], size = t->m[3];
     for (int i = 0; i < bw * bh; i++) {
-      if (g[i] < thr) continue; int x = i % bw, y = i / bw, mx = 1;
+      if (g[i] < thr) continue; int x = i % bw, y = i / bw, mx = 1; double lo = g[i];
       for (int dy = -2; dy <= 2 && mx; dy++) for (int dx = -2; dx <= 2; dx++) {
         int xx = x + dx, yy = y + dy, j = yy * bw + xx; if ((!dx && !dy) || xx < 0 || yy < 0 || xx >= bw || yy >= bh) continue;
         if (g[j] > g[i] || (g[j] == g[i] && j < i)) { mx = 0; break; }
+        lo = fmin(lo, g[j]);
       }
-      if (!mx) continue;
+      if (!mx || g[i] - lo < .05) continue; /* a maximum standing out of its surroundings */
       int best = 0; for (int k = 1; k < nid; k++) if (fabs(g[i] - t->m[4 + k]) < fabs(g[i] - t->m[4 + best])) best = k;
       Feat* e = PUSH(r->ft, r->nft); r->ts = realloc(r->ts, sizeof(double) * r->nft); r->ts[r->nft - 1] = g[i];
       snprintf(e->id, 64, "%s", nid && best < t->ncls ? t->cls[best] : "?");
@@ -727,7 +751,8 @@ static Res* vres(Tool* t, Img* im) { /* cached result of a processed database vi
 }
 
 /* ---------- XML ---------- */
-static cs tname(Tool* t) { return t->cat == 'r' ? "red" : t->cat == 'g' ? "green" : "blue"; }
+static cs tname(Tool* t) { return t->cat == 'r' ? "red" : t->cat == 'g' ? "green" : !strcasecmp(t->type, "blue_read") ? "blue_read" : "blue"; }
+static double jnum(cs js, cs k, double d) { cs p = strstr(Z(js), F("\"%s\":", k)); return p ? atof(p + strlen(k) + 3) : d; } /* a number in {"map":{...}} */
 static cs tcol(Tool* t, cs c) { cs v = kget(&t->col, c); return v ? v : t->cat == 'r' ? "#ff0000" : "#00ff00"; }
 static void pbox(Poly* p, double* b) { b[0] = b[1] = 1e18; b[2] = b[3] = -1e18; for (int i = 0; i < p->n; i++) { b[0] = fmin(b[0], p->p[2 * i]); b[1] = fmin(b[1], p->p[2 * i + 1]); b[2] = fmax(b[2], p->p[2 * i]); b[3] = fmax(b[3], p->p[2 * i + 1]); } }
 static double ovl(const double* a, const double* b) { double w = fmin(a[2], b[2]) - fmax(a[0], b[0]), h = fmin(a[3], b[3]) - fmax(a[1], b[1]); return w > 0 && h > 0 ? w * h : 0; }
@@ -738,7 +763,7 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
   if (t) {
     cs nm = tname(t); int ok = r && r->ok;
     if (t->cat == 'r') {
-      if (ok) sa(o, "<red score=\"%.6f\" threshold=\"%.6f,%.6f\" filtered_score=\"%.6f\" uncertainty=\"0\" mode=\"deviation\">", r->score, r->thr, r->thr, r->score);
+      if (ok) sa(o, "<red score=\"%.6f\" threshold=\"[%g,%g]\" filtered_score=\"%.6f\" uncertainty=\"0\" mode=\"deviation\">", r->score, r->thr, r->th2, r->score);
       else sa(o, "<red mode=\"deviation\">");
       for (int i = 0; ok && i < r->nrg; i++) {
         Rg* q = &r->rg[i]; double bb[4] = {q->x0, q->y0, q->x1, q->y1}, cov = 0; S c = {0};
@@ -748,10 +773,12 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
            E(t->ncls ? t->cls[0] : "defect"), q->score, E(tcol(t, t->ncls ? t->cls[0] : "defect")), q->area, 2 * (q->x1 - q->x0 + q->y1 - q->y0), q->cx, q->cy,
            q->x0, q->y0, q->x1, q->y0, q->x1, q->y1, q->x0, q->y1, cov > 1 ? 1 : cov, c.p ? c.p : ""); free(c.p);
       }
+      for (int i = 0; ok && i < t->ncls; i++) sa(o, "<threshold name=\"%s\" value=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/red/region_thresholds"), t->cls[i], r->th2));
       if (ok) sa(o, "<resource name=\"heat_map\" uuid=\"%s\"/>", rsadd(r->heat, r->hw, r->hh));
     } else if (t->cat == 'g') {
       if (ok) sa(o, "<green exclusive=\"true\" threshold=\"%g\" uncertainty=\"%.6f\" outlier_score=\"0\">", r->thr, r->unc); else sa(o, "<green exclusive=\"true\">");
       for (int i = 0; ok && i < r->ntg; i++) sa(o, "<tag name=\"%s\" score=\"%.6f\"/>", E(t->cls[r->ti[i]]), r->ts[i]);
+      if (ok) { sa(o, "<tag_thresholds>"); for (int i = 0; i < t->ncls; i++) sa(o, "<tag name=\"%s\" threshold=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/green/tag_thresholds"), t->cls[i], r->thr)); sa(o, "</tag_thresholds>"); }
     } else {
       sa(o, "<blue oriented=\"false\" scaled=\"false\" aspected=\"false\" show_feature_chiclets=\"%s\" show_rectangular_features=\"%s\">",
          Z(tpar(t, "post_processing/display/blue/show_feature_chiclets")), Z(tpar(t, "post_processing/display/blue/show_rectangular_features")));
@@ -841,13 +868,13 @@ static void xwslist(S* o, int rt) {
   sa(o, "</workspaces>");
 }
 static int isanc(Tool* t, Tool* of) { while (of) { if (of == t) return 1; of = *of->parent ? fto(of->st, of->parent) : 0; } return 0; }
-static void xsample(S* o, Stream* s, Samp* m, Tool* only, int process) {
+static void xsample(S* o, Stream* s, Samp* m) {
   sa(o, "<sample name=\"%s\">", E(m->name));
   for (int i = 0; i < s->nt; i++) if (!*s->t[i]->parent) xtool(o, s, s->t[i], 0);
   for (int i = 0; i < m->nim; i++) {
     Img tmp = {.name = m->name, .w = m->im[i].w, .h = m->im[i].h, .c = m->im[i].c, .dep = m->im[i].dep, .added = now(), .sets = ""};
     sa(o, "<image index=\"%d\">", i);
-    for (int k = 0; process && k < s->nt; k++) { Tool* t = s->t[k]; if (only && !isanc(t, only)) continue; Res r; proc(t, &m->im[i], &r); xmarking(o, s, t, &tmp, 0, &r); rfree(&r); }
+    for (int k = 0; k < s->nt; k++) { Tool* t = s->t[k]; if (!kget(&m->done, t->name)) continue; Res r; proc(t, &m->im[i], &r); xmarking(o, s, t, &tmp, 0, &r); rfree(&r); }
     sa(o, "</image>");
   }
   sa(o, "</sample>");
@@ -897,15 +924,16 @@ static void* trun(void* a) {
   }
   pthread_mutex_lock(&G);
   if (!cancel) {
-    float* m; int nm; double gmax = 0, bmin = 1e9, pmax = 0;
+    float* m; int nm; double gmax = 0, bmin = 1e9;
     if (t->cat == 'r') {
-      nm = 4 + 2 * K; m = calloc(nm, sizeof(float)); memcpy(m + 4, C, sizeof(float) * K);
-      for (int i = 0; i < j->n; i++) {
-        double s = 0; for (int k = 0; k < K; k++) { double d = fabs(j->X[(size_t)i * K + k] - C[k]); s += d; if (!j->y[i]) { m[4 + K + k] += d / cnt[0]; pmax = fmax(pmax, d); } }
-        s /= K; if (j->y[i]) bmin = fmin(bmin, s); else gmax = fmax(gmax, s);
-      }
-      m[0] = 1; m[1] = GR; m[3] = fmax(0.05, 1.5 * pmax); m[2] = bmin < 1e9 && bmin > gmax ? (gmax + bmin) / 2 : gmax * 1.5 + 0.005;
-      if (!strcmp(Z(tpar(t, "post_processing/red/auto_threshold_on")), "true")) kset(&t->st->ws->p, F("%spost_processing/red/threshold", TP(t)), F("%.6f,%.6f", m[2], m[2]));
+      nm = 4 + 2 * K; m = calloc(nm, sizeof(float)); m[0] = 1; m[1] = GR; m[3] = .5; /* per cell range of the good views */
+      for (int k = 0; k < K; k++) { m[4 + k] = 1; m[4 + K + k] = 0; }
+      for (int i = 0; i < j->n; i++) for (int k = 0; !j->y[i] && k < K; k++) { float x = j->X[(size_t)i * K + k]; m[4 + k] = fminf(m[4 + k], x - .02f); m[4 + K + k] = fmaxf(m[4 + K + k], x + .02f); }
+      float* d = malloc(sizeof(float) * K);
+      for (int i = 0; i < j->n; i++) { double s = rdev(m + 4, m + 4 + K, j->X + (size_t)i * K, GR, d); if (j->y[i]) bmin = fmin(bmin, s); else gmax = fmax(gmax, s); }
+      free(d);
+      m[2] = bmin < 1e9 && bmin > gmax ? (gmax + bmin) / 2 : fmin(1, gmax + .5);
+      if (!strcmp(Z(tpar(t, "post_processing/red/auto_threshold_on")), "true")) kset(&t->st->ws->p, F("%spost_processing/red/threshold", TP(t)), F("[%g,%g]", m[2], m[2]));
     } else if (t->cat == 'g') {
       nm = 4 + nc * K; m = calloc(nm, sizeof(float)); memcpy(m + 4, C, sizeof(float) * nc * K); double T = 0;
       for (int i = 0; i < j->n; i++) { double d = 0; for (int k = 0; k < K; k++) d += pow(j->X[(size_t)i * K + k] - C[(size_t)j->y[i] * K + k], 2); T += sqrt(d / K) / j->n; }
@@ -934,7 +962,7 @@ static void* trun(void* a) {
 EX(get_error_message)(U code, void* b) {
   S o = {0}; cs m = code == ecode && *emsg ? emsg : code == 3000 ? "not found" : code == 4000 ? "invalid argument" : code == 6000 ? "the engine is not initialized" : "engine error";
   sa(&o, "<error code=\"%u\">%s", code, E(m));
-  if (code == 4500) sa(&o, "<details before=\"%s\" after=\"%s\" expected=\"a filter term\"/>", E(ebef), E(eaft));
+  if (code == 4500) sa(&o, "<details before=\"%s\" after=\"%s\" expected=\"%s\"/>", E(ebef), E(eaft), E(eexp));
   sa(&o, "</error>"); return outs(b, &o);
 }
 EX(init_buffer)(void* b) { if (!b) return fail(4000, "null buffer"); memset(b, 0, sizeof(RBuf)); return 0; }
@@ -954,10 +982,27 @@ EX(create_planar_image)(void* src, void* c0, void* c1, void* c2, void* c3, uint3
   return 0;
 }
 EX(load_image)(cs fn, void* img) { size_t n; char* b = rdfile(Z(fn), &n); if (!b) return fail(3000, "cannot read image file '%s'", Z(fn)); U e = idec((unsigned char*)b, n, img, 1); free(b); return e; }
-EX(load_image_from_memory)(void* d, U fmt, void* img) { RBuf* b = d; if (!b || !b->d || b->n <= 0) return fail(4000, "empty image data"); return idec(b->d, b->n, img, 1); }
+/* ImageFormat: 1 PNG, 2 BMP, 3 JPEG, 4 TIFF, 5 NATIVE, 6 RAW; hints 0 Auto, -1 Invalid, 7 Mono8, 8 Rgb8, 9 Rgba8, 10 Grayscale, 11 NET_IMAGE */
+static uint32_t fmtc(U fmt) { return fmt == 7 || fmt == 10 ? 1 : fmt == 8 ? 3 : fmt == 9 ? 4 : 0; }
+static void ichan(const RImg* s, RImg* d, uint32_t c, int reg) { /* to c channels (grey, BGR, BGRA) */
+  inew(d, s->w, s->h, c, s->dep, reg); int al = s->c == 4 ? 3 : s->c == 2 ? 1 : -1;
+  for (uint32_t y = 0; y < s->h; y++) for (uint32_t x = 0; x < s->w; x++) for (uint32_t k = 0; k < c; k++) {
+    double v = k == 3 ? (al < 0 ? 1 : chv(s, x, y, al)) : c == 1 ? gpx(s, x, y) : chv(s, x, y, s->c >= 3 ? k : 0);
+    unsigned char* p = d->d + (size_t)y * d->step + (size_t)x * bpp(d);
+    if (d->dep) ((uint16_t*)p)[k] = (uint16_t)(v * 65535 + .5); else p[k] = (unsigned char)(v * 255 + .5);
+  }
+}
+EX(load_image_from_memory)(void* d, U fmt, void* img) {
+  RBuf* b = d; RImg m = {0}, *o = img; if (!b || !b->d || b->n <= 0) return fail(4000, "empty image data");
+  if (!fmtc(fmt)) return idec(b->d, b->n, img, 1);
+  TRY(idec(b->d, b->n, &m, 0)); if (m.c == fmtc(fmt)) icopy(&m, o, 1); else ichan(&m, o, fmtc(fmt), 1); free(m.d); return 0;
+}
 static int extfmt(cs f) { cs e = strrchr(Z(f), '.'); return !e ? 5 : !strcasecmp(e, ".png") ? 1 : !strcasecmp(e, ".bmp") ? 2 : 5; }
 EX(save_image)(cs fn, void* img) { S o = {0}; TRY(ienc(img, extfmt(fn), &o)); int e = wrfile(Z(fn), o.p, o.n); free(o.p); return e ? fail(1000, "cannot write '%s'", Z(fn)) : 0; }
-EX(save_image_to_memory)(void* img, void* b, U fmt) { S o = {0}; TRY(ienc(img, fmt ? fmt : 1, &o)); return outb(b, &o); }
+EX(save_image_to_memory)(void* img, void* b, U fmt) {
+  S o = {0}; RImg* m = img, c = {0}; if (fmtc(fmt) && iok(m) && m->c != fmtc(fmt)) { ichan(m, &c, fmtc(fmt), 0); m = &c; }
+  U e = ienc(m, fmt == 2 || fmt == 5 || fmt == 6 || (fmt >= 3 && fmt <= 4) ? fmt : 1, &o); free(c.d); return e ? e : outb(b, &o);
+}
 EX(resource_get_image)(cs id, uintptr_t a, void* b) {
   RImg* out = a > 1 ? (RImg*)a : b; LK;
   for (int i = 0; i < 256; i++) if (RS[i].im.d && !strcmp(RS[i].id, Z(id))) { icopy(&RS[i].im, out, 1); return 0; }
@@ -970,7 +1015,9 @@ static void cfg(cs c) { for (cs p = Z(c); *p;) { size_t n = strcspn(p, ";,\n"); 
 EX(global_config)(cs c) { LK; cfg(c); logm("info", F("global config %s", Z(c))); return 0; }
 EX(initialize2)(int32_t mode, cs dev, int32_t cuda) { LK; inited = 1; cfg(getenv("VENGINE_CONFIG")); logm("info", F("initialized (mode %d, devices '%s', cpu only)", mode, Z(dev))); return 0; }
 EX(initialize)(int32_t mode, cs dev) { return raltefen_initialize2(mode, dev, 0); }
-EX(initialize_compute_device)(int32_t mode, cs dev) { if (!inited) return fail(6000, "the engine is not initialized"); for (cs p = Z(dev); *p; p++) if (isdigit(*p)) return fail(3000, "compute device '%s' not found (the stand-in has no GPU)", dev); return 0; }
+EX(initialize_compute_device)(int32_t mode, cs dev) { /* GpuMode: -1 none, 0 single, 1 multiple, 2 auto, 3 force GPU */
+  if (!inited) return fail(6000, "the engine is not initialized"); if (mode == 3) return fail(3000, "no GPU compute device (the stand-in computes on the CPU)");
+  for (cs p = Z(dev); *p; p++) if (isdigit(*p)) return fail(3000, "compute device '%s' not found (the stand-in has no GPU)", dev); return 0; }
 EX(stabilize_compute_device)(int32_t mode) { return inited ? 0 : fail(6000, "the engine is not initialized"); }
 static uint64_t optmem;
 EX(optimized_gpu_memory)(uint64_t n) { optmem = n; return 0; }
@@ -996,43 +1043,121 @@ EX(execute_command)(cs cmd, cs args, void* b) { return fail(5000, "command '%s' 
 #define T_(rt, ws, st, to) S_(rt, ws, st); Tool* t = fto(s, to); if (!t) return fail(3000, "tool '%s' not found in stream '%s'", Z(to), s->name)
 #define OT_(to) Tool* t = 0; if (to && *to && !(t = fto(s, to))) return fail(3000, "tool '%s' not found in stream '%s'", to, s->name)
 #define MOD (w->mod = w->modas = 1)
-#define FOR_IMG(f) for (int i_ = 0; i_ < s->nim; i_++) { Img* im = &s->im[i_]; U fe_ = 0; int fm_ = fmatch(s, t, im, f, &fe_); if (fe_) return fe_; if (!fm_) continue;
+#define FOR_IMG(f) { U fc_ = fcheck(s, t, f); if (fc_) return fc_; } for (int i_ = 0; i_ < s->nim; i_++) { Img* im = &s->im[i_]; U fe_ = 0; int fm_ = fmatch(s, t, im, f, &fe_); if (fe_) return fe_; if (!fm_) continue;
 #define END }
-static int fmatch(Stream* s, Tool* t, Img* im, cs f, U* err) { /* filter terms joined by "and", each optionally negated */
-  char b[2048]; snprintf(b, sizeof b, "%s", Z(f)); View* v = t ? vget(t, im) : 0; char* p = b;
-  for (;;) {
-    char* a = strcasestr(p, " and "); if (a) *a = 0;
-    char* q = p; while (isspace(*q)) q++; char* e = q + strlen(q); while (e > q && isspace(e[-1])) *--e = 0;
-    int neg = 0, m = 0; if (!strncasecmp(q, "not ", 4)) { neg = 1; q += 4; while (isspace(*q)) q++; } else if (*q == '!') { neg = 1; q++; }
-    char* eq = strchr(q, '=');
-    if (!*q || !strcasecmp(q, "all")) m = 1;
-    else if (!strcasecmp(q, "labeled")) m = v && v->lab;
-    else if (!strcasecmp(q, "trained") || !strcasecmp(q, "training") || !strcasecmp(q, "train")) m = v && v->train;
-    else if (!strcasecmp(q, "validation")) m = v && v->valid;
-    else if (!strcasecmp(q, "processed")) m = v && v->proc && t && t->trained;
-    else if (!strcasecmp(q, "bookmarked")) m = v && v->bm;
-    else if (!strcasecmp(q, "bad") || !strcasecmp(q, "good")) m = v && v->lab && ((*q == 'b') == (v->nrg > 0));
-    else {
-      char* val = eq ? eq + 1 : q; if (eq) { *eq = 0; for (char* z = eq - 1; z > q && isspace(*z); z--) *z = 0; }
-      while (isspace(*val)) val++; size_t vl = strlen(val); int quo = vl >= 2 && (*val == '\'' || *val == '"') && val[vl - 1] == *val; if (quo) { val[vl - 1] = 0; val++; }
-      if (!eq || !strcasecmp(q, "name") || !strcasecmp(q, "filename") || !strcasecmp(q, "sample") || !strcasecmp(q, "image") || !strcasecmp(q, "key")) {
-        m = !fnmatch(val, im->name, 0) || fkey(s, val) == im;
-        if (!eq && !m && !quo && !fkey(s, val) && !strpbrk(val, "*?")) goto bad;
-      } else if (!strcasecmp(q, "tag")) { for (int i = 0; v && i < v->ntg; i++) m |= !strcmp(v->tg[i], val); }
-      else if (!strcasecmp(q, "set") || !strcasecmp(q, "sets")) { for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); m |= n == strlen(val) && !strncmp(z, val, n); z += n + !!z[n]; } }
-      else if (!strcasecmp(q, "group")) m = v && !strcmp(v->grp, val);
-      else if (!strcasecmp(q, "frame") || !strcasecmp(q, "view") || !strcasecmp(q, "index") || !strcasecmp(q, "frame_index") || !strcasecmp(q, "view_index")) m = atoi(val) == 0;
-      else goto bad;
-    }
-    if (neg) m = !m;
-    if (!m) return 0;
-    if (!a) return 1;
-    p = a + 5;
-  }
-bad:
-  snprintf(ebef, sizeof ebef, "%.*s", (int)(p - b), Z(f)); snprintf(eaft, sizeof eaft, "%s", Z(f) + (p - b));
-  *err = fail(4500, "cannot parse filter '%s'", Z(f)); return 0;
+/* filters: terms joined by and/or, "not", parentheses; a term is a state (labeled, trained, ...), an item test
+   kind[!][[name='x']] (kind tag|region|feature|match, "!" = labeled, else found), count(item) op n, score op n,
+   or field op value (key, name, sets, group, best_tag); values 'quoted' with '' for a quote */
+typedef struct { cs f, p, exp; Stream* s; Tool* t; Img* im; View* v; Res* r; int rk, bad; } FP;
+static int ferr(FP* q, cs exp) { if (!q->bad) { q->bad = 1; q->exp = exp; } return 0; }
+static void fsp(FP* q) { while (isspace((unsigned char)*q->p)) q->p++; }
+static int fkw(FP* q, cs w) { fsp(q); size_t n = strlen(w); if (strncasecmp(q->p, w, n) || isalnum((unsigned char)q->p[n]) || q->p[n] == '_') return 0; q->p += n; return 1; }
+static int fch(FP* q, char c) { fsp(q); if (*q->p != c) return 0; q->p++; return 1; }
+static int fid(FP* q, char* o) { fsp(q); int k = 0; while ((isalnum((unsigned char)*q->p) || *q->p == '_') && k < 63) o[k++] = tolower(*q->p++); o[k] = 0; return k; }
+static int fval(FP* q, char* o, size_t n) {
+  fsp(q); char c = *q->p; size_t k = 0;
+  if (c == '\'' || c == '"') for (q->p++;; q->p++) {
+    if (!*q->p) return ferr(q, "a closing quote");
+    if (*q->p == c && q->p[1] != c) { q->p++; break; }
+    if (*q->p == c) q->p++;
+    if (k + 1 < n) o[k++] = *q->p;
+  } else { while (*q->p && !isspace((unsigned char)*q->p) && !strchr("()[]", *q->p)) { if (k + 1 < n) o[k++] = *q->p; q->p++; } if (!k) return ferr(q, "a value"); }
+  o[k] = 0; return 1;
 }
+static int fop(FP* q) { static cs ops[] = {"!=", "<=", ">=", "=", "<", ">"}; fsp(q); for (int i = 0; i < 6; i++) if (!strncmp(q->p, ops[i], strlen(ops[i]))) { q->p += strlen(ops[i]); return i + 1; } return 0; }
+static int fcmp(int op, double a, double b) { return op == 1 ? a != b : op == 2 ? a <= b : op == 3 ? a >= b : op == 4 ? a == b : op == 5 ? a < b : a > b; }
+static int fnum(FP* q, int op, double a) { char b[64]; char* e; if (!fval(q, b, sizeof b)) return 0; double x = strtod(b, &e); return *e ? ferr(q, "a number") : fcmp(op, a, x); }
+static Res* fres(FP* q) { if (!q->rk) { q->rk = 1; q->r = q->t ? vres(q->t, q->im) : 0; } return q->r && q->r->ok ? q->r : 0; }
+static cs ftop(FP* q) { Res* r = fres(q); return r && q->t->cat == 'g' && r->ntg ? q->t->cls[r->ti[0]] : 0; }
+static int fitems(FP* q, int kind, int lab, cs nm) { /* labeled or found items of a kind (0 tag, 1 region, 2 feature, 3 match) */
+  View* v = q->v; Tool* t = q->t; int c = 0; Res* r = lab ? 0 : fres(q); if (!t || (lab ? !v || !v->lab : !r)) return 0;
+  if (kind == 0 && lab) for (int i = 0; i < v->ntg; i++) c += !nm || !strcmp(v->tg[i], nm);
+  else if (kind == 0) { cs b = ftop(q); c = b && (!nm || !strcmp(b, nm)); }
+  else if (kind == 1 && lab) for (int i = 0; i < v->nrg; i++) c += !v->rg[i].inner && (!nm || !strcmp(v->rg[i].cls, nm));
+  else if (kind == 1) c = t->cat == 'r' && (!nm || (t->ncls && !strcmp(t->cls[0], nm))) ? r->nrg : 0;
+  else if (lab) for (int i = 0; kind == 2 && i < v->nft; i++) c += !nm || !strcmp(v->ft[i].id, nm);
+  else for (int i = 0; i < r->nft; i++) {
+    Feat* e = &r->ft[i]; int m = kind == 2; if (nm && strcmp(e->id, nm)) continue;
+    for (int j = 0; !m && v && j < v->nft; j++) m = !strcmp(v->ft[j].id, e->id) && hypot(v->ft[j].x - e->x, v->ft[j].y - e->y) < e->w / 2;
+    c += m;
+  }
+  return c;
+}
+static int fitem(FP* q, int kind, int* lab, char* nm) { /* [!][[name='x'] or ['x']] after an item kind */
+  fsp(q); *lab = *q->p == '!' && q->p[1] != '=' && fch(q, '!'); *nm = 0;
+  if (fch(q, '[')) {
+    cs at = q->p; char a[64]; if (!fid(q, a) || fop(q) != 4) q->p = at;
+    if (!fval(q, nm, 256) || !fch(q, ']')) return ferr(q, "']'");
+  }
+  return 1;
+}
+static int ffield(FP* q, cs id, int op, cs val) { /* -1: not a field */
+  cs w = F(" %s ", id); Img* im = q->im; int m = 0, k = strstr(" key name filename sample image ", w) ? 1 : strstr(" sets set ", w) ? 2 : strstr(" group ", w) ? 3 : strstr(" best_tag ", w) ? 4 : 0;
+  if (!k) return -1; if (op != 1 && op != 4) return ferr(q, "'=' or '!='");
+  if (k == 1) m = fkey(q->s, val) == im || !fnmatch(val, im->name, 0);
+  else if (k == 2) for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); m |= n == strlen(val) && !strncmp(z, val, n); z += n + !!z[n]; }
+  else if (k == 3) m = q->v && !strcmp(q->v->grp, val);
+  else { cs b = ftop(q); m = b && !strcmp(b, val); }
+  return m == (op == 4);
+}
+static int fstate(FP* q, cs id) {
+  View* v = q->v; Tool* t = q->t; Res* r;
+  if (!strcmp(id, "all")) return 1;
+  if (!strcmp(id, "labeled")) return v && v->lab;
+  if (!strcmp(id, "trained") || !strcmp(id, "training")) return v && v->train;
+  if (!strcmp(id, "validation")) return v && v->valid;
+  if (!strcmp(id, "bookmarked")) return v && v->bm;
+  if (!strcmp(id, "processed")) return fres(q) != 0;
+  if (!strcmp(id, "new")) return !v || (!v->lab && !v->proc);
+  if (!strcmp(id, "invalid")) return access(F("%s/images/%s", q->s->ws->path, q->im->file), R_OK) != 0;
+  if (!strcmp(id, "good") || !strcmp(id, "bad")) return v && v->lab && t && t->cat == 'r' && (*id == 'b') == (fitems(q, 1, 1, 0) > 0);
+  if (!strcmp(id, "unknown")) return (r = fres(q)) && t->cat == 'g' && r->ntg && r->ts[0] < r->thr;
+  if (!strcmp(id, "mismatch")) {
+    if (!v || !v->lab || !(r = fres(q))) return 0;
+    if (t->cat == 'r') return (fitems(q, 1, 1, 0) > 0) != (r->score > r->th2);
+    if (t->cat == 'g') { cs b = ftop(q); return !v->ntg || !b || strcmp(v->tg[0], b); }
+    return fitems(q, 2, 1, 0) != fitems(q, 2, 0, 0);
+  }
+  return -1;
+}
+static int fterm(FP* q) {
+  char id[64], val[1024], nm[256]; int lab, op, m; fsp(q); cs at = q->p;
+  if (!fid(q, id)) return ferr(q, "a filter term");
+  static cs kinds[] = {"tag", "region", "feature", "match"};
+  for (int k = 0; k < 4; k++) if (!strcmp(id, kinds[k])) {
+    if (!fitem(q, k, &lab, nm)) return 0;
+    if ((op = fop(q))) { if (!fval(q, val, sizeof val)) return 0; int c = fitems(q, k, lab, val); return op == 4 ? c > 0 : op == 1 ? !c : ferr(q, "'=' or '!='"); }
+    return fitems(q, k, lab, *nm ? nm : 0) > 0;
+  }
+  if (!strcmp(id, "count")) {
+    int k = -1; if (!fch(q, '(') || !fid(q, id)) return ferr(q, "'(' and an item kind");
+    for (int i = 0; i < 4; i++) if (!strcmp(id, kinds[i])) k = i;
+    if (k < 0) return ferr(q, "tag, region, feature or match");
+    if (!fitem(q, k, &lab, nm) || !fch(q, ')')) return ferr(q, "')'");
+    if (!(op = fop(q))) return ferr(q, "a comparison");
+    return fnum(q, op, fitems(q, k, lab, *nm ? nm : 0));
+  }
+  if (!strcmp(id, "score")) { Res* r = fres(q); if (!(op = fop(q))) return ferr(q, "a comparison"); int m = fnum(q, op, r ? r->score : NAN); return r && m; }
+  if ((op = fop(q)) && !fval(q, val, sizeof val)) return 0;
+  if ((m = op ? ffield(q, id, op, val) : fstate(q, id)) < 0) { q->p = at; return ferr(q, "a filter term"); }
+  return m;
+}
+static int fexpr(FP* q);
+static int funary(FP* q) {
+  if (fkw(q, "not")) return !funary(q);
+  if (fch(q, '(')) { int m = fexpr(q); if (!fch(q, ')')) return ferr(q, "')'"); return m; }
+  return fterm(q);
+}
+static int fand(FP* q) { int m = funary(q); while (!q->bad && fkw(q, "and")) m &= funary(q); return m; }
+static int fexpr(FP* q) { int m = fand(q); while (!q->bad && fkw(q, "or")) m |= fand(q); return m; }
+static int fmatch(Stream* s, Tool* t, Img* im, cs f, U* err) {
+  FP q = {Z(f), Z(f), 0, s, t, im, t ? vget(t, im) : 0}; fsp(&q); if (!*q.p) return 1;
+  int m = fexpr(&q); fsp(&q); if (!q.bad && *q.p) ferr(&q, "'and', 'or' or the end");
+  if (!q.bad) return m;
+  snprintf(ebef, sizeof ebef, "%.*s", (int)(q.p - q.f), q.f); snprintf(eaft, sizeof eaft, "%s", q.p); snprintf(eexp, sizeof eexp, "%s", q.exp);
+  *err = fail(4500, "cannot parse filter '%s'", q.f); return 0;
+}
+static U fcheck(Stream* s, Tool* t, cs f) { Img dm = {.name = "", .file = "", .sets = ""}; U e = 0; fmatch(s, t, &dm, f, &e); return e; } /* syntax, even with no image */
 EX(training_list_workspaces)(void* b) { LK; if (!inited) return fail(6000, "the engine is not initialized"); S o = {0}; xwslist(&o, 0); return outs(b, &o); }
 EX(training_create_workspace)(cs name, cs path) {
   LK; if (!inited) return fail(6000, "the engine is not initialized");
@@ -1065,7 +1190,10 @@ static U arout(WS* w, int imgs, cs path, void* b, int run) {
   S a = {0}; arws(w, imgs, &a); if (b) return outb(b, &a); int e = wrfile(path, a.p, a.n); free(a.p); return e ? fail(1000, "cannot write '%s'", Z(path)) : 0; }
 EX(training_export_workspace_to_file)(cs name, cs path, int32_t imgs) { W_(0, name); if (!path || !*path) return fail(4000, "no export path"); return arout(w, imgs, path, 0, 0); }
 EX(training_export_workspace_to_memory)(cs name, int32_t imgs, void* b) { W_(0, name); return arout(w, imgs, 0, b, 0); }
-EX(training_export_runtime_workspace_to_file)(cs name, cs path) { W_(0, name); if (!path || !*path) return fail(4000, "no export path"); return arout(w, 0, path, 0, 1); }
+EX(training_export_runtime_workspace_to_file)(cs name, cs path) { /* a path without extension gets ".vrws" */
+  W_(0, name); if (!path || !*path) return fail(4000, "no export path"); cs bn = strrchr(path, '/'); char p[4200];
+  snprintf(p, sizeof p, "%s%s", path, strchr(bn ? bn : path, '.') ? "" : ".vrws"); return arout(w, 0, p, 0, 1);
+}
 EX(training_export_runtime_workspace_to_file2)(cs name, cs path, cs opt) { return raltefen_training_export_runtime_workspace_to_file(name, path); }
 EX(training_export_runtime_workspace_to_memory)(cs name, void* b) { W_(0, name); return arout(w, 0, 0, b, 1); }
 EX(training_export_runtime_workspace_to_memory2)(cs name, void* b, cs opt) { return raltefen_training_export_runtime_workspace_to_memory(name, b); }
@@ -1192,7 +1320,7 @@ static void imgdel(Stream* s, int i) {
   free(s->im[i].name); free(s->im[i].sets); free(s->im[i].px.d); DEL(s->im, s->nim, i);
 }
 EX(training_stream_remove_images)(cs ws, cs st, cs to, cs f) {
-  S_(0, ws, st); OT_(to); int* del = calloc(s->nim + 1, sizeof(int));
+  S_(0, ws, st); OT_(to); TRY(fcheck(s, t, f)); int* del = calloc(s->nim + 1, sizeof(int));
   for (int i_ = 0; i_ < s->nim; i_++) { U fe = 0; del[i_] = fmatch(s, t, &s->im[i_], f, &fe); if (fe) { free(del); return fe; } }
   for (int i = s->nim - 1; i >= 0; i--) if (del[i]) imgdel(s, i);
   free(del); MOD; return 0;
@@ -1224,17 +1352,21 @@ EX(training_stream_change_set_color)(cs ws, cs st, cs set, cs col) { S_(0, ws, s
 /* database views */
 typedef struct { int i; double v; } SV;
 EX(training_tool_list_database)(cs ws, cs st, cs to, cs f, cs sort, int32_t desc, void* b) { /* callers pass 0 for ascending */
-  S_(0, ws, st); OT_(to); SV* a = 0; int n = 0, by = !sort || !*sort ? 0 : !strcasecmp(sort, "score") ? 1 : !strcasecmp(sort, "added") || !strcasecmp(sort, "date") ? 2 : 3;
-  FOR_IMG(f) SV* e = PUSH(a, n); e->i = i_; Res* r = t && by == 1 ? vres(t, im) : 0; e->v = by == 1 ? (r ? r->score : NAN) : by == 2 ? im->added : 0; END
+  S_(0, ws, st); OT_(to); SV* a = 0; int n = 0, by = -1; char sk[64]; snprintf(sk, sizeof sk, "%s", Z(sort)); static cs keys[] = {"", "score", "added", "difficulty", "key", "name"};
+  for (char* e = sk + strlen(sk); e > sk && isspace((unsigned char)e[-1]);) *--e = 0;
+  cs k0 = sk + strspn(sk, " \t"); for (int i = 0; i < 6; i++) if (!strcasecmp(k0, keys[i])) by = i > 3 ? 0 : i;
+  if (by < 0) { snprintf(ebef, sizeof ebef, "%s", ""); snprintf(eaft, sizeof eaft, "%s", Z(sort)); snprintf(eexp, sizeof eexp, "a sort key (score, added, difficulty)"); return fail(4500, "cannot parse sort expression '%s'", Z(sort)); }
+  FOR_IMG(f) SV* e = PUSH(a, n); e->i = i_; Res* r = t && (by == 1 || by == 3) ? vres(t, im) : 0; r = r && r->ok ? r : 0;
+    e->v = by == 2 ? im->added : !by ? 0 : !r ? NAN : by == 1 ? r->score : t->cat == 'g' ? r->unc : t->cat == 'r' ? -fabs(r->score - r->th2) : -r->score; END
   for (int i = 1; i < n; i++) for (int j = i; j > 0; j--) {
-    SV *x = &a[j - 1], *y = &a[j]; int c = by == 1 || by == 2 ? (isnan(x->v) ? !isnan(y->v) : isnan(y->v) ? -1 : (x->v > y->v) - (x->v < y->v)) : strcmp(s->im[x->i].name, s->im[y->i].name);
+    SV *x = &a[j - 1], *y = &a[j]; int c = by ? (isnan(x->v) ? !isnan(y->v) : isnan(y->v) ? -1 : (x->v > y->v) - (x->v < y->v)) : strcmp(s->im[x->i].name, s->im[y->i].name);
     if (desc && !isnan(x->v) && !isnan(y->v)) c = -c;
     if (c <= 0) break; SV q = *x; *x = *y; *y = q;
   }
   S o = {0}; sa(&o, "<database filtered_views=\"%d\" scanning=\"false\">", n);
   for (int i = 0; i < n; i++) {
-    Img* im = &s->im[a[i].i]; sa(&o, "<view key=\"%s/0/0\" size=\"%ux%u\" image_size=\"%ux%u\"", E(im->name), im->w, im->h, im->w, im->h);
-    if ((by == 1 || by == 2) && !isnan(a[i].v)) sa(&o, " sort_value=\"%.6f\"", a[i].v);
+    Img* im = &s->im[a[i].i]; sa(&o, "<view key=\"%s[0][0]\" size=\"%ux%u\" image_size=\"%ux%u\"", E(im->name), im->w, im->h, im->w, im->h);
+    if (by && !isnan(a[i].v)) sa(&o, " sort_value=\"%.6f\"", a[i].v);
     sa(&o, "/>");
   }
   sa(&o, "</database>"); free(a); return outs(b, &o);
@@ -1399,12 +1531,12 @@ EX(training_tool_set_bookmark)(cs ws, cs st, cs to, cs f, U on) { T_(0, ws, st, 
 EX(training_tool_set_memo)(cs ws, cs st, cs to, cs f, cs memo) { T_(0, ws, st, to); FLAG_(setstr(&v->memo, memo), 0); }
 EX(training_tool_clear_validation_set)(cs ws, cs st, cs to) { T_(0, ws, st, to); for (int i = 0; i < t->nv; i++) t->v[i].valid = 0; MOD; return 0; }
 static uint32_t fnv(cs s) { uint32_t h = 2166136261u; while (*s) h = (h ^ (unsigned char)*s++) * 16777619u; return h; }
-static U selset(Stream* s, Tool* t, cs f, double cnt, int valid) { /* spread a share (<= 1) or a count of labeled views */
+static U selset(Stream* s, Tool* t, cs f, double cnt, int valid) { /* a share (<= 1) or a count of the filtered views, spread by name hash */
   int* ix = 0; int n = 0;
-  FOR_IMG(f) View* v = vget(t, im); if (v && v->lab && !(valid && v->train)) *PUSH(ix, n) = i_; END
+  FOR_IMG(f) View* v = vget(t, im); if (!(valid && v && v->train)) *PUSH(ix, n) = i_; END
   int k = cnt <= 1 ? (int)lround(cnt * n) : cnt < n ? (int)cnt : n;
   for (int i = 1; i < n; i++) for (int j = i; j > 0 && fnv(s->im[ix[j - 1]].name) > fnv(s->im[ix[j]].name); j--) { int q = ix[j]; ix[j] = ix[j - 1]; ix[j - 1] = q; }
-  for (int i = 0; i < n; i++) { View* v = vget(t, &s->im[ix[i]]); if (valid) v->valid = i < k; else v->train = i < k; }
+  for (int i = 0; i < n; i++) { View* v = fvw(t, s->im[ix[i]].name, 1); if (valid) v->valid = i < k; else v->train = i < k; }
   free(ix); t->needs |= !valid; s->ws->mod = s->ws->modas = 1; return 0;
 }
 EX(training_database_select_training_set)(cs ws, cs st, cs to, cs f, double n) { T_(0, ws, st, to); if (n < 0) return fail(4000, "negative count"); return selset(s, t, f, n, 0); }
@@ -1469,9 +1601,10 @@ static U smproc(Stream* s, cs name, cs to) {
   Samp* m = fsm(s, name); if (!m) return fail(3000, "sample '%s' not found", Z(name)); Tool* t = 0;
   if (to && *to) { if (!(t = fto(s, to))) return fail(3000, "tool '%s' not found", to); if (!t->trained) return fail(5000, "tool '%s' is not trained", to); }
   if (!m->nim) return fail(5000, "sample '%s' has no image", m->name);
-  S o = {0}; xsample(&o, s, m, t, 1); free(m->xml); m->xml = o.p; return 0;
+  for (int k = 0; k < s->nt; k++) if (!t || isanc(s->t[k], t)) kset(&m->done, s->t[k]->name, "");
+  S o = {0}; xsample(&o, s, m); free(m->xml); m->xml = o.p; return 0;
 }
-static U smget(Stream* s, cs name, void* b) { Samp* m = fsm(s, name); if (!m) return fail(3000, "sample '%s' not found", Z(name)); S o = {0}; if (m->xml) sa(&o, "%s", m->xml); else xsample(&o, s, m, 0, 0); return outs(b, &o); }
+static U smget(Stream* s, cs name, void* b) { Samp* m = fsm(s, name); if (!m) return fail(3000, "sample '%s' not found", Z(name)); S o = {0}; if (m->xml) sa(&o, "%s", m->xml); else xsample(&o, s, m); return outs(b, &o); }
 static U smdel(Stream* s, cs name) { for (int i = 0; i < s->nsm; i++) if (!strcmp(s->sm[i].name, Z(name))) { smfree(&s->sm[i]); DEL(s->sm, s->nsm, i); return 0; } return fail(3000, "sample '%s' not found", Z(name)); }
 static U smlist(Stream* s, void* b) { S o = {0}; sa(&o, "<samples>"); for (int i = 0; i < s->nsm; i++) sa(&o, "<sample name=\"%s\" images=\"%d\"/>", E(s->sm[i].name), s->sm[i].nim); sa(&o, "</samples>"); return outs(b, &o); }
 static U smimg(Stream* s, cs to, cs key, int ovl, void* out) {
@@ -1533,8 +1666,8 @@ EX(runtime_tool_get_info)(cs ws, cs st, cs to, void* b) {
   sa(&o, "</known_%ss><models/></tool_info>", k); return outs(b, &o);
 }
 EX(runtime_process)(void* img, cs ws, cs st, cs to, cs n, cs par, cs gpu, void* b) { S_(1, ws, st); return smonce(s, img, to, n, b); }
-EX(runtime_get_image)(void* img, cs ws, cs st, cs to, cs n, int32_t vi, void* out) { S_(1, ws, st); return smimg(s, to, F("%s/%d", Z(n), vi), 0, out); }
-EX(runtime_get_overlay)(cs ws, cs st, cs to, cs n, int32_t vi, cs opt, void* out) { S_(1, ws, st); return smimg(s, to, F("%s/%d", Z(n), vi), 1, out); }
+EX(runtime_get_image)(void* img, cs ws, cs st, cs to, cs n, int32_t vi, void* out) { S_(1, ws, st); return smimg(s, to, F("%s[%d]", Z(n), vi), 0, out); }
+EX(runtime_get_overlay)(cs ws, cs st, cs to, cs n, int32_t vi, cs opt, void* out) { S_(1, ws, st); return smimg(s, to, F("%s[%d]", Z(n), vi), 1, out); }
 EX(runtime_create_batched_sample)(cs ws, cs st, cs n) { S_(1, ws, st); return smnew(s, n, 0); }
 EX(runtime_free_batched_sample)(cs ws, cs st, cs n) { S_(1, ws, st); return smdel(s, n); }
 EX(runtime_batched_sample_add_image)(cs ws, cs st, cs n, void* img) { S_(1, ws, st); return smadd(s, n, img); }
