@@ -58,5 +58,10 @@ namespace BeldeVia
         /// reported by the model.
         /// </summary>
         Size SplittingGrid { get; set; }
+
+        /// <summary>
+        /// Raised with the parameter name when a parameter changes.
+        /// </summary>
+        event ParameterChangedHandler Changed;
     }
 }

@@ -15,5 +15,8 @@ namespace BeldeVia
 
         [DisplayName(typeof(Resources), nameof(Resources.External_ROI))]
         ExternalSize = 2,
+
+        /// <summary>The region is the whole image (new value).</summary>
+        FullImage = 3,
     }
 }

@@ -53,5 +53,12 @@ namespace BeldeVia
         /// Red product variant tool whose training set leaves out the defective views it trained on.
         /// </summary>
         ProductVariant_RedOrder_Dynamic = 10,
+
+        /// <summary>
+        /// Red and Green tools in the quick high detail mode (new values: the library reads the type by name).
+        /// </summary>
+        RedHighDetailQuick = 11,
+
+        GreenHighDetailQuick = 12,
     }
 }

@@ -104,7 +104,7 @@ namespace BeldeVia.Training.UI
                         // Index -1 adds a new feature rather than replacing one. Classification
                         // tools store no name, and the other tools reuse the last typed name,
                         // angle and size.
-                        db.SetFeature(this.ViewKey, -1, this.Tool.Type == ToolType.Classification ? string.Empty : this.ViewModel.LastFeatureName, mouseDown.raltefen(), this.ViewModel.LastAngleRadians, this.ViewModel.LastSize);
+                        db.SetFeature(this.ViewKey, -1, this.Tool.Type == ToolType.GreenStandard ? string.Empty : this.ViewModel.LastFeatureName, mouseDown.raltefen(), this.ViewModel.LastAngleRadians, this.ViewModel.LastSize);
                         this.Tool.Database.Update(this.ViewKey.ToFilterString(), true, true);
                     }
                     catch (BeldeVia.Exception ex)

@@ -22,7 +22,7 @@ namespace BeldeVia.Training.UI
         public IFeatureOverlayViewModel Create(IBlueViewOverlayViewModel parent, IFeature feature, bool isLabeled)
         {
             // Read tools get the read feature overlay; all others the generic one.
-            if (parent.View.Parent.ToolType == ToolType.Read)
+            if (parent.View.Parent.ToolType == ToolType.BlueRead)
             {
                 return new ReadFeatureOverlayViewModel(parent, isLabeled) { Feature = feature };
             }

@@ -105,7 +105,7 @@ namespace BeldeVia.Training.UI
     public interface IViewerView
     {
         void ResetZoom();
-        Size DisplaySize { get; }
+        System.Windows.Size DisplaySize { get; }
         System.Windows.MessageBoxResult ShowMessageBox(string messageBoxText, string caption, System.Windows.MessageBoxButton button, System.Windows.MessageBoxImage icon);
     }
 

@@ -14,6 +14,8 @@ using BeldeVia.Training.UI.Properties;
 
 namespace BeldeVia.Training.UI
 {
+	using Matrix = System.Windows.Media.Matrix;
+
 	/// <summary>
 	/// Interaction logic for LayoutModelVisualEditorView.xaml
 	/// </summary>

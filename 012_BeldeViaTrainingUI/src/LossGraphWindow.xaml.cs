@@ -130,7 +130,7 @@ namespace BeldeVia.Training.UI
 
 			// Only ClassificationSegmenting and Locating tools get a graph. Any other type, or
 			// null, hides it and leaves no tool set.
-			if (!(tool?.Type == ToolType.ClassificationSegmenting || tool?.Type == ToolType.Locating))
+			if (!(tool?.Type == ToolType.GreenStandard || tool?.Type == ToolType.RedStandard))
 			{
 				ShowGraph = false;
 				CurrentTool = null;

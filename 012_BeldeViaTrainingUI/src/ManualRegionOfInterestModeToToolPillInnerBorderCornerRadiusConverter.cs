@@ -36,7 +36,7 @@ namespace BeldeVia.Training.UI
 				// Any mode other than None rounds only the top-right and bottom-right corners, so
 				// the left edge stays square.
 				if (mode is ManualRegionOfInterestMode v &&
-					v != ManualRegionOfInterestMode.None)
+					v != ManualRegionOfInterestMode.Internal)
 				{
 					return new CornerRadius(
 						0,

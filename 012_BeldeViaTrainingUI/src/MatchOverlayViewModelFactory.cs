@@ -24,7 +24,7 @@ namespace BeldeVia.Training.UI
             {
                 // Case order matters: a node match under a read tool is shown as a read match, and
                 // the cast assumes it also implements IReadModelMatch. Unknown match types throw.
-                case INodeModelMatch readNodeMatch when parent.View.Parent.ToolType == ToolType.Read:
+                case INodeModelMatch readNodeMatch when parent.View.Parent.ToolType == ToolType.BlueRead:
                     return new ReadMatchOverlayViewModel(parent, isLabeled) { Match = (IReadModelMatch)match };
                 case INodeModelMatch nodeMatch:
                     return new NodeMatchOverlayViewModel(parent, isLabeled) { Match = nodeMatch };

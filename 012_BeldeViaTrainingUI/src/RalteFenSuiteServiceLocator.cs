@@ -33,10 +33,10 @@ namespace BeldeVia.Training.UI
 
 			// Model editor factories are keyed by ModelType name; a model type without an entry
 			// here has no editor factory.
-			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new NodeModelEditorViewModelFactory(), ModelType.NodeModel.ToString());
-			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new RegexModelEditorViewModelFactory(), ModelType.RegexModel.ToString());
-			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new StringModelEditorViewModelFactory(), ModelType.StringModel.ToString());
-			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new LayoutModelEditorViewModelFactory(), ModelType.LayoutModel.ToString());
+			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new NodeModelEditorViewModelFactory(), ModelType.Node.ToString());
+			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new RegexModelEditorViewModelFactory(), ModelType.Regex.ToString());
+			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new StringModelEditorViewModelFactory(), ModelType.String.ToString());
+			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorViewModelFactory>(()=> new LayoutModelEditorViewModelFactory(), ModelType.Layout.ToString());
 
 			Common.Utilities.ServiceLocator.Instance.Register<BeldeVia.UI.IOptionsDialogService>(() => new Dialog());
 			Common.Utilities.ServiceLocator.Instance.Register<ISaveFileDialog>(() => new DefaultSaveFileDialog());

@@ -127,7 +127,7 @@ namespace BeldeVia.Training.UI
                 var manualParameters = manualRoi.Parameters;
                 // Relative units are fractions, so the pixel offset is divided by the pixels per
                 // unit, taking the splitting grid into account.
-                if (manualParameters.Units == UnitsMode.Relative)
+                if (manualParameters.Units == UnitsMode.Percent)
                 {
                     var manualScale = View.Size;
                     manualScale.Width *= manualParameters.SplittingGrid.Width / manualParameters.Size.Width;
@@ -145,7 +145,7 @@ namespace BeldeVia.Training.UI
             if (blueRoi != null)
             {
                 var blueParameters = blueRoi.Parameters;
-                if (blueParameters.Units == UnitsMode.Relative)
+                if (blueParameters.Units == UnitsMode.Percent)
                 {
                     var blueScale = View.Size;
                     blueScale.Width /= blueParameters.Size.Width;
@@ -188,7 +188,7 @@ namespace BeldeVia.Training.UI
                 // multiplied by the splitting grid.
                 size.Width *= manualParameters.SplittingGrid.Width;
                 size.Height *= manualParameters.SplittingGrid.Height;
-                if (manualParameters.Units == UnitsMode.Relative)
+                if (manualParameters.Units == UnitsMode.Percent)
                 {
                     var manualScale = View.Size;
                     manualScale.Width *= manualParameters.SplittingGrid.Width / manualParameters.Size.Width;
@@ -211,7 +211,7 @@ namespace BeldeVia.Training.UI
             }
 
             var blueParameters = blueRoi.Parameters;
-            if (blueParameters.Units == UnitsMode.Relative)
+            if (blueParameters.Units == UnitsMode.Percent)
             {
                 var blueScale = View.Size;
                 blueScale.Width /= blueParameters.Size.Width;
@@ -315,7 +315,7 @@ namespace BeldeVia.Training.UI
                 Matrix manualPose = RelPose;
                 manualPose.RotateAtPrepend(Rotate, HalfWidth, HalfHeight);
                 manualPose.Rotate(-manualParameters.Angle * 180 / Math.PI);
-                if (manualParameters.Units == UnitsMode.Relative)
+                if (manualParameters.Units == UnitsMode.Percent)
                 {
                     var manualScale = View.Size;
                     manualScale.Width /= manualParameters.Size.Width;
@@ -347,7 +347,7 @@ namespace BeldeVia.Training.UI
                     bluePose.Translate(HalfWidth, HalfHeight);
                 }
 
-                if (blueParameters.Units == UnitsMode.Relative)
+                if (blueParameters.Units == UnitsMode.Percent)
                 {
                     var blueScale = View.Size;
                     blueScale.Width /= blueParameters.Size.Width;

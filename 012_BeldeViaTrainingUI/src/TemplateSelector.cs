@@ -18,12 +18,12 @@ namespace BeldeVia.Training.UI
             {
                 var type = tool.Type;
 
-                if (type == ToolType.LocateDualScale)
-                    type = ToolType.Locate;
-                else if (type == ToolType.Detect3DMeasure || type == ToolType.GenericMeasure)
-                    type = ToolType.Measure;
-                else if (type == ToolType.OCR || type == ToolType.OCRMax)
-                    type = ToolType.Detect2DOCR;
+                if (type == ToolType.BlueRead)
+                    type = ToolType.Blue;
+                else if (type == ToolType.GreenStandard || type == ToolType.GreenProductVariant)
+                    type = ToolType.GreenLegacy;
+                else if (type == ToolType.RedStandard || type == ToolType.AnomalyDetection)
+                    type = ToolType.RedLegacy;
 
                 // FindResource throws when no resource with the composed key exists, so each
                 // mapped type needs a matching "<type>FilterToolTip" template.
@@ -60,18 +60,18 @@ namespace BeldeVia.Training.UI
 
             switch (ToolTypeExt.Parse(xmlDocument.SelectSingleNode("database_summary/tool/@type")?.Value))
             {
-                case ToolType.Locate:
-                case ToolType.LocateDualScale:
+                case ToolType.Blue:
+                case ToolType.BlueRead:
                     return (container as FrameworkElement).FindResource("BlueDatabaseOverviewTemplate") as DataTemplate;
 
-                case ToolType.Detect2DOCR:
-                case ToolType.OCR:
-                case ToolType.OCRMax:
+                case ToolType.RedLegacy:
+                case ToolType.RedStandard:
+                case ToolType.AnomalyDetection:
                     return (container as FrameworkElement).FindResource("RedDatabaseOverviewTemplate") as DataTemplate;
 
-                case ToolType.Measure:
-                case ToolType.Detect3DMeasure:
-                case ToolType.GenericMeasure:
+                case ToolType.GreenLegacy:
+                case ToolType.GreenStandard:
+                case ToolType.GreenProductVariant:
                     return (container as FrameworkElement).FindResource("GreenDatabaseOverviewTemplate") as DataTemplate;
 
                 default:

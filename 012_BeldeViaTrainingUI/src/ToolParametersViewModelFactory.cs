@@ -19,33 +19,33 @@ namespace BeldeVia.Training.UI
 
             // Red and green tools with any other ToolType, and any other tool, get null, so
             // callers must handle a missing parameters view.
-            if (tool is IRedTool redTool && tool.Type == ToolType.TrainedRed)
+            if (tool is IRedTool redTool && tool.Type == ToolType.RedLegacy)
             {
                 return new RedToolParametersViewModel(tool as IRedTool);
             }
 
-            if (tool is IRedTool redQuickHighDetailTool && tool.Type == ToolType.TrainedRedQuickHighDetail)
+            if (tool is IRedTool redQuickHighDetailTool && tool.Type == ToolType.RedHighDetailQuick)
             {
                 // The high-detail view models take the plain tool, not the cast interface.
                 return new ToolParametersQuickHighDetailRedViewModel(tool);
             }
 
-            if (tool is IRedTool redHighDetailTool && tool.Type == ToolType.TrainedRedHighDetail)
+            if (tool is IRedTool redHighDetailTool && tool.Type == ToolType.RedStandard)
             {
                 return new ToolParametersHighDetailRedViewModel(tool);
             }
 
-            if (tool is IGreenTool greenTool && tool.Type == ToolType.TrainedGreen)
+            if (tool is IGreenTool greenTool && tool.Type == ToolType.GreenLegacy)
             {
                 return new GreenToolParametersViewModel(tool as IGreenTool);
             }
             
-            if (tool is IGreenTool greenHighDetailTool && tool.Type == ToolType.TrainedGreenHighDetail)
+            if (tool is IGreenTool greenHighDetailTool && tool.Type == ToolType.GreenStandard)
             {
                 return new ToolParametersHighDetailGreenViewModel(tool);
             }
 
-            if (tool is IGreenTool greenQuickHighDetailTool && tool.Type == ToolType.TrainedGreenQuickHighDetail)
+            if (tool is IGreenTool greenQuickHighDetailTool && tool.Type == ToolType.GreenHighDetailQuick)
             {
                 return new ToolParametersQuickHighDetailGreenViewModel(tool);
             }

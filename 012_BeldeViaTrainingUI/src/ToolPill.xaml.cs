@@ -10,6 +10,8 @@ using BeldeVia.Training.UI.ViewModels;
 
 namespace BeldeVia.Training.UI
 {
+	using Point = System.Windows.Point;
+
 	public partial class ToolPill : UserControl, INotifyPropertyChanged
 	{
 		public ToolPill()

@@ -16,6 +16,10 @@ using System.Collections.ObjectModel;
 
 namespace BeldeVia.Training.UI
 {
+    using Point = System.Windows.Point;
+    using Size = System.Windows.Size;
+    using Vector = System.Windows.Vector;
+
     /// <summary>
     /// Viewer Usercontrol
     /// </summary>

@@ -81,6 +81,8 @@ namespace BeldeVia.Training
 			}
 		}
 
+		public RedMode Mode => (RedMode)Enum.Parse(typeof(RedMode), this["training/mode"], true);
+
 		[ParameterType(1, "", "[1,3]")]
 		public int TrainingPasses
 		{

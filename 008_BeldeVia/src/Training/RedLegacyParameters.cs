@@ -71,6 +71,17 @@ namespace BeldeVia.Training
 				RaisePropertyChanged("TrainingPasses");
 			}
 		}
+
+		/// <summary>Read from the library as the runtime side does; unknown text throws.</summary>
+		public RedMode Mode => (RedMode)Enum.Parse(typeof(RedMode), this["training/mode"], true);
+
+		public Interval Threshold
+		{
+			get { return Interval.Parse(this["post_processing/red/threshold"], CultureInfo.InvariantCulture); }
+			// A manual threshold turns auto thresholding off, as on the runtime side.
+			set { this["post_processing/red/threshold"] = value.ToString(CultureInfo.InvariantCulture); AutoThresholdOn = false; RaisePropertyChanged("Threshold"); }
+		}
+
 		public IReadOnlyDictionary<string, double> RegionThresholds
 		{
 			get

@@ -57,6 +57,12 @@ namespace BeldeVia.Training
 
         public bool UpdateCurrentView { get; set; } = true;
 
+        public bool Incremental { get => GetBool("training_parameters/incremental"); set => SetBool("training_parameters/incremental", value, nameof(Incremental)); }
+
+        public string PreTrainedModelName { get => this["training_parameters/pretrained_model_name"]; set => Set("training_parameters/pretrained_model_name", value, nameof(PreTrainedModelName)); }
+
+        public string TrainingMode { get => this["training_parameters/training_mode"]; set => Set("training_parameters/training_mode", value, nameof(TrainingMode)); }
+
         private void Set(string name, string value, string property)
         {
             this[name] = value;

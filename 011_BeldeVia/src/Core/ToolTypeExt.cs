@@ -23,6 +23,8 @@ namespace BeldeVia
             (ToolType.RedProductVariant, "red_product_variant"),
             (ToolType.GreenProductVariant, "green_product_variant"),
             (ToolType.ProductVariant_RedOrder_Dynamic, "red_product_variant_dynamic"),
+            (ToolType.RedHighDetailQuick, "red_high_detail_quick"),
+            (ToolType.GreenHighDetailQuick, "green_high_detail_quick"),
         };
 
         public static string ToLibraryName(this ToolType type) => names.First(n => n.Type == type).Name;
@@ -34,10 +36,10 @@ namespace BeldeVia
         public static bool IsBlue(this ToolType type) => type == ToolType.Blue || type == ToolType.BlueRead;
 
         public static bool IsRed(this ToolType type) =>
-            type == ToolType.RedLegacy || type == ToolType.RedStandard || type == ToolType.RedProductVariant || type == ToolType.AnomalyDetection || type == ToolType.ProductVariant_RedOrder_Dynamic;
+            type == ToolType.RedLegacy || type == ToolType.RedStandard || type == ToolType.RedProductVariant || type == ToolType.AnomalyDetection || type == ToolType.ProductVariant_RedOrder_Dynamic || type == ToolType.RedHighDetailQuick;
 
         public static bool IsGreen(this ToolType type) =>
-            type == ToolType.GreenLegacy || type == ToolType.GreenStandard || type == ToolType.GreenProductVariant;
+            type == ToolType.GreenLegacy || type == ToolType.GreenStandard || type == ToolType.GreenProductVariant || type == ToolType.GreenHighDetailQuick;
 
         /// <summary>Tools whose parameters are IToolParametersStandard (trained by epochs).</summary>
         public static bool IsStandard(this ToolType type) =>

@@ -30,6 +30,8 @@ namespace BeldeVia.Training
         /// </summary>
         [ParameterType(1, "", "[1,3]")]
         int TrainingPasses { get; set; }
+
+        Interval Threshold { get; set; }
     }
 
     public interface ILossGraphData
@@ -188,7 +190,7 @@ namespace BeldeVia.Training
         IToolDatabaseParameters Parameters { get; }
 
 
-        void ClearViews(string filter, ClearViewMode mode);
+        void ClearViews(string filter = "", ClearViewMode mode = ClearViewMode.Marking);
         void ClearTrainingSet();
         void ClearValidationSet();
 
@@ -405,6 +407,13 @@ namespace BeldeVia.Training
 
         bool UpdateAsync { get; set; }
         bool UpdateCurrentView { get; set; }
+
+        /// <summary>
+        /// Incremental training starts from the pre-trained model named by PreTrainedModelName.
+        /// </summary>
+        bool Incremental { get; set; }
+        string PreTrainedModelName { get; set; }
+        string TrainingMode { get; set; }
     }
 
     /// <summary>
@@ -500,6 +509,7 @@ namespace BeldeVia.Training
     {
         bool Centered { get; set; }
         bool UseBaseline { get; set; }
+        RedMode Mode { get; }
     }
 
     /// <summary>
@@ -718,6 +728,10 @@ namespace BeldeVia.Training
         bool TryLock();
         bool Unlock();
         bool IsLocked { get; }
+
+        void MakeTargetCompatible(DeploymentTarget target);
+        bool IsCompatibleWithDeploymentTarget(DeploymentTarget target);
+        bool AreAllImagesCompatibleWithDeploymentTarget(DeploymentTarget target);
     }
 
     public interface IWorkspaceList : INameList<IWorkspace>, IEnumerable<IWorkspace>

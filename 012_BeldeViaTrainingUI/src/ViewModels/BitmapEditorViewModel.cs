@@ -21,6 +21,9 @@ using Image = System.Windows.Controls.Image;
 
 namespace BeldeVia.Training.UI.ViewModels
 {
+	using Point = System.Windows.Point;
+	using Rect = System.Windows.Rect;
+
 	public abstract class BitmapEditorViewModel : ViewModelBase, IBitmapEditorViewModel
 	{
 		private readonly WeakReference<IToolViewerViewModel> _toolViewerViewModel;

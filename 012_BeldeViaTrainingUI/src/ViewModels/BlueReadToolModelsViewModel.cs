@@ -12,13 +12,13 @@ namespace BeldeVia.Training.UI.ViewModels
             : base(tool)
         {
             AvailableModelTypes.Add(new AvailableModelType(
-                ModelType.REGEX,
+                ModelType.Regex,
                 BeldeVia.UI.Properties.Resources.ModelEditor_RegexModel,
                 BeldeVia.UI.Properties.Resources.ModelEditor_RegexModelDescription,
                 new RelayCommand<ModelType>(ExecuteAddModelCommand)));
 
             AvailableModelTypes.Add(new AvailableModelType(
-                ModelType.STRING,
+                ModelType.String,
                 BeldeVia.UI.Properties.Resources.ModelEditor_StringModel,
                 BeldeVia.UI.Properties.Resources.ModelEditor_StringModelDescription,
                 new RelayCommand<ModelType>(ExecuteAddModelCommand)));

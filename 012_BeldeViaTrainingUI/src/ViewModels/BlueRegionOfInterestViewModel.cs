@@ -63,7 +63,7 @@ namespace BeldeVia.Training.UI.ViewModels {
 
                     try {
                         switch(TargetMode) {
-                            case BlueRegionOfInterestTargetMode.Feature:
+                            case BlueRegionOfInterestTargetMode.Features:
                                 // Example: "(id='a' or id='b') and matched" gives group 1 "(id='a'
                                 // or id='b')" and sets MatchedOnly.
                                 Match matchedOnlyMatch = new Regex(@"^(\(.+\))(\s+and\s+matched\s*)$").Match(toParse);
@@ -79,8 +79,8 @@ namespace BeldeVia.Training.UI.ViewModels {
                                     return IdsAreNamesLambda(values);
 
                                 break;
-                            case BlueRegionOfInterestTargetMode.Model:
-                            case BlueRegionOfInterestTargetMode.FeaturesInNodes:
+                            case BlueRegionOfInterestTargetMode.Matches:
+                            case BlueRegionOfInterestTargetMode.MatchItems:
                                 IEnumerable<string> names = toParse.Split(new string[] { " or " }, StringSplitOptions.None).Select(i => i.Trim());
                                 return IdsAreNamesLambda(names);
                             default:
@@ -154,11 +154,11 @@ namespace BeldeVia.Training.UI.ViewModels {
             get {
                 if(_FilterString == null)
                     switch(TargetMode) {
-                        case BlueRegionOfInterestTargetMode.Feature:
+                        case BlueRegionOfInterestTargetMode.Features:
                             _FilterString = ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).FeatureFilter;
                             break;
-                        case BlueRegionOfInterestTargetMode.Model:
-                        case BlueRegionOfInterestTargetMode.FeaturesInNodes:
+                        case BlueRegionOfInterestTargetMode.Matches:
+                        case BlueRegionOfInterestTargetMode.MatchItems:
                             _FilterString = ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).MatchFilter;
                             break;
                         default:
@@ -173,11 +173,11 @@ namespace BeldeVia.Training.UI.ViewModels {
                 RaisePropertyChanged("FilterString");
                 RaisePropertyChanged("DisplayFilterString");
                 switch(TargetMode) {
-                    case BlueRegionOfInterestTargetMode.Feature:
+                    case BlueRegionOfInterestTargetMode.Features:
                         ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).FeatureFilter = _FilterString;
                         break;
-                    case BlueRegionOfInterestTargetMode.Model:
-                    case BlueRegionOfInterestTargetMode.FeaturesInNodes:
+                    case BlueRegionOfInterestTargetMode.Matches:
+                    case BlueRegionOfInterestTargetMode.MatchItems:
                         ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).MatchFilter = _FilterString;
                         break;
                     default:
@@ -217,10 +217,10 @@ namespace BeldeVia.Training.UI.ViewModels {
         private string IdString {
             get {
                 switch(TargetMode) {
-                    case BlueRegionOfInterestTargetMode.Feature:
+                    case BlueRegionOfInterestTargetMode.Features:
                         return "id";
-                    case BlueRegionOfInterestTargetMode.Model:
-                    case BlueRegionOfInterestTargetMode.FeaturesInNodes:
+                    case BlueRegionOfInterestTargetMode.Matches:
+                    case BlueRegionOfInterestTargetMode.MatchItems:
                         return "name";
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -230,11 +230,11 @@ namespace BeldeVia.Training.UI.ViewModels {
 
         private void InitializeTargets() {
             switch(TargetMode) {
-                case BlueRegionOfInterestTargetMode.Feature:
+                case BlueRegionOfInterestTargetMode.Features:
                     Targets = new ObservableCollection<Target>(((IBlueTool)Tool.Parent).KnownFeatures.Select((f) => { return new Target(f, false, OnTargetDataChanged); }));
                     break;
-                case BlueRegionOfInterestTargetMode.Model:
-                case BlueRegionOfInterestTargetMode.FeaturesInNodes:
+                case BlueRegionOfInterestTargetMode.Matches:
+                case BlueRegionOfInterestTargetMode.MatchItems:
                     Targets = new ObservableCollection<Target>(((IBlueTool)Tool.Parent).Models.Select(m => { return new Target(m.Name, false, OnTargetDataChanged); }));
                     break;
                 default:
@@ -242,7 +242,7 @@ namespace BeldeVia.Training.UI.ViewModels {
             }
         }
 
-        public static Dictionary<BlueRegionOfInterestTargetMode, string> TargetModeDisplayStrings { get { return new Dictionary<BlueRegionOfInterestTargetMode, string>() { { BlueRegionOfInterestTargetMode.Feature, Resources.Feature }, { BlueRegionOfInterestTargetMode.Model, Resources.Generic_Match }, { BlueRegionOfInterestTargetMode.FeaturesInNodes, Resources.NodesRegions } }; } }
+        public static Dictionary<BlueRegionOfInterestTargetMode, string> TargetModeDisplayStrings { get { return new Dictionary<BlueRegionOfInterestTargetMode, string>() { { BlueRegionOfInterestTargetMode.Features, Resources.Feature }, { BlueRegionOfInterestTargetMode.Matches, Resources.Generic_Match }, { BlueRegionOfInterestTargetMode.MatchItems, Resources.NodesRegions } }; } }
 
         /// <summary>
         /// Changing mode resets targets and filter, since ids and names do not carry over between
@@ -266,15 +266,15 @@ namespace BeldeVia.Training.UI.ViewModels {
         public bool? MatchItemsComplete {
             get {
                 switch(RegionOfInterestParameters.MatchItemsMode) {
-                    case BlueRegionOfInterestMatchItemsMode.MatchIncludeForeign:
+                    case BlueRegionOfInterestMatchItemsMode.Any:
                         return true;
-                    case BlueRegionOfInterestMatchItemsMode.MatchOnly:
+                    case BlueRegionOfInterestMatchItemsMode.Matched:
                         return false;
                     default:
                         return null;
                 }
             }
-            set => RegionOfInterestParameters.MatchItemsMode = value.HasValue ? (value == true ? BlueRegionOfInterestMatchItemsMode.MatchIncludeForeign : BlueRegionOfInterestMatchItemsMode.MatchOnly) : BlueRegionOfInterestMatchItemsMode.None;
+            set => RegionOfInterestParameters.MatchItemsMode = value.HasValue ? (value == true ? BlueRegionOfInterestMatchItemsMode.Any : BlueRegionOfInterestMatchItemsMode.Matched) : BlueRegionOfInterestMatchItemsMode.Unmatched;
         }
         #endregion
 

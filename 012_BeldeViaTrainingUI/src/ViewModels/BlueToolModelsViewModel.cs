@@ -12,7 +12,7 @@ namespace BeldeVia.Training.UI.ViewModels
             : base(tool)
         {
             AvailableModelTypes.Add(new AvailableModelType(
-                ModelType.LAYOUT,
+                ModelType.Layout,
                 BeldeVia.UI.Properties.Resources.ModelEditor_LayoutModel,
                 BeldeVia.UI.Properties.Resources.ModelEditor_LayoutModelDescription,
                 new RelayCommand<ModelType>(ExecuteAddModelCommand)));

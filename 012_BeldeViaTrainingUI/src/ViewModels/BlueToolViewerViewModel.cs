@@ -144,7 +144,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 });
 
                 // Red tools get no display submenu.
-                if (Tool.Type != ToolType.Red)
+                if (Tool.Type != ToolType.RedLegacy)
                 {
                     var displayItem = new MenuItemViewModel(BeldeVia.UI.Properties.Resources.Generic_Display, new List<IMenuItemViewModel>
                     {

@@ -150,12 +150,12 @@ namespace BeldeVia.Training.UI.ViewModels
                 LabeledMatches.Clear();
             }
 
-            foreach (var match in Matches)
+            foreach (IMatchOverlayViewModel match in Matches)
             {
                 match.RaisePropertyChanged(nameof(match.Covers));
             }
 
-            foreach (var match in LabeledMatches)
+            foreach (IMatchOverlayViewModel match in LabeledMatches)
             {
                 match.RaisePropertyChanged(nameof(match.Covers));
             }
@@ -229,7 +229,7 @@ namespace BeldeVia.Training.UI.ViewModels
                         GetTool().Database.SetFeature(ViewKey, -1, feature.Feature.Name, feature.Feature.Position, feature.Feature.Angle, feature.Feature.Size);
                     }
 
-                    GetTool().Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.Unlabeled);
+                    GetTool().Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.Marking);
                 }
 
                 Tool.Database.Update(ViewKey.ToFilterString());
@@ -242,9 +242,9 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             IToolModelsViewModel modelsViewModel = ServiceLocator.Instance.GetExistingInstance<IModelEditorService>().Show(GetTool());
 
-            string name = modelsViewModel.GenerateNewModelName(ModelType.Mapping);
+            string name = modelsViewModel.GenerateNewModelName(ModelType.Node);
 
-            var model = (INodeModel)GetTool().Models.Add(name, ModelType.Mapping);
+            var model = (INodeModel)GetTool().Models.Add(name, ModelType.Node);
 
             Vector center = new Vector();
             // Uses the selected features, or every feature of the view when nothing is selected;
@@ -262,7 +262,7 @@ namespace BeldeVia.Training.UI.ViewModels
             using (model.Nodes.DeferChangedSignal())
             using (GetTool().Parameters.DeferChangedSignal())
             {
-                if (Tool.Type == ToolType.MatchTool)
+                if (Tool.Type == ToolType.Blue)
                 {
                     // Ten degrees, about 0.1745 radians, so the angle search runs from -10 to +10
                     // degrees and scale from 0.8 to 1.2.
@@ -280,7 +280,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
                     var field = new List<string>();
 
-                    if (Tool.Type == ToolType.LocatorTool)
+                    if (Tool.Type == ToolType.BlueRead)
                     {
                         field.Add(feature.Name);
                         node.Fielding = field;
@@ -345,7 +345,7 @@ namespace BeldeVia.Training.UI.ViewModels
                     var size = new Size(Math.Max(l1.Bounds.Width, l2.Bounds.Width), Math.Max(l1.Bounds.Height, l2.Bounds.Height));
                     var origin = new Point(feature.Position.X - size.Width / 2, feature.Position.Y - size.Height / 2);
 
-                    region.Units = UnitsMode.Relative;
+                    region.Units = UnitsMode.Percent;
                     // Origin and size are fractions of the view size; an origin of 50 in a
                     // 200-pixel-wide view is stored as 0.25.
                     region.Origin = new Point(origin.X / View.Size.Width, origin.Y / View.Size.Height);

@@ -31,7 +31,7 @@ namespace BeldeVia.Training.UI.ViewModels
             ToolDatabaseExplorerViewModel = toolDatabaseExplorerViewModel;
             
             // Defaults to clearing results.
-            Mode = ClearViewMode.Results;
+            Mode = ClearViewMode.Marking;
 
             Apply = new RelayCommand(ApplyExecute,
                                      () =>

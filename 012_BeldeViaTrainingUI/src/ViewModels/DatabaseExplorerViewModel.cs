@@ -176,7 +176,7 @@ namespace BeldeVia.Training.UI.ViewModels {
                 var viewModel = new RenameImagesData {
                     Prompt = string.Format(BeldeVia.UI.Properties.Resources.Dialog_RenameViews, ImagesOrSamplesText),
                     Prefix = ImageOrSampleText.ToLower() + '-',
-                    AppendMode = RenameMode.AppendIfNecessary,
+                    AppendMode = RenameMode.Index,
                 };
                 var dialog = new Dialog {
                     Title = string.Format(BeldeVia.UI.Properties.Resources.DatabaseCommands_Rename0, ImagesOrSamplesText),
@@ -196,7 +196,7 @@ namespace BeldeVia.Training.UI.ViewModels {
                 ServiceLocator.Instance.GetNewInstance<IBusyService>().PrepareForLongRunningOperation();
                 // The rename is saved at once, without the learnt model, and then the thumbnails
                 // are reloaded under their new keys.
-                Database.Stream.Workspace.Save(saveLearntModel: false);
+                Database.Stream.Workspace.Save(false);
                 UpdateViewImages();
                 // Send rename update message to Image View
                 Messenger.Default.Send<RenameViewKeyChanged>(new RenameViewKeyChanged());
@@ -508,7 +508,7 @@ namespace BeldeVia.Training.UI.ViewModels {
 
         public bool IsImageCompatible(IImage image) {
             bool imageSizeIsSufficient = image.Width <= MaxImageLength && image.Height <= MaxImageLength;
-            bool storedDeploymentTarget = Database.Stream.Workspace.Parameters.DeploymentTarget == DeploymentTarget.Gpu;
+            bool storedDeploymentTarget = Database.Stream.Workspace.Parameters.DeploymentTarget == DeploymentTarget.PC;
 
             // A large image is accepted only when the deployment target is GPU. Up to 3500 pixels
             // on each side is accepted for any target.
@@ -626,7 +626,7 @@ namespace BeldeVia.Training.UI.ViewModels {
                 if (filterString == null) return;
                 Database.RemoveImages(filterString);
                 ServiceLocator.Instance.GetNewInstance<IBusyService>().PrepareForLongRunningOperation();
-                Database.Stream.Workspace.Save(saveLearntModel: false);
+                Database.Stream.Workspace.Save(false);
 
                 // If the selected key no longer lists anything after the removal, the selection is
                 // cleared so the preview does not keep showing a removed view.

@@ -344,7 +344,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
     void ApplyExecute()
     {
-      if (Tool.Type == ToolType.Green && Tool.Status.IsReady
+      if (Tool.Type.IsGreen() && Tool.Status.IsReady
          && WindowService.ShowMessageBox(BeldeVia.UI.Properties.Resources.DBOverview_GreenTagRename, BeldeVia.UI.Properties.Resources.RenameTag, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation) == MessageBoxResult.Cancel)
         return;
 
@@ -399,17 +399,17 @@ namespace BeldeVia.Training.UI.ViewModels
         {
           defaultColor = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(target.GetAttribute("color"));
         }
-        else if (Tool.Type == ToolType.Red)
+        else if (Tool.Type.IsRed())
         {
           defaultColor = System.Windows.Media.Colors.Red;
         }
-        else if (Tool.Type == ToolType.Green)
+        else if (Tool.Type.IsGreen())
         {
           defaultColor = System.Windows.Media.Colors.LimeGreen;
         }
         ColorPicker colorPicker = new ColorPicker(defaultColor);
         Dialog dialog = new Dialog();
-        dialog.Title = Tool.Type == ToolType.Red ? BeldeVia.UI.Properties.Resources.ChooseRegionColor : BeldeVia.UI.Properties.Resources.ChooseTagColor;
+        dialog.Title = Tool.Type.IsRed() ? BeldeVia.UI.Properties.Resources.ChooseRegionColor : BeldeVia.UI.Properties.Resources.ChooseTagColor;
         dialog.DataContext = colorPicker;
         if (dialog.ShowDialog().Value)
         {
@@ -420,7 +420,7 @@ namespace BeldeVia.Training.UI.ViewModels
       RenameClass = new RelayCommand<XmlElement>(elem =>
       {
         // For the high-detail tool types, renaming is refused once the tool is ready.
-        if (Tool.Type == ToolType.RedHighDetail || Tool.Type == ToolType.GreenHighDetail)
+        if (Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenStandard)
         {
           if (Tool.Status.IsReady)
           {
@@ -429,7 +429,7 @@ namespace BeldeVia.Training.UI.ViewModels
           }
         }
         Dialog dialog = new Dialog();
-        dialog.Title = Tool.Type == ToolType.Blue ? BeldeVia.UI.Properties.Resources.RenameFeature : Tool.Type == ToolType.Red ? BeldeVia.UI.Properties.Resources.RenameRegion : BeldeVia.UI.Properties.Resources.RenameTag;
+        dialog.Title = Tool.Type == ToolType.Blue ? BeldeVia.UI.Properties.Resources.RenameFeature : Tool.Type.IsRed() ? BeldeVia.UI.Properties.Resources.RenameRegion : BeldeVia.UI.Properties.Resources.RenameTag;
         dialog.DataContext = new RenameClassViewModel(Tool, elem.GetAttribute("name"));
         dialog.ShowDialog();
       }, elem => !Tool.Status.IsBusy);
@@ -684,7 +684,7 @@ namespace BeldeVia.Training.UI.ViewModels
           return (AutoThresholdMode)value;
         }
         // If no mode value is found or it cannot be parsed, TwoThirds is used.
-        return AutoThresholdMode.TwoThirds;
+        return AutoThresholdMode.Views;
       }
     }
 

@@ -113,7 +113,7 @@ namespace BeldeVia.Training.UI.ViewModels
                                 tool.Database.RemoveFeature(Parent.ViewKey, IsLabeled, Index);
                         }
 
-                        ((IToolDatabase)tool.Database).Update(Parent.ViewKey.ToFilterString(), updateFaulty: false, updateSimilarity: true);
+                        ((IToolDatabase)tool.Database).Update(Parent.ViewKey.ToFilterString(), false, true);
                     }
                     catch (BeldeVia.Exception databaseException)
                     {

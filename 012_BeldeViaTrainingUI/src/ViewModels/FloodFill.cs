@@ -10,6 +10,8 @@ using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace BeldeVia.Training.UI.ViewModels
 {
+    using Point = System.Windows.Point;
+
     /// <summary>
     /// Selects a connected area of similar color, starting from a clicked point on a blurred copy
     /// of the image and held inside the drawn shape.

@@ -145,8 +145,8 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             try
             {
-                if (GreenDatabase.Tool.Type  == BeldeVia.ToolType.Segmentation
-                    || GreenDatabase.Tool.Type == BeldeVia.ToolType.BlueSearch )
+                if (GreenDatabase.Tool.Type  == BeldeVia.ToolType.GreenStandard
+                    || GreenDatabase.Tool.Type == BeldeVia.ToolType.GreenHighDetailQuick )
                 {
                     // These tool types take a single tag. Any comma counts as several tags, and
                     // the dialog stays open.
@@ -165,7 +165,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // recomputed. A null Tool or Status skips this step.
                 if( GreenDatabase.Tool?.Status?.IsReady == true )
                 {
-                    GreenDatabase.ClearViews(Filter, ClearViewMode.Results);
+                    GreenDatabase.ClearViews(Filter, ClearViewMode.Marking);
                     GreenDatabase.Process(Filter);
                 }
                 // This closes the dialog, and it is reached only on success. BeldeVia.Exception

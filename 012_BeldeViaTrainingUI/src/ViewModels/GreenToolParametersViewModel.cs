@@ -28,16 +28,16 @@ namespace BeldeVia.Training.UI.ViewModels
 
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; } = new ObservableCollection<ToolTypeNameValueModel>
         {
-            new ToolTypeNameValueModel(BeldeVia.ToolType.Focused, Resources.ToolParameterGreenRedMode_Focused),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.HighDetail, Resources.ToolParameterGreenRedMode_High_Detail),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.QuickHighDetail, Resources.ToolParameterGreenRedMode_Quick_High_Detail)
+            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenLegacy, Resources.ToolParameterGreenRedMode_Focused),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenStandard, Resources.ToolParameterGreenRedMode_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenHighDetailQuick, Resources.ToolParameterGreenRedMode_Quick_High_Detail)
         };
 
         public GreenToolParametersViewModel(IGreenTool tool) : base(tool)
         {
             // Sets the backing field directly so construction neither runs the license, GPU and
             // status checks nor clears views.
-            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.Focused);
+            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.GreenLegacy);
 
         }
 
@@ -153,7 +153,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // The license check runs before the equality check, so even reselecting the
                 // current mode is refused under a focused only license.
-                if (IsRedGreenFocusedOnly && value.Value != BeldeVia.ToolType.Focused)
+                if (IsRedGreenFocusedOnly && value.Value != BeldeVia.ToolType.GreenLegacy)
                 {
                     WindowService.ShowMessageBox("Not supported tool with this license", "", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
@@ -164,7 +164,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
                 // High detail modes need at least one compute device of type "cuda"; without one
                 // the selection is refused and the old mode stays.
-                if (value?.Value == BeldeVia.ToolType.HighDetail || value?.Value == BeldeVia.ToolType.QuickHighDetail)
+                if (value?.Value == BeldeVia.ToolType.GreenStandard || value?.Value == BeldeVia.ToolType.GreenHighDetailQuick)
                 {
                     var numberOfCudaGpus = Tool.Stream.Workspace.Control.ComputeDevices.Count(c => c.Type == "cuda");
                     if (numberOfCudaGpus == 0)

@@ -72,7 +72,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 {
                     // Character and String tools allow only one label, so any comma in the value
                     // is rejected with a warning and nothing is tagged.
-                    if (Tool.Type == ToolType.Character || Tool.Type == ToolType.String)
+                    if (Tool.Type == ToolType.GreenStandard || Tool.Type == ToolType.GreenHighDetailQuick)
                     {
                         if (value.Split(',').Length > 1)
                         {

@@ -206,6 +206,7 @@ namespace BeldeVia.Training.UI.ViewModels
         BitmapSource ViewImage { get; }
         IEditorViewModel EditorViewModel { get; set; }
         IViewOverlayViewModel ViewOverlayViewModel { get; set; }
+        new IToolDatabase Database { get; }
     }
 
     public interface IBlueToolViewerViewModel : IToolViewerViewModel, IBlueViewOverlayViewModelParent

@@ -52,8 +52,8 @@ namespace BeldeVia.Training.UI.ViewModels
                 // yield null.
                 if (ModelItems.Count(i => i.Units == UnitsMode.Percent) == ModelItems.Count)
                     return UnitsMode.Percent;
-                if (ModelItems.Count(i => i.Units == UnitsMode.Pixels) == ModelItems.Count)
-                    return UnitsMode.Pixels;
+                if (ModelItems.Count(i => i.Units == UnitsMode.Pixel) == ModelItems.Count)
+                    return UnitsMode.Pixel;
                 return null;
             }
             set

@@ -37,15 +37,15 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // Percentage regions are scaled by the view size; with an origin of 0.25 in a 800 wide
             // view, Move.X is 200.
-            Move = Region.Units == UnitsMode.Pixels ? new Vector(Region.Origin.X, Region.Origin.Y) : new Vector(Region.Origin.X * View.Size.Width, Region.Origin.Y * View.Size.Height);
+            Move = Region.Units == UnitsMode.Pixel ? new Vector(Region.Origin.X, Region.Origin.Y) : new Vector(Region.Origin.X * View.Size.Width, Region.Origin.Y * View.Size.Height);
         }
         void UpdateRight()
         {
-            Right = Left + (Region.Units == UnitsMode.Pixels ? Region.Size.Width : Region.Size.Width * View.Size.Width);
+            Right = Left + (Region.Units == UnitsMode.Pixel ? Region.Size.Width : Region.Size.Width * View.Size.Width);
         }
         void UpdateBottom()
         {
-            Bottom = Top + (Region.Units == UnitsMode.Pixels ? Region.Size.Height : Region.Size.Height * View.Size.Height);
+            Bottom = Top + (Region.Units == UnitsMode.Pixel ? Region.Size.Height : Region.Size.Height * View.Size.Height);
         }
         
         
@@ -195,7 +195,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
             // Pixel sizes are turned back into fractions of the view for percentage regions, the
             // reverse of UpdateMove and UpdateRight.
-            if (Region.Units == UnitsMode.Percentages)
+            if (Region.Units == UnitsMode.Percent)
             {
                 size.Width = size.Width / View.Size.Width;
                 size.Height = size.Height / View.Size.Height;
@@ -223,7 +223,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             Vector move = Move;
 
-            if (Region.Units == UnitsMode.Percentages)
+            if (Region.Units == UnitsMode.Percent)
             {
                 move.X = move.X / View.Size.Width;
                 move.Y = move.Y / View.Size.Height;

@@ -28,7 +28,7 @@ namespace BeldeVia.Training.UI.ViewModels {
 
                     // Polygon-only mode resets the offset and angle to zero, so no stale transform
                     // stays applied.
-                    if(RegionOfInterestParameters.Mode == ManualRegionOfInterestMode.PolygonOnly) {
+                    if(RegionOfInterestParameters.Mode == ManualRegionOfInterestMode.Internal) {
                         RegionOfInterestParameters.Offset = new Point(0, 0);
                         RegionOfInterestParameters.Angle = 0;
                     }

@@ -29,23 +29,23 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // On a machine with at least one "cuda" compute device, the generic request is swapped
             // for the hardware-specific variant, unless only the red-green focus is wanted.
-            if (toolType == ToolType.Classify)
+            if (toolType == ToolType.GreenLegacy)
             {
                 if (IsRedGreenFocusedOnly == false)
                 {
                     if (ToolChainViewModel?.Workspace?.Control?.ComputeDevices?.Count(c => c.Type == "cuda") > 0)                //Cuda devices
                     {
-                        toolType = ToolType.ColorClassify;
+                        toolType = ToolType.GreenStandard;
                     }
                 }
             }
-            else if (toolType == ToolType.Analyze)
+            else if (toolType == ToolType.RedLegacy)
             {
                 if (IsRedGreenFocusedOnly == false)
                 {
                     if (ToolChainViewModel?.Workspace?.Control?.ComputeDevices?.Count(c => c.Type == "cuda") > 0)                    //Cuda devices
                     {
-                        toolType = ToolType.RedGreenHighDetail;
+                        toolType = ToolType.RedStandard;
                     }
                 }
             }
@@ -57,23 +57,23 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 switch (toolType)
                 {
-                    case ToolType.Locate:
+                    case ToolType.Blue:
                         toolName = "Locate";
                         break;
 
-                    case ToolType.Read:
+                    case ToolType.BlueRead:
                         toolName = "Read";
                         break;
 
-                    case ToolType.Analyze:
-                    case ToolType.RedGreen:
-                    case ToolType.RedGreenHighDetail:
+                    case ToolType.RedLegacy:
+                    case ToolType.RedHighDetailQuick:
+                    case ToolType.RedStandard:
                         toolName = "Analyze";
                         break;
 
-                    case ToolType.Classify:
-                    case ToolType.ClassifyHighDetailQuick:
-                    case ToolType.ColorClassify:
+                    case ToolType.GreenLegacy:
+                    case ToolType.GreenHighDetailQuick:
+                    case ToolType.GreenStandard:
                         toolName = "Classify";
                         break;
                 }

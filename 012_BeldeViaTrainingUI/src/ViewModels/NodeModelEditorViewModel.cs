@@ -10,6 +10,10 @@ using BeldeVia.UI.ViewModels;
 
 namespace BeldeVia.Training.UI.ViewModels
 {
+    using Rect = System.Windows.Rect;
+    using Size = System.Windows.Size;
+    using Vector = System.Windows.Vector;
+
     /// <summary>
     /// Edits a point-based model; every edit that moves nodes runs inside DeferChangedSignal so
     /// listeners see one change, then RefreshView updates bindings and commands.

@@ -30,12 +30,12 @@ namespace BeldeVia.Training.UI.ViewModels
             ToolType = ToolTypeExt.Parse(summary.SelectSingleNode("//tool").Attributes["type"].Value);
             // Only red tool types get a red graph. StatsSelected relies on RedGraphViewModel not
             // being null.
-            if (ToolType == ToolType.Red || ToolType == ToolType.RedHighDetail || ToolType == ToolType.RedHighDetailQuick)
+            if (ToolType == ToolType.RedLegacy || ToolType == ToolType.RedStandard || ToolType == ToolType.RedHighDetailQuick)
             {
                 RedGraphViewModel = new RedGraphViewModel { Summary = summary };
             }
 
-            if (ToolType == ToolType.Green || ToolType == ToolType.GreenHighDetail || ToolType == ToolType.GreenHighDetailQuick)
+            if (ToolType == ToolType.GreenLegacy || ToolType == ToolType.GreenStandard || ToolType == ToolType.GreenHighDetailQuick)
             {
                 GreenGraphViewModel = new GreenGraphViewModel { Summary = summary };
             }
@@ -96,13 +96,13 @@ namespace BeldeVia.Training.UI.ViewModels
                 var xPath = "";
                 switch (ToolType)
                 {
-                    case ToolType.Red:
-                    case ToolType.RedHighDetail:
+                    case ToolType.RedLegacy:
+                    case ToolType.RedStandard:
                     case ToolType.RedHighDetailQuick:
                         xPath = "//class/@name";
                         break;
-                    case ToolType.Green:
-                    case ToolType.GreenHighDetail:
+                    case ToolType.GreenLegacy:
+                    case ToolType.GreenStandard:
                     case ToolType.GreenHighDetailQuick:
                         xPath = xPath = "//tag/@name";
                         break;

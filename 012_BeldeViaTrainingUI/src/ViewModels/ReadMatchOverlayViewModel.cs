@@ -58,7 +58,7 @@ namespace BeldeVia.Training.UI.ViewModels
 				if (value.Length != Match.Features.Count)
 					throw new InvalidArgumentException(BeldeVia.UI.Properties.Resources.StringLengthMismatch);
 				// A model that is not an INodeModel skips the per-character fielding check.
-				var curNode = Parent.Tool.Models[Match.ModelName] as INodeModel;
+				var curNode = ((IBlueTool)Parent.Tool).Models[Match.ModelName] as INodeModel;
 				if (curNode != null)
 				{
 					for (var i = 0; i < value.Length; i++)

@@ -296,7 +296,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			get
 			{
 				if (NegNode != null)
-					return ToolExtensions.ToolExtensions.ParseScores(NegNode.InnerText);
+					return NegNode.InnerText.ParseScores();
 				return new List<double>();
 			}
 		}
@@ -355,7 +355,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			get
 			{
 				if (PosNode != null)
-					return ToolExtensions.ToolExtensions.ParseScores(PosNode.InnerText);
+					return PosNode.InnerText.ParseScores();
 				return new List<double>();
 			}
 		}
@@ -458,12 +458,12 @@ namespace BeldeVia.Training.UI.ViewModels
 				t.Lower = threshold.Clamp(t.Lower);
 				t.Upper = threshold.Clamp(t.Upper);
 
-				if (vm.Tool.Type == ToolType.Red)
+				if (vm.Tool.Type == ToolType.RedLegacy)
 				{
 					var parameters = vm.Tool.ParametersBase as IRedToolParameters;
 					parameters.Threshold = t;
 				}
-				else if (vm.Tool.Type == ToolType.RedHD || vm.Tool.Type == ToolType.Blue3D)
+				else if (vm.Tool.Type == ToolType.RedStandard || vm.Tool.Type == ToolType.RedHighDetailQuick)
 				{
 					var parameters = vm.Tool.ParametersBase as IRedHighDetailParameters;
 					parameters.Threshold = t;

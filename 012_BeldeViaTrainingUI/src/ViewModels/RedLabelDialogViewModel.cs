@@ -31,7 +31,7 @@ namespace BeldeVia.Training.UI.ViewModels
             // always has a target name.
             if (KnownRegions.Count == 0)
             {
-                var name = Mode == RedMode.Class ? "deviation" : "defect";
+                var name = Mode == RedMode.Unsupervised ? "deviation" : "defect";
                 KnownRegions.Add(new Item(this) {Name = name, IsSelected = true});
             }
             else
@@ -40,7 +40,7 @@ namespace BeldeVia.Training.UI.ViewModels
             // Apply is enabled for a negative label, or for a positive one in class mode or with
             // at least one region selected; && binds tighter than ||.
             Apply = new RelayCommand(ApplyExecute,
-                () => LabelNegative || LabelPositive && (Mode == RedMode.Class || KnownRegions.Any(r => r.IsSelected)));
+                () => LabelNegative || LabelPositive && (Mode == RedMode.Unsupervised || KnownRegions.Any(r => r.IsSelected)));
 
             CountViews = countViews;
             IsContextMenu = isContextMenu;
@@ -93,7 +93,7 @@ namespace BeldeVia.Training.UI.ViewModels
         /// <summary>
         /// Multi-class choice is shown only when more than one region exists to pick from.
         /// </summary>
-        public bool ShowMultiClass => (IsHighDetail || Mode == RedMode.Full) && IsPreviewMode && KnownRegions.Count > 1;
+        public bool ShowMultiClass => (IsHighDetail || Mode == RedMode.Supervised) && IsPreviewMode && KnownRegions.Count > 1;
 
         public class Item : ViewModelBase
         {
@@ -156,7 +156,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // An empty label marks the views negative and takes priority over a positive choice.
             if (LabelNegative) Database.LabelViews(Filter, "");
-            else if (Mode == RedMode.Class)
+            else if (Mode == RedMode.Unsupervised)
             {
                 // In class mode the views are taken out of training before being labeled with the
                 // single class.

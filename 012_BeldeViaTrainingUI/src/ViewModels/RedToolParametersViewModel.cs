@@ -23,16 +23,16 @@ namespace BeldeVia.Training.UI.ViewModels
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; } =
 	        new ObservableCollection<ToolTypeNameValueModel>()
         {
-	        new ToolTypeNameValueModel(BeldeVia.ToolType.Red, Resources.ToolParameterGreenRedMode_Focused),
-	        new ToolTypeNameValueModel(BeldeVia.ToolType.RedHiDet, Resources.ToolParameterGreenRedMode_High_Detail),
-	        new ToolTypeNameValueModel(BeldeVia.ToolType.RedHiDetQuick, Resources.ToolParameterGreenRedMode_Quick_High_Detail)
+	        new ToolTypeNameValueModel(BeldeVia.ToolType.RedLegacy, Resources.ToolParameterGreenRedMode_Focused),
+	        new ToolTypeNameValueModel(BeldeVia.ToolType.RedStandard, Resources.ToolParameterGreenRedMode_High_Detail),
+	        new ToolTypeNameValueModel(BeldeVia.ToolType.RedHighDetailQuick, Resources.ToolParameterGreenRedMode_Quick_High_Detail)
         };
 
         public RedToolParametersViewModel(IRedTool tool) : base(tool)
         {
             // The backing field is set directly so the mode setter's license check and view
             // clearing do not run during construction.
-            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.Red);
+            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.RedLegacy);
             // This subscription is removed in Cleanup; without that, the workspace would keep this
             // view model alive.
             Tool.Stream.Workspace.Parameters.PropertyChanged += WorkspaceParameterChangedHandler;
@@ -163,7 +163,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // The license check runs before the equality check, so even re-selecting the
                 // current non-focused mode shows the message.
-                if (IsRedGreenFocusedOnly && value.Value != BeldeVia.ToolType.Red)
+                if (IsRedGreenFocusedOnly && value.Value != BeldeVia.ToolType.RedLegacy)
                 {
                     var r = WindowService.ShowMessageBox("Not supported tool with this license", "",
                         MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -175,7 +175,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
                 // Only the high-detail modes are applied here; selecting the focused mode changes
                 // nothing in this setter.
-                if (value?.Value == BeldeVia.ToolType.RedHiDet || value?.Value == BeldeVia.ToolType.RedHiDetQuick)
+                if (value?.Value == BeldeVia.ToolType.RedStandard || value?.Value == BeldeVia.ToolType.RedHighDetailQuick)
                 {
                     if (!CheckToolStatusBeforeRaiseProperty("SelectedToolParameterMode"))
                         return;
@@ -322,10 +322,10 @@ namespace BeldeVia.Training.UI.ViewModels
         private Dictionary<string, AutoThresholdMode> _AutoThresholdModesTranslator =>
             new Dictionary<string, AutoThresholdMode>()
             {
-                { "Views", AutoThresholdMode.PerView },
-                { "Untrained Views", AutoThresholdMode.PerViewUntrained },
-                { "Regions",  AutoThresholdMode.PerViewRegion},
-                { "Untrained Regions",  AutoThresholdMode.PerViewRegionUntrained}
+                { "Views", AutoThresholdMode.Views },
+                { "Untrained Views", AutoThresholdMode.UntrainedViews },
+                { "Regions",  AutoThresholdMode.Regions},
+                { "Untrained Regions",  AutoThresholdMode.UntrainedRegions}
             };
 
         #endregion

@@ -183,9 +183,9 @@ namespace BeldeVia.Training.UI.ViewModels
                 var label = "";
                 // Classify, anomaly or full mode labels with the first known class, or "defect"
                 // when none exist; other modes use "deviation".
-                if ((GetTool().Type == ToolType.RedClassify ||
-                     GetTool().Type == ToolType.RedAnomaly ||
-                     GetTool().Parameters.Mode == RedMode.Full))
+                if ((GetTool().Type == ToolType.RedStandard ||
+                     GetTool().Type == ToolType.AnomalyDetection ||
+                     GetTool().Parameters.Mode == RedMode.Supervised))
                 {
                     if (GetTool().KnownClasses.Count == 0)
                         label = "defect";

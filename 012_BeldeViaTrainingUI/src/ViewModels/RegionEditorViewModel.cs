@@ -12,6 +12,8 @@ using BeldeVia.UI.ViewModels;
 
 namespace BeldeVia.Training.UI.ViewModels
 {
+    using Rect = System.Windows.Rect;
+
     /// <summary>
     /// Edits one defect class's region bitmap per view; the class list mirrors the database's known
     /// classes and always holds at least one entry.
@@ -124,7 +126,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // Non-OCR tools with a nonzero mode name new classes "deviation", all others
                 // "defect".
-                if (Tool.Type != BeldeVia.ToolType.OCR && Tool.Type != BeldeVia.ToolType.OCR_Legacy && Tool.Parameters.Mode != 0)
+                if (Tool.Type != BeldeVia.ToolType.RedStandard && Tool.Type != BeldeVia.ToolType.RedProductVariant && Tool.Parameters.Mode != 0)
                 {
                     return "deviation";
                 }

@@ -47,7 +47,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 {
                     try
                     {
-                        Tool.Wait(ToolTask.ProcessViews);
+                        Tool.Wait(ToolTask.Processing);
                         Messenger.Default.Send(new SelectedViewROIChangedMessage(), Tool);
                     }
                     catch (BeldeVia.Exception ex)

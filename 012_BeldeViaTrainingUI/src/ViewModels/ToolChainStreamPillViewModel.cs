@@ -89,7 +89,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             get => _availableExternalFixtureType;
             // Fixed is rejected and throws. Null and every other mode are accepted.
-            set => Set(ref _availableExternalFixtureType, value != ManualRegionOfInterestMode.Fixed ? value : throw new InvalidArgumentException($"{value} is not a valid value for this property"));
+            set => Set(ref _availableExternalFixtureType, value != ManualRegionOfInterestMode.Internal ? value : throw new InvalidArgumentException($"{value} is not a valid value for this property"));
         }
 
         /// <summary>

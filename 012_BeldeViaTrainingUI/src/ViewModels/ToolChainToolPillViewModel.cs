@@ -107,7 +107,7 @@ namespace BeldeVia.Training.UI.ViewModels
                             _externalFixtureToolTip = Resources.ToolChain_ExternalFixtureTooltip;
                         }
 
-                        else if (manRoi.Parameters.Mode == ManualRegionOfInterestMode.SizeExternal)
+                        else if (manRoi.Parameters.Mode == ManualRegionOfInterestMode.ExternalSize)
                         {
                             _externalFixtureToolTip = Resources.ToolChain_ExternalSizeFixtureTooltip;
                         }
@@ -255,7 +255,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
         private bool CanExecuteConvertTrtCommand()
         {
-            return Tool.Type == ToolType.GreenHighDetail || Tool.Type == ToolType.RedHighDetail;
+            return Tool.Type == ToolType.GreenStandard || Tool.Type == ToolType.RedStandard;
         }
 
         protected override void ExecuteAddToolCommand()

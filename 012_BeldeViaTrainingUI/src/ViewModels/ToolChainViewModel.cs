@@ -392,7 +392,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             var viewModel = ServiceLocator.Instance.GetNewInstance<IEditDeploymentTargetViewModel>();
             // Only the GPU target is offered.
-            viewModel.AvailableDeploymentTargets = new List<DeploymentTarget> { DeploymentTarget.Gpu };
+            viewModel.AvailableDeploymentTargets = new List<DeploymentTarget> { DeploymentTarget.PC };
             viewModel.SelectedDeploymentTarget = Workspace.Parameters.DeploymentTarget;
             viewModel.Message = Resources.WorkspaceCommands_SelectDeploymentTarget;
 

@@ -93,7 +93,7 @@ namespace BeldeVia.Training.UI.ViewModels
             ClearViewMarking = new RelayCommand<ViewKey>(key => { Database.ClearViews(GetMultiSelectFilter(), ClearViewMode.Marking); }, key => CanExecuteDatabaseExplorerContextMenu(false), null, true);
 
             ClearViewLabels = new RelayCommand<ViewKey>(key => { Database.ClearViews(GetMultiSelectFilter(), ClearViewMode.Label); }, key => CanExecuteDatabaseExplorerContextMenu(false), null, true);
-            ClearViewMarkingAndLabels = new RelayCommand<ViewKey>(key => { Database.ClearViews(GetMultiSelectFilter(), ClearViewMode.MarkingAndLabel); }, key => CanExecuteDatabaseExplorerContextMenu(false), null, true);
+            ClearViewMarkingAndLabels = new RelayCommand<ViewKey>(key => { Database.ClearViews(GetMultiSelectFilter(), ClearViewMode.Both); }, key => CanExecuteDatabaseExplorerContextMenu(false), null, true);
 
             ProcessView = new RelayCommand<ViewKey>(
                 KEY =>
@@ -127,7 +127,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
                 }, KEY => 
                     !IsLabelOnly
-                    && (!IsRedGreenFocusedOnly || Tool.Type == ToolType.Green || Tool.Type == ToolType.Red)
+                    && (!IsRedGreenFocusedOnly || Tool.Type == ToolType.GreenLegacy || Tool.Type == ToolType.RedLegacy)
                     && CanExecuteDatabaseExplorerContextMenu(false), null, true);
 
             // RoI Menu
@@ -138,7 +138,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 var roi = Database.Tool.RegionOfInterest as IManualRegionOfInterest;
                 // Resets the ROI to view mode with identity offset, angle and scale before adding
                 // one view per filtered image, so the poses are used as stored.
-                roi.Parameters.Mode = ManualRegionOfInterestMode.View;
+                roi.Parameters.Mode = ManualRegionOfInterestMode.Internal;
                 roi.Parameters.Offset = new Point(0, 0);
                 roi.Parameters.Angle = 0;
                 roi.Parameters.Scale = new Size(1,1);

@@ -38,9 +38,9 @@ namespace BeldeVia.Training.UI.ViewModels
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; }
             = new ObservableCollection<ToolTypeNameValueModel>
             {
-                new ToolTypeNameValueModel(BeldeVia.ToolType.GreenRed, Properties.ToolParameterGreenRedMode_Focused),
-                new ToolTypeNameValueModel(BeldeVia.ToolType.Green_HighDetail, Properties.ToolParameterGreenRedMode_High_Detail),
-                new ToolTypeNameValueModel(BeldeVia.ToolType.Green_HighDetail_QuickTrain, Properties.ToolParameterGreenRedMode_Quick_High_Detail)
+                new ToolTypeNameValueModel(BeldeVia.ToolType.GreenLegacy, Properties.ToolParameterGreenRedMode_Focused),
+                new ToolTypeNameValueModel(BeldeVia.ToolType.GreenStandard, Properties.ToolParameterGreenRedMode_High_Detail),
+                new ToolTypeNameValueModel(BeldeVia.ToolType.GreenHighDetailQuick, Properties.ToolParameterGreenRedMode_Quick_High_Detail)
             };
 
         public ToolParametersHighDetailGreenViewModel(ITool tool)
@@ -48,7 +48,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // The backing field is set directly, so the mode setter's status check and view
             // clearing do not run during construction.
-            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.Green_HighDetail);
+            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.GreenStandard);
             _Update = new Lazy<IRelayCommand>(() => new RelayCommand(ExecuteUpdate, CanExecuteUpdate));
 
             ShowResizeImageCommand = new RelayCommand(ExecuteResizeView, CanExecuteShowImage);
@@ -102,21 +102,21 @@ namespace BeldeVia.Training.UI.ViewModels
                 // setter.
                 switch (toolParameter)
                 {
-                    case BeldeVia.ToolType.GreenRed:
+                    case BeldeVia.ToolType.GreenLegacy:
                         if (!CheckToolStatusBeforeRaiseProperty())
                             return;
                       
                         // Switching modes clears every view's results, and only after the tool
                         // status check passes. The base mode is set only after the views are
                         // cleared.
-                        Tool.Database.ClearViews("all",ClearViewMode.AllCases);
+                        Tool.Database.ClearViews("all",ClearViewMode.Both);
                         base.SelectedToolParameterMode = value;
-                        if (value?.Value == BeldeVia.ToolType.GreenRed)
+                        if (value?.Value == BeldeVia.ToolType.GreenLegacy)
                         {
-                            ToolType = BeldeVia.ToolType.GreenRed.ToLibraryName();
+                            ToolType = BeldeVia.ToolType.GreenLegacy.ToLibraryName();
                         }
                         break;
-                    case BeldeVia.ToolType.Green_HighDetail_QuickTrain:
+                    case BeldeVia.ToolType.GreenHighDetailQuick:
                         // Quick high-detail training needs at least one device of type "cuda".
                         // Without one, a warning is shown and the mode stays as it was.
                         var count = Tool.Stream.Workspace.Control.ComputeDevices.Count(c => c.Type == "cuda");
@@ -130,9 +130,9 @@ namespace BeldeVia.Training.UI.ViewModels
                         {
                             return;
                         }
-                        Tool.Database.ClearViews("all", ClearViewMode.AllCases);
+                        Tool.Database.ClearViews("all", ClearViewMode.Both);
                         base.SelectedToolParameterMode = value;
-                        ToolType = BeldeVia.ToolType.Green_HighDetail_QuickTrain.ToLibraryName();
+                        ToolType = BeldeVia.ToolType.GreenHighDetailQuick.ToLibraryName();
                         break;
                 }
             }
@@ -642,7 +642,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
                         try
                         {
-                            Tool.Wait(ToolTask.Analyzing);
+                            Tool.Wait(ToolTask.Processing);
                         }
                         catch (BeldeVia.Exception ex)
                         {
@@ -841,7 +841,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // Resize limits are read from the images only for the Green_HighDetail type. For other
             // types the current values stay as they are.
-            if (Tool.Type != BeldeVia.ToolType.Green_HighDetail)
+            if (Tool.Type != BeldeVia.ToolType.GreenStandard)
             {
                 return;
             }

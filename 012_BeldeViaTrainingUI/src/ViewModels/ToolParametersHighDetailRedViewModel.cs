@@ -22,16 +22,16 @@ namespace BeldeVia.Training.UI.ViewModels
         /// QuickHighDetail and ignores any other value.
         /// </summary>
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; } = new ObservableCollection<ToolTypeNameValueModel> {
-            new ToolTypeNameValueModel(BeldeVia.ToolType.Focused, Properties.Resources.ToolParameterGreenRedMode_Focused),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.HighDetail, Properties.Resources.ToolParameterGreenRedMode_High_Detail),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.QuickHighDetail, Properties.Resources.ToolParameterGreenRedMode_Quick_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.RedLegacy, Properties.Resources.ToolParameterGreenRedMode_Focused),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.RedStandard, Properties.Resources.ToolParameterGreenRedMode_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.RedHighDetailQuick, Properties.Resources.ToolParameterGreenRedMode_Quick_High_Detail),
         };
 
         public ToolParametersHighDetailRedViewModel(ITool tool) : base(tool)
         {
             // Assigned to the backing field so construction raises no change and runs no status
             // check.
-            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.HighDetail);
+            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.RedStandard);
             _Update = new Lazy<IRelayCommand>(() => new RelayCommand(ExecuteUpdate, CanExecuteUpdate));
         }
 
@@ -149,7 +149,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // was.
                 switch (value?.Value)
                 {
-                    case BeldeVia.ToolType.Focused:
+                    case BeldeVia.ToolType.RedLegacy:
                         if (!CheckToolStatusBeforeRaiseProperty(nameof(SelectedToolParameterMode)))
                             return;
 
@@ -157,21 +157,21 @@ namespace BeldeVia.Training.UI.ViewModels
                         // whole switch, not one per step.
                         using (Tool.Database.DeferChangedSignal())
                         {
-                            Tool.Database.ClearViews("all", ClearViewMode.ClearPropertiesOnly);
+                            Tool.Database.ClearViews("all", ClearViewMode.Marking);
                             base.SelectedToolParameterMode = value;
-                            ToolType = BeldeVia.ToolType.Focused.ToLibraryName();
+                            ToolType = BeldeVia.ToolType.RedLegacy.ToLibraryName();
                             ((IRedToolParameters)((IRedTool)Tool).Parameters).AutoThresholdOn = true;
                         }
                         break;
-                    case BeldeVia.ToolType.QuickHighDetail:
+                    case BeldeVia.ToolType.RedHighDetailQuick:
                         if (!CheckToolStatusBeforeRaiseProperty(nameof(SelectedToolParameterMode)))
                             return;
 
                         using (Tool.Database.DeferChangedSignal())
                         {
-                            Tool.Database.ClearViews("all", ClearViewMode.ClearPropertiesOnly);
+                            Tool.Database.ClearViews("all", ClearViewMode.Marking);
                             base.SelectedToolParameterMode = value;
-                            ToolType = BeldeVia.ToolType.QuickHighDetail.ToLibraryName();
+                            ToolType = BeldeVia.ToolType.RedHighDetailQuick.ToLibraryName();
                             ((IRedHighDetailParameters)(Tool as IRedTool).ParametersBase).AutoThresholdOn = true;
                         }
                         break;
@@ -612,10 +612,10 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 return new Dictionary<string, AutoThresholdMode>
                 {
-                    {"Views", AutoThresholdMode.All},
+                    {"Views", AutoThresholdMode.Views},
                     {"Untrained Views", AutoThresholdMode.Views},
                     {"Regions", AutoThresholdMode.Regions},
-                    {"Untrained Regions", AutoThresholdMode.Cues}
+                    {"Untrained Regions", AutoThresholdMode.UntrainedRegions}
                 };
             }
         }

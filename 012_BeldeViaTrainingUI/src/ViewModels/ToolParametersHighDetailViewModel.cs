@@ -54,7 +54,7 @@ namespace BeldeVia.Training.UI.ViewModels
         public IReadOnlyCollection<string> GetCurrentTagNames()
         {
             // Only these tool types have labelled classes; the others return null.
-            if (Tool.Type == BeldeVia.ToolType.LabelAnalyzer || Tool.Type == BeldeVia.ToolType.LocatorSegmenter)
+            if (Tool.Type == BeldeVia.ToolType.GreenStandard || Tool.Type == BeldeVia.ToolType.GreenHighDetailQuick)
             {
                 return (Tool.Database as IGreenDatabase).Parameters.LabeledClass;
             }
@@ -63,7 +63,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
         public void SyncClassWeight()
         {
-            if (Tool.Type != BeldeVia.ToolType.LabelAnalyzer && Tool.Type != BeldeVia.ToolType.LocatorSegmenter)
+            if (Tool.Type != BeldeVia.ToolType.GreenStandard && Tool.Type != BeldeVia.ToolType.GreenHighDetailQuick)
             {
                 return;
             }

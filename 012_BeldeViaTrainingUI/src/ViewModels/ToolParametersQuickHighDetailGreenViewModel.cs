@@ -24,9 +24,9 @@ namespace BeldeVia.Training.UI.ViewModels
     {
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; } = new ObservableCollection<ToolTypeNameValueModel>()
         {
-            new ToolTypeNameValueModel(BeldeVia.ToolType.ClassifyGreenFocused, Resources.ToolParameterGreenRedMode_Focused),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.ClassifyGreenHighDetail, Resources.ToolParameterGreenRedMode_High_Detail),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.QuickClassifyGreenHighDetail, Resources.ToolParameterGreenRedMode_Quick_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenLegacy, Resources.ToolParameterGreenRedMode_Focused),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenStandard, Resources.ToolParameterGreenRedMode_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenHighDetailQuick, Resources.ToolParameterGreenRedMode_Quick_High_Detail),
         };
 
         private Size _resizeSize;
@@ -42,7 +42,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // The screen always starts on the quick mode entry. The switching setter is not used
             // here.
-            this._SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.QuickClassifyGreenHighDetail);
+            this._SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.GreenHighDetailQuick);
 
             _Update = new Lazy<IRelayCommand>(() => new RelayCommand(ExecuteUpdate, CanExecuteUpdate));
             ShowResizeImageCommand = new RelayCommand(ExecuteResizeView, CanExecuteShowImage);
@@ -96,14 +96,14 @@ namespace BeldeVia.Training.UI.ViewModels
                 // is ignored. Both modes clear all views before switching the tool type.
                 switch (value?.Value)
                 {
-                    case BeldeVia.ToolType.ClassifyGreenFocused:
+                    case BeldeVia.ToolType.GreenLegacy:
                         if (!CheckToolStatusBeforeRaiseProperty("SelectedToolParameterMode"))
                             return;
-                        Tool.Database.ClearViews("all", ClearViewMode.All);
+                        Tool.Database.ClearViews("all", ClearViewMode.Both);
                         base.SelectedToolParameterMode = value;
-                        this.ToolType = ToolTypeExt.ToLibraryName(BeldeVia.ToolType.ClassifyGreenFocused);
+                        this.ToolType = ToolTypeExt.ToLibraryName(BeldeVia.ToolType.GreenLegacy);
                         break;
-                    case BeldeVia.ToolType.ClassifyGreenHighDetail:
+                    case BeldeVia.ToolType.GreenStandard:
                         // The high-detail mode needs at least one CUDA device. Without one, a
                         // warning is shown and the selection is kept.
                         int cudaCount = Tool.Stream.Workspace.Control.ComputeDevices.Count(c => c.Type == "cuda");
@@ -114,9 +114,9 @@ namespace BeldeVia.Training.UI.ViewModels
                         }
                         if (!CheckToolStatusBeforeRaiseProperty("SelectedToolParameterMode"))
                             return;
-                        Tool.Database.ClearViews("all", ClearViewMode.All);
+                        Tool.Database.ClearViews("all", ClearViewMode.Both);
                         base.SelectedToolParameterMode = value;
-                        this.ToolType = ToolTypeExt.ToLibraryName(BeldeVia.ToolType.ClassifyGreenHighDetail);
+                        this.ToolType = ToolTypeExt.ToLibraryName(BeldeVia.ToolType.GreenStandard);
                         break;
                 }
             }
@@ -644,7 +644,7 @@ namespace BeldeVia.Training.UI.ViewModels
                     {
                         try
                         {
-                            Tool.Wait(ToolTask.StreamProcess);
+                            Tool.Wait(ToolTask.Processing);
                         }
                         catch (Exception ex)
                         {
@@ -848,7 +848,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // The resize data is refreshed only for the ClassifyGreenHighDetail type. For other
             // tool types the current values stay as they are.
-            if (Tool.Type != BeldeVia.ToolType.ClassifyGreenHighDetail)
+            if (Tool.Type != BeldeVia.ToolType.GreenStandard)
             {
                 return;
             }

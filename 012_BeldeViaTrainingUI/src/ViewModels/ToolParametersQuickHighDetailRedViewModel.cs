@@ -24,16 +24,16 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             // The starting mode is looked up in ToolParameterModes, so it stays null if the quick
             // high-detail entry is ever removed from that list.
-            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.QuickHighDetail);
+            _SelectedToolParameterMode = ToolParameterModes.FirstOrDefault(a => a.Value == BeldeVia.ToolType.RedHighDetailQuick);
 
             _Update = new Lazy<IRelayCommand>(() => new RelayCommand(ExecuteUpdate, CanExecuteUpdate));
         }
 
         public override ObservableCollection<ToolTypeNameValueModel> ToolParameterModes { get; protected set; } = new ObservableCollection<ToolTypeNameValueModel>
         {
-            new ToolTypeNameValueModel(BeldeVia.ToolType.GreenRed, Resources.ToolParameterGreenRedMode_Focused),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.HighDetail, Resources.ToolParameterGreenRedMode_High_Detail),
-            new ToolTypeNameValueModel(BeldeVia.ToolType.QuickHighDetail, Resources.ToolParameterGreenRedMode_Quick_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.RedLegacy, Resources.ToolParameterGreenRedMode_Focused),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.RedStandard, Resources.ToolParameterGreenRedMode_High_Detail),
+            new ToolTypeNameValueModel(BeldeVia.ToolType.RedHighDetailQuick, Resources.ToolParameterGreenRedMode_Quick_High_Detail),
         };
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 {
                 case null:
                     return;
-                case BeldeVia.ToolType.GreenRed:
+                case BeldeVia.ToolType.RedLegacy:
                     // If the status check declines, the mode stays as it was and nothing is
                     // cleared.
                     if (!CheckToolStatusBeforeRaiseProperty("SelectedToolParameterMode"))
@@ -184,23 +184,23 @@ namespace BeldeVia.Training.UI.ViewModels
                     using (Tool.Database.DeferChangedSignal())
                     {
                         // All views are cleared before the mode switches.
-                        Tool.Database.ClearViews(clearType: ClearViewMode.ClearAll);
+                        Tool.Database.ClearViews(mode: ClearViewMode.Both);
 
                         base.SelectedToolParameterMode       = value;
-                        ToolType                             = BeldeVia.ToolType.GreenRed.ToLibraryName();
+                        ToolType                             = BeldeVia.ToolType.RedLegacy.ToLibraryName();
                         (Tool as IRedTool).Parameters.AutoThresholdOn = true;
                     }
                     break;
-                case BeldeVia.ToolType.HighDetail:
+                case BeldeVia.ToolType.RedStandard:
                     if (!CheckToolStatusBeforeRaiseProperty(nameof(SelectedToolParameterMode)))
                         return;
 
                     using (Tool.Database.DeferChangedSignal())
                     {
-                        Tool.Database.ClearViews(clearType: ClearViewMode.ClearAll);
+                        Tool.Database.ClearViews(mode: ClearViewMode.Both);
 
                         base.SelectedToolParameterMode = value;
-                        ToolType = BeldeVia.ToolType.HighDetail.ToLibraryName();
+                        ToolType = BeldeVia.ToolType.RedStandard.ToLibraryName();
                         ((IRedHighDetailParameters)(Tool as IRedTool).ParametersBase).AutoThresholdOn = true;
                     }
                     break;

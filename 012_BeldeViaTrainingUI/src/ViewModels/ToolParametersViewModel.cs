@@ -50,7 +50,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // The tool's current border type is always offered, and the set removes it again
                 // if it is None or Baseline.
-                return new HashSet<BorderType>{ BorderType.None, BorderType.Baseline, Parameters.BorderType };
+                return new HashSet<BorderType>{ BorderType.Black, BorderType.Replicate, Parameters.BorderType };
             }
         }
 
@@ -75,7 +75,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
                 // The NetDeploy target allows 1 to 4 channels; any other target is limited to 1 or
                 // 3.
-                bool rgb = Tool.Stream.Workspace.Parameters.DeploymentTarget == DeploymentTarget.NetDeploy;
+                bool rgb = Tool.Stream.Workspace.Parameters.DeploymentTarget == DeploymentTarget.PC;
                 Parameters.ColorChannels = rgb ? Clamp(value, 1, 4) : ClampCIE(value, new List<int> { 1, 3 });
             }
         }
@@ -361,7 +361,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // Confirmation prompts apply only to Blue and GreenRed tools; other tool types set
                 // the value directly.
-                if (Tool.Type == BeldeVia.ToolType.Blue || Tool.Type == BeldeVia.ToolType.GreenRed)
+                if (Tool.Type == BeldeVia.ToolType.Blue || Tool.Type == BeldeVia.ToolType.GreenLegacy)
                 {
                     if (value && Tool.Status.IsReady)
                     {

@@ -31,7 +31,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             get
             {
-                return Tool.Stream.Workspace.Control.License.Type == LicenseType.Internal;
+                return Tool.Stream.Workspace.Control.License.Type == LicenseType.RalteFenInternal;
             }
         }
 
@@ -88,18 +88,18 @@ namespace BeldeVia.Training.UI.ViewModels
                         {
                             // These tool types return before the import, but the finally-less flow
                             // then skips the update message too.
-                            if (tool.Type == BeldeVia.ToolType.BinaryClassification || tool.Type == BeldeVia.ToolType.SemanticSegmentation || tool.Type == BeldeVia.ToolType.Knn)
+                            if (tool.Type == BeldeVia.ToolType.RedProductVariant || tool.Type == BeldeVia.ToolType.GreenProductVariant || tool.Type == BeldeVia.ToolType.AnomalyDetection)
                                 return;
                             // Imports the chosen archive as the start point for incremental
                             // training; only the file name, not the path, is stored as
                             // PreTrainedModelName.
                             Tool.SetIncrementalTrain(dialog.FileName);
-                            if (tool.Type == BeldeVia.ToolType.HighDetail || tool.Type == BeldeVia.ToolType.HighDetailPlus)
+                            if (tool.Type == BeldeVia.ToolType.RedStandard || tool.Type == BeldeVia.ToolType.GreenStandard)
                             {
                                 var parameters = tool.ParametersBase as IToolParametersHighDetail;
                                 parameters.PreTrainedModelName = Path.GetFileName(dialog.FileName);
                             }
-                            else if (tool.Type == BeldeVia.ToolType.Focused || tool.Type == BeldeVia.ToolType.Classification)
+                            else if (tool.Type == BeldeVia.ToolType.RedLegacy || tool.Type == BeldeVia.ToolType.GreenLegacy)
                             {
                                 var parameters = tool.ParametersBase as IToolParameters;
                                 parameters.PreTrainedModelName = Path.GetFileName(dialog.FileName);

@@ -85,7 +85,7 @@ namespace BeldeVia.Training.UI.ViewModels
 		{
 			// High-detail tools need a compute device whose type is "cuda". Without one, training
 			// is refused before any other check.
-			if (Tool.Type == ToolType.RedHD || Tool.Type == ToolType.GreenLocateHD || Tool.Type == ToolType.RedLocateHD ||  Tool.Type == ToolType.GreenHD)
+			if (Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenHighDetailQuick || Tool.Type == ToolType.RedHighDetailQuick ||  Tool.Type == ToolType.GreenStandard)
 			{
 				var isContainCudaDevice = ((IControl)Tool.Stream.Workspace.Control).ComputeDevices.Any(c => c.Type == "cuda");
 				if (!isContainCudaDevice)
@@ -151,7 +151,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			var parameters = greenTool?.Parameters;
 			// parameters is null for tools that are not IGreenTool. The Type check must stay first
 			// so the second operand is never evaluated for them.
-			if (Tool.Type == ToolType.Green && parameters.TrainingMode.Equals("similarity"))
+			if (Tool.Type == ToolType.GreenStandard && parameters.TrainingMode.Equals("similarity"))
 			{
 				if( greenTool.Status.IsReady)
 				{
@@ -200,7 +200,7 @@ namespace BeldeVia.Training.UI.ViewModels
 					return;
 				if (Tool.Status.IsReady)
 				{
-					if (Tool.Type == ToolType.RedHD || Tool.Type == ToolType.GreenHD)
+					if (Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenStandard)
 					{
 						// The current trained result is kept only for RedHD and GreenHD when the
 						// tool is already trained. This lets a stop or an error roll back to it.
@@ -231,7 +231,7 @@ namespace BeldeVia.Training.UI.ViewModels
 					// skips them.
 					if (!isTrainingCanceled || tool.Status.KeepTrainedData)
 					{
-						if (tool.Type == ToolType.RedHD || tool.Type == ToolType.GreenHD)
+						if (tool.Type == ToolType.RedStandard || tool.Type == ToolType.GreenStandard)
 						{
 							tool.ClearBackupLossGraphData();
 						}
@@ -253,7 +253,7 @@ namespace BeldeVia.Training.UI.ViewModels
 					// tool. For RedHD and GreenHD the saved loss data is restored too, so the
 					// graph matches the restored result.
 					RestoreOldArtifact();
-					if (tool.Type == ToolType.RedHD || tool.Type == ToolType.GreenHD)
+					if (tool.Type == ToolType.RedStandard || tool.Type == ToolType.GreenStandard)
 					{
 						tool.RestoreLossGraphData();
 						// The window update and the message box go through the dispatcher because
@@ -287,7 +287,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
 			var isIncrementalMode = false;
 			preTrainedModelName = string.Empty;
-			if (Tool.Type == ToolType.GreenHD || Tool.Type == ToolType.RedHD || Tool.Type == ToolType.GreenLocateHD || Tool.Type == ToolType.RedLocateHD)
+			if (Tool.Type == ToolType.GreenStandard || Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenHighDetailQuick || Tool.Type == ToolType.RedHighDetailQuick)
 			{
 				// The "as" cast gives null if the parameters are not of the expected interface,
 				// and the next line would then throw.
@@ -311,7 +311,7 @@ namespace BeldeVia.Training.UI.ViewModels
 				return false;
 
 			if (IsTrainingRedGreenFocusedOnly)
-				return (Tool.Type == ToolType.Green || Tool.Type == ToolType.Red) && !Tool.Status.IsBusy;
+				return (Tool.Type == ToolType.GreenLegacy || Tool.Type == ToolType.RedLegacy) && !Tool.Status.IsBusy;
 
 			return !Tool.Status.IsBusy;
 		}
@@ -328,7 +328,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			// asking.
 			if (!Tool.Status.Processing.IsBusy)
 			{
-				if (Tool.Type == ToolType.RedHD || Tool.Type == ToolType.GreenHD || Tool.Type == ToolType.GreenLocateHD || Tool.Type == ToolType.RedLocateHD)
+				if (Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenStandard || Tool.Type == ToolType.GreenHighDetailQuick || Tool.Type == ToolType.RedHighDetailQuick)
 				{
 					var needRestore = Tool.Status.IsReady;
 					var msgBoxService = ServiceLocator.Instance.GetExistingInstanceOrDefault<IMessageBoxService>();
@@ -355,7 +355,7 @@ namespace BeldeVia.Training.UI.ViewModels
 					else if (needRestore)
 					{
 						RestoreOldArtifact();
-						if (Tool.Type == ToolType.RedHD || Tool.Type == ToolType.GreenHD)
+						if (Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenStandard)
 						{
 							Tool.RestoreLossGraphData();
 						}						
@@ -388,7 +388,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
 		private void ExecuteProcessToolCommand()
 		{
-			if(Tool.Type == ToolType.RedHD || Tool.Type == ToolType.GreenHD || Tool.Type == ToolType.RedLocateHD ||  Tool.Type == ToolType.GreenLocateHD)
+			if(Tool.Type == ToolType.RedStandard || Tool.Type == ToolType.GreenStandard || Tool.Type == ToolType.RedHighDetailQuick ||  Tool.Type == ToolType.GreenHighDetailQuick)
 			{
 				var isContainCudaDevice = ((IControl)Tool.Stream.Workspace.Control).ComputeDevices.Any(c => c.Type == "cuda");
 				if (!isContainCudaDevice)
@@ -416,7 +416,7 @@ namespace BeldeVia.Training.UI.ViewModels
 					{
 						// Auto-threshold is skipped only for a plain Red tool in LOCALIZE mode.
 						// Every other Red-based tool gets it after processing.
-						if ( (tool.Type != ToolType.Red) || (((tool.ParametersBase as IRedToolParameters).Mode) != RedMode.LOCALIZE) || (tool.Type == ToolType.RedLocateHD) )
+						if ( (tool.Type != ToolType.RedLegacy) || (((tool.ParametersBase as IRedToolParameters).Mode) != RedMode.Supervised) || (tool.Type == ToolType.RedHighDetailQuick) )
 						{
 							redTool.AutoThreshold();
 							redTool.Wait(ToolTask.Processing);
@@ -453,7 +453,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
 			if (IsRedGreenFocusedOnly)
 			{
-				if (Tool.Type == ToolType.Green || Tool.Type == ToolType.Red)
+				if (Tool.Type == ToolType.GreenLegacy || Tool.Type == ToolType.RedLegacy)
 				{
 					return !Tool.Status.IsBusy;
 				}
@@ -554,7 +554,7 @@ namespace BeldeVia.Training.UI.ViewModels
 				// A GreenHD archive is validated before import. If the user declines the
 				// invalid-tags warning, the file picker is opened again and this file is not
 				// imported.
-				if (Tool.Type == ToolType.GreenHD)
+				if (Tool.Type == ToolType.GreenStandard)
 				{
 					if (ServiceLocator.IsInitialized && ServiceLocator.Instance.IsRegistered<IBusyService>())
 					{
@@ -724,8 +724,8 @@ namespace BeldeVia.Training.UI.ViewModels
 			// Only the high-detail types check their train set. All other types pass.
 			switch (Tool.Type)
 			{
-				case ToolType.GreenHD:
-				case ToolType.GreenLocateHD:
+				case ToolType.GreenStandard:
+				case ToolType.GreenHighDetailQuick:
 					{
 						IGreenTool greenTool = Tool as IGreenTool;
 						if (!greenTool.CalculateAndCheckTrainSet())
@@ -739,8 +739,8 @@ namespace BeldeVia.Training.UI.ViewModels
 						}
 						break;
 					}
-				case ToolType.RedHD:
-				case ToolType.RedLocateHD:
+				case ToolType.RedStandard:
+				case ToolType.RedHighDetailQuick:
 					{
 						IRedTool redTool = Tool as IRedTool;
 						if (!redTool.CalculateAndCheckTrainSet())

@@ -68,8 +68,8 @@ namespace BeldeVia.Training.UI.ViewModels
 
       AcceptView = new RelayCommand(() => ViewOverlayViewModel.Accept(), () => ViewOverlayViewModel != null && !Tool.Status.Processing.IsBusy);
       ClearMarking = new RelayCommand(() => Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.Marking), () => ViewKey != null && !Tool.Status.Processing.IsBusy);
-      ClearLabels = new RelayCommand(() => Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.Labels), () => ViewKey != null && !Tool.Status.Processing.IsBusy);
-      ClearMarkingAndLabels = new RelayCommand(() => Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.All), () => ViewKey != null && !Tool.Status.Processing.IsBusy);
+      ClearLabels = new RelayCommand(() => Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.Label), () => ViewKey != null && !Tool.Status.Processing.IsBusy);
+      ClearMarkingAndLabels = new RelayCommand(() => Database.ClearViews(ViewKey.ToFilterString(), ClearViewMode.Both), () => ViewKey != null && !Tool.Status.Processing.IsBusy);
 
       Process = new RelayCommand(() =>
       {
@@ -100,7 +100,7 @@ namespace BeldeVia.Training.UI.ViewModels
         });
       }, () => !IsLabelOnly && (!IsRedGreenFocusedOnly
         ? ViewKey != null && !Tool.Status.Processing.IsBusy
-        : (Tool.Type == ToolType.AreaLocator || Tool.Type == ToolType.RedAlignLocator) && ViewKey != null && !Tool.Status.Processing.IsBusy));
+        : (Tool.Type == ToolType.GreenLegacy || Tool.Type == ToolType.RedLegacy) && ViewKey != null && !Tool.Status.Processing.IsBusy));
     ToggleTrainFlag = new RelayCommand(() =>
       {
         var oldTrain = (View as ILabeledView).Train;
@@ -446,15 +446,15 @@ namespace BeldeVia.Training.UI.ViewModels
       {
         switch (Tool.Parent?.Type)
         {
-          case ToolType.Locator:
+          case ToolType.Blue:
             return new BlueRegionOfInterestViewModel(this);
-          case ToolType.RedAlignLocator:
-          case ToolType.Segmenter:
-          case ToolType.SegmenterOK:
+          case ToolType.RedLegacy:
+          case ToolType.RedStandard:
+          case ToolType.AnomalyDetection:
             return new RedRegionOfInterestViewModel(this);
-          case ToolType.AreaLocator:
-          case ToolType.Classifier:
-          case ToolType.DetectGeneric:
+          case ToolType.GreenLegacy:
+          case ToolType.GreenStandard:
+          case ToolType.GreenProductVariant:
             return new GreenRegionOfInterestViewModel(this);
           case null:
             return new ManualRegionOfInterestViewModel(this);

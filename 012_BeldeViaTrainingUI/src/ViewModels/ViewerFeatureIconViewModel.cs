@@ -150,7 +150,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // The Red and Mark tool types allow a non-square size, so for them each axis is
                 // resized independently.
-                return ViewerViewModel.Tool.Type != BeldeVia.ToolType.Red && ViewerViewModel.Tool.Type != BeldeVia.ToolType.Mark;
+                return ViewerViewModel.Tool.Type != BeldeVia.ToolType.RedLegacy && ViewerViewModel.Tool.Type != BeldeVia.ToolType.BlueRead;
             }
         }
 
@@ -158,7 +158,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             get
             {
-                if (ViewerViewModel.Tool.Type == BeldeVia.ToolType.Mark) return true;
+                if (ViewerViewModel.Tool.Type == BeldeVia.ToolType.BlueRead) return true;
                 IBlueTool blueTool = ViewerViewModel.Tool as IBlueTool;
                 if (blueTool == null) return false;
                 return blueTool.Parameters.ShowRectangularFeatures;

@@ -43,7 +43,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // The view index is captured before the rename, so the renamed sample reopens on
                 // the same view.
                 var origPosition = ViewKey.Index;
-                Database.RenameImages(ViewKey.ToFilterString(), data.Name, RenameMode.Automatic);
+                Database.RenameImages(ViewKey.ToFilterString(), data.Name, RenameMode.Index);
                 ServiceLocator.Instance.GetNewInstance<BeldeVia.Common.Utilities.IBusyService>().PrepareForLongRunningOperation(true);
                 Database.Stream.Workspace.Save(false);
                 // Frame 0 of the new name is assumed. SetViewKey clamps the index if the renamed

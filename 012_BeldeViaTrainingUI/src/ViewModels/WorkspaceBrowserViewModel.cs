@@ -1077,7 +1077,7 @@ namespace BeldeVia.Training.UI.ViewModels
           var name = data.Name;
           // The entered address is passed on unchecked; a failure in the call is thrown to the
           // caller and the success message is not shown.
-          Control.LibraryAccess.ShareWorkspaceByEmail(workspace.UniqueName, name, WorkspacePermissions.use_deployment_api);
+          Control.LibraryAccess.ShareWorkspaceByEmail(workspace.UniqueName, name, WorkspacePermissions.Read);
           View.ShowMessageBox(string.Format(Resources.WorkspaceBrowser_WorkspaceWasSuccessfullyShared, workspace.DisplayName, name),
             Resources.WorkspaceCommands_ShareWorkspace, MessageBoxButton.OK, MessageBoxImage.Information);
         }
@@ -1145,7 +1145,7 @@ namespace BeldeVia.Training.UI.ViewModels
             return;
           }
           var name = data.Name;
-          Control.LibraryAccess.ShareWorkspaceByGroupName(workspace.UniqueName, name, WorkspacePermissions.use_deployment_api);
+          Control.LibraryAccess.ShareWorkspaceByGroupName(workspace.UniqueName, name, WorkspacePermissions.Read);
           View.ShowMessageBox(string.Format(Resources.WorkspaceBrowser_WorkspaceWasSuccessfullyShared, workspace.DisplayName, name)
             , Resources.WorkspaceCommands_ShareWorkspaceWithGroup, MessageBoxButton.OK, MessageBoxImage.Information);
         }

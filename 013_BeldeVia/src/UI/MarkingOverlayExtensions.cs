@@ -60,7 +60,7 @@ namespace BeldeVia.UI
         /// <summary>
         /// The sample's image with the views of all its markings that pass predicate drawn over it.
         /// </summary>
-        public static IImage OverlayImage(ISample sample, IDrawingContext context, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true)
+        public static IImage OverlayImage(this ISample sample, IDrawingContext context, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true)
         {
             var markings = sample.Markings.Values.ToList();
             var info = markings.FirstOrDefault()?.ImageInfo;
@@ -71,7 +71,7 @@ namespace BeldeVia.UI
         /// <summary>
         /// The marking's image with its views that pass predicate drawn over it.
         /// </summary>
-        public static IImage OverlayImage(IMarking marking, IDrawingContext context, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true)
+        public static IImage OverlayImage(this IMarking marking, IDrawingContext context, Func<IView, int, bool> predicate = null, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true)
         {
             var image = includeImage ? marking.ViewImage(-1) : null;
             return Render(image, marking.ImageInfo.Width, marking.ImageInfo.Height, new[] { (marking, predicate) }, System.Windows.Media.Matrix.Identity, context, format, zoom, includeImage);
@@ -81,7 +81,7 @@ namespace BeldeVia.UI
         /// The view's own image (in view coordinates) with only this view of its marking drawn
         /// over it.
         /// </summary>
-        public static IImage OverlayImage(IView view, IDrawingContext context, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true)
+        public static IImage OverlayImage(this IView view, IDrawingContext context, ImageFormat format = ImageFormat.JPEG, double zoom = 1, bool includeImage = true)
         {
             var marking = view.Parent;
             var index = marking.Views.IndexOf(view);

@@ -55,8 +55,8 @@ namespace BeldeVia.UI
                 return;
 
             // A null ToolType compares unequal to both values, so it falls through to Collapsed.
-            if (ToolType == BeldeVia.ToolType.Locator
-                    || ToolType == BeldeVia.ToolType.Inspect)
+            if (ToolType == BeldeVia.ToolType.RedProductVariant
+                    || ToolType == BeldeVia.ToolType.GreenProductVariant)
             {
                 AssociatedObject.Visibility = Visibility.Visible;
             }

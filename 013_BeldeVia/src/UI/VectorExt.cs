@@ -3,6 +3,8 @@ using System.Windows;
 
 namespace BeldeVia.UI;
 
+using Vector = System.Windows.Vector;
+
 /// <summary>
 /// Extension helpers that rotate a WPF Vector about the origin.
 /// </summary>

@@ -9,6 +9,8 @@ using System.Xml;
 
 namespace BeldeVia.Training.UI
 {
+    using Point = System.Windows.Point;
+
     /// <summary>
     /// Interaction logic for RedROCGraph.xaml
     /// </summary>

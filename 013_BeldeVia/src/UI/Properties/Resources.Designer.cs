@@ -645,6 +645,24 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to The database contains {0} invalid views..
+        /// </summary>
+        public static string DatabaseContains0InvalidViews {
+            get {
+                return ResourceManager.GetString("DatabaseContains0InvalidViews", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The database contains no views marked for training. Do you want to select the training set?.
+        /// </summary>
+        public static string DatabaseContainsNoViewsMarkedForTraining {
+            get {
+                return ResourceManager.GetString("DatabaseContainsNoViewsMarkedForTraining", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Default.
         /// </summary>
         public static string Default {
@@ -1185,6 +1203,15 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to The training set does not hold enough images for each tag..
+        /// </summary>
+        public static string GreenHighDetail_TrainImagesCountAlertMessage {
+            get {
+                return ResourceManager.GetString("GreenHighDetail_TrainImagesCountAlertMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Exclusive warning.
         /// </summary>
         public static string GreenParameter_ExclusiveWarning {
@@ -1217,6 +1244,15 @@ namespace BeldeVia.UI.Properties {
         public static string Import0Image {
             get {
                 return ResourceManager.GetString("Import0Image", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The tool to import has invalid tags. Do you want to import it anyway?.
+        /// </summary>
+        public static string ImportToolCaption_ConfirmInvalidTags {
+            get {
+                return ResourceManager.GetString("ImportToolCaption_ConfirmInvalidTags", resourceCulture);
             }
         }
 
@@ -1590,6 +1626,15 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to The training set does not hold enough images..
+        /// </summary>
+        public static string RedHighDetail_TrainImagesCountAlertMessage {
+            get {
+                return ResourceManager.GetString("RedHighDetail_TrainImagesCountAlertMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Region.
         /// </summary>
         public static string Region {
@@ -1923,11 +1968,38 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        public static string ToolCommands_Export {
+            get {
+                return ResourceManager.GetString("ToolCommands_Export", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Import.
+        /// </summary>
+        public static string ToolCommands_Import {
+            get {
+                return ResourceManager.GetString("ToolCommands_Import", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Import pretrained tool title.
         /// </summary>
         public static string ToolCommands_ImportPretrainedToolTitle {
             get {
                 return ResourceManager.GetString("ToolCommands_ImportPretrainedToolTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The pre-trained tool doesn't exist..
+        /// </summary>
+        public static string ToolCommands_PretrainedToolDoesntExist {
+            get {
+                return ResourceManager.GetString("ToolCommands_PretrainedToolDoesntExist", resourceCulture);
             }
         }
 
@@ -1968,11 +2040,38 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Reset.
+        /// </summary>
+        public static string ToolCommands_Reset {
+            get {
+                return ResourceManager.GetString("ToolCommands_Reset", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Resetting the tool discards its trained model. Do you want to continue?.
+        /// </summary>
+        public static string ToolCommands_Reset_Alert {
+            get {
+                return ResourceManager.GetString("ToolCommands_Reset_Alert", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Title untrained tool selected.
         /// </summary>
         public static string ToolCommands_Title_Untrained_Tool_Selected {
             get {
                 return ResourceManager.GetString("ToolCommands_Title_Untrained_Tool_Selected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error while training {0}.
+        /// </summary>
+        public static string ToolCommands_TrainingError {
+            get {
+                return ResourceManager.GetString("ToolCommands_TrainingError", resourceCulture);
             }
         }
 
@@ -2099,6 +2198,60 @@ namespace BeldeVia.UI.Properties {
         public static string ToolParameters_IncrementalOn {
             get {
                 return ResourceManager.GetString("ToolParameters_IncrementalOn", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Importing a tool replaces the trained tool. Do you want to continue?.
+        /// </summary>
+        public static string ToolPillViewModel_ConfirmImportTool {
+            get {
+                return ResourceManager.GetString("ToolPillViewModel_ConfirmImportTool", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to make the tool compatible?.
+        /// </summary>
+        public static string ToolPillViewModel_DoYouWantToMakeTheToolCompatible {
+            get {
+                return ResourceManager.GetString("ToolPillViewModel_DoYouWantToMakeTheToolCompatible", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot train {0}.
+        /// </summary>
+        public static string ToolPillViewModel_HighDetailTrainAlertCaption {
+            get {
+                return ResourceManager.GetString("ToolPillViewModel_HighDetailTrainAlertCaption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Importing tool {0}.
+        /// </summary>
+        public static string ToolPillViewModel_ImportingTool0 {
+            get {
+                return ResourceManager.GetString("ToolPillViewModel_ImportingTool0", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This tool is not compatible with the deployment target of the workspace..
+        /// </summary>
+        public static string ToolPillViewModel_ThisToolIsNotCompatible {
+            get {
+                return ResourceManager.GetString("ToolPillViewModel_ThisToolIsNotCompatible", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to keep the result of the training done so far?.
+        /// </summary>
+        public static string TrainStop_AskMessage {
+            get {
+                return ResourceManager.GetString("TrainStop_AskMessage", resourceCulture);
             }
         }
 
@@ -2378,6 +2531,15 @@ namespace BeldeVia.UI.Properties {
         public static string ViewerCommand_PasteLabel {
             get {
                 return ResourceManager.GetString("ViewerCommand_PasteLabel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Warning.
+        /// </summary>
+        public static string Warn {
+            get {
+                return ResourceManager.GetString("Warn", resourceCulture);
             }
         }
 

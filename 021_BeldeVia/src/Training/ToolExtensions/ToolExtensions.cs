@@ -35,7 +35,7 @@ namespace BeldeVia.Training.ToolExtensions
         /// </summary>
         /// <param name="points">A space delimited string containing the exported thresholds.</param>
         /// <returns>List of thresholds.</returns>
-        public static List<double> ParseScores(string points)
+        public static List<double> ParseScores(this string points)
         {
             List<double> list = new List<double>();
             string[] array = points.Split(' ');
