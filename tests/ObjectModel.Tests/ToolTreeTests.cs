@@ -99,5 +99,17 @@ namespace BeldeVia.ObjectModel.Tests
             library.Verify(l => l.SetParameter("workspaces/ws/streams/s/tools/classify/training_parameters/count_epochs", "60", null));
             Assert.Throws<InvalidArgumentException>(() => parameters["training_parameters/patience"]);
         }
+
+        [Fact]
+        public void ConvertTrtOptimizesBasicOnTheFirstGpuAtTheResizeSize()
+        {
+            library.Setup(l => l.ListParameters("workspaces/ws/streams/s/tools/classify", -1, null)).Returns(
+                "<parameters><group name='workspaces'><workspace name='ws'><group name='streams'><stream name='s'><group name='tools'><tool name='classify'>" +
+                "<group name='training_parameters'><param name='resize_size'><value>224x160</value></param></group></tool></group></stream></group></workspace></group></parameters>");
+
+            Tool("classify").ConvertTrt("1,0");
+
+            library.Verify(l => l.OptimizeTensorRT(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), It.IsAny<ToolName>(), TensorRTMode.Basic, 1, 224, 160, 1, null));
+        }
     }
 }

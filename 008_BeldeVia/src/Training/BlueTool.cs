@@ -122,6 +122,11 @@ namespace BeldeVia.Training
 
         public ReadOnlyCollection<string> KnownTags => ToolInfo.Names(this, "/database_summary/tags/tag");
 
+        public void TrainSimilarityModel()
+        {
+            throw new BeldeVia.InvalidOperationException("Similarity model training is not supported by this engine");
+        }
+
         /// <summary>
         /// Has the library compute the largest buffer for the known tags; watched as a
         /// CalcMaxBuffSize task.

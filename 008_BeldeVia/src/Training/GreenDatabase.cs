@@ -106,6 +106,11 @@ namespace BeldeVia.Training
             libraryAccess.GreenHeatmapToLabels(tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, redToolName, threshold, string.Join("\n", allowedTags), null);
         }
 
+        public void SetSimilarityReference(string filter)
+        {
+            throw new BeldeVia.InvalidOperationException("Similarity references are not supported by this engine");
+        }
+
     }
 
 }

@@ -309,6 +309,49 @@ namespace BeldeVia.Training
             StartWatchDog(null, false, ToolTask.Processing);
         }
 
+        public void ConvertTrt(string gpuDevices)
+        {
+            // Basic mode on the first listed GPU, at the Green resize size where the parameters give one (0x0 otherwise).
+            int.TryParse(gpuDevices.Split(',')[0], out int gpuIndex);
+            var size = (ParametersBase as IGreenStandardParameters)?.ResizeSize;
+            LibraryAccess.OptimizeTensorRT(Stream.Workspace.UniqueName, Stream.Name, _name, TensorRTMode.Basic, gpuIndex, (int)(size?.Width ?? 0), (int)(size?.Height ?? 0));
+            Status.Invalidate(true);
+            // Conversion is tracked by the training watchdog, the same as a training run.
+            StartWatchDogTrain(new List<ViewKey> { }, false);
+        }
+
+        public void SetIncrementalTrain(string preTrainedModelPath)
+        {
+            if (this is IBlueTool)
+                throw new System.NotImplementedException();
+
+            // Incremental training is switched on through the tool's own training parameters.
+            ParametersBase["training_parameters/incremental"] = "true";
+            ParametersBase["training_parameters/pretrained_model_name"] = preTrainedModelPath;
+
+            // The tool type is read back from the library after the change and applied only if it differs.
+            var newType = GetCoreType();
+            if (Type != newType)
+                Type = newType;
+
+            Database.UpdateLabels(true, true);
+            ParametersBase.SignalChanged("");
+            StartWatchDogToolCreate();
+        }
+
+        public void UnsetIncrementalTrain()
+        {
+            if (this is IBlueTool)
+                throw new System.NotImplementedException();
+
+            ParametersBase["training_parameters/incremental"] = "false";
+            ParametersBase["training_parameters/pretrained_model_name"] = "";
+
+            Database.UpdateLabels(true, true);
+            ParametersBase.SignalChanged("");
+            StartWatchDogToolCreate();
+        }
+
         #endregion | BASE |
 
         #region | PROPERTIES |

@@ -21,5 +21,7 @@ namespace BeldeVia.Training
         IEnumerable<Tuple<IEnumerable<Point>, IEnumerable<IEnumerable<Point>>>> HeatmapToPolygons(ViewKey viewKey, double threshold);
 
         void HeatmapToLabels(string redToolName, double threshold, string[] allowedTags);
+
+        void SetSimilarityReference(string filter);
     }
 }

@@ -13,5 +13,6 @@ namespace BeldeVia.Training
         /// Calculate the max buffer size for training based on the images in the database.
         /// </summary>
         void CalculateMaxBuffSize();
+        void TrainSimilarityModel();
     }
 }

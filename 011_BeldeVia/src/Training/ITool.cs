@@ -175,6 +175,9 @@ namespace BeldeVia.Training
         /// elsewhere.
         /// </summary>
         void OptimizeTensorRT(TensorRTMode mode, int gpuIndex, int width, int height, int batch_size = 1);
+        void ConvertTrt(string gpuDevices);
+        void SetIncrementalTrain(string preTrainedModelPath);
+        void UnsetIncrementalTrain();
 
         IDictionary<DeploymentTarget, ITargetCompatibility> TargetCompatibility { get; }
 

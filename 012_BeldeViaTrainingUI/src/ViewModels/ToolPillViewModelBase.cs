@@ -728,7 +728,7 @@ namespace BeldeVia.Training.UI.ViewModels
 				case ToolType.GreenHighDetailQuick:
 					{
 						IGreenTool greenTool = Tool as IGreenTool;
-						if (!greenTool.CalculateAndCheckTrainSet())
+						if (greenTool.GetIncompleteTags().Count > 0)
 						{
 							DispatcherHelper.CheckBeginInvokeOnUI(() =>
 							{
