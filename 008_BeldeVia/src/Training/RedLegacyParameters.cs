@@ -82,6 +82,12 @@ namespace BeldeVia.Training
 			set { this["post_processing/red/threshold"] = value.ToString(CultureInfo.InvariantCulture); AutoThresholdOn = false; RaisePropertyChanged("Threshold"); }
 		}
 
+		public RedCapacity Capacity
+		{
+			get { return (RedCapacity)Enum.Parse(typeof(RedCapacity), this["training/red/capacity"], true); }
+			set { this["training/red/capacity"] = value.ToString().ToLower(); RaisePropertyChanged("Capacity"); }
+		}
+
 		public IReadOnlyDictionary<string, double> RegionThresholds
 		{
 			get

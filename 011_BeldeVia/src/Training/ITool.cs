@@ -32,6 +32,8 @@ namespace BeldeVia.Training
         int TrainingPasses { get; set; }
 
         Interval Threshold { get; set; }
+
+        RedCapacity Capacity { get; set; }
     }
 
     public interface ILossGraphData

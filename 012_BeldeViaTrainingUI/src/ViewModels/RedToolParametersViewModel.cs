@@ -153,7 +153,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
         public new IRedTool Tool => base.Tool as IRedTool;
 
-        public IRedToolParameters Parameters => Tool.Parameters;
+        public IRedToolParameters Parameters => (IRedToolParameters)Tool.Parameters;
 
 
         public override ToolTypeNameValueModel SelectedToolParameterMode

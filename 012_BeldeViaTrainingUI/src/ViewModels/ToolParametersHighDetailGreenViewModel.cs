@@ -161,7 +161,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 if (att != null)
                 {
                     paramCaches.TryGetValue(element.Name, out object val);
-                    if (element.Name == nameof(BeldeVia.Training.IGreenHighDetailParameters.Rotation))
+                    if (element.Name == "Rotation")
                     {
                         var r = val as List<BeldeVia.Interval>;
                         var r1 = element.GetValue(Parameters) as List<BeldeVia.Interval>;
@@ -218,7 +218,7 @@ namespace BeldeVia.Training.UI.ViewModels
             var parametersList = Parameters.GetType().GetProperties().ToList();
             // Add throws on a duplicate key, so the dictionary passed in must not already hold
             // these names.
-            paramCaches.Add(nameof(BeldeVia.Training.IGreenHighDetailParameters.ClassWeightPreview), GetClassWeightString(Parameters.ClassWeights));
+            paramCaches.Add("ClassWeightPreview", GetClassWeightString(Parameters.ClassWeights));
             parametersList.ForEach(element =>
             {
                 //Skip property without paramater type attribute
@@ -234,7 +234,7 @@ namespace BeldeVia.Training.UI.ViewModels
             if (paramCaches.Count == 0 || Parameters == null)
                 return;
             //Individualy set classweigth preview property
-            paramCaches.TryGetValue(nameof(BeldeVia.Training.IGreenHighDetailParameters.ClassWeightPreview), out object preview);
+            paramCaches.TryGetValue("ClassWeightPreview", out object preview);
             // The preview is read from the cache separately because ClassWeightPreview is not one
             // of the attributed parameter properties.
             if (preview.ToString() != ClassWeightPreview)
@@ -247,7 +247,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 if (att == null)
                     return;
                 paramCaches.TryGetValue(element.Name, out object val);
-                if (element.Name == nameof(BeldeVia.Training.IGreenHighDetailParameters.Rotation))
+                if (element.Name == "Rotation")
                 {
                     var r = val as List<BeldeVia.Interval>;
                     var r1 = element.GetValue(Parameters) as List<BeldeVia.Interval>;
