@@ -17,13 +17,15 @@ using GalaSoft.MvvmLight.Threading;
 using BeldeVia.Training.UI;
 using PluginResources.ReportCreator;
 using BeldeVia.UI;
-using BeldeVia.UI.Images;
 using PngBitmapEncoder = System.Windows.Media.Imaging.PngBitmapEncoder;
 using JpegBitmapEncoder = System.Windows.Media.Imaging.JpegBitmapEncoder;
 using RenderTargetBitmap = System.Windows.Media.Imaging.RenderTargetBitmap;
 
 namespace BeldeVia.Training.UI
 {
+    using Size = System.Windows.Size;
+    using Rect = System.Windows.Rect;
+
     public partial class ReportCreatorControl : System.Windows.Controls.UserControl
     {
 
@@ -62,10 +64,10 @@ namespace BeldeVia.Training.UI
         public ReportCreatorControl()
         {
             InitializeComponent();
-            DataContext = this;
             ShowFileNames = true;
             Focused = true;
             ImageWidth = 320;
+            DataContext = this;
         }
 
         /// <summary>
@@ -106,7 +108,7 @@ namespace BeldeVia.Training.UI
 
         private string ImageToBase64(IImage image) {
             using (var stream = new MemoryStream()) {
-                image.Save(stream, ImageFormat.Png);
+                image.Save(stream, ImageFormat.PNG);
                 return "data:image/png;base64," + Convert.ToBase64String(stream.ToArray());
             }
         }
@@ -941,9 +943,9 @@ namespace BeldeVia.Training.UI
                                         IImage img;
                                         if (!Focused) {
                                             img = marking.OverlayImage(drawingContext,
-                                                (v, index) => group.Any(k => k.Index == index), ImageFormat.Tiff, scale, true);
+                                                (v, index) => group.Any(k => k.Index == index), ImageFormat.TIFF, scale, true);
                                         } else {
-                                            img = view.OverlayImage(drawingContext, ImageFormat.Tiff, scale, true);
+                                            img = view.OverlayImage(drawingContext, ImageFormat.TIFF, scale, true);
                                         }
 
                                         return img;
@@ -1145,16 +1147,16 @@ namespace BeldeVia.Training.UI
             string actType = string.Empty;
 
             switch (toolType) {
-                case ToolType.FocusedGreen:
-                case ToolType.FocusedRed:
+                case ToolType.GreenLegacy:
+                case ToolType.RedLegacy:
                     actType = "Focused";
                     break;
-                case ToolType.HdmRed:
-                case ToolType.HdmRedCompact:
+                case ToolType.RedStandard:
+                case ToolType.GreenStandard:
                     actType = "HDM";
                     break;
-                case ToolType.QuickGreen:
-                case ToolType.QuickGreenSmall:
+                case ToolType.GreenHighDetailQuick:
+                case ToolType.RedHighDetailQuick:
                     actType = "Quick";
                     break;
             }

@@ -9,6 +9,7 @@ using Microsoft.Win32;
 using BeldeVia.Training;
 using BeldeVia.Training.UI;
 using BeldeVia.UI;
+using StatusBarItem = System.Windows.Controls.Primitives.StatusBarItem;
 
 namespace BeldeVia.Training.GUI.Plugins
 {

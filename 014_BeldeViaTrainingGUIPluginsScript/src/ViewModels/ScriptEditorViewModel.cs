@@ -578,9 +578,15 @@ namespace BeldeVia.Training.GUI.Plugins.ScriptEditor.ViewModels
             {
                 return null;
             }
-                        
-            string assemblyName = Path.GetFileNameWithoutExtension(ScriptEditorView.TabItemGetPath());
-            string code = File.ReadAllText(ScriptEditorView.TabItemGetPath());
+
+            return CompileScript(ScriptEditorView.TabItemGetPath());
+        }
+
+        /// <summary>Compiles the script file at path against the loaded and external assemblies.</summary>
+        public CSharpCompilation CompileScript(string path)
+        {
+            string assemblyName = Path.GetFileNameWithoutExtension(path);
+            string code = File.ReadAllText(path);
 
             var assemblies = loadedAssemblies;
             var references = new List<MetadataReference>();
