@@ -9,6 +9,9 @@ using BeldeVia.UI.ViewModels;
 
 namespace BeldeVia.Training.GUI
 {
+    // UI.RelayCommand is BeldeVia.UI's (BeldeVia.Training.UI would be found first).
+    using UI = BeldeVia.UI;
+
     #region LabelTextBoxButtonArg
 
     public class LabelTextBoxButtonArg : ViewModelBase, IArgument

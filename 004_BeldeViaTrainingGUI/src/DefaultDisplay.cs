@@ -3,6 +3,8 @@ using BeldeVia.Training.GUI.Properties;
 
 namespace BeldeVia.Training.GUI
 {
+    using Resources = Properties.Resources; // namespace BeldeVia.Resources (024) would be found first
+
     /// <summary>
     /// Shows each message in a modal OK box with the stop icon.
     /// </summary>

@@ -13,6 +13,11 @@ namespace BeldeVia.Training.GUI
         public Property<bool?> EnablePreviewMode { get; set; }
         public Property<string> SetLocale { get; internal set; }
         public Property<ulong?> ImageCacheSize { get; internal set; }
+        public Property<ulong> OptimizedGpuMemoryMaxBinSizeBytes { get; internal set; }
+        /// <summary>
+        /// True once --optimized-gpu-memory-max-bin-size was given; the engine default stays otherwise.
+        /// </summary>
+        public bool OptimizedGpuMemoryMaxBinSizeOverride { get; private set; }
         public RalteFenGuiCommandLineOptions()
         {
             // Each option has one pattern anchored at the end of the argument, so trailing text
@@ -72,6 +77,19 @@ namespace BeldeVia.Training.GUI
                         throw new InvalidArgumentException($"The argument {argument} was invalid");
                     }
                 }, $" --image-cache-size=<image cache size in MB>{Environment.NewLine}     Specifies the size of the local image cache{Environment.NewLine}         - default value is 1GB{Environment.NewLine}         - set to 0 to deactivate this feature{Environment.NewLine}"
+                );
+
+            OptimizedGpuMemoryMaxBinSizeBytes =
+                new Property<ulong>(new Regex[]
+                {
+                    new Regex(@"--optimized-gpu-memory-max-bin-size=(\d+)$")
+                }, input =>
+                {
+                    var argument = (string)input;
+                    OptimizedGpuMemoryMaxBinSizeBytes.Value = ulong.Parse(
+                        OptimizedGpuMemoryMaxBinSizeBytes.Regexes.First().Match(argument).Groups[1].Value);
+                    OptimizedGpuMemoryMaxBinSizeOverride = true;
+                }, $" --optimized-gpu-memory-max-bin-size=<size in bytes>{Environment.NewLine}     Limits the size of one bin of the optimized GPU memory{Environment.NewLine}"
                 );
         }
     }

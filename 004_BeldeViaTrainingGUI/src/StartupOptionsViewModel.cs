@@ -15,6 +15,8 @@ using BeldeVia.UI.ViewModels;
 
 namespace BeldeVia.Training.GUI
 {
+    using Resources = Properties.Resources; // namespace BeldeVia.Resources (024) would be found first
+
     public class StartupOptionsViewModel : ViewModelBase
     {
         private IDisplay messageDisplayer;

@@ -113,6 +113,7 @@ namespace BeldeVia.Training.GUI
                 var missingLicense = new MissingLicenseDialog();
                 missingLicense.ShowDialog();
                 Application.Current.Shutdown();
+                return;
             }
 
             try
@@ -189,6 +190,11 @@ namespace BeldeVia.Training.GUI
                     }
                 }
             };
+
+            // Saved options and the command line go into CommandLineOptions; the Options button
+            // edits them.
+            var optionsView = new StartupOptionsView(new StartupOptionsViewModel(CommandLineOptions, args));
+            startupDialog.OptionsButton.Click += (o, a) => optionsView.ShowDialog();
 
             PopulateStartupDialog();
             startupDialog.Show();
@@ -353,7 +359,7 @@ namespace BeldeVia.Training.GUI
             else
             {
                 control = new BeldeVia.Training.Remote.Client.Control(WpfImage.Factory);
-                BeldeVia.Training.UI.ControlProtocolType.Initialize(ControlProtocol.Pipe);
+                BeldeVia.Training.UI.ControlProtocolType.Initialize(ControlProtocol.Tcp);
             }
             try
             {
@@ -456,7 +462,7 @@ namespace BeldeVia.Training.GUI
                 startupDialog.LogDebug);
             BeldeVia.Training.UI.ControlProtocolType.Initialize(ControlProtocol.Local);
 
-            if (CommandLineOptions.OptimizedGpuMemoryOverride.Value == OptimizedGpuMemoryOverride.Enabled)
+            if (CommandLineOptions.OptimizedGpuMemoryOverride.Value == OptimizedGpuMemoryOverride.UserSet)
             {
                 ((BeldeVia.Local.Control)control).OptimizedGPUMemory(CommandLineOptions.OptimizedGpuMemoryBytes);
             }

@@ -10,9 +10,10 @@ namespace BeldeVia.Training.GUI
     {
 
         /// <summary>
-        /// KeyValuePair of Path and Version
+        /// KeyValuePair of Path and Version. Setting it resets DataContext so the list reads it again.
         /// </summary>
-        public Dictionary<string,string> Paths { get; internal set; }
+        public Dictionary<string,string> Paths { get { return paths; } internal set { paths = value; DataContext = null; DataContext = this; } }
+        Dictionary<string, string> paths;
 
         public string SelectedPath;
 

@@ -35,8 +35,9 @@ namespace BeldeVia.Training.GUI
         NamedPipeServerStream Spawn()
         {
             // One client at a time; after each message this instance is closed and a new one is
-            // spawned.
-            return new NamedPipeServerStream(PipeName, PipeDirection.In, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+            // spawned. Byte mode: the one Read below takes the argument as in message mode, which
+            // Mono on Linux does not support.
+            return new NamedPipeServerStream(PipeName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
         }
 
         NamedPipeServerStream Server { get; set; }
@@ -48,7 +49,7 @@ namespace BeldeVia.Training.GUI
                 Server = Spawn();
                 Server.BeginWaitForConnection(WaitForConnectionCallBack, Server);
             }
-            catch (BeldeVia.Exception)
+            catch (System.IO.IOException)
             {
                 // There is already a server running
             }
