@@ -6,6 +6,7 @@ using BeldeVia.Training;
 using BeldeVia.Training.GUI.Plugins.ScriptEditor.ViewModels;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Emit;
+using Local.Tests;
 using Xunit;
 using ToolType = BeldeVia.ToolType;
 
@@ -58,7 +59,7 @@ namespace Plugins.Tests
             {
                 var tool = control.Workspaces.Add("ws").Streams.Add("s").Tools.Add("inspect", ToolType.RedStandard);
                 for (int i = 0; i < 3; i++)
-                    tool.Database.AddImage(new GreyImage(16, (byte)(60 * i)), "img" + i + ".png");
+                    tool.Database.AddImage(ArrayImage.Grey(16, (x, y) => (byte)(60 * i)), "img" + i + ".png");
 
                 Assert.Equal("inspect: 3 views", Run("Console.WriteLine(\"{0}: {1} views\", tool.Name, tool.Database.List().Count);", tool).Trim());
             }
