@@ -1,7 +1,7 @@
 using AutomaticTest.Model;
-using AutomaticTest.Function.Util;
 using System.Collections.Generic;
 using AutomaticTest.Interface;
+using ISample = AutomaticTest.Interface.ISample;
 using BeldeVia;
 
 namespace AutomaticTest
@@ -10,10 +10,10 @@ namespace AutomaticTest
     {
         /// <summary>
         /// ToolType 설명
-        /// - BeldeVia.ToolType.Locate = 1;
-        /// - BeldeVia.ToolType.Read = 2;
-        /// - BeldeVia.ToolType.Red = 3;
-        /// - BeldeVia.ToolType.Green = 5;
+        /// - BeldeVia.ToolType.Blue = 1;
+        /// - BeldeVia.ToolType.BlueRead = 2;
+        /// - BeldeVia.ToolType.RedLegacy = 3;
+        /// - BeldeVia.ToolType.GreenStandard = 5;
         /// </summary>
 
         #region Red
@@ -32,7 +32,7 @@ namespace AutomaticTest
             Samples.Add(Create_Workspace("RedAnalyze_Test"));
 
             // RedAnalyze
-            Samples.Add(Create_Tool("Red_Unsupervised", ToolType.Red));
+            Samples.Add(Create_Tool("Red_Unsupervised", ToolType.RedLegacy));
 
             Samples.Add(Add_Images(RedImagePath));
             Samples.Add(Apply_ROI(false));
@@ -134,7 +134,7 @@ namespace AutomaticTest
             Samples.Add(ExportTool("ExportedTools"));
 
             // Red Supervised
-            Samples.Add(Create_Tool("Red_Supervised", ToolType.Red));
+            Samples.Add(Create_Tool("Red_Supervised", ToolType.RedLegacy));
             // This path assumes the earlier ExportTool wrote the file as "Auto_Exported_" plus the
             // tool name plus ".vrta" under ExportedTools, so renaming "Red_Unsupervised" or the
             // export folder breaks this import.
@@ -231,7 +231,7 @@ namespace AutomaticTest
             #region Red HDM
 
             // Red HDM
-            Samples.Add(Create_Tool("Red_HDM", ToolType.Red));
+            Samples.Add(Create_Tool("Red_HDM", ToolType.RedLegacy));
             // The imported file is the one exported while "Red_Supervised Clone" was the tool in
             // focus, which is why the supervised CloneTool step must run before that export.
             Samples.Add(ImportTool("ExportedTools\\Auto_Exported_Red_Supervised Clone.vrta", "Red_HDM"));
@@ -323,7 +323,7 @@ namespace AutomaticTest
             #region Down Stream Tool
 
             // Red
-            Samples.Add(Create_Tool("Red_HDM_Imported", ToolType.Red));
+            Samples.Add(Create_Tool("Red_HDM_Imported", ToolType.RedLegacy));
             // Same dependency as above: this file only exists if "Red_HDM Clone" was produced by
             // CloneTool and then exported before this step.
             Samples.Add(ImportTool("ExportedTools\\Auto_Exported_Red_HDM Clone.vrta", "Red_HDM_Imported")); // Clone
@@ -338,7 +338,7 @@ namespace AutomaticTest
 
             #region Green High Detail
             // Green HighDetail
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownGreen_HighDetail", ToolType.Green));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownGreen_HighDetail", ToolType.GreenStandard));
             Samples.Add(Apply_ROI(false));
 
             // Filter by using Expression
@@ -356,7 +356,7 @@ namespace AutomaticTest
 
             #region Green Focus
             // Green Focus
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownGreen_Focus", ToolType.Green));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownGreen_Focus", ToolType.GreenStandard));
             Samples.Add(Apply_ROI(false));
 
             // Supervised GreenFocus training mode
@@ -374,7 +374,7 @@ namespace AutomaticTest
 
             #region Red Unsupervised
             // Red Unsupervised
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownRed_Unsupervised", ToolType.Red));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownRed_Unsupervised", ToolType.RedLegacy));
             Samples.Add(Apply_ROI(false));
 
             // Filter by using Expression
@@ -389,7 +389,7 @@ namespace AutomaticTest
 
             #region Red Supervised RedFocus
             // Red Supervised RedFocus
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownRed_Supservised", ToolType.Red));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownRed_Supservised", ToolType.RedLegacy));
             Samples.Add(Apply_ROI(false));
 
             // Supervised RedFocus Training - 다시
@@ -409,21 +409,21 @@ namespace AutomaticTest
 
             #region Blue Annotation
             // Blue Annotation
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Locate_Node", ToolType.Locate));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Locate_Node", ToolType.Blue));
             Samples.Add(Apply_ROI(false));
             Samples.Add(BlueLocate_EditNodeModels());
             Samples.Add(BlueLocate_CreateFeature());
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Locate_Layout", ToolType.Locate));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Locate_Layout", ToolType.Blue));
             Samples.Add(Apply_ROI(false));
             Samples.Add(BlueLocate_EditLayoutModels());
             Samples.Add(BlueLocate_CreateFeature());
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Read_Node", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Read_Node", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditNodeModels());
@@ -431,7 +431,7 @@ namespace AutomaticTest
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Read_Regex", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Read_Regex", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             // The regex allows exactly three characters, matching the length 3 passed to the
@@ -440,7 +440,7 @@ namespace AutomaticTest
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Read_String", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Unsupervised", "DownBlue_Read_String", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditStringModels(3));
@@ -451,7 +451,7 @@ namespace AutomaticTest
             #region Red_Supervised Clone
 
             // Clone Red Supervised Clone
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownGreen_HighDetail", ToolType.Green));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownGreen_HighDetail", ToolType.GreenStandard));
             Samples.Add(Apply_ROI(false));
 
             // Filter by using Expression
@@ -465,7 +465,7 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Green Focus
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownGreen_Focus", ToolType.Green));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownGreen_Focus", ToolType.GreenStandard));
             Samples.Add(Apply_ROI(false));
 
             // Supervised GreenFocus training mode
@@ -482,7 +482,7 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Red Unsupervised
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownRed_Unsupervised", ToolType.Red));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownRed_Unsupervised", ToolType.RedLegacy));
             Samples.Add(Apply_ROI(false));
 
             // Filter by using Expression
@@ -495,7 +495,7 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Red Supervised RedFocus
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownRed_Supservised", ToolType.Red));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownRed_Supservised", ToolType.RedLegacy));
             Samples.Add(Apply_ROI(false));
 
             // Supervised RedFocus Training - 다시
@@ -511,21 +511,21 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Blue Annotation
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Locate_Node", ToolType.Locate));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Locate_Node", ToolType.Blue));
             Samples.Add(Apply_ROI(false));
             Samples.Add(BlueLocate_EditNodeModels());
             Samples.Add(BlueLocate_CreateFeature());
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Locate_Layout", ToolType.Locate));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Locate_Layout", ToolType.Blue));
             Samples.Add(Apply_ROI(false));
             Samples.Add(BlueLocate_EditLayoutModels());
             Samples.Add(BlueLocate_CreateFeature());
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Read_Node", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Read_Node", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditNodeModels());
@@ -533,14 +533,14 @@ namespace AutomaticTest
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Read_Regex", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Read_Regex", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditRegexModels(".{3}"));
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Read_String", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_Supervised Clone", "DownBlue_Read_String", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditStringModels(3));
@@ -550,7 +550,7 @@ namespace AutomaticTest
 
             #region Red_HDM Clone
             // Clone Red HDM Clone
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownGreen_HighDetail", ToolType.Green));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownGreen_HighDetail", ToolType.GreenStandard));
             Samples.Add(Apply_ROI(false));
 
             // Filter by using Expression
@@ -564,7 +564,7 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Green Focus
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownGreen_Focus", ToolType.Green));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownGreen_Focus", ToolType.GreenStandard));
             Samples.Add(Apply_ROI(false));
 
             // Supervised GreenFocus training mode
@@ -581,7 +581,7 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Red Unsupervised
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownRed_Unsupervised", ToolType.Red));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownRed_Unsupervised", ToolType.RedLegacy));
             Samples.Add(Apply_ROI(false));
 
             // Filter by using Expression
@@ -594,7 +594,7 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Red Supervised RedFocus
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownRed_Supservised", ToolType.Red));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownRed_Supservised", ToolType.RedLegacy));
             Samples.Add(Apply_ROI(false));
 
             // Supervised RedFocus Training - 다시
@@ -610,21 +610,21 @@ namespace AutomaticTest
             Samples.Add(Train_UntilTheEnd());
 
             // Blue Annotation
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Locate_Node", ToolType.Locate));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Locate_Node", ToolType.Blue));
             Samples.Add(Apply_ROI(false));
             Samples.Add(BlueLocate_EditNodeModels());
             Samples.Add(BlueLocate_CreateFeature());
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Locate_Layout", ToolType.Locate));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Locate_Layout", ToolType.Blue));
             Samples.Add(Apply_ROI(false));
             Samples.Add(BlueLocate_EditLayoutModels());
             Samples.Add(BlueLocate_CreateFeature());
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Read_Node", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Read_Node", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditNodeModels());
@@ -632,14 +632,14 @@ namespace AutomaticTest
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Read_Regex", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Read_Regex", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditRegexModels(".{3}"));
             Samples.Add(Set_TrainingViews_FromAll(0.5));
             Samples.Add(Train_UntilTheEnd());
 
-            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Read_String", ToolType.Read));
+            Samples.Add(ToolChain_CreateDownStreamTool("Red_HDM Clone", "DownBlue_Read_String", ToolType.BlueRead));
             Samples.Add(Apply_ROI(false));
             Samples.Add(AcceptViews());
             Samples.Add(BlueRead_EditStringModels(3));

@@ -1,4 +1,5 @@
 using AutomaticTest.Interface;
+using ISample = AutomaticTest.Interface.ISample;
 using AutomaticTest.Model;
 using System.Collections.Generic;
 using BeldeVia;
@@ -18,7 +19,7 @@ namespace AutomaticTest
 			g.Add(Create_Workspace("Green Classify"));
 			// "Green_HDM" is the upstream tool that every ToolChain_CreateDownStreamTool,
 			// SelectTool and CloneTool step below refers to by name.
-			g.Add(Create_Tool("Green_HDM", ToolType.GreenClassify));
+			g.Add(Create_Tool("Green_HDM", ToolType.GreenStandard));
 			g.Add(Add_Images(GreenImagePath));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(Filter("'A'"));
@@ -92,7 +93,7 @@ namespace AutomaticTest
 			// The export folder named here must match the folder in the import path below.
 			g.Add(ExportTool("ExportedTools"));
 			// The target tool must exist before ImportTool can load into it by name.
-			g.Add(Create_Tool("Green Classify", ToolType.GreenClassify));
+			g.Add(Create_Tool("Green Classify", ToolType.GreenStandard));
 			// This file name and folder must stay in step with what ExportTool writes for
 			// "Green_HDM".
 			g.Add(ImportTool(@"ExportedTools\Auto_Exported_Green_HDM.vgta", "Green Classify"));
@@ -165,7 +166,7 @@ namespace AutomaticTest
 			// Each downstream tool is chained under "Green_HDM" and then gets its own ROI, labels
 			// and training. Every block ends with a full training run, so the next block starts
 			// after training has finished.
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownRed_Unsupervised", ToolType.RedClassify));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownRed_Unsupervised", ToolType.RedLegacy));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(Filter("'A' or 'B'"));
 
@@ -173,7 +174,7 @@ namespace AutomaticTest
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownRed_Supservised", ToolType.RedClassify));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownRed_Supservised", ToolType.RedLegacy));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(RedFocus_ChangeMode(false));
 
@@ -188,7 +189,7 @@ namespace AutomaticTest
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownRed_HighDetail", ToolType.RedAnomaly));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownRed_HighDetail", ToolType.RedStandard));
 			// Here the mode change comes before the ROI step, while the supervised block above
 			// applies the ROI first.
 			g.Add(RedFocus_ChangeMode());
@@ -209,7 +210,7 @@ namespace AutomaticTest
 			g.Add(Filter("all"));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Locate_Node", ToolType.Locate));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Locate_Node", ToolType.Blue));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 
 			g.Add(BlueLocate_EditNodeModels());
@@ -217,7 +218,7 @@ namespace AutomaticTest
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Locate_Layout", ToolType.Locate));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Locate_Layout", ToolType.Blue));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 
 			g.Add(BlueLocate_EditLayoutModels());
@@ -225,7 +226,7 @@ namespace AutomaticTest
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Read_Node", ToolType.Read));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Read_Node", ToolType.BlueRead));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(AcceptViews());
 			g.Add(BlueRead_EditNodeModels());
@@ -233,27 +234,27 @@ namespace AutomaticTest
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Read_Regex", ToolType.Read));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Read_Regex", ToolType.BlueRead));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(AcceptViews());
 			g.Add(BlueRead_EditRegexModels(".{3}"));
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Read_String", ToolType.Read));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownBlue_Read_String", ToolType.BlueRead));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(AcceptViews());
 			g.Add(BlueRead_EditStringModels(3));
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownGreen_HighDetail", ToolType.GreenClassify));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownGreen_HighDetail", ToolType.GreenStandard));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(Add_Tag_UsingRegularExpression(@"\d{3}_(.{1})_\d{4}"));
 			g.Add(Set_TrainingViews_FromAll(0.5));
 			g.Add(Train_UntilTheEnd());
 
-			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownGreen_Focus", ToolType.GreenClassify));
+			g.Add(ToolChain_CreateDownStreamTool("Green_HDM", "DownGreen_Focus", ToolType.GreenStandard));
 			g.Add(Apply_ROI(false, false, 0, 0, 0, 0));
 			g.Add(ChangeTrainingMode_Green(false));
 			g.Add(Add_Tag_UsingRegularExpression(@"\d{3}_(.{1})_\d{4}"));
@@ -263,7 +264,7 @@ namespace AutomaticTest
 			////////////////////////////////////////////////// Edge case
 
 			g.Add(ExpertMode(true));
-			g.Add(SelectTool("Green_HDM", ToolType.GreenClassify));
+			g.Add(SelectTool("Green_HDM", ToolType.GreenStandard));
 			// These images are added to "Green_HDM" and stay in the workspace for every step after
 			// this one.
 			g.Add(Add_Images(GreenResizeTestPath));

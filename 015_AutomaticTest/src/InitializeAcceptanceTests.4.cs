@@ -30,7 +30,7 @@ namespace AutomaticTest
                 /////////// BlueLocate Ours ///////////
                 /*000*/ Create_Workspace("BlueLocate"),
                 /*001*/ Create_Tool("BlueLocate", ToolType.Blue),
-                /*002*/ Add_Images(imagePath: BlueLocateImagePath),
+                /*002*/ Add_Images(BlueLocateImagePath),
                 /*003*/ SelectImageByIndex(0),
                 /*004*/ Apply_ROI(),
 
@@ -257,14 +257,14 @@ namespace AutomaticTest
                 /*137*/ Train_ForMinutes(2),
 
                 /// DownStreamTool
-                /*138*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownRed_Unsupervised", ToolType.Red),
+                /*138*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownRed_Unsupervised", ToolType.RedLegacy),
                 /*139*/ Apply_ROI(),
                 /*140*/ Filter("'good'"),
                 /*141*/ Labeling_RedFocus(true, false, null),
                 /*142*/ Set_TrainingViews_FromAll(),
                 /*143*/ Train_UntilTheEnd(),
 
-                /*144*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownRed_Supservised", ToolType.Red),
+                /*144*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownRed_Supservised", ToolType.RedLegacy),
                 /*145*/ Apply_ROI(),
                 /*146*/ RedFocus_ChangeMode(false),
                 /*147*/ SelectImageByIndex(0),
@@ -278,7 +278,7 @@ namespace AutomaticTest
                 /*155*/ Set_TrainingViews_FromAll(),
                 /*156*/ Train_UntilTheEnd(),
 
-                /*157*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownRed_HighDetail", ToolType.Identify),
+                /*157*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownRed_HighDetail", ToolType.RedStandard),
                 /*158*/ RedFocus_ChangeMode(),
                 /*159*/ Apply_ROI(),
                 /*160*/ SelectImageByIndex(0),
@@ -290,7 +290,7 @@ namespace AutomaticTest
                 /*166*/ SelectImageByIndex(3),
                 /*167*/ EditRegions(),
                 /*168*/ Filter("labeled"),
-                /*169*/ Set_TrainingViews_FromAll(train_Split: 1.0),
+                /*169*/ Set_TrainingViews_FromAll(1.0),
                 /*170*/ Filter("all"),
                 /*171*/ Train_UntilTheEnd(),
 
@@ -308,7 +308,7 @@ namespace AutomaticTest
                 /*182*/ Set_TrainingViews_FromAll(),
                 /*183*/ Train_UntilTheEnd(),
 
-                /*184*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownBlue_Read_Node", ToolType.Read),
+                /*184*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownBlue_Read_Node", ToolType.BlueRead),
                 /*185*/ Apply_ROI(),
                 /*186*/ AcceptViews(),
                 /*187*/ BlueRead_EditNodeModels(),
@@ -316,21 +316,21 @@ namespace AutomaticTest
                 /*189*/ Set_TrainingViews_FromAll(),
                 /*190*/ Train_UntilTheEnd(),
 
-                /*191*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownBlue_Read_Regex", ToolType.Read),
+                /*191*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownBlue_Read_Regex", ToolType.BlueRead),
                 /*192*/ Apply_ROI(),
                 /*193*/ AcceptViews(),
                 /*194*/ BlueRead_EditRegexModels(".{3}"),
                 /*195*/ Set_TrainingViews_FromAll(),
                 /*196*/ Train_UntilTheEnd(),
 
-                /*197*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownBlue_Read_String", ToolType.Read),
+                /*197*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownBlue_Read_String", ToolType.BlueRead),
                 /*198*/ Apply_ROI(),
                 /*199*/ AcceptViews(),
                 /*200*/ BlueRead_EditStringModels(3),
                 /*201*/ Set_TrainingViews_FromAll(),
                 /*202*/ Train_UntilTheEnd(),
 
-                /*203*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownGreen_HighDetail", ToolType.Green),
+                /*203*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownGreen_HighDetail", ToolType.GreenStandard),
                 /*204*/ Apply_ROI(),
                 /*205*/ Filter("'bad'"),
                 /*206*/ Add_Tag("Bad"),
@@ -340,7 +340,7 @@ namespace AutomaticTest
                 /*210*/ Set_TrainingViews_FromAll(),
                 /*211*/ Train_UntilTheEnd(),
 
-                /*212*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownGreen_Focus", ToolType.Green),
+                /*212*/ ToolChain_CreateDownStreamTool("BlueLocate", "DownGreen_Focus", ToolType.GreenStandard),
                 /*213*/ Apply_ROI(),
                 /*214*/ ChangeTrainingMode_Green(false),
                 /*215*/ Filter("'bad'"),
@@ -354,14 +354,14 @@ namespace AutomaticTest
                 ////////// Tool /////////
 
                 // tool clone
-                /*222*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownRed_Unsupervised", ToolType.Red),
+                /*222*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownRed_Unsupervised", ToolType.RedLegacy),
                 /*223*/ Apply_ROI(),
                 /*224*/ Filter("'good'"),
                 /*225*/ Labeling_RedFocus(true, false, null),
                 /*226*/ Set_TrainingViews_FromAll(),
                 /*227*/ Train_UntilTheEnd(),
 
-                /*228*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownRed_Supservised", ToolType.Red),
+                /*228*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownRed_Supservised", ToolType.RedLegacy),
                 /*229*/ Apply_ROI(),
                 /*230*/ RedFocus_ChangeMode(false),
                 /*231*/ SelectImageByIndex(0),
@@ -375,7 +375,7 @@ namespace AutomaticTest
                 /*239*/ Set_TrainingViews_FromAll(),
                 /*240*/ Train_UntilTheEnd(),
 
-                /*241*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownRed_HighDetail", ToolType.Identify),
+                /*241*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownRed_HighDetail", ToolType.RedStandard),
                 /*242*/ RedFocus_ChangeMode(),
                 /*243*/ Apply_ROI(),
                 /*244*/ Filter("all"),
@@ -396,7 +396,7 @@ namespace AutomaticTest
                 /*259*/ SelectImageByIndex(7),
                 /*260*/ EditRegions(),
                 /*261*/ Filter("labeled"),
-                /*262*/ Set_TrainingViews_FromAll(train_Split: 1.0),
+                /*262*/ Set_TrainingViews_FromAll(1.0),
                 /*263*/ Filter("all"),
                 /*264*/ Train_UntilTheEnd(),
 
@@ -414,7 +414,7 @@ namespace AutomaticTest
                 /*275*/ Set_TrainingViews_FromAll(),
                 /*276*/ Train_UntilTheEnd(),
 
-                /*277*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownBlue_Read_Node", ToolType.Read),
+                /*277*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownBlue_Read_Node", ToolType.BlueRead),
                 /*278*/ Apply_ROI(),
                 /*279*/ AcceptViews(),
                 /*280*/ BlueRead_EditNodeModels(),
@@ -422,7 +422,7 @@ namespace AutomaticTest
                 /*282*/ Set_TrainingViews_FromAll(),
                 /*283*/ Train_UntilTheEnd(),
 
-                /*284*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownBlue_Read_Regex", ToolType.Read),
+                /*284*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownBlue_Read_Regex", ToolType.BlueRead),
                 /*285*/ Apply_ROI(),
                 /*286*/ AcceptViews(),
                 /*287*/ BlueRead_EditRegexModels(".{3}"),
@@ -431,7 +431,7 @@ namespace AutomaticTest
                 /*290*/ Set_TrainingViews_FromAll(),
                 /*291*/ Train_UntilTheEnd(),
 
-                /*292*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownBlue_Read_String", ToolType.Read),
+                /*292*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownBlue_Read_String", ToolType.BlueRead),
                 /*293*/ Apply_ROI(),
                 /*294*/ AcceptViews(),
                 /*295*/ BlueRead_EditStringModels(3),
@@ -440,7 +440,7 @@ namespace AutomaticTest
                 /*298*/ Set_TrainingViews_FromAll(),
                 /*299*/ Train_UntilTheEnd(),
 
-                /*300*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownGreen_HighDetail", ToolType.Green),
+                /*300*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownGreen_HighDetail", ToolType.GreenStandard),
                 /*301*/ Apply_ROI(),
                 /*302*/ Filter("'bad'"),
                 /*303*/ Add_Tag("Bad"),
@@ -450,7 +450,7 @@ namespace AutomaticTest
                 /*307*/ Set_TrainingViews_FromAll(),
                 /*308*/ Train_UntilTheEnd(),
 
-                /*309*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownGreen_Focus", ToolType.Green),
+                /*309*/ ToolChain_CreateDownStreamTool("BlueLocate_Imported Clone", "DownGreen_Focus", ToolType.GreenStandard),
                 /*310*/ Apply_ROI(),
                 /*311*/ ChangeTrainingMode_Green(false),
                 /*312*/ Filter("'bad'"),
@@ -475,16 +475,16 @@ namespace AutomaticTest
                 /*328*/ Clear_Views("Marking"),
 
                 //////////// Sets /////////
-                /*329*/ Sets_Add("test", Blue: false, Green: true, Identify: false),
-                /*330*/ Sets_Add("TestSet", Blue: false, Green: false, Identify: true),
-                /*331*/ Sets_Remove("TestSet", Blue: false, Green: false, Identify: true),
+                /*329*/ Sets_Add("test", false, true, false),
+                /*330*/ Sets_Add("TestSet", false, false, true),
+                /*331*/ Sets_Remove("TestSet", false, false, true),
                 /*332*/ SelectTool("BlueLocate"),
-                /*333*/ Sets_Add("up", Blue: false, Green: false, Identify: true),
+                /*333*/ Sets_Add("up", false, false, true),
                 /*334*/ SelectTool_ToolChain("BlueLocate", "DownGreen_HighDetail"),
                 /*335*/ Filter("sets='up'"),
-                /*336*/ Sets_Remove("up", Blue: false, Green: false, Identify: true),
+                /*336*/ Sets_Remove("up", false, false, true),
                 /*337*/ Filter("all"),
-                /*338*/ Sets_Add("down", Blue: false, Green: false, Identify: true),
+                /*338*/ Sets_Add("down", false, false, true),
                 /*339*/ SelectTool("BlueLocate"),
                 /*340*/ Filter("sets='down'"),
                 /*341*/ CloneTool(""),

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using BeldeVia;
 using AutomaticTest.Interface;
+using ISample = AutomaticTest.Interface.ISample;
 using AutomaticTest.ViewModel;
 using AutomaticTest.Model;
-using AutomaticTest.Model.WorkSpace;
 
 namespace AutomaticTest
 {
@@ -290,7 +290,7 @@ namespace AutomaticTest
         /// </summary>
         /// <param name="isExpert"></param>
         /// <returns></returns>
-        public StepSample ExpertMode(bool isExpert)
+        public StepSample ExpertMode(bool isExpert = true)
         {
             StepParam newParam = new StepParam();
             newParam.IsExpertMode = isExpert;
@@ -440,7 +440,7 @@ namespace AutomaticTest
         /// </summary>
         /// <param name="isShow"></param>
         /// <returns></returns>
-        public StepSample ToolParameterPanel(bool isShow)
+        public StepSample ToolParameterPanel(bool isShow = true)
         {
             StepParam newParam = new StepParam();
             newParam.ShowToolParameter = isShow; 
@@ -464,7 +464,7 @@ namespace AutomaticTest
         /// </summary>
         /// <param name="ratio"></param>
         /// <returns></returns>
-        public StepSample Set_TrainingViews_FromAll(double ratio)
+        public StepSample Set_TrainingViews_FromAll(double ratio = 0.5)
         {
             StepParam newParam = new StepParam();
             // FromAll and FromSets are set as a pair so that only one source is active. Ratio is
@@ -636,7 +636,7 @@ namespace AutomaticTest
         /// <param name="isMulti"></param>
         /// <param name="isAll"></param>
         /// <returns></returns>
-        public StepSample Sets_Add(string setName, bool isCurrent, bool isMulti, bool isAll)
+        public StepSample Sets_Add(string setName, bool isCurrent = false, bool isMulti = false, bool isAll = true)
         {
             StepParam newParam = new StepParam();
             // The three view-scope flags are passed as given. The script always sets exactly one
@@ -656,7 +656,7 @@ namespace AutomaticTest
         /// <param name="isMulti"></param>
         /// <param name="isAll"></param>
         /// <returns></returns>
-        public StepSample Sets_Remove(string setName, bool isCurrent, bool isMulti, bool isAll)
+        public StepSample Sets_Remove(string setName, bool isCurrent = false, bool isMulti = false, bool isAll = true)
         {
             StepParam newParam = new StepParam();
             newParam.TrainTest.RemovedSetName = setName;
@@ -687,7 +687,7 @@ namespace AutomaticTest
         /// </summary>
         /// <param name="isRemove"></param>
         /// <returns></returns>
-        public StepSample TrainingSet_FromViews(bool isRemove)
+        public StepSample TrainingSet_FromViews(bool isRemove = true)
         {
             StepParam newParam = new StepParam();
             // Both branches send an empty StepParam. Only Content tells removal from addition.
@@ -705,7 +705,7 @@ namespace AutomaticTest
         /// 图片重命名
         /// </summary>
         /// <returns></returns>
-        public StepSample Rename(string prefix, bool isIndex, bool isOrigin, bool isShuffled)
+        public StepSample Rename(string prefix, bool isIndex, bool isOrigin = false, bool isShuffled = false)
         {
             StepParam newParam = new StepParam();          
             newParam.RenameImagesTest.Prefix = prefix;
@@ -811,7 +811,7 @@ namespace AutomaticTest
         /// </summary>
         /// <param name="isUnsupervised"></param>
         /// <returns></returns>
-        public StepSample RedFocus_ChangeMode(bool? isUnsupervised)
+        public StepSample RedFocus_ChangeMode(bool? isUnsupervised = null)
         {
             // The nullable flag picks one of three modes. null selects HDM, true selects
             // unsupervised and false selects supervised.

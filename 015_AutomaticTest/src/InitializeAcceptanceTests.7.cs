@@ -1,6 +1,5 @@
 using AutomaticTest.Model;
 using System.Collections.ObjectModel;
-using BeldeVia.Sdk;
 using BeldeVia;
 
 namespace AutomaticTest

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Runtime.CompilerServices;
 using System.ComponentModel.Design.Serialization;
 
+using AutomaticTest.Config;
 using BeldeVia;
 using BeldeVia.UI;
 using BeldeVia.Training.UI;
@@ -23,21 +24,21 @@ namespace AutomaticTest
         /// written; every set lives on the same server, so these tests need that share reachable
         /// and readable.
         /// </summary>
-        string GreenImagePath = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\regNamingImg_Green\images";
+        string GreenImagePath = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\regNamingImg_Green\images";
         /// <summary>
         /// Points at the "2" subfolder under bigWH, so only that subset of the resize images is
         /// loaded.
         /// </summary>
-        string GreenResizeTestPath = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\04. resizeTest\images\bigWH\2";
-        string GreenResizeBigHeightPath = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\04. resizeTest\images\bigHeight";
-        string RedImagePath = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Red";
-        string BlueLocateImagePath = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Blue_Locate\screw";
+        string GreenResizeTestPath = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\04. resizeTest\images\bigWH\2";
+        string GreenResizeBigHeightPath = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\04. resizeTest\images\bigHeight";
+        string RedImagePath = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Red";
+        string BlueLocateImagePath = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Blue_Locate\screw";
 
-        string BlueReadImagePath = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Blue_Read\Btype";
+        string BlueReadImagePath = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Blue_Read\Btype";
         /// <summary>
         /// A second Read image set alongside BlueReadImagePath, kept as its own field.
         /// </summary>
-        string BlueReadImagePath_2 = @"\\203.0.113.31\_TalmevoDevAndQA\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Blue_Read\350x380";
+        string BlueReadImagePath_2 = TestSettings.Share("_TalmevoDevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\02. RalteFen_Tool Image\Blue_Read\350x380";
         #endregion
 
 

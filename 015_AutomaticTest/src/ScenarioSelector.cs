@@ -3,10 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using AutomaticTest.Model;
 using AutomaticTest.Interface;
-using AutomaticTest.Commands;
+using ISample = AutomaticTest.Interface.ISample;
 using BeldeVia;
 using BeldeVia.UI;
-using BeldeVia.Sdk;
 using BeldeVia.Training;
 using BeldeVia.Training.UI;
 namespace AutomaticTest

@@ -1,4 +1,6 @@
 using AutomaticTest.Interface;
+using AutomaticTest.Helper;
+using ISample = AutomaticTest.Interface.ISample;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
@@ -17,6 +19,8 @@ using BeldeVia.UI;
 using Application = System.Windows.Application;
 using Point = BeldeVia.Point;
 using Size = BeldeVia.Size;
+using ITool = BeldeVia.Training.ITool;
+using IManualRegionOfInterest = BeldeVia.Training.IManualRegionOfInterest;
 
 namespace AutomaticTest.Core
 {
@@ -286,7 +290,7 @@ namespace AutomaticTest.Core
                             // NoAppend. With none set, AppendMode keeps its current value.
                             if (param.RenameImagesTest.IsOrigin)
                             {
-                                data.AppendMode = RenameMode.NoAppend;
+                                data.AppendMode = RenameMode.OldFilename;
                             }
 
                             if (param.RenameImagesTest.IsRunningIndex)
@@ -296,7 +300,7 @@ namespace AutomaticTest.Core
 
                             if (param.RenameImagesTest.IsShuffled)
                             {
-                                data.AppendMode = RenameMode.Shuffle;
+                                data.AppendMode = RenameMode.RandomIndex;
                             }
                             data.RaisePropertyChanged("AppendMode");
 
@@ -831,17 +835,17 @@ namespace AutomaticTest.Core
                 IEnumerable<IAvailableToolViewModel> models = model.AvailableTools;
 
                 // ToolType is one less than the enum value. The available-tool list is searched by
-                // the mapped type, so CNN_CLASS is created from the CNN entry and CNN_PIXEL from
-                // the CNN_SEG entry.
+                // the mapped type, so GreenLegacy is created from the GreenStandard entry and RedLegacy from
+                // the RedStandard entry.
                 ToolType tempToolType = (ToolType)param.ToolTest.ToolType + 1;
 
                 switch ((ToolType)param.ToolTest.ToolType + 1)
                 {
-                    case ToolType.CNN_CLASS:
-                        tempToolType = ToolType.CNN;
+                    case ToolType.GreenLegacy:
+                        tempToolType = ToolType.GreenStandard;
                         break;
-                    case ToolType.CNN_PIXEL:
-                        tempToolType = ToolType.CNN_SEG;
+                    case ToolType.RedLegacy:
+                        tempToolType = ToolType.RedStandard;
                         break;
 
                 }
@@ -866,9 +870,9 @@ namespace AutomaticTest.Core
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    // Only CNN and CNN_PIXEL have a mode to set. Each one needs its own parameters
+                    // Only GreenStandard and RedLegacy have a mode to set. Each one needs its own parameters
                     // view model type, and any other type does nothing and logs nothing.
-                    if (param.ToolTest.ToolType + 1 == (int)ToolType.CNN)
+                    if (param.ToolTest.ToolType + 1 == (int)ToolType.GreenStandard)
                     {
                         var parametersViewModel = MainWindow.ToolParametersViewModel as ToolParametersHighDetailGreenViewModel;
                         if (parametersViewModel == null)
@@ -878,11 +882,11 @@ namespace AutomaticTest.Core
                         }
 
                         // If no mode matches, FirstOrDefault gives null and that null is assigned.
-                        var setNode = parametersViewModel.ToolParameterModes.FirstOrDefault(element => element.Value == ToolType.CNN);
+                        var setNode = parametersViewModel.ToolParameterModes.FirstOrDefault(element => element.Value == ToolType.GreenStandard);
 
                         parametersViewModel.SelectedToolParameterMode = setNode;
                     }
-                    else if (param.ToolTest.ToolType + 1 == (int)ToolType.CNN_PIXEL)
+                    else if (param.ToolTest.ToolType + 1 == (int)ToolType.RedLegacy)
                     {
                         var parametersViewModel = MainWindow.ToolParametersViewModel as ToolParametersHighDetailRedViewModel;
                         if (parametersViewModel == null)
@@ -891,7 +895,7 @@ namespace AutomaticTest.Core
                             return;
                         }
 
-                        var setNode = parametersViewModel.ToolParameterModes.FirstOrDefault(element => element.Value == ToolType.CNN_PIXEL);
+                        var setNode = parametersViewModel.ToolParameterModes.FirstOrDefault(element => element.Value == ToolType.RedLegacy);
 
                         parametersViewModel.SelectedToolParameterMode = setNode;
                     }

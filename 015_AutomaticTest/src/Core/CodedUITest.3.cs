@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using AutomaticTest.Interface;
+using AutomaticTest.Helper;
 using BeldeVia;
 using BeldeVia.Training;
 using BeldeVia.Training.GUI;
@@ -17,6 +18,9 @@ using Clipboard = System.Windows.Clipboard;
 using MessageBox = System.Windows.MessageBox;
 using Mouse = System.Windows.Input.Mouse;
 using Path = System.IO.Path;
+using ITool = BeldeVia.Training.ITool;
+using IBlueTool = BeldeVia.Training.IBlueTool;
+using IRedTool = BeldeVia.Training.IRedTool;
 using Resources = BeldeVia.UI.Properties.Resources;
 
 namespace AutomaticTest.Core
@@ -137,17 +141,17 @@ namespace AutomaticTest.Core
                 INewToolSelectViewModel tempToolViewModel = tempStreamViewModel.NewToolSelectViewModel;
                 IEnumerable<IAvailableToolViewModel> newTools = tempToolViewModel.AvailableTools;
                 // The test parameter counts tool types from zero, one below the ToolType enum
-                // value, so 1 is added before the cast. GreenLocate is then swapped for GreenFocus
-                // and RedFocus for RedAnalyze, so a parameter naming either of those two types
+                // value, so 1 is added before the cast. GreenLegacy is then swapped for GreenStandard
+                // and RedLegacy for RedStandard, so a parameter naming either of those two types
                 // creates the other type of the same color.
                 ToolType tempToolType = (ToolType) (param.ToolChainTest.ToolType + 1);
                 switch (tempToolType)
                 {
-                    case ToolType.GreenLocate:
-                        tempToolType = ToolType.GreenFocus;
+                    case ToolType.GreenLegacy:
+                        tempToolType = ToolType.GreenStandard;
                         break;
-                    case ToolType.RedFocus:
-                        tempToolType = ToolType.RedAnalyze;
+                    case ToolType.RedLegacy:
+                        tempToolType = ToolType.RedStandard;
                         break;
                 }
 
@@ -179,7 +183,7 @@ namespace AutomaticTest.Core
                     // The same +1 offset applies here. Only a green or red focus request changes
                     // anything; any other tool type leaves the parameters untouched and logs
                     // nothing.
-                    if ((param).ToolChainTest.ToolType + 1 == (int) ToolType.GreenFocus)
+                    if ((param).ToolChainTest.ToolType + 1 == (int) ToolType.GreenStandard)
                     {
                         var tempToolParamViewModel =
                             MainWindow.ToolParametersViewModel as ToolParametersHighDetailGreenViewModel;
@@ -191,10 +195,10 @@ namespace AutomaticTest.Core
                         }
 
                         var tempMode = tempToolParamViewModel.ToolParameterModes.FirstOrDefault(element =>
-                            element.Value == ToolType.GreenFocus);
+                            element.Value == ToolType.GreenStandard);
                         tempToolParamViewModel.SelectedToolParameterMode = tempMode;
                     }
-                    else if ((param).ToolChainTest.ToolType + 1 == (int) ToolType.RedFocus)
+                    else if ((param).ToolChainTest.ToolType + 1 == (int) ToolType.RedLegacy)
                     {
                         var tempToolParamViewModel =
                             MainWindow.ToolParametersViewModel as ToolParametersHighDetailRedViewModel;
@@ -206,7 +210,7 @@ namespace AutomaticTest.Core
                         }
 
                         var tempMode = tempToolParamViewModel.ToolParameterModes.FirstOrDefault(element =>
-                            element.Value == ToolType.RedFocus);
+                            element.Value == ToolType.RedLegacy);
                         tempToolParamViewModel.SelectedToolParameterMode = tempMode;
                     }
                 }));
@@ -478,22 +482,22 @@ namespace AutomaticTest.Core
                     //Matching file extension and tool type is different.
                     //Blue(DOT, PAT) - .vbta, Green - .vgta, Red - .vrta,
                     //It is not possible to create a condition to catch an error by returning an exception.
-                    if (tempExtension == ".vbta" && tempStreamWindow.Tool.Type != ToolType.BlueDot &&
-                        tempStreamWindow.Tool.Type != ToolType.BluePatch)
+                    if (tempExtension == ".vbta" && tempStreamWindow.Tool.Type != ToolType.Blue &&
+                        tempStreamWindow.Tool.Type != ToolType.BlueRead)
                     {
                         WriteLog("[INFO_RUN_FAIL_PARAMETER]_ImportPath extension is not matched");
                         return;
                     }
 
-                    if (tempExtension == ".vrta" && tempStreamWindow.Tool.Type != ToolType.RedAnalyze &&
-                        tempStreamWindow.Tool.Type != ToolType.RedFocus)
+                    if (tempExtension == ".vrta" && tempStreamWindow.Tool.Type != ToolType.RedStandard &&
+                        tempStreamWindow.Tool.Type != ToolType.RedLegacy)
                     {
                         WriteLog("[INFO_RUN_FAIL_PARAMETER]_ImportPath extension is not matched");
                         return;
                     }
 
-                    if (tempExtension == ".vgta" && tempStreamWindow.Tool.Type != ToolType.GreenFocus &&
-                        tempStreamWindow.Tool.Type != ToolType.GreenLocate)
+                    if (tempExtension == ".vgta" && tempStreamWindow.Tool.Type != ToolType.GreenStandard &&
+                        tempStreamWindow.Tool.Type != ToolType.GreenLegacy)
                     {
                         WriteLog("[INFO_RUN_FAIL_PARAMETER]_ImportPath extension is not matched");
                         return;

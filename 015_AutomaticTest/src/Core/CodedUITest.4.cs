@@ -9,13 +9,9 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using BeldeVia.UI.Properties;
 using BeldeVia.Training.UI.ViewModels;
-using BeldeVia.Training.UI.Preferences;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using BeldeVia.Training.UI.Cytools;
 using BeldeVia.Local;
-using BeldeVia.Train;
-using AutomaticTest.Helper.Model;
 using ToolType = BeldeVia.ToolType;
 
 namespace AutomaticTest.Core
@@ -450,7 +446,7 @@ namespace AutomaticTest.Core
                         return;
                     }
                     var toolModes = toolParamsViewModel.ToolParameterModes
-                        .FirstOrDefault(element => element.Value == ToolType.Green);
+                        .FirstOrDefault(element => element.Value == ToolType.GreenStandard);
                     // FirstOrDefault gives null when no mode has the Green value, and that null is
                     // assigned as is.
                     toolParamsViewModel.SelectedToolParameterMode = toolModes;
@@ -501,7 +497,7 @@ namespace AutomaticTest.Core
                         return;
                     }
                     var toolModes = toolParamsViewModel.ToolParameterModes
-                        .FirstOrDefault(element => element.Value == ToolType.GreenHighDetail);
+                        .FirstOrDefault(element => element.Value == ToolType.GreenLegacy);
                     toolParamsViewModel.SelectedToolParameterMode = toolModes;
                 });
             });
@@ -549,8 +545,8 @@ namespace AutomaticTest.Core
                 return;
             }    
             var windows = Application.Current.Windows;
-            if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.Green ||
-                MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenHighDetail)
+            if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenStandard ||
+                MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenLegacy)
             {
                 foreach (var win in windows)
                 {
@@ -562,7 +558,7 @@ namespace AutomaticTest.Core
                         {
                             // Non-exclusive handling applies only to the plain Green tool.
                             // GreenHighDetail always takes the single-tag path below.
-                            if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.Green &&
+                            if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenStandard &&
                                 (MainWindow.ToolParametersViewModel as GreenToolParametersViewModel).Exclusive == false)
                             {
                                 if (param.LabelViewTest.IsTag)
@@ -647,7 +643,7 @@ namespace AutomaticTest.Core
                                 {
                                     // When IsTag is false, the regular-expression mode is used and
                                     // the tag name is ignored.
-                                    tagData.EditGreenTagMode = GreenTagViewModel.GreenTagMode.RegularExpression;
+                                    tagData.EditGreenTagMode = GreenTagViewModel.GreenTagMode.Regular_expression;
                                     tagData.TagStringFromRegularExpression = param.LabelViewTest.RegularExpression;
                                 }
                             }
@@ -675,7 +671,7 @@ namespace AutomaticTest.Core
                                 }
                                 else
                                 {
-                                    tagData.EditGreenTagMode = GreenTagViewModel.GreenTagMode.RegularExpression;
+                                    tagData.EditGreenTagMode = GreenTagViewModel.GreenTagMode.Regular_expression;
                                     tagData.TagStringFromRegularExpression = param.LabelViewTest.RegularExpression;
                                 }
                             }
@@ -683,8 +679,8 @@ namespace AutomaticTest.Core
                     }
                 }
             }
-            else if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.Red ||
-                     MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.RedHighDetail)
+            else if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.RedLegacy ||
+                     MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.RedStandard)
             {
                 foreach (var win in windows)
                 {
@@ -746,8 +742,8 @@ namespace AutomaticTest.Core
                 return;
             }
             var windows = Application.Current.Windows;
-            if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.Green ||
-                MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenHighDetail)
+            if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenStandard ||
+                MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.GreenLegacy)
             {
                 foreach (var win in windows)
                 {
@@ -771,8 +767,8 @@ namespace AutomaticTest.Core
                     }
                 }
             }
-            else if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.Red ||
-                     MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.RedHighDetail)
+            else if (MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.RedLegacy ||
+                     MainWindow.ToolChainViewModel.SelectedToolPillViewModel.Tool.Type == ToolType.RedStandard)
             {
                 foreach (var win in windows)
                 {

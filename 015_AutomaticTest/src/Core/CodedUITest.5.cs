@@ -1,9 +1,5 @@
-using ATSDK;
 using AutomaticTest.Interface;
-using FlaUI.Core.Definitions;
-using FlaUI.Core.WindowsAPI;
-using FlaUI.UIA3;
-using FlaUI.UIA3.Patterns;
+using AutomaticTest.Helper;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -11,13 +7,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using BeldeVia.UI.Properties;
-using AutomaticTest.Logging;
 using AutomaticTest.Config;
 using BeldeVia.Training.UI.ViewModels;
 using BeldeVia;
-using FlaUI.Core;
-using LocateToolParamsTest;
-using HitMapToolParamsTest;
 
 namespace AutomaticTest.Core
 {
@@ -326,7 +318,7 @@ namespace AutomaticTest.Core
                             {
                                 // The configuration word "BLACK" selects the Constant border type.
                                 case "BLACK":
-                                    locate_viewModel.Parameters.BorderType = BeldeVia.BorderType.Constant;
+                                    locate_viewModel.Parameters.BorderType = BeldeVia.BorderType.Black;
                                     break;
                                 case "REPLICATE":
                                     locate_viewModel.Parameters.BorderType = BeldeVia.BorderType.Replicate;

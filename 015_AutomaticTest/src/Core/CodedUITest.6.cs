@@ -7,13 +7,13 @@ using System.Windows;
 using System.Windows.Forms;
 
 using AutomaticTest.Interface;
+using AutomaticTest.Helper;
 
 using BeldeVia;
 using BeldeVia.Training;
 using BeldeVia.UI;
 using BeldeVia.Training.UI;
 using BeldeVia.Training.UI.ViewModels;
-using BeldeVia.Cognex;
 
 namespace AutomaticTest.Core
 {

@@ -5,26 +5,13 @@ using Atlassian.Jira;
 using Newtonsoft.Json.Linq;
 
 using AutomaticTest.Interface;
+using AutomaticTest.Helper;
 
 using BeldeVia;
 using BeldeVia.UI;
-using BeldeVia.UI.Enums;
 using BeldeVia.UI.ViewModels;
-using BeldeVia.UI.ViewModels.Dialogs;
-using BeldeVia.UI.ViewModels.Panes;
 using BeldeVia.Training.UI;
-using BeldeVia.Training.UI.Analysis;
-using BeldeVia.Training.UI.Messaging;
 using BeldeVia.Training.UI.ViewModels;
-using BeldeVia.Training.UI.ViewModels.Analysis;
-using BeldeVia.Training.UI.ViewModels.Perturbations;
-using BeldeVia.Training.UI.ViewModels.Perturbations.Parameters;
-using BeldeVia.Training.UI.ViewModels.Plots;
-using BeldeVia.Training.UI.ViewModels.Training;
-using BeldeVia.Training.UI.ViewModels.Training.Parameters;
-using BeldeVia.UI.ViewModels.Setup;
-using BeldeVia.Training.UI.ViewModels.Training.Parameters.Obsolete;
-using LegacyToolParametersLowDetailRedViewModel = BeldeVia.Training.UI.ViewModels.Training.Parameters.Obsolete.ToolParametersLowDetailRedViewModel;
 
 using System.Windows;
 using Application = System.Windows.Application;
@@ -45,7 +32,6 @@ using OxyPlot.Annotations;
 using GalaSoft.MvvmLight.Command;
 using BeldeVia.Training;
 using System.Runtime.CompilerServices;
-using XStudio;
 
 namespace AutomaticTest.Core
 {

@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
 using AutomaticTest.Interface;
+using AutomaticTest.Helper;
+using ISample = AutomaticTest.Interface.ISample;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System;

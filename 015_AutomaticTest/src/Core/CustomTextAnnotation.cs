@@ -52,7 +52,8 @@ namespace AutomaticTest.Core
                               new OxySize(55, 15)),
                     Background,
                     Stroke,
-                    StrokeThickness);
+                    StrokeThickness,
+                    EdgeRenderingMode);
 
                 rc.DrawText(
                     new ScreenPoint(xCoordinate + 6, yCoordinate),
@@ -74,7 +75,8 @@ namespace AutomaticTest.Core
                               new OxySize(55, 15)),
                     Background,
                     Stroke,
-                    StrokeThickness);
+                    StrokeThickness,
+                    EdgeRenderingMode);
 
                 rc.DrawText(
                     new ScreenPoint(xCoordinate, yCoordinate),

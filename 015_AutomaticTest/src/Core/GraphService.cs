@@ -1,5 +1,6 @@
 using OxyPlot;
 using OxyPlot.Axes;
+using OxyPlot.Legends;
 using OxyPlot.Series;
 using System;
 using System.Collections.Generic;
@@ -396,14 +397,17 @@ namespace AutomaticTest.Core
             var plot = new PlotModel
             {
                 IsLegendVisible = false,
+                PlotAreaBorderColor = OxyColors.Gray,
+            };
+            plot.Legends.Add(new Legend
+            {
                 LegendSymbolLength = 15,
                 LegendOrientation = LegendOrientation.Horizontal,
                 LegendPlacement = LegendPlacement.Outside,
                 LegendPosition = LegendPosition.TopRight,
                 LegendBackground = OxyColor.FromAColor(200, OxyColors.White),
                 LegendBorder = OxyColors.Black,
-                PlotAreaBorderColor = OxyColors.Gray,
-            };
+            });
 
             var xaxis = new LinearAxis()
             {
@@ -455,14 +459,17 @@ namespace AutomaticTest.Core
             var plot = new PlotModel
             {
                 IsLegendVisible = false,
+                PlotAreaBorderColor = OxyColors.Gray,
+            };
+            plot.Legends.Add(new Legend
+            {
                 LegendSymbolLength = 15,
                 LegendOrientation = LegendOrientation.Horizontal,
                 LegendPlacement = LegendPlacement.Outside,
                 LegendPosition = LegendPosition.TopRight,
                 LegendBackground = OxyColor.FromAColor(200, OxyColors.White),
                 LegendBorder = OxyColors.Black,
-                PlotAreaBorderColor = OxyColors.Gray,
-            };
+            });
 
             var xaxis = new LinearAxis()
             {

@@ -1,6 +1,5 @@
 using OxyPlot;
 using OxyPlot.Annotations;
-using BeldeVia.Training.UI.ViewModels.Analysis;
 namespace AutomaticTest.Core
 {
     /// <summary>
@@ -56,7 +55,8 @@ namespace AutomaticTest.Core
                                   new OxySize(35, 15)),
                         Background,
                         Stroke,
-                        StrokeThickness);
+                        StrokeThickness,
+                        EdgeRenderingMode);
                 }
                 else
                 {
@@ -65,7 +65,8 @@ namespace AutomaticTest.Core
                                   new OxySize(15, 15)),
                         Background,
                         Stroke,
-                        StrokeThickness);
+                        StrokeThickness,
+                        EdgeRenderingMode);
                 }
 
                 rc.DrawText(
@@ -90,7 +91,8 @@ namespace AutomaticTest.Core
                                    new OxySize(35, 15)),
                         Background,
                         Stroke,
-                        StrokeThickness);
+                        StrokeThickness,
+                        EdgeRenderingMode);
                 }
                 else
                 {
@@ -99,7 +101,8 @@ namespace AutomaticTest.Core
                                   new OxySize(15, 15)),
                         Background,
                         Stroke,
-                        StrokeThickness);
+                        StrokeThickness,
+                        EdgeRenderingMode);
                 }
 
                 rc.DrawText(

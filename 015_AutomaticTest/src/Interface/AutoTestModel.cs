@@ -1,4 +1,3 @@
-using AutomaticTest.Enums;
 using System.ComponentModel;
 using System.Resources;
 

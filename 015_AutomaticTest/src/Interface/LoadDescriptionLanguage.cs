@@ -1,5 +1,3 @@
-using AutomaticTest.Enums;
-using AutomaticTest.Steps.ExpertSteps;
 using System.Resources;
 
 namespace AutomaticTest.Interface

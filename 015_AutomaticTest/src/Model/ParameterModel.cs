@@ -1,4 +1,3 @@
-using AutomaticTest.Core.Behavior;
 using AutomaticTest.Interface;
 using GalaSoft.MvvmLight;
 using Newtonsoft.Json;

@@ -11,6 +11,9 @@ namespace AutomaticTest.ViewModel
     using System.Windows.Controls;
     using System.Windows.Data;
     using AutomaticTest.Interface;
+    using ISample = AutomaticTest.Interface.ISample;
+    using Model = AutomaticTest.Model;
+    using Exception = System.Exception;
     using AutomaticTest.View;
 
     using GalaSoft.MvvmLight;
@@ -52,7 +55,7 @@ namespace AutomaticTest.ViewModel
         private List<TestScenario> _scenes;
         private bool FocusBefore;
         private Core.GraphService _graphService;
-        private const string RESULT_FOLDER = @"\\qa-files.example\_DevAndQA\555_QA_TEST BASIS\04_테스트 데이터\00_자동화 이슈 관리 폴더\\";
+        private static readonly string RESULT_FOLDER = Config.TestSettings.Share("_DevAndQA") + @"\555_QA_TEST BASIS\04_테스트 데이터\00_자동화 이슈 관리 폴더\\";
         private bool _isStop;
         private int _testIdx;
         private IList<TestScenario> _selectedTests;
@@ -738,13 +741,13 @@ namespace AutomaticTest.ViewModel
 
             switch (param)
             {
-                case nameof(Parameter.AddImagesTest.ImageFiles):
+                case "ImageFiles":
                     {
                         SetImageFilesPaths(sample);
                         break;
                     }
 
-                case nameof(Parameter.AddImagesTest.FolderImages):
+                case "FolderImages":
                     {
                         SetFolderImages(sample);
                         break;
