@@ -1,17 +1,28 @@
 using System.Windows;
 using System.Diagnostics;
 using System.Windows.Documents;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace BeldeVia.Training.GUI
 {
+    public class ErrorReportMessage
+    {
+        public string ErrorMsg { get; set; }
+    }
+
     /// <summary>
     /// Interaction logic for ErrorReport.xaml
     /// </summary>
     public partial class ErrorReport : Window
     {
+        // The close button's original caption.
+        public string _originName;
+
         public ErrorReport()
         {
             InitializeComponent();
+            _originName = ErrorCloseBtn.Content as string;
+            Loaded += (o, a) => Messenger.Default.Send(new ErrorReportMessage { ErrorMsg = DataContext?.ToString() });
         }
 
         void MailToSupport(object sender, RoutedEventArgs e)

@@ -138,6 +138,7 @@ namespace BeldeVia.Training.UI.ViewModels
     public interface IToolChainToolPillViewModel : IToolChainPillViewModelBase, IToolPillViewModelBase
     {
         IRelayCommand RemoveToolCommand { get; }
+        IRelayCommand CloneToolCommand { get; }
         ITool Tool { get; }
         IEnumerable<IToolChainToolPillViewModel> Children { get; }
         void SetIsChecked();
@@ -279,6 +280,9 @@ namespace BeldeVia.Training.UI.ViewModels
         IRelayCommand AddSampleToSet { get; }
         IRelayCommand RemoveSamplesForMultiSelection { get; }
         IRelayCommand SetViewTrainFlagsForMultiSelection { get; }
+        IRelayCommand RenameSamples { get; }
+        IRelayCommand SelectTrainingSet { get; }
+        IRelayCommand LabelViews { get; }
         void AddImagesFromFiles(IEnumerable<string> fileNames);
     }
 
@@ -289,6 +293,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
     public interface IDatabaseOverviewViewModel : BeldeVia.UI.ViewModels.IViewModelBase
     {
+        System.Xml.XmlDocument Summary { get; }
     }
 
     public interface IToolModelsViewModel : BeldeVia.UI.ViewModels.IViewModelBase
@@ -311,6 +316,7 @@ namespace BeldeVia.Training.UI.ViewModels
     {
         ITool Tool { get; }
         IToolParametersView View { get; set; }
+        IRelayCommand Update { get; }
     }
 
     public interface IWorkspaceBrowserViewModel : BeldeVia.UI.ViewModels.IViewModelBase
@@ -328,6 +334,9 @@ namespace BeldeVia.Training.UI.ViewModels
         void ImportWorkspaceFromFile(string fileName);
         IControl Control { get; set; }
         ObservableCollection<IWorkspaceItemViewModel> WorkspaceList { get; }
+        ItemCollection StatusItemContainer { get; set; }
+        IRelayCommand NewWorkspaceCommand { get; }
+        bool IsBusy { get; }
     }
 
     public interface IWorkspaceBrowserViewModelTest : IWorkspaceBrowserViewModel

@@ -140,6 +140,8 @@ namespace BeldeVia.Training.UI.ViewModels
         }
 
         public System.Windows.Controls.ItemCollection StatusItemContainer { get; set; }
+        // A long operation (import, revert, clone, ...) shows its progress item while it runs.
+        public bool IsBusy => StatusItemContainer?.Count > 0;
         private string defaultServerAddress = "http://localhost:8080";
 
         public string DefaultServerAddress
