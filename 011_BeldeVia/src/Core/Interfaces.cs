@@ -127,28 +127,45 @@ namespace BeldeVia.Training
     /// <summary>
     /// A named database filter with its sort; the parameterless form is "all" with an empty filter.
     /// </summary>
-    public class Filter
-    {
-        public Filter() : this("all", "")
-        {
-        }
+	public class Filter
+	{
+		/// <summary>
+		/// The parameterless form names the filter "all" with an empty filter value.
+		/// </summary>
+		public Filter() : this("all", "")
+		{
+		}
 
-        public Filter(string name, string filter, string sortCriteria = "", bool ascending = true)
-        {
+		/// <summary>
+		/// sortCriteria defaults to empty and ascending to true, so a filter built with only a name
+		/// and value carries no explicit sort.
+		/// </summary>
+		public Filter(string name, string filter, string sortCriteria = "", bool ascending = true)
+		{
             Name = name;
             Value = filter;
             SortCriteria = sortCriteria;
             Ascending = ascending;
         }
 
-        public string Name { get; set; }
-        public string Value { get; set; }
+		public string Name { get; set; }
+
+		public string Value { get; set; }
+
         public string SortCriteria { get; set; }
         public bool Ascending { get; set; }
 
-        public override string ToString() => Name;
+        public override string ToString()
+		{
+			// The name is what list controls display, so it must stay short and readable.
+			return Name;
+		}
 
-        public Filter Clone() => new Filter(Name, Value, SortCriteria, Ascending);
+        public Filter Clone()
+        {
+            // A new instance, so editing the copy leaves the original's four properties untouched.
+            return new Filter(Name, Value, SortCriteria, Ascending);
+        }
     }
 
     /// <summary>
