@@ -26,10 +26,7 @@ namespace Remote.Tests
 
         public HttpTests()
         {
-            var dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "engine")))
-                dir = Path.GetDirectoryName(dir);
-            BeldeVia.Training.Local.LibraryAccess.LibraryPath = Path.Combine(dir, "stubs", "engine", "libvengine.so");
+            BeldeVia.Training.Local.LibraryAccess.LibraryPath = Local.Tests.Engine.LibraryPath;
             Directory.CreateDirectory(workspaces);
         }
 
