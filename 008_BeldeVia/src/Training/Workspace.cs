@@ -292,6 +292,9 @@ namespace BeldeVia.Training
         }
 
         /// <inheritdoc />
+        public bool CanDeleteAllSessions => !IsBusy;
+
+        /// <inheritdoc />
         public void Save(bool autoSave)
         {
             LibraryAccess.SaveWorkspace(UniqueName, autoSave);

@@ -711,6 +711,10 @@ namespace BeldeVia.Training
 
         bool IsReady { get; }
         bool IsBusy { get; }
+        /// <summary>
+        /// True when nothing (export, clone, training) runs on the workspace.
+        /// </summary>
+        bool CanDeleteAllSessions { get; }
 
         /// <summary>
         /// withImages defaults to true.

@@ -346,5 +346,10 @@ namespace BeldeVia.Training.UI.ViewModels
     public interface IWorkspaceItemViewModel : BeldeVia.UI.ViewModels.IViewModelBase
     {
         IWorkspace Workspace { get; }
+        IRenameWorkspaceViewModel RenameWorkspace { get; set; }
+    }
+
+    public interface IRenameWorkspaceViewModel : BeldeVia.UI.ViewModels.IViewModelBase
+    {
     }
 }

@@ -643,11 +643,16 @@ namespace BeldeVia.Training.UI.ViewModels
         /// </summary>
         public void ExecuteRevertWorkspaceCommand(IWorkspace workspace)
         {
+            var item = WorkspaceList.FirstOrDefault(wivm => wivm.Workspace == workspace);
+            if (item != null)
+                item.RenameWorkspace = new RenameWorkspaceViewModel();
             MessageBoxResult viewResult = View.ShowMessageBox(
                 string.Format(Resources.WorkspaceCommands_RevertConfirm, workspace.DisplayName),
                 Resources.WorkspaceCommands_Revert,
                 MessageBoxButton.YesNo,
                 MessageBoxImage.Question);
+            if (item != null)
+                item.RenameWorkspace = null;
 
             if (viewResult == MessageBoxResult.No)
             {

@@ -44,5 +44,23 @@ namespace BeldeVia.Training.UI.ViewModels
         /// Gets the represented <see cref="IWorkspace"/>.
         /// </summary>
         public IWorkspace Workspace { get; private set; }
+
+        private IRenameWorkspaceViewModel _RenameWorkspace;
+
+        /// <summary>
+        /// Gets or sets the view model shown on this item while the browser asks about its workspace (the revert prompt); null otherwise.
+        /// </summary>
+        public IRenameWorkspaceViewModel RenameWorkspace { get => _RenameWorkspace; set => Set(ref _RenameWorkspace, value); }
+    }
+
+    /// <summary>
+    /// Marks a workspace item whose workspace is waiting on the user's answer to the revert prompt.
+    /// </summary>
+    public class RenameWorkspaceViewModel : BeldeVia.UI.ViewModels.ViewModelBase, IRenameWorkspaceViewModel
+    {
+        public RenameWorkspaceViewModel()
+            : base(false)
+        {
+        }
     }
 }
