@@ -329,7 +329,7 @@ typedef struct { char* cls; int inner, n; double* p; } Poly;
 typedef struct { char id[64]; double x, y, a, w, h; } Feat;
 typedef struct { double x0, y0, x1, y1, area, score, cx, cy; } Rg;
 typedef struct { int ok, nrg, ntg, nft, hw, hh; double score, thr, th2, unc, dur; Rg* rg; int* ti; double* ts; Feat* ft; unsigned char* heat; } Res;
-typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv; char *grp, *memo; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
+typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref; char *grp, *memo; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
 typedef struct { int idx; double el, minl, curl, mine, cure; } LG;
 struct Stream;
 typedef struct Tool {
@@ -538,7 +538,7 @@ static void wtool(FILE* f, Tool* t, int rel) {
   for (int i = 0; i < t->nv; i++) {
     View* v = &t->v[i];
     if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo)) continue;
-    fprintf(f, "v\t%s\t%d %d %d %d %d %d\t%s\t%s\n", X(v->img), v->lab, v->train, v->valid, v->manual, v->bm, v->proc, X(v->grp), X(v->memo));
+    fprintf(f, "v\t%s\t%d %d %d %d %d %d %d\t%s\t%s\n", X(v->img), v->lab, v->train, v->valid, v->manual, v->bm, v->proc, v->sref, X(v->grp), X(v->memo));
     for (int j = 0; j < v->nrg; j++) { fprintf(f, "r\t%s\t%s\t%d\t", X(v->img), X(v->rg[j].cls), v->rg[j].inner); for (int q = 0; q < v->rg[j].n; q++) fprintf(f, "%.3f,%.3f ", v->rg[j].p[2 * q], v->rg[j].p[2 * q + 1]); fputc('\n', f); }
     for (int j = 0; j < v->ntg; j++) fprintf(f, "g\t%s\t%s\n", X(v->img), X(v->tg[j]));
     for (int j = 0; j < v->nft; j++) { Feat* e = &v->ft[j]; fprintf(f, "f\t%s\t%s\t%g %g %g %g %g\n", X(v->img), X(e->id), e->x, e->y, e->a, e->w, e->h); }
@@ -580,7 +580,7 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "tc")) kset(&t->col, f[1], f[2]);
     else if (!strcmp(g, "m")) { t->nm = atoi(f[1]); t->m = calloc(t->nm + 1, sizeof(float)); char* p = f[2]; for (int i = 0; i < t->nm; i++) t->m[i] = strtof(p, &p); }
     else if (!strcmp(g, "k")) *PUSH(t->cls, t->ncls) = sdup(f[1]);
-    else if (!strcmp(g, "v")) { View* v = fvw(t, f[1], 1); sscanf(f[2], "%d %d %d %d %d %d", &v->lab, &v->train, &v->valid, &v->manual, &v->bm, &v->proc); setstr(&v->grp, f[3]); setstr(&v->memo, f[4]); }
+    else if (!strcmp(g, "v")) { View* v = fvw(t, f[1], 1); sscanf(f[2], "%d %d %d %d %d %d %d", &v->lab, &v->train, &v->valid, &v->manual, &v->bm, &v->proc, &v->sref); setstr(&v->grp, f[3]); setstr(&v->memo, f[4]); }
     else if (!strcmp(g, "r")) { View* v = fvw(t, f[1], 1); Poly* p = PUSH(v->rg, v->nrg); p->cls = sdup(f[2]); p->inner = atoi(f[3]); dpts(f[4], &p->p, &p->n); }
     else if (!strcmp(g, "g")) { View* v = fvw(t, f[1], 1); *PUSH(v->tg, v->ntg) = sdup(f[2]); }
     else if (!strcmp(g, "f")) { View* v = fvw(t, f[1], 1); Feat* e = PUSH(v->ft, v->nft); snprintf(e->id, 64, "%s", f[2]); sscanf(f[3], "%lf %lf %lf %lf %lf", &e->x, &e->y, &e->a, &e->w, &e->h); }
@@ -1574,6 +1574,16 @@ static U train(cs ws, cs st, cs to, int32_t (*cb)(void), int sync) {
 EX(training_tool_train)(cs ws, cs st, cs to, cs gpu) { return train(ws, st, to, 0, 0); }
 EX(training_tool_train2)(cs ws, cs st, cs to, cs opt, cs gpu, cs key) { return train(ws, st, to, 0, 0); }
 EX(training_tool_train3)(cs ws, cs st, cs to, cs opt, cs gpu, cs key, int32_t (*cb)(void)) { return train(ws, st, to, cb, 1); }
+EX(training_green_database_set_similarity_reference_views)(cs ws, cs st, cs to, cs f) {
+  T_(0, ws, st, to); if (t->cat != 'g') return fail(4000, "tool '%s' is not a green tool", t->name);
+  for (int i = 0; i < t->nv; i++) t->v[i].sref = 0;
+  FOR_IMG(f) fvw(t, im->name, 1)->sref = 1; END MOD; return 0;
+}
+EX(training_green_train_similarity_model)(cs ws, cs st, cs to) {
+  { T_(0, ws, st, to); int n = 0; for (int i = 0; i < t->nv; i++) n += t->v[i].sref;
+    if (!n) return fail(5000, "tool '%s' has no similarity references", t->name); }
+  return train(ws, st, to, 0, 0);
+}
 static void twait(Tool* t, U ms) {
   struct timespec d; clock_gettime(CLOCK_REALTIME, &d); d.tv_sec += ms / 1000; d.tv_nsec += (ms % 1000) * 1000000L; if (d.tv_nsec >= 1000000000L) { d.tv_sec++; d.tv_nsec -= 1000000000L; }
   t->waiters++;

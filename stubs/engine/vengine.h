@@ -1,4 +1,4 @@
-/* Stand-in for the native engine (not the engine): the C ABI of the 258 exports, from the delegates in 002. */
+/* Stand-in for the native engine (not the engine): the C ABI of the 260 exports, from the delegates in 002. */
 #include <stdint.h>
 uint32_t raltefen_create_image(uint32_t width, uint32_t height, uint32_t step, uint32_t channel_depth, void* channel0, void* channel1, void* channel2, void* channel3, void* target_image);
 uint32_t raltefen_create_planar_image(void* source_image, void* channel0, void* channel1, void* channel2, void* channel3, uint32_t channel_step);
@@ -113,9 +113,11 @@ uint32_t raltefen_training_get_loss_graph_data(const char* workspace_name, const
 uint32_t raltefen_training_get_parameter(const char* parameter_path, void* parameter_value);
 uint32_t raltefen_training_get_sample(const char* workspace_name, const char* stream_name, const char* sample_name, void* buffer);
 uint32_t raltefen_training_get_trained_model_info(const char* trained_model_path, void* trained_model_info);
+uint32_t raltefen_training_green_database_set_similarity_reference_views(const char* ws_name, const char* stream_name, const char* tool_name, const char* filter);
 uint32_t raltefen_training_green_heatmap_to_labels(const char* ws_name, const char* stream_name, const char* tool_name, const char* red_tool_name, double threshold, const char* allowed_tags);
 uint32_t raltefen_training_green_heatmap_to_polygons(const char* ws_name, const char* stream_name, const char* tool_name, const char* view_key, double threshold, void* output_polygons);
 uint32_t raltefen_training_green_tag_views(const char* workspace_name, const char* stream_name, const char* tool_name, const char* filter, const char* val, uint32_t mode);
+uint32_t raltefen_training_green_train_similarity_model(const char* ws_name, const char* stream_name, const char* tool_name);
 uint32_t raltefen_training_green_update_unknown_views(const char* workspace_name, const char* stream_name, const char* tool_name, const char* filter);
 uint32_t raltefen_training_hpo_get_parameter(const char* workspace_name, const char* stream_name, const char* tool_name, const char* parameter, void* val);
 uint32_t raltefen_training_hpo_get_train_info(const char* workspace_name, const char* stream_name, const char* tool_name, uint32_t is_realtime, uint32_t last_idx, void* train_info);

@@ -45,5 +45,24 @@ namespace Local.Tests
                 Assert.True(tool.Status.Training.IsCanceled);
             }
         }
+
+        [Fact]
+        public void SimilarityMode_TrainsOnTheReferenceViewsOnly()
+        {
+            using (var control = Engine.Training())
+            {
+                var tool = (IGreenTool)control.Workspaces.Add("similar").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                for (int i = 0; i < 2; i++)
+                    tool.Database.AddImage(ArrayImage.Grey(16, (x, y) => (byte)(40 + 100 * i)), "img" + i + ".png");
+                tool.Database.Tag("", "good");
+                tool.ParametersBase["training_parameters/count_epochs"] = "2";
+                Assert.Throws<BeldeVia.InvalidOperationException>(() => tool.TrainSimilarityModel());
+                tool.Database.SelectTrainingSet("", 1);
+                tool.Database.SetSimilarityReference("trained");
+                tool.TrainSimilarityModel();
+                tool.Wait(ToolTask.Training);
+                Assert.True(tool.Status.IsReady);
+            }
+        }
     }
 }

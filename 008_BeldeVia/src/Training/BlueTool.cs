@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
@@ -124,7 +125,9 @@ namespace BeldeVia.Training
 
         public void TrainSimilarityModel()
         {
-            throw new BeldeVia.InvalidOperationException("Similarity model training is not supported by this engine");
+            LibraryAccess.GreenTrainSimilarityModel(Stream.Workspace.UniqueName, Stream.Name, Name);
+            Status.Invalidate(true);
+            StartWatchDog(new List<ViewKey>(), false, ToolTask.Training);
         }
 
         /// <summary>

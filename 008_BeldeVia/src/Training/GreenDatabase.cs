@@ -108,7 +108,9 @@ namespace BeldeVia.Training
 
         public void SetSimilarityReference(string filter)
         {
-            throw new BeldeVia.InvalidOperationException("Similarity references are not supported by this engine");
+            var viewKeys = List(filter).Cast<ViewKey>().ToList();
+            libraryAccess.GreenDatabaseSetSimilarityReferenceViews(tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, filter);
+            SignalChanged(viewKeys, true);
         }
 
     }

@@ -438,6 +438,18 @@ namespace BeldeVia.Training
         [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
         void GreenHeatmapToLabels(WorkspaceName workspace, StreamName stream, ToolName tool, string redTool, double threshold, string allowedTags, ILibraryAccessContext context = null);
 
+        /// <summary>
+        /// Makes the views that match filter the tool's similarity references.
+        /// </summary>
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void GreenDatabaseSetSimilarityReferenceViews(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context = null);
+
+        /// <summary>
+        /// Starts training the similarity model on the similarity references; it runs as the Training task.
+        /// </summary>
+        [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
+        void GreenTrainSimilarityModel(WorkspaceName workspace, StreamName stream, ToolName tool, ILibraryAccessContext context = null);
+
         [AuthorizeWorkspaceAccess(WorkspaceAccessLevel.Write)]
         void RemoveImages(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context = null);
 

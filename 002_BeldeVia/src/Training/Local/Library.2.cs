@@ -536,6 +536,16 @@ namespace BeldeVia.Training.Local
             return raltefen_training_green_heatmap_to_labels_func(ws_name, stream_name, tool_name, red_tool_name, threshold, allowed_tags);
         }
 
+        public static uint raltefen_training_green_database_set_similarity_reference_views(String ws_name, String stream_name, String tool_name, String filter)
+        {
+            return raltefen_training_green_database_set_similarity_reference_views_func(ws_name, stream_name, tool_name, filter);
+        }
+
+        public static uint raltefen_training_green_train_similarity_model(String ws_name, String stream_name, String tool_name)
+        {
+            return raltefen_training_green_train_similarity_model_func(ws_name, stream_name, tool_name);
+        }
+
         /// <summary>
         /// batch_size defaults to 1 when omitted. C# bakes that default into each calling assembly
         /// at compile time, so changing it here has no effect on already-built callers until they

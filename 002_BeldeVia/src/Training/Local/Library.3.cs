@@ -598,6 +598,12 @@ namespace BeldeVia.Training.Local
             raltefen_training_green_heatmap_to_labels_func =
                 Marshal.GetDelegateForFunctionPointer(BeldeVia.Local.Library.GetProcAddressCrossPlatform(BeldeVia.Local.Library.Handle, "raltefen_training_green_heatmap_to_labels"), typeof(raltefen_training_green_heatmap_to_labels_delegate)) as raltefen_training_green_heatmap_to_labels_delegate;
 
+            raltefen_training_green_database_set_similarity_reference_views_func =
+                Marshal.GetDelegateForFunctionPointer(BeldeVia.Local.Library.GetProcAddressCrossPlatform(BeldeVia.Local.Library.Handle, "raltefen_training_green_database_set_similarity_reference_views"), typeof(raltefen_training_green_database_set_similarity_reference_views_delegate)) as raltefen_training_green_database_set_similarity_reference_views_delegate;
+
+            raltefen_training_green_train_similarity_model_func =
+                Marshal.GetDelegateForFunctionPointer(BeldeVia.Local.Library.GetProcAddressCrossPlatform(BeldeVia.Local.Library.Handle, "raltefen_training_green_train_similarity_model"), typeof(raltefen_training_green_train_similarity_model_delegate)) as raltefen_training_green_train_similarity_model_delegate;
+
             // tool_convert_trt is bound like any other entry. If the native library lacks this
             // export, initialisation stops here and every later field stays unbound.
             raltefen_training_tool_convert_trt_func =
@@ -642,7 +648,7 @@ namespace BeldeVia.Training.Local
             // Product-variant and product-set entries. They mirror the stream set entries at the
             // top of the stream group but use their own exports, and stream_rename_product_set has
             // no counterpart among the plain set entries. This is the last binding. Only once it
-            // completes have all 178 fields been assigned.
+            // completes have all 180 fields been assigned.
             raltefen_training_tool_get_product_variant_set_info_func =
                 Marshal.GetDelegateForFunctionPointer(BeldeVia.Local.Library.GetProcAddressCrossPlatform(BeldeVia.Local.Library.Handle, "raltefen_training_tool_get_product_variant_set_info"), typeof(raltefen_training_tool_get_product_variant_set_info_delegate)) as raltefen_training_tool_get_product_variant_set_info_delegate;
 

@@ -387,6 +387,21 @@ namespace BeldeVia.Training.Local
             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string allowed_tags
         );
 
+        private delegate uint raltefen_training_green_database_set_similarity_reference_views_delegate
+        (
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string ws_name,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string stream_name,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string tool_name,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string filter
+        );
+
+        private delegate uint raltefen_training_green_train_similarity_model_delegate
+        (
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string ws_name,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string stream_name,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "BeldeVia.UTF8Marshaler")] string tool_name
+        );
+
         /// <summary>
         /// threshold precedes the output pointer. The memory behind output_polygons must outlive
         /// the call.

@@ -1408,6 +1408,8 @@ namespace BeldeVia.Training.Local
         private static raltefen_training_green_update_unknown_views_delegate raltefen_training_green_update_unknown_views_func;
         private static raltefen_training_green_heatmap_to_polygons_delegate raltefen_training_green_heatmap_to_polygons_func;
         private static raltefen_training_green_heatmap_to_labels_delegate raltefen_training_green_heatmap_to_labels_func;
+        private static raltefen_training_green_database_set_similarity_reference_views_delegate raltefen_training_green_database_set_similarity_reference_views_func;
+        private static raltefen_training_green_train_similarity_model_delegate raltefen_training_green_train_similarity_model_func;
         private static raltefen_training_tool_convert_trt_delegate raltefen_training_tool_convert_trt_func;
         private static raltefen_training_stream_process_sample_delegate raltefen_training_stream_process_sample_func;
         private static raltefen_training_blue_add_feature_delegate raltefen_training_blue_add_feature_func;

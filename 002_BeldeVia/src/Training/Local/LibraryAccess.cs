@@ -2368,6 +2368,16 @@ namespace BeldeVia.Training.Local
             BeldeVia.Local.Library.Check(Library.raltefen_training_green_heatmap_to_labels(workspace.Name, stream.Name, tool.Name, redTool, threshold, allowedTags));
         }
 
+        void ILibraryAccess.GreenDatabaseSetSimilarityReferenceViews(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_green_database_set_similarity_reference_views(workspace.Name, stream.Name, tool.Name, filter));
+        }
+
+        void ILibraryAccess.GreenTrainSimilarityModel(WorkspaceName workspace, StreamName stream, ToolName tool, ILibraryAccessContext context)
+        {
+            BeldeVia.Local.Library.Check(Library.raltefen_training_green_train_similarity_model(workspace.Name, stream.Name, tool.Name));
+        }
+
         string ILibraryAccess.GreenHeatmapToPolygons(WorkspaceName workspace, StreamName stream, ToolName tool, string viewKey, double threshold, ILibraryAccessContext context)
         {
             using (var outputBuffer = new BeldeVia.Local.Buffer(true))

@@ -748,6 +748,16 @@ namespace BeldeVia.Training.Remote.Client
             libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, redTool, threshold, allowedTags, context });
         }
 
+        void ILibraryAccess.GreenDatabaseSetSimilarityReferenceViews(WorkspaceName workspace, StreamName stream, ToolName tool, string filter, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, filter, context });
+        }
+
+        void ILibraryAccess.GreenTrainSimilarityModel(WorkspaceName workspace, StreamName stream, ToolName tool, ILibraryAccessContext context)
+        {
+            libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, context });
+        }
+
         string ILibraryAccess.GreenHeatmapToPolygons(WorkspaceName workspace, StreamName stream, ToolName tool, string viewKey, double threshold, ILibraryAccessContext context)
         {
             return libraryAccessRequester.MakeRequest(isTraining, MethodBase.GetCurrentMethod(), new object[] { workspace, stream, tool, viewKey, threshold, context });
