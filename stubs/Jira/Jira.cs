@@ -32,13 +32,27 @@ namespace Atlassian.Jira
         {
             var server = GetServer(url);
             lock (server)
-                server.Projects[key] = new Project(key, name, issueTypes.Select((t, i) => new IssueType((i + 1).ToString(), t)).ToList());
+                server.Projects[key] = NewProject(key, name, issueTypes);
         }
+
+        private static Project NewProject(string key, string name, IEnumerable<string> issueTypes) =>
+            new Project(key, name, issueTypes.Select((t, i) => new IssueType((i + 1).ToString(), t)).ToList());
 
         /// <summary>A new, not yet filed issue of the project.</summary>
         public Issue CreateIssue(string project, string parentIssueKey = null) => new Issue { Project = project, ParentIssueKey = parentIssueKey };
 
-        private static Server GetServer(string url) => Servers.GetOrAdd((url ?? throw new ArgumentNullException(nameof(url))).TrimEnd('/'), _ => new Server());
+        private static Server GetServer(string url) => Servers.GetOrAdd((url ?? throw new ArgumentNullException(nameof(url))).TrimEnd('/'), _ => Seed(new Server()));
+
+        /// <summary>The projects a running program finds, from the setting JIRA_STANDIN_PROJECTS ("KEY:Type,Type;KEY:Type").</summary>
+        private static Server Seed(Server server)
+        {
+            foreach (var entry in (Environment.GetEnvironmentVariable("JIRA_STANDIN_PROJECTS") ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = entry.Split(':');
+                server.Projects[parts[0]] = NewProject(parts[0], parts[0], (parts.Length > 1 ? parts[1] : "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            return server;
+        }
 
         internal static Task<T> Run<T>(Server server, Func<T> call)
         {

@@ -60,7 +60,8 @@ namespace AutomaticTest.Core
             var watch = Stopwatch.StartNew();
             try
             {
-                await Run(scenario.Step, scenario.Parameter);
+                // Steps start on the UI thread (they read windows and view models); their waits go to the pool.
+                await Application.Current.Dispatcher.Invoke(() => Run(scenario.Step, scenario.Parameter));
             }
             catch (Exception e)
             {
@@ -93,7 +94,7 @@ namespace AutomaticTest.Core
                 case Step.CheckMsgBoxForDelete: CheckMsgBoxForDelete(); break;
                 case Step.WaitDeleting: await WaitDeleting(); break;
                 case Step.CheckWorkspaceStatus: CheckWorkspaceStatus(p); break;
-                case Step.CheckCreateRuntimeWorkspaceMessageBox: await CheckCreateRuntimeWorkspaceMessageBox(); break;
+                case Step.CheckCreateRuntimeWorkspaceMessageBox: if (!p.WorkspaceTest.CanCreateRuntimeWorkspace) await CheckCreateRuntimeWorkspaceMessageBox(); break;
                 case Step.CreateRuntimeWorkspace: CreateRuntimeWorkspace(p); break;
                 case Step.WaitCreateRuntimeWorkspace: await WaitCreateRuntime(); break;
                 case Step.RevertWorkspace: RevertWorkspace(); break;
@@ -124,7 +125,8 @@ namespace AutomaticTest.Core
                 case Step.ShowToolParameterForRedFocus:
                 case Step.ShowToolParameterForRedHDM:
                 case Step.ShowToolParameterForBlueLocate:
-                case Step.ShowToolParameterForBlueRead: ShowToolParameter(p); break;
+                case Step.ShowToolParameterForBlueRead:
+                case Step.ShowToolParameterForResize: ShowToolParameter(p); break;
                 case Step.ChangeToolType: await ChangeToolType(p); break;
                 case Step.SelectTool: SelectTool(p); break;
                 case Step.SelectToolForToolChain: SelectToolForToolChain(p); break;
@@ -150,7 +152,12 @@ namespace AutomaticTest.Core
                 case Step.AcceptViews: AcceptViews(); break;
                 case Step.CheckTrain:
                 case Step.CheckTrainDialogForFocus:
-                case Step.CheckTrainDialogForHDM: CheckTrainDialog(); break;
+                case Step.CheckTrainDialogForHDM:
+                case Step.CheckTrainDialogForRedFocusUnsuper:
+                case Step.CheckTrainDialogForRedUnsupervised:
+                case Step.CheckTrainDialogForRedFocusSuper:
+                case Step.CheckTrainDialogForRedSupervised:
+                case Step.CheckTrainDialogForRedHDM: CheckTrainDialog(); break;
                 case Step.EnterFilter: FilterCommand(p); break;
                 case Step.CheckUpdateFilter: CheckUpdateFilter(); break;
                 case Step.EditROI: EditROI(); break;

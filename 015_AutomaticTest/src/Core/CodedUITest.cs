@@ -889,9 +889,9 @@ namespace AutomaticTest.Core
       }
 
       /// <summary>
-      /// Waits until the first workspace shows a rename view model, which signals that the revert
-      /// prompt is up. It then waits until the current workspace is idle. Both loops are unbounded,
-      /// and the first assumes at least one workspace exists.
+      /// Waits until the current workspace's item shows a rename view model, which signals that the
+      /// revert prompt is up, answers it with Return, then waits until the current workspace is idle.
+      /// Both loops are unbounded.
       /// </summary>
       private async Task CheckOkCancelForRevert()
       {
@@ -905,9 +905,16 @@ namespace AutomaticTest.Core
             do
             {
                await Task.Delay(SleepTime);
-               renameWorkspace = workspaceBrowserVm.WorkspaceList[0].RenameWorkspace;
+               renameWorkspace = workspaceBrowserVm.WorkspaceList.FirstOrDefault(w => w.Workspace == workspaceBrowserVm.CurrentWorkspace)?.RenameWorkspace;
             }
             while (renameWorkspace == null);
+
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            {
+               MainWindow.ClickOnce(GetCenterOfScreen());
+               MainWindow.ClickOnce(GetCenterOfScreen());
+               MainWindow.InputKey(Keys.Return);
+            });
 
             while (true)
             {
@@ -1012,7 +1019,7 @@ namespace AutomaticTest.Core
       }
 
       /// <summary>
-      /// Waits for the rename view model on the first workspace to go away. It then waits for the
+      /// Waits for the rename view model on the current workspace's item to go away. It then waits for the
       /// browser, not the workspace, to become idle, since the revert replaces the workspace.
       /// </summary>
       private async Task WaitReverting()
@@ -1027,7 +1034,7 @@ namespace AutomaticTest.Core
             {
                await Task.Delay(SleepTime);
             }
-            while (workspaceBrowserVm.WorkspaceList[0].RenameWorkspace != null);
+            while (workspaceBrowserVm.WorkspaceList.FirstOrDefault(w => w.Workspace == workspaceBrowserVm.CurrentWorkspace)?.RenameWorkspace != null);
 
             while (true)
             {
@@ -1090,9 +1097,12 @@ namespace AutomaticTest.Core
             }
             while (!MainWindow.CheckMessageBox(Resources.WorkspaceCommands_RuntimeWorkspaceTitle));
 
-            MainWindow.ClickOnce(GetCenterOfScreen());
-            MainWindow.ClickOnce(GetCenterOfScreen());
-            MainWindow.InputKey(Keys.Return);
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            {
+               MainWindow.ClickOnce(GetCenterOfScreen());
+               MainWindow.ClickOnce(GetCenterOfScreen());
+               MainWindow.InputKey(Keys.Return);
+            });
 
             while (true)
             {

@@ -196,5 +196,8 @@ namespace AutomaticTest.Model
             // subscribed yet, so the event reaches nobody.
             Parameter = new StepParam();
         }
+
+        // Lists and expander headers bound to the step itself show its display name.
+        public override string ToString() => Content;
     }
 }

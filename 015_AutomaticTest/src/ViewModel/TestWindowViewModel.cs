@@ -972,6 +972,7 @@ namespace AutomaticTest.ViewModel
                         var test = new TestScenario()
                         {
                             Num = this.Scenarios.Count + 1,
+                            ID = Guid.Parse(id),
                             Name = name,
                             Description = description
                         };

@@ -2913,7 +2913,7 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Runtime workspace title.
+        ///   Looks up a localized string similar to Export runtime workspace.
         /// </summary>
         public static string WorkspaceCommands_RuntimeWorkspaceTitle {
             get {
