@@ -278,6 +278,7 @@ namespace BeldeVia.Training.UI.ViewModels
         IRelayCommand ProcessView { get; }
         IRelayCommand Sets { get; }
         IRelayCommand AddSampleToSet { get; }
+        IRelayCommand AddSamplesToSet { get; }
         IRelayCommand RemoveSamplesForMultiSelection { get; }
         IRelayCommand SetViewTrainFlagsForMultiSelection { get; }
         IRelayCommand RenameSamples { get; }

@@ -278,11 +278,9 @@ namespace BeldeVia.Training.UI.ViewModels
                     if (element.Name == nameof(BeldeVia.Training.IGreenHighDetailParameters.ResizeSize))
                     {
                         var val2 = (BeldeVia.Size)val;
-                        // The properties are found by name through reflection, so renaming
-                        // ResizeMode or ResizeSize on this class silently breaks this path. If no
-                        // property named "ResizeMode" exists, pMode is null and the SetValue call
-                        // throws.
-                        var pMode = this.GetType().GetProperties().FirstOrDefault(item => item.Name == "ResizeMode");
+                        // The properties are found by name through reflection, so their setters
+                        // and change notifications run.
+                        var pMode = this.GetType().GetProperties().FirstOrDefault(item => item.Name == nameof(IsResizeManualMode));
                         var pSize = this.GetType().GetProperties().FirstOrDefault(item => item.Name == nameof(ResizeSize));
                         // A 0x0 size in the cache means auto mode. Any other size means manual
                         // mode, and the mode is set before the size because the ResizeSize setter

@@ -241,13 +241,11 @@ namespace BeldeVia.Training.UI.ViewModels
                     if (element.Name == "ResizeSize")
                     {
                         Size value = (Size)val;
-                        PropertyInfo propInfo = this.GetType().GetProperties().FirstOrDefault((PropertyInfo item) => item.Name == "ResizeMode");
+                        PropertyInfo propInfo = this.GetType().GetProperties().FirstOrDefault((PropertyInfo item) => item.Name == nameof(IsResizeManualMode));
                         PropertyInfo propInfo2 = this.GetType().GetProperties().FirstOrDefault((PropertyInfo item) => item.Name == "ResizeSize");
                         // A cached 0x0 size means auto mode, and any other size means manual. The
                         // mode and size are set through reflection on this object so that their
-                        // setters and change notifications run. The name "ResizeMode" is looked up
-                        // here, but the property in this class is IsResizeManualMode, so the first
-                        // lookup can return null.
+                        // setters and change notifications run.
                         if (value.Width == 0 && value.Height == 0)
                         {
                             propInfo.SetValue(this, false);

@@ -190,6 +190,51 @@ namespace AutomaticTest.Core
                 case Step.SetInfoToolForToolChain: SetInfoToolForToolChain(p); break;
                 case Step.CreateToolForToolChain: CreateToolForToolChain(p); break;
                 case Step.ChangeToolTypeForToolChain: await ChangeToolTypeForToolChain(p); break;
+                case Step.Train: await Task.Run(() => Train(p)); break;
+                case Step.Process: await Task.Run(() => Process(p)); break;
+                case Step.CheckROI:
+                case Step.CheckROIForToolChain: CheckROIForMsgBox(); break;
+                case Step.ShowAddSamplesToSet: ShowAddSamplesToSet(p); break;
+                case Step.SetAddSamplesToSet: SetAddSamplesToSet(p); break;
+                case Step.ApplyAddSamplesToSet: ApplyAddSamplesToSet(p); break;
+                case Step.SetRemoveSamplesToSet: SetRemoveSamplesToSet(p); break;
+                case Step.ApplyRemoveSamplesToSet: ApplyRemoveSamplesToSet(); break;
+                case Step.ShowChangedSet: ShowChangedSet(p); break;
+                case Step.CreateNodeModel:
+                case Step.CreateNodeModelForRead: CreateNodeModel(); break;
+                case Step.CreateNodes:
+                case Step.CreateNodesForRead: CreateNodes(p); break;
+                case Step.SelectNode:
+                case Step.SelectNodeForRead: SelectNode(p); break;
+                case Step.MoveNode:
+                case Step.MoveNodeForRead: MoveNode(p); break;
+                case Step.CreateLayoutModel: CreateLayoutModel(); break;
+                case Step.CreateLayouts: CreateLayouts(p); break;
+                case Step.SelectLayout: SelectLayout(p); break;
+                case Step.MoveLayout: MoveLayout(p); break;
+                case Step.CloseEditModels:
+                case Step.CloseEditModelsForRead: CloseEditModels(); break;
+                case Step.CreateRegexModel: CreateRegexModel(); break;
+                case Step.SetRegexForRead: SetRegexForRead(p); break;
+                case Step.CreateStringModel: CreateStringModel(); break;
+                case Step.SetStringForRead: SetStringForRead(p); break;
+                case Step.GoToRedFocusForUnsupervised:
+                case Step.GoToRedFocusForSupervised: GoToRedFocus(); break;
+                case Step.GoToRedHighDetail: GoToRedHDM(); break;
+                case Step.GoToRedUnsupervised: GoToRedUnsupervised(); break;
+                case Step.GoToRedSupervised: GoToRedSupervised(); break;
+                case Step.EditRegions: EditRegion(); break;
+                case Step.DrawRegions: await Task.Run(() => DrawRegion(p)); break;
+                case Step.ApplyRegions: ApplyRegion(); break;
+                case Step.CloseEditRegions: CloseEditRegions(); break;
+                case Step.ClickOnceForBlue: ClickOnceForBlue(); break;
+                case Step.CheckFeatureMsgBox: CheckFeatureMsgBox(); break;
+                case Step.MakeFeatureForBlue: MakeFeatureForBlue(p); break;
+                case Step.SetTrainInfoForBlue: SetTrainInfoForBlue(p); break;
+                case Step.OnExpertModeForResize: OnExpertModeForResize(); break;
+                case Step.SetResizeInfo: await Task.Run(() => SetResizeInfo(p)); break;
+                case Step.ShowResizePreviewImage: ShowResizePreviewImage(); break;
+                case Step.CloseResizePreviewImage: CloseResizePreviewImage(); break;
                 default: WriteLog($"[{INFO_RUN_FAIL_NOTWORKED}]_{step}_No action for this step"); break;
             }
         }

@@ -64,6 +64,17 @@ namespace AutomaticTest.Helper
 
         public static void ShowContextMenuFromDatabaseExplorer(this MainWindow window, BeldeVia.Point p) => Click(p, RightDown, RightUp);
 
+        public static void BlueLocateSelectModel(this MainWindow window, BeldeVia.Point p) => Click(p, LeftDown, LeftUp);
+
+        /// <summary>Drags with the left button from p to 100 pixels right of and below it (a region in the viewer).</summary>
+        public static void DrawRegions(this MainWindow window, BeldeVia.Point p)
+        {
+            SetCursorPos((int)p.X, (int)p.Y);
+            mouse_event(LeftDown, 0, 0, 0, UIntPtr.Zero);
+            SetCursorPos((int)p.X + 100, (int)p.Y + 100);
+            mouse_event(LeftUp, 0, 0, 0, UIntPtr.Zero);
+        }
+
         /// <summary>
         /// Opens the explorer's context menu at p and chooses its item bound to LabelViews.
         /// </summary>
