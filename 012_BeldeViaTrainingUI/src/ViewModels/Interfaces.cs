@@ -284,6 +284,10 @@ namespace BeldeVia.Training.UI.ViewModels
         IRelayCommand RenameSamples { get; }
         IRelayCommand SelectTrainingSet { get; }
         IRelayCommand LabelViews { get; }
+        IRelayCommand RemoveSamples { get; }
+        IRelayCommand RemoveSamplesFromSet { get; }
+        IRelayCommand ClearViews { get; }
+        string ImagesOrSamplesText { get; }
         void AddImagesFromFiles(IEnumerable<string> fileNames);
     }
 
@@ -306,6 +310,7 @@ namespace BeldeVia.Training.UI.ViewModels
         IModelEditorView View { get; set; }
         IRelayCommand RemoveModelCommand { get; }
         string GenerateNewModelName(ModelType modelType);
+        void ImportModel(string path);
     }
 
     public interface IModelEditorViewModel : BeldeVia.UI.ViewModels.IViewModelBase

@@ -235,6 +235,24 @@ namespace AutomaticTest.Core
                 case Step.SetResizeInfo: await Task.Run(() => SetResizeInfo(p)); break;
                 case Step.ShowResizePreviewImage: ShowResizePreviewImage(); break;
                 case Step.CloseResizePreviewImage: CloseResizePreviewImage(); break;
+                case Step.CheckErrorDialogForClone: CheckErrorDialogForClone(); break;
+                case Step.RemoveImages: await RemoveImages(p); break;
+                case Step.ClearLabel: await ClearLabel(p); break;
+                case Step.ClearMarking: await ClearMarking(p); break;
+                case Step.ClearMarkingAndLabel: await ClearMarkingAndLabel(p); break;
+                case Step.StopProcess: StopProcess(); break;
+                case Step.ShowRemoveSamplesToSet: ShowRemoveSamplesToSet(); break;
+                case Step.ShowResizeDocument: ShowResizeDocument(p); break;
+                case Step.SetToolParameterForBlueRead: await SetToolParameterForBlueRead(p); break;
+                case Step.ShowModelEditorForRemove:
+                case Step.ShowModelEditorForExport:
+                case Step.ShowModelEditorForImport: OpenModelEditorView(); break;
+                case Step.RemoveModel: await RemoveModel(); break;
+                case Step.ExportModelForBlue: ExportModelForBlue(p); break;
+                case Step.ImportModelForBlue: ImportModelForBlue(p); break;
+                case Step.CloseModelEditorForRemove:
+                case Step.CloseModelEditorForExport:
+                case Step.CloseModelEditorForImport: CloseEditModels(); break;
                 default: WriteLog($"[{INFO_RUN_FAIL_NOTWORKED}]_{step}_No action for this step"); break;
             }
         }
