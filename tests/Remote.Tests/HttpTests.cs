@@ -110,6 +110,26 @@ namespace Remote.Tests
         }
 
         [Fact]
+        public void EnumArgument_ReachesTheEngineAsSent()
+        {
+            var control = Connect(StartService());
+            var tool = control.Workspaces.Add("ws").Streams.Add("stream").Tools.Add("tool", ToolType.GreenStandard);
+            var green = (BeldeVia.Training.IGreenDatabase)tool.Database;
+            for (int i = 0; i < 2; i++)
+                green.AddImage(Grey(60 + 120 * i), "img" + i + ".png");
+            green.Tag("name='img0*'", "dark");
+            green.Tag("name='img1*'", "bright");
+            tool.ParametersBase["training_parameters/count_epochs"] = "500";
+            tool.Train();
+            // Waiting on Processing must not wait for the training that runs.
+            ((BeldeVia.Training.ILibraryAccess)control.LibraryAccess).WaitOnTask("ws", "stream", "tool", BeldeVia.Training.ToolTask.Processing, 0);
+            tool.Stream.Tools.Invalidate();
+            Assert.True(tool.Status.IsBusy);
+            tool.Interrupt();
+            tool.Wait(BeldeVia.Training.ToolTask.Training);
+        }
+
+        [Fact]
         public void EngineError_ComesBackAsSameExceptionTypeAndMessage()
         {
             var control = Connect(StartService());

@@ -149,6 +149,14 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
             {
                 o = uint.Parse(queryString[p.Name], CultureInfo.InvariantCulture);
             }
+            else if (p.ParameterType == typeof(ulong))
+            {
+                o = ulong.Parse(queryString[p.Name], CultureInfo.InvariantCulture);
+            }
+            else if (p.ParameterType.IsEnum)
+            {
+                o = Enum.Parse(p.ParameterType, queryString[p.Name]);
+            }
             else if (p.ParameterType == typeof(List<BeldeVia.Point>))
             {
                 o = new List<BeldeVia.Point>();
