@@ -194,6 +194,9 @@ namespace BeldeVia.Training.GUI
             // Saved options and the command line go into CommandLineOptions; the Options button
             // edits them.
             var optionsView = new StartupOptionsView(new StartupOptionsViewModel(CommandLineOptions, args));
+            // The locale chosen there (--set-locale or the saved option) is the UI culture of the windows opened from here on.
+            if (!string.IsNullOrEmpty(CommandLineOptions.SetLocale.Value))
+                System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(CommandLineOptions.SetLocale.Value);
             startupDialog.OptionsButton.Click += (o, a) => optionsView.ShowDialog();
 
             PopulateStartupDialog();
