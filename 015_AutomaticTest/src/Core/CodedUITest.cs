@@ -909,12 +909,8 @@ namespace AutomaticTest.Core
             }
             while (renameWorkspace == null);
 
-            System.Windows.Application.Current.Dispatcher.Invoke(() =>
-            {
-               MainWindow.ClickOnce(GetCenterOfScreen());
-               MainWindow.ClickOnce(GetCenterOfScreen());
-               MainWindow.InputKey(Keys.Return);
-            });
+            while (!AnswerMessageBox(Resources.WorkspaceCommands_Revert))
+               await Task.Delay(SleepTime);
 
             while (true)
             {
@@ -1097,12 +1093,7 @@ namespace AutomaticTest.Core
             }
             while (!MainWindow.CheckMessageBox(Resources.WorkspaceCommands_RuntimeWorkspaceTitle));
 
-            System.Windows.Application.Current.Dispatcher.Invoke(() =>
-            {
-               MainWindow.ClickOnce(GetCenterOfScreen());
-               MainWindow.ClickOnce(GetCenterOfScreen());
-               MainWindow.InputKey(Keys.Return);
-            });
+            AnswerMessageBox(Resources.WorkspaceCommands_RuntimeWorkspaceTitle);
 
             while (true)
             {
