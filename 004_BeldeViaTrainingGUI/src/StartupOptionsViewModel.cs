@@ -409,6 +409,9 @@ namespace BeldeVia.Training.GUI
 
             ComboBoxArg temp = option.Argument as ComboBoxArg;
             temp.Selected = temp.Items.First(item => item.ContentValue == val);
+            // The combo refuses MultipleDevicesPerTool (it says so), which leaves nothing selected: the default mode stands.
+            if (temp.Selected == null)
+                temp.Selected = temp.Items.First(item => item.ContentValue == BeldeVia.GpuMode.SingleDevicePerTool.ToString());
 
         }
 

@@ -92,6 +92,8 @@ namespace BeldeVia.Training.GUI
 
         private void ApplicationStartup(object sender, StartupEventArgs e)
         {
+            // The view models and plug-ins marshal to the UI thread through MVVM Light's DispatcherHelper.
+            GalaSoft.MvvmLight.Threading.DispatcherHelper.Initialize();
             // Int32.MaxValue milliseconds keeps tooltips open for as long as the mouse stays over
             // them.
             ToolTipService.ShowDurationProperty.OverrideMetadata(typeof(DependencyObject), new FrameworkPropertyMetadata(Int32.MaxValue));
@@ -478,12 +480,12 @@ namespace BeldeVia.Training.GUI
                 ((BeldeVia.Local.Control)control).GlobalConfig("training_image_cache_path=" + CommandLineOptions.TrainingImageCachePath);
             }
 
-            // System.Timers.Timer fires on a pool thread. A non-positive interval disables
-            // autosave. Only workspaces changed since their last autosave are saved.
+            // System.Timers.Timer fires on a pool thread. The interval is --auto-save-interval in
+            // minutes; -1 disables autosave. Only workspaces changed since their last autosave are saved.
             var autoSaveTimer = new Timer();
-            if (GUI.Properties.Settings.Default.AutoSaveInterval > TimeSpan.Zero)
+            if (CommandLineOptions.AutoSaveInterval.Value > 0)
             {
-                autoSaveTimer.Interval = GUI.Properties.Settings.Default.AutoSaveInterval.TotalMilliseconds;
+                autoSaveTimer.Interval = TimeSpan.FromMinutes(CommandLineOptions.AutoSaveInterval.Value).TotalMilliseconds;
                 autoSaveTimer.Elapsed += (o1, a1) =>
                 {
                     foreach (var workspace in control.Workspaces)
@@ -502,6 +504,11 @@ namespace BeldeVia.Training.GUI
         {
             Dispatcher.Invoke(() =>
                 {
+                    // The view models read the preview mode from the locator when they are made.
+                    if (!Common.Utilities.ServiceLocator.IsInitialized)
+                        Training.UI.RalteFenSuiteServiceLocator.Initialize();
+                    Common.Utilities.ServiceLocator.Instance.Replace<BeldeVia.UI.ViewModels.IPreviewModeStateService>(
+                        () => new BeldeVia.UI.IsPreviewModeChangedMessage(CommandLineOptions.EnablePreviewMode.Value == true));
                     mainWindow = new MainWindow();
                     // The startup dialog stays visible until the main window has loaded and
                     // received the startup arguments.
