@@ -223,7 +223,7 @@ namespace BeldeVia
             // clears the device cache below.
             if (mode is GpuMode GPUMode)
             {
-                //Initialize with GPUMode.None is prohibited.
+                //GpuMode.NoSupport (no GPU) is not handed to the library: its initialization is skipped.
                 if (GPUMode != GpuMode.NoSupport)
                 {
                     LibraryAccess.InitializeComputeDevices((int)GPUMode, Helper.DeviceListToString(devicesList));

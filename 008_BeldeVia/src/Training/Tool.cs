@@ -1614,9 +1614,9 @@ namespace BeldeVia.Training
 
         private void ConvertToRedProductVariant()
         {
-            // The library keeps RedProductVariant as the core type, and the order variant is
-            // expressed only through the training parameters. Only the red conversion refreshes
-            // the database and watches the resulting processing.
+            // The library keeps RedStandard as the core type, and the product variant is
+            // expressed only through the training parameters (read back by GetCoreType). Only the
+            // red conversion refreshes the database and watches the resulting processing.
             SetCoreType(ToolType.RedStandard);
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantProductKnowledgeParamPath, "true");
             Stream.Workspace.LibraryAccess.SetParameter(ProductVariantInputDataTypeParamPath, "single");
