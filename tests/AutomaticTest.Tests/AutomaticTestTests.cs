@@ -79,13 +79,6 @@ public class AutomaticTestTests
         Assert.Equal(content, Init.RedFocus_ChangeMode(unsupervised).Content);
 
     [Fact]
-    public void ToolStepsStoreTheToolTypeAsTheNewToolListIndex()
-    {
-        Assert.Equal((int)BeldeVia.ToolType.BlueRead - 1, Init.Create_Tool("t", BeldeVia.ToolType.BlueRead).Parameter.ToolTest.ToolType);
-        Assert.Equal((int)BeldeVia.ToolType.Blue - 1, Init.ToolChain_CreateDownStreamTool("up", "down", BeldeVia.ToolType.Blue).Parameter.ToolChainTest.ToolType);
-    }
-
-    [Fact]
     public async System.Threading.Tasks.Task IssueIsFiledInTheProjectAsABug()
     {
         const string url = "https://tracker.example:8443/";

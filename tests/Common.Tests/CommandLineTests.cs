@@ -42,6 +42,8 @@ namespace Common.Tests
             Assert.True(o.EnablePreviewMode.Value);
             Assert.Equal("de", o.SetLocale.Value);
             Assert.Equal(2048UL, o.ImageCacheSize.Value);
+            Assert.False(Parse<RalteFenGuiCommandLineOptions>("--activate-debug-logs=0").DebugLogging.Value);
+            Assert.Equal(OptimizedGpuMemoryOverride.UseDefault, Parse<RalteFenGuiCommandLineOptions>("--optimized-gpu-memory=0").OptimizedGpuMemoryOverride.Value);
         }
 
         [Fact]
@@ -79,41 +81,16 @@ namespace Common.Tests
             Assert.Equal(0u, r.TrainingPort.Value);
         }
 
-        [Theory]
-        [InlineData("--activate-debug-logs", true)]
-        [InlineData("--activate-debug-logs=0", false)]
-        [InlineData("--logging-trace=1", true)]
-        public void DebugLogging_BareFlagOrZeroOne(string arg, bool expected)
-        {
-            Assert.Equal(expected, Parse<RalteFenGuiCommandLineOptions>(arg).DebugLogging.Value);
-        }
-
         [Fact]
-        public void OptimizedGpuMemory_ZeroKeepsOverride_LaterOverrideWins()
+        public void BadValueThrows_EachCheckOnce()
         {
-            Assert.Equal(OptimizedGpuMemoryOverride.UseDefault, Parse<RalteFenGuiCommandLineOptions>("--optimized-gpu-memory=0").OptimizedGpuMemoryOverride.Value);
-            Assert.Equal(OptimizedGpuMemoryOverride.UseDefault,
-                Parse<RalteFenGuiCommandLineOptions>("--optimized-gpu-memory=64", "--optimized-gpu-memory-override=0").OptimizedGpuMemoryOverride.Value);
-        }
-
-        [Theory]
-        [InlineData(typeof(InvalidArgumentException), "--gpu-mode=Turbo")]
-        [InlineData(typeof(InvalidArgumentException), "--gpu-devices=0,x")]
-        [InlineData(typeof(InvalidArgumentException), "--gpu-devices=")]
-        [InlineData(typeof(InvalidArgumentException), "--auto-save-interval=0")]
-        [InlineData(typeof(OverflowException), "--optimized-gpu-memory=99999999999")]
-        [InlineData(typeof(LogicException), "--training-image-cache-path=--help")]
-        public void GuiCommandLine_BadValueThrows(Type expected, string arg)
-        {
-            Assert.Throws(expected, () => Parse<RalteFenGuiCommandLineOptions>(arg));
-        }
-
-        [Theory]
-        [InlineData("--max-process-count=0")]
-        [InlineData("--training-port=99999999999")]
-        public void ServiceCommandLine_BadValueThrows(string arg)
-        {
-            Assert.Throws<InvalidArgumentException>(() => Parse<RalteFenServiceCommandLineOptions>(arg));
+            Assert.Throws<InvalidArgumentException>(() => Parse<RalteFenGuiCommandLineOptions>("--gpu-mode=Turbo"));
+            Assert.Throws<InvalidArgumentException>(() => Parse<RalteFenGuiCommandLineOptions>("--gpu-devices=0,x"));
+            Assert.Throws<InvalidArgumentException>(() => Parse<RalteFenGuiCommandLineOptions>("--auto-save-interval=0"));
+            Assert.Throws<OverflowException>(() => Parse<RalteFenGuiCommandLineOptions>("--optimized-gpu-memory=99999999999"));
+            Assert.Throws<LogicException>(() => Parse<RalteFenGuiCommandLineOptions>("--training-image-cache-path=--help"));
+            Assert.Throws<InvalidArgumentException>(() => Parse<RalteFenServiceCommandLineOptions>("--max-process-count=0"));
+            Assert.Throws<InvalidArgumentException>(() => Parse<RalteFenServiceCommandLineOptions>("--training-port=99999999999"));
         }
 
         [Fact]

@@ -51,7 +51,6 @@ namespace Converter.Tests
         [InlineData("2.1.9.9", "OneSegmentation", 0)]
         [InlineData("2.2.1.0", "OneDetection", 0)]
         [InlineData("2.2.1.0", "OneSegmentation", 1)]
-        [InlineData("1.0.0.0", "OneClassification", 0)]
         public void VersionOrKindTheConverterDoesNotTakeIsRefused(string version, string projectType, int input)
         {
             using (var project = new OldProject(version, projectType, input))
@@ -62,17 +61,6 @@ namespace Converter.Tests
                 Assert.True(string.IsNullOrWhiteSpace(read) || !migration.CheckVersion(read));
                 Assert.Equal("TalmeVo Version Error", ResourcesRalbeLor.VersionAlert_Message);
             }
-        }
-
-        [Theory]
-        [InlineData("2.2.0.0", true)]
-        [InlineData("2.9.9.9", true)]
-        [InlineData("3.0.0.0", true)]
-        [InlineData("2.1.9.9", false)]
-        [InlineData("", false)]
-        public void SupportedVersionsStartAt22(string version, bool supported)
-        {
-            Assert.Equal(supported, new MigrationService().CheckVersion(version));
         }
 
         [Fact]

@@ -6,8 +6,8 @@ using Newtonsoft.Json;
 namespace Converter.Tests
 {
     /// <summary>
-    /// Writes a small old project (*.sua with its data and image folders) in the layout the loaders
-    /// and MigrationService read: 2.x keeps classes and images in the project file and one *.dat per
+    /// Writes a small old project (*.sua with its data and image folders) in the layout MigrationService
+    /// reads: 2.x keeps classes and images in the project file and one *.dat per
     /// model; 3.x keeps classInfo.dat, images*.dat and ModelDataList.dat in data/.
     /// </summary>
     public sealed class OldProject : IDisposable
@@ -15,7 +15,7 @@ namespace Converter.Tests
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "sua_" + Guid.NewGuid().ToString("N"));
         public string File => Path.Combine(Folder, "Proj.sua");
 
-        public OldProject(string version, string projectType, int input = 0, int inspection = 0)
+        public OldProject(string version, string projectType, int input = 0)
         {
             Directory.CreateDirectory(Path.Combine(Folder, "data"));
             Directory.CreateDirectory(Path.Combine(Folder, "image"));
@@ -34,7 +34,7 @@ namespace Converter.Tests
                           UserLabelList = new object[0], PredictedLabelList = new object[0], MaskList = new object[0], ROI = new { Position = "0,0", Size = "100,80" } },
                 };
                 Write(File, new { Version = version, ProjectType = projectType, InputImageType = input,
-                    ProjectInfo = new { Version = version, ProjectType = projectType, InspectionType = inspection, InputImageType = input, ProjectName = "Proj" },
+                    ProjectInfo = new { Version = version, ProjectType = projectType, InspectionType = 0, InputImageType = input, ProjectName = "Proj" },
                     ClassList = classes, ImageList = images });
                 for (int num = 2; num >= 1; num--)
                     Write(Path.Combine(Folder, "data", $"model{num}.dat"), new { Num = num, ModelName = $"model{num}", CreationDate = "2020-01-01", TrainCount = 1,

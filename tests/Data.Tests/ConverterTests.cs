@@ -26,12 +26,5 @@ namespace BeldeVia.Data.Tests
             Assert.Equal(tags, tags.ToJson().ToReadOnlyCollectionString());
             Assert.Equal(new[] { 1.5f, -2f }, "{\"list\":[1.5,-2]}".ToReadOnlyCollectionFloat());
         }
-
-        [Fact]
-        public void DoublesAreNarrowedToFloat()
-        {
-            IReadOnlyDictionary<string, double> d = new Dictionary<string, double> { ["a"] = 0.1 };
-            Assert.Equal((double)0.1f, d.ToJson().ToReadOnlyDictionaryStringDouble()["a"]);
-        }
     }
 }

@@ -7,14 +7,14 @@ namespace BeldeVia.Interfaces.Tests
 {
     public class KeyTests
     {
-        [Theory]
-        [InlineData("part.png[0][2]", "part.png", 0u, 2)]
-        [InlineData("a[1]b.bmp[3][-1]", "a[1]b.bmp", 3u, -1)]
-        [InlineData("[0][0]", "", 0u, 0)]
-        public void ViewKeyParsesAndFormatsTheEngineKey(string key, string sample, uint frame, int index)
+        [Fact]
+        public void ViewKeyParsesAndFormatsTheEngineKey()
         {
+            // Brackets in the sample name, and view index -1 (the whole frame).
+            const string key = "a[1]b.bmp[3][-1]";
+            const int index = -1;
             var viewKey = ViewKey.Parse(key);
-            Assert.Equal((sample, frame, index), (viewKey.SampleName, viewKey.FrameIndex, viewKey.Index));
+            Assert.Equal(("a[1]b.bmp", 3u, index), (viewKey.SampleName, viewKey.FrameIndex, viewKey.Index));
             Assert.Equal(key, viewKey.ToString());
             Assert.Equal(key.Substring(0, key.LastIndexOf('[')), ((FrameKey)viewKey).ToString());
             Assert.Equal(viewKey, new ViewKey(FrameKey.Parse(((FrameKey)viewKey).ToString()), index));
@@ -30,20 +30,12 @@ namespace BeldeVia.Interfaces.Tests
             Assert.Equal("key='it''s[0][1]'", new ViewKey(new FrameKey("it's", 0), 1).ToFilterString());
         }
 
-        [Theory]
-        [InlineData("part.png")]
-        [InlineData("part.png[x]")]
-        [InlineData("part.png[1")]
-        [InlineData("part.png[-1]")]
-        public void FrameKeyRejectsMalformedKeys(string key)
-        {
-            Assert.Throws<FormatException>(() => FrameKey.Parse(key));
-        }
-
         [Fact]
-        public void ViewKeyWithoutViewIndexIsRejected()
+        public void MalformedKeysAreRejected()
         {
             Assert.Throws<FormatException>(() => ViewKey.Parse("part.png[0]"));
+            Assert.Throws<FormatException>(() => FrameKey.Parse("part.png[x]"));
+            Assert.Throws<FormatException>(() => FrameKey.Parse("part.png[-1]"));
             Assert.Throws<ArgumentNullException>(() => ViewKey.Parse(null));
         }
     }

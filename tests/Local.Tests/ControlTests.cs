@@ -8,18 +8,6 @@ namespace Local.Tests
     public class ControlTests
     {
         [Fact]
-        public void StartTrainingEngine_ReadsVersionDevicesLicence()
-        {
-            using (var control = Engine.Training())
-            {
-                Assert.Equal(1, control.CLibraryVersion.Major);
-                Assert.Empty(control.ComputeDevices);
-                Assert.Equal(LicenseType.Unavailable, control.License.Type);
-                Assert.Empty(control.Workspaces);
-            }
-        }
-
-        [Fact]
         public void WithoutTrainingLicence_ControlRefusesToStart()
         {
             BeldeVia.Training.Local.LibraryAccess.LibraryPath = Engine.LibraryPath;

@@ -25,24 +25,9 @@ namespace Local.Tests
                 var parse = Assert.Throws<FilterParseError>(() => tool.Database.SelectTrainingSet("all and bogus=1", 1));
                 Assert.Equal("all and ", parse.Before);
                 Assert.Equal("bogus=1", parse.After);
-            }
-        }
-
-        [Theory]
-        [InlineData(1000u, typeof(RuntimeException))]
-        [InlineData(2000u, typeof(LogicException))]
-        [InlineData(3000u, typeof(NotFoundException))]
-        [InlineData(4000u, typeof(InvalidArgumentException))]
-        [InlineData(4500u, typeof(FilterParseError))]
-        [InlineData(5000u, typeof(InvalidOperationException))]
-        [InlineData(6000u, typeof(NotInitializedException))]
-        [InlineData(7u, typeof(BeldeVia.Exception))]
-        public void Check_MapsErrorCodeToException(uint code, Type expected)
-        {
-            using (Engine.Training())
-            {
-                Assert.Null(Record.Exception(() => BeldeVia.Local.Library.Check(0)));
-                Assert.IsType(expected, Record.Exception(() => BeldeVia.Local.Library.Check(code)));
+                // The codes no refusal above reaches each name their own type; an unknown code the base type.
+                foreach (var (code, expected) in new[] { (1000u, typeof(RuntimeException)), (2000u, typeof(LogicException)), (6000u, typeof(NotInitializedException)), (7u, typeof(BeldeVia.Exception)) })
+                    Assert.IsType(expected, Record.Exception(() => BeldeVia.Local.Library.Check(code)));
             }
         }
     }

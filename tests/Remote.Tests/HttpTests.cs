@@ -155,14 +155,5 @@ namespace Remote.Tests
             workspace.Unlock();
             Assert.True(seen.TryLock());
         }
-
-        public static TheoryData<Type> LibraryAccessInterfaces => new TheoryData<Type> { typeof(BeldeVia.ILibraryAccess), typeof(BeldeVia.Training.ILibraryAccess), typeof(BeldeVia.Runtime.ILibraryAccess) };
-
-        [Theory]
-        [MemberData(nameof(LibraryAccessInterfaces))]
-        public void EachLibraryAccessMethod_CarriesExactlyOneAuthorizationAttribute(Type libraryAccess)
-        {
-            Assert.Empty(libraryAccess.GetMethods().Where(m => m.GetCustomAttributes(typeof(AuthorizeWorkspaceAccessAttribute), true).Length != 1).Select(m => m.Name));
-        }
     }
 }

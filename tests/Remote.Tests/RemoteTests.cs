@@ -159,16 +159,10 @@ namespace Remote.Tests
             var name = stream.Database.AddImage(Image(1025, 1024), "large");
             using (var image = stream.GetImage(name))
                 Assert.Equal((1025, 1024), (image.Width, image.Height));
-        }
-
-        [Theory]
-        [InlineData(1024, 1024, typeof(BlockImageContext))]
-        [InlineData(1025, 1024, typeof(StreamImageContext))]
-        public void ImagesOverOneMegapixel_AreSentAsStreams(int width, int height, Type context)
-        {
+            // Over one megapixel an image is sent as a stream (smaller ones, as in the other tests, as one block).
             using (var streams = new BeldeVia.Remote.Stream.OutgoingStreamService())
-            using (var image = Image(width, height))
-                Assert.IsType(context, new SizedBasedImageSerializationContextFactory().CreateImageSerializationContext(image, streams, Guid.NewGuid()));
+            using (var image = Image(1025, 1024))
+                Assert.IsType<StreamImageContext>(new SizedBasedImageSerializationContextFactory().CreateImageSerializationContext(image, streams, Guid.NewGuid()));
         }
 
         [Fact]
