@@ -16,14 +16,14 @@ namespace BeldeVia.Training.Service
     {
         public static int Main(string[] args)
         {
-            var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(args, new RalteFenServiceCommandLineOptions());
-            if (options.HelpRequested.Value)
-            {
-                Console.WriteLine(options.HelpText);
-                return 0;
-            }
             try
             {
+                var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(args, new RalteFenServiceCommandLineOptions());
+                if (options.HelpRequested.Value || options.VersionRequested.Value)
+                {
+                    Console.WriteLine(options.HelpRequested.Value ? options.HelpText : typeof(Program).Assembly.GetName().Version.ToString());
+                    return 0;
+                }
                 using (var stop = new ManualResetEventSlim())
                 using (Start(options, Type.GetType("Mono.Runtime") != null ? FormsImage.Factory : WpfImage.Factory))
                 {
@@ -75,6 +75,16 @@ namespace BeldeVia.Training.Service
                 started.Parts.Add(service);
                 service.Start((int)port);
             }
+            // The engine settings the training program applies to its control (App.StartLocally).
+            T Configure<T>(T control) where T : BeldeVia.Local.Control
+            {
+                started.Parts.Add(control);
+                if (options.OptimizedGpuMemoryOverride.Value == OptimizedGpuMemoryOverride.UserSet)
+                    control.OptimizedGPUMemory(options.OptimizedGpuMemoryBytes);
+                if (!string.IsNullOrEmpty(options.TrainingImageCachePath.Value))
+                    control.GlobalConfig("training_image_cache_path=" + options.TrainingImageCachePath.Value);
+                return control;
+            }
             try
             {
                 if (!options.RuntimeOnly.Value)
@@ -83,7 +93,15 @@ namespace BeldeVia.Training.Service
                     factory.Register(S3WorkspaceManager.CreateWorkspaceManager, S3ClientManager.IsS3Path);
                     var workspaceManager = factory.Create(options.TrainingWorkspacePath.Value);
                     var libraryAccess = options.UseHTTP.Value ? new Remote.Service.Http.HttpLibraryAccess(workspaceManager) : (Local.LibraryAccess)new Remote.Service.LibraryAccess(workspaceManager);
-                    started.Parts.Add(new Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
+                    var control = Configure(new Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
+                    // Autosave as the training program does it: every interval, the workspaces changed since their last autosave.
+                    if (options.AutoSaveInterval.Value > 0)
+                    {
+                        var autoSaveTimer = new System.Timers.Timer(TimeSpan.FromMinutes(options.AutoSaveInterval.Value).TotalMilliseconds);
+                        autoSaveTimer.Elapsed += (s, e) => { foreach (var workspace in control.Workspaces.Where(w => w.IsModifiedSinceAutoSave)) workspace.Save(true); };
+                        started.Parts.Add(autoSaveTimer);
+                        autoSaveTimer.Start();
+                    }
                     Serve(libraryAccess, options.TrainingPort.Value);
                 }
                 if (options.EnableRuntime.Value || options.RuntimeOnly.Value)
@@ -92,7 +110,7 @@ namespace BeldeVia.Training.Service
                     if (!string.IsNullOrEmpty(options.RuntimeWorkspacePath.Value))
                         workspaces.Path = options.RuntimeWorkspacePath.Value;
                     var libraryAccess = new Runtime.Remote.Service.LibraryAccess(workspaces);
-                    started.Parts.Add(new Runtime.Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
+                    Configure(new Runtime.Local.Control(libraryAccess, options.GpuMode.Value, gpuDevices, options.DebugLogging.Value));
                     Serve(libraryAccess, options.RuntimePort.Value);
                 }
                 return started;
