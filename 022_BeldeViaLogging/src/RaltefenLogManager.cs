@@ -30,7 +30,7 @@ namespace BeldeVia.Logging
 
         private const string fileTargetName = "RalteFenLogFile";
         internal const string consoleTargetName = "RalteFenLogConsole";
-        private const string LogFilter = "RalteFen*";
+        private const string LogFilter = "BeldeVia*";
 
         /// <summary>
         /// Example: process "App.exe" at Info gives "app_20240101_120000.net.info.log".
@@ -99,7 +99,7 @@ namespace BeldeVia.Logging
                 ArchiveEvery = FileArchivePeriod.Day
             };
             config.AddTarget(target);
-            // Only loggers whose names start with "RalteFen" reach this file, from minLevel up to
+            // Only loggers whose names start with "BeldeVia" reach this file, from minLevel up to
             // Fatal.
             config.AddRule(minLevel, LogLevel.Fatal, target, LogFilter);
             // Assigning the configuration back is what activates the new target; reconfiguring

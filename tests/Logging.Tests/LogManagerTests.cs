@@ -14,13 +14,13 @@ namespace BeldeVia.Logging.Tests
                 .Where(f => File.ReadAllText(f).Contains(text)).ToArray();
 
         [Fact]
-        public void InfoMessagesOfRalteFenLoggersReachTheLogFile()
+        public void InfoMessagesOfTheProjectsLoggersReachTheLogFile()
         {
             string kept = "kept " + Guid.NewGuid(), filtered = "filtered " + Guid.NewGuid();
             Assert.Throws<ArgumentException>(() => RalteFenLogManager.EnableRalteFenFileLogs(LogLevel.Info));
-            LogManager.GetLogger("RalteFen.Tests").Info(kept);
-            LogManager.GetLogger("RalteFen.Tests").Debug(filtered);
-            RalteFenLogManager.GetLogger(typeof(LogManagerTests)).Info(filtered);
+            RalteFenLogManager.GetLogger(typeof(LogManagerTests)).Info(kept);
+            RalteFenLogManager.GetLogger(typeof(LogManagerTests)).Debug(filtered);
+            LogManager.GetLogger("GUI_Log").Info(filtered);
             LogManager.Flush();
 
             var file = Assert.Single(InfoLogsContaining(kept));
