@@ -117,6 +117,12 @@ namespace Common.Tests
             Assert.Throws<FileNotFoundException>(() => manager.CutWorkspace("none", "d"));
             Assert.Throws<ArgumentException>(() => manager.CutWorkspace("b", ""));
         }
+
+        [Fact]
+        public void MissingBucket_ComesBackAsTheIOExceptionTheCallersExpect()
+        {
+            Assert.Throws<IOException>(() => Create("s3://no-such-bucket-" + Guid.NewGuid().ToString("N").Substring(0, 12) + "/6.1").Workspaces);
+        }
     }
 
     public class WorkspacePathTests

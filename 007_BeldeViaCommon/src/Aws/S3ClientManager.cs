@@ -106,10 +106,10 @@ public class S3ClientManager : IS3ClientManager {
             CancellationToken token = default(CancellationToken);
             var task = _bucketLocationClient.GetBucketLocationAsync(req, token);
             RegionEndpoint endpoint = RegionEndpoint.USEast1;
-            // Blocks on the async call, so a failed request surfaces as AggregateException from
-            // Result. S3 reports us-east-1 buckets with an empty location, hence the USEast1
-            // fallback.
-            S3Region location = task.Result.Location;
+            // Blocks on the async call; a failed request surfaces as the S3 exception itself (not
+            // an AggregateException). S3 reports us-east-1 buckets with an empty location, hence the
+            // USEast1 fallback.
+            S3Region location = task.GetAwaiter().GetResult().Location;
             if (location.Value != null && location.Value != "") endpoint = RegionEndpoint.GetBySystemName(location.Value);
             return endpoint;
         } else return RegionEndpoint.USEast1;

@@ -134,7 +134,7 @@ namespace BeldeVia.Common.Aws
                 {
                     // Blocks on the async call; a batch that fails stops the loop, leaving earlier
                     // batches already deleted.
-                    var _ = _s3ClientManager.GetClient(_bucketName).DeleteObjectsAsync(deleteObjectsRequest).Result;
+                    var _ = _s3ClientManager.GetClient(_bucketName).DeleteObjectsAsync(deleteObjectsRequest).GetAwaiter().GetResult();
                 }
                 catch (DeleteObjectsException e)
                 {
@@ -276,7 +276,7 @@ namespace BeldeVia.Common.Aws
             {
                 try
                 {
-                    listObjectsResponse = _s3ClientManager.GetClient(_bucketName).ListObjectsV2Async(listObjectsRequest).Result;
+                    listObjectsResponse = _s3ClientManager.GetClient(_bucketName).ListObjectsV2Async(listObjectsRequest).GetAwaiter().GetResult();
                 }
                 catch (AmazonS3Exception e)
                 {   // Throw an IOException since ITrainingWorkspaceManager's methods don't usually declare AmazonS3Exception as a throw.
