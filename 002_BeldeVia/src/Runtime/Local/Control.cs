@@ -41,6 +41,9 @@ namespace BeldeVia.Runtime.Local
                 // rejected second instance has already run those before this throws.
                 if (localInitializationCount >= 1)
                 {
+                    // The base constructor has counted this instance: give its count back (and
+                    // deinitialise if it was the last) so the refusal leaves the count as it was.
+                    base.Dispose(true);
                     throw new LogicException(Resources.YouAreNotAllowedToInstantiateMoreThanOneControl);
                 }
 
