@@ -477,9 +477,8 @@ namespace RalbeLor.ViewModel
 
                 SetProgress("Add Images", images.Count);
                 // Defers the database change notification so that each AddImage call does not
-                // raise its own change signal.
-                stream.Database.DeferChangedSignal();
-
+                // raise its own change signal; the one signal goes out when the import ends.
+                using (stream.Database.DeferChangedSignal())
                 await Task.Run(() =>
                 {
                     images.ForEach(element =>

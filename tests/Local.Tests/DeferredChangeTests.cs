@@ -1,0 +1,33 @@
+using Xunit;
+
+namespace Local.Tests
+{
+    /// <summary>
+    /// The converter plug-in (018) imports its images under one DeferChangedSignal: the stream
+    /// database holds its Changed back until the deferral is disposed, and not a moment longer.
+    /// </summary>
+    public class DeferredChangeTests
+    {
+        [Fact]
+        public void StreamDatabase_HoldsChangedWhileDeferredAndSignalsOnceWhenTheDeferralEnds()
+        {
+            using (var control = Engine.Training())
+            {
+                var database = control.Workspaces.Add("import").Streams.Add("s").Database;
+                int changed = 0;
+                database.Changed += views => changed++;
+
+                using (database.DeferChangedSignal())
+                {
+                    database.AddImage(ArrayImage.Grey(8, (x, y) => 0), "a.png");
+                    database.AddImage(ArrayImage.Grey(8, (x, y) => 255), "b.png");
+                    Assert.Equal(0, changed);
+                }
+                Assert.Equal(1, changed);
+
+                database.AddImage(ArrayImage.Grey(8, (x, y) => 128), "c.png");
+                Assert.Equal(2, changed);
+            }
+        }
+    }
+}
