@@ -7,22 +7,23 @@ using BeldeVia.Training.UI.ViewModels;
 namespace BeldeVia.Training.UI
 {
     /// <summary>
-    /// Tool types that share a tooltip collapse onto one resource key, e.g. LocateDualScale uses
-    /// "LocateFilterToolTip"; items that are not tools get the generic "FilterToolTip".
+    /// Tool types that share a tooltip collapse onto one resource key per colour, e.g. every red
+    /// type (product variant and quick high detail too) uses "RedLegacyFilterToolTip"; items that
+    /// are not tools, and tools of Unknown type, get the generic "FilterToolTip".
     /// </summary>
     class ToolFilterToolTipSelector : DataTemplateSelector
     {
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            if (item is ITool tool)
+            if (item is ITool tool && tool.Type != ToolType.Unknown)
             {
                 var type = tool.Type;
 
                 if (type == ToolType.BlueRead)
                     type = ToolType.Blue;
-                else if (type == ToolType.GreenStandard || type == ToolType.GreenProductVariant)
+                else if (type.IsGreen())
                     type = ToolType.GreenLegacy;
-                else if (type == ToolType.RedStandard || type == ToolType.AnomalyDetection)
+                else if (type.IsRed())
                     type = ToolType.RedLegacy;
 
                 // FindResource throws when no resource with the composed key exists, so each
@@ -67,11 +68,15 @@ namespace BeldeVia.Training.UI
                 case ToolType.RedLegacy:
                 case ToolType.RedStandard:
                 case ToolType.AnomalyDetection:
+                case ToolType.RedProductVariant:
+                case ToolType.ProductVariant_RedOrder_Dynamic:
+                case ToolType.RedHighDetailQuick:
                     return (container as FrameworkElement).FindResource("RedDatabaseOverviewTemplate") as DataTemplate;
 
                 case ToolType.GreenLegacy:
                 case ToolType.GreenStandard:
                 case ToolType.GreenProductVariant:
+                case ToolType.GreenHighDetailQuick:
                     return (container as FrameworkElement).FindResource("GreenDatabaseOverviewTemplate") as DataTemplate;
 
                 default:
