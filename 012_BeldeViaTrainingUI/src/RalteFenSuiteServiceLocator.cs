@@ -23,6 +23,8 @@ namespace BeldeVia.Training.UI
 			Common.Utilities.ServiceLocator.Instance.Register<IToolParametersViewModelFactory>(() => new ToolParametersViewModelFactory());
 			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorService>(() => new ModelEditorService());
 			Common.Utilities.ServiceLocator.Instance.Register<IViewKeyService>(()=> new ViewKeyService());
+			// The overview's class tables take their double-click (filter) style only when this is registered.
+			Common.Utilities.ServiceLocator.Instance.Register<ISelectUIStateService>(() => new SelectUIStateService());
 			Common.Utilities.ServiceLocator.Instance.Register<IModelEditorView>(()=> new ModelEditorView());
 
 

@@ -1388,12 +1388,14 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
       if (!f) *PUSH(cl, nc) = (char*)k;
     }
   }
-  int nv = 0, ntr = 0, nlab = 0, nval = 0, *sel = 0; KVs sets = {0};
+  int nv = 0, ntr = 0, nlab = 0, nval = 0, *sel = 0; KVs sets = {0}, grps = {0};
   FOR_IMG(opt) View* v = t ? vget(t, im) : 0; *PUSH(sel, nv) = i_; ntr += v && v->lab && v->train; nlab += v && v->lab; nval += v && v->valid;
+    if (v && *v->grp) kset(&grps, v->grp, F("%d", atoi(Z(kget(&grps, v->grp))) + 1));
     for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); cs k = F("%.*s", (int)n, z); kset(&sets, k, F("%d", atoi(Z(kget(&sets, k))) + 1)); z += n + !!z[n]; } END
   sa(&o, "<database_summary filter=\"%s\"><tool type=\"%s\" exclusive=\"%s\"/><counts views=\"%d\" trained=\"%d\" labeled=\"%d\" validation=\"%d\" invalid=\"0\">",
      E(opt), t ? E(t->type) : "", TF(t && t->cat == 'g'), nv, ntr, nlab, nval);
   for (int i = 0; i < sets.n; i++) sa(&o, "<set name=\"%s\" count=\"%s\" color=\"%s\"/>", E(sets.a[i].k), sets.a[i].v, E(kget(&s->setc, sets.a[i].k)));
+  for (int i = 0; i < grps.n; i++) sa(&o, "<group name=\"%s\" count=\"%s\"/>", E(grps.a[i].k), grps.a[i].v); kfree(&grps);
   sa(&o, "</counts><training_set filter=\"\" count=\"%g\"/><tags>", nlab ? (double)ntr / nlab : 0); kfree(&sets);
   double T[5] = {0}, A[3] = {0}; /* found trained labeled notclassified tp */
   for (int q = 0; q < nc; q++) {
