@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 
@@ -33,6 +35,31 @@ namespace BeldeVia.Training.UI
             var intervals = (value as IEnumerable<Interval>)?.ToList();
             var radians = intervals == null || intervals.Count == 0 ? 0d : intervals.Max(i => Math.Max(Math.Abs(i.Lower), Math.Abs(i.Upper)));
             return new RotateTransform(radians * 180d / Math.PI);
+        }
+    }
+
+    /// <summary>
+    /// The rotation perturbation (intervals in radians) as text in degrees, "[-10,10]" with a
+    /// space between intervals, and back; text holding no valid interval is a conversion error
+    /// and leaves the parameter alone.
+    /// </summary>
+    public class RotationIntervalsConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+            string.Join(" ", ((value as IEnumerable<Interval>) ?? new Interval[0]).Select(i => new Interval(Math.Round(i.Lower * 180d / Math.PI, 3), Math.Round(i.Upper * 180d / Math.PI, 3))));
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            try
+            {
+                var intervals = Regex.Matches((string)value ?? "", @"\[[^\]]*\]").Cast<Match>()
+                    .Select(m => Interval.Parse(m.Value)).Select(i => new Interval(i.Lower * Math.PI / 180d, i.Upper * Math.PI / 180d)).ToList();
+                return intervals.Count > 0 ? intervals : DependencyProperty.UnsetValue;
+            }
+            catch (FormatException)
+            {
+                return DependencyProperty.UnsetValue;
+            }
         }
     }
 
