@@ -416,7 +416,7 @@ static cs TDEF = /* category (* all, r red, g green, b blue) directory|key=value
   "rprocessing/red/|use_baseline=false;sampling_iterations=1\nrtraining/red/|capacity=1;training_passes=1\n"
   "rsampling/red/|centered=false\ngpost_processing/green/|threshold=0.5;tag_thresholds={\"map\":{}};tag_colors={\"map\":{}};"
   "tag_uncertainties={\"map\":{}}\ngprocessing/green/|tag_colors={\"map\":{}}\nbprocessing/blue/|threshold=0.5;size_range=[0.5,2];"
-  "angle_range=[-180,180];aspect_ratio_range=[1,1];precision=normal\nbpost_processing/blue/|feature_filter=\n"
+  "angle_range=[-180,180];aspect_ratio_range=[1,1];precision=0.5\nbpost_processing/blue/|feature_filter=\n"
   "bpost_processing/display/blue/|show_feature_chiclets=true;show_rectangular_features=false\n";
 static cs TP(Tool* t) { return F("streams/%s/tools/%s/", t->st->name, t->name); }
 static cs tpar(Tool* t, cs k) { return kget(&t->st->ws->p, F("%s%s", TP(t), k)); }
@@ -433,23 +433,29 @@ static void tdefaults(Tool* t) {
     if (*l) l++;
   }
 }
-static void trefresh(Tool* t) { /* computed parameter: tags in use */
+static void trefresh(Tool* t) { /* computed parameters: tags in use, a Green threshold for each */
   S s = {0}; sa(&s, "{\"list\":[");
   int k = 0; char** seen = 0; int ns = 0;
   for (int i = 0; i < t->nv; i++) for (int j = 0; j < t->v[i].ntg; j++) {
     int f = 0; for (int q = 0; q < ns; q++) f |= !strcmp(seen[q], t->v[i].tg[j]);
     if (!f) { *PUSH(seen, ns) = t->v[i].tg[j]; sa(&s, "%s\"%s\"", k++ ? "," : "", t->v[i].tg[j]); }
   }
-  sa(&s, "]}"); kset(&t->st->ws->p, F("%sdatabase_parameters/labeled_tags", TP(t)), s.p); free(s.p); free(seen);
+  sa(&s, "]}"); kset(&t->st->ws->p, F("%sdatabase_parameters/labeled_tags", TP(t)), s.p); free(s.p);
+  cs m = Z(tpar(t, "post_processing/green/tag_thresholds")); size_t ml = strlen(m); S j = {0};
+  if (t->cat == 'g' && ml >= 2 && !strcmp(m + ml - 2, "}}")) {
+    sb(&j, m, ml - 2); for (int q = 0; q < ns; q++) if (!strstr(m, F("\"%s\":", seen[q]))) sa(&j, "%s\"%s\":%g", j.p[j.n - 1] == '{' ? "" : ",", seen[q], tnum(t, "post_processing/green/threshold", .5));
+    sa(&j, "}}"); kset(&t->st->ws->p, F("%spost_processing/green/tag_thresholds", TP(t)), j.p); free(j.p);
+  }
+  free(seen);
 }
-static cs pnorm(cs rel) { /* aliases onto the stored keys: tools/T/tool/x (legacy and blue) = tools/T/x (standard) */
+static cs pnorm(cs rel) { /* aliases onto the stored keys: tools/T/tool/x (legacy and blue) = tools/T/x (standard), training/count_epochs (legacy) = training_parameters/count_epochs */
   char b[2048]; snprintf(b, sizeof b, "%s", Z(rel)); char* sg[64]; int n = 0;
   for (char* p = strtok(b, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
   S o = {0};
   for (int i = 0; i < n; i++) {
     if ((i == 0 && !strcmp(sg[i], "parameters")) || (i == 2 && !strcmp(sg[0], "streams") && !strcmp(sg[i], "parameters")) ||
         (i == 4 && !strcmp(sg[0], "streams") && !strcmp(sg[2], "tools") && !strcmp(sg[4], "tool"))) continue;
-    sa(&o, "%s%s", o.n ? "/" : "", !strcmp(sg[i], "post_process_parameters") ? "post_processing" : sg[i]);
+    sa(&o, "%s%s", o.n ? "/" : "", !strcmp(sg[i], "post_process_parameters") ? "post_processing" : !strcmp(sg[i], "training") && i + 2 == n && !strcmp(sg[i + 1], "count_epochs") ? "training_parameters" : sg[i]);
   }
   return ring(&o);
 }
@@ -464,6 +470,10 @@ static void reftools(WS* w, cs rel) { /* refresh computed values of the tool a k
   char s[512], t[512];
   if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) trefresh(tl); }
 }
+static int tstd(Tool* t) { static cs N[] = {"red_standard", "green_standard", "red_product_variant", "green_product_variant", "red_product_variant_dynamic"}; for (int i = 0; t && i < 5; i++) if (!strcasecmp(t->type, N[i])) return 1; return 0; }
+static cs gname(WS* w, cs const* sg, int i) { /* standard tools list their post_processing group as post_process_parameters */
+  Stream* s; return i == 4 && !strcmp(sg[0], "streams") && !strcmp(sg[2], "tools") && !strcmp(sg[4], "post_processing") && (s = fst(w, sg[1])) && tstd(fto(s, sg[3])) ? "post_process_parameters" : sg[i];
+}
 static cs ename(cs const* sg, int i) { return i == 1 && !strcmp(sg[0], "streams") ? "stream" : i == 3 && !strcmp(sg[2], "tools") ? "tool" : "group"; }
 static void xsub(S* o, WS* w, cs pre) { /* parameters below a key prefix, as nested XML */
   size_t pl = strlen(pre); int np = 0; cs psg[64]; char pb[2048]; snprintf(pb, sizeof pb, "%s", pre);
@@ -477,7 +487,7 @@ static void xsub(S* o, WS* w, cs pre) { /* parameters below a key prefix, as nes
     for (char* p = strtok(kb, "/"); p && ns < 64; p = strtok(0, "/")) sg[ns++] = p;
     int c = 0; while (c < no && c < ns - 1 && !strcmp(open[c], sg[c])) c++;
     while (no > c) { cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q < no; q++) all[na++] = open[q]; sa(o, "</%s>", ename(all, np + no - 1)); no--; }
-    for (; no < ns - 1; no++) { snprintf(open[no], 256, "%s", sg[no]); cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q <= no; q++) all[na++] = open[q]; sa(o, "<%s name=\"%s\">", ename(all, np + no), E(sg[no])); }
+    for (; no < ns - 1; no++) { snprintf(open[no], 256, "%s", sg[no]); cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q <= no; q++) all[na++] = open[q]; sa(o, "<%s name=\"%s\">", ename(all, np + no), E(gname(w, all, np + no))); }
     sa(o, "<param name=\"%s\"><value>%s</value></param>", E(sg[ns - 1]), E(w->p.a[ix[i]].v));
   }
   while (no > 0) { cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q < no; q++) all[na++] = open[q]; sa(o, "</%s>", ename(all, np + no - 1)); no--; }
@@ -493,7 +503,7 @@ static U xparams(S* o, int rt, cs path) {
     reftools(w, pnorm(rel)); sa(o, "<workspace name=\"%s\">", E(w->name));
     char rb[2048]; snprintf(rb, sizeof rb, "%s", pnorm(rel)); cs sg[64]; int n = 0;
     for (char* p = strtok(rb, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
-    for (int i = 0; i < n; i++) sa(o, "<%s name=\"%s\">", ename(sg, i), E(sg[i]));
+    for (int i = 0; i < n; i++) sa(o, "<%s name=\"%s\">", ename(sg, i), E(gname(w, sg, i)));
     xsub(o, w, pnorm(rel));
     for (int i = n - 1; i >= 0; i--) sa(o, "</%s>", ename(sg, i));
     sa(o, "</workspace>");
@@ -820,8 +830,14 @@ static void xmarking(S* o, Stream* s, Tool* t, Img* im, View* v, Res* r) {
   sa(o, "</sets>"); xview(o, t, v, r, im->w, im->h); sa(o, "</marking>");
 }
 static int nbusy(Tool* t) { return t->busy; }
-static void xtool(S* o, Stream* s, Tool* t, int st) {
-  sa(o, "<tool id=\"%s\" type=\"%s\" uuid=\"%s\">", E(t->name), E(t->type), t->uuid);
+static cs tenum(cs ty) { /* the object model's ToolType name of a library type name */
+  static cs N[][2] = {{"blue", "Blue"}, {"blue_read", "BlueRead"}, {"red_legacy", "RedLegacy"}, {"green_legacy", "GreenLegacy"}, {"green_standard", "GreenStandard"}, {"red_standard", "RedStandard"},
+    {"anomaly_detection", "AnomalyDetection"}, {"red_product_variant", "RedProductVariant"}, {"green_product_variant", "GreenProductVariant"}, {"red_product_variant_dynamic", "ProductVariant_RedOrder_Dynamic"}};
+  for (int i = 0; i < 10; i++) if (!strcasecmp(ty, N[i][0])) return N[i][1];
+  return "Unknown";
+}
+static void xtool(S* o, Stream* s, Tool* t, int st) { /* st: the tool tree lists library type names, samples the object model's */
+  sa(o, "<tool id=\"%s\" type=\"%s\" uuid=\"%s\">", E(t->name), st ? E(t->type) : tenum(t->type), t->uuid);
   if (st) {
     double el = t->busy ? now() - t->t0 : 0, eta = t->busy && t->ep ? el / t->ep * (t->nep - t->ep) : 0;
     sa(o, "<status ready=\"%s\" busy=\"%s\" loaded=\"true\" legacy_sua_model=\"false\" needs_training=\"%s\" error=\"%s\">", TF(t->trained), TF(t->busy), TF(t->needs || !t->trained), E(t->err));
@@ -854,7 +870,10 @@ static void xstreams(S* o, WS* w) {
   sa(o, "</streams>");
 }
 static void xtree(S* o, Stream* s) { sa(o, "<tool_tree>"); for (int i = 0; i < s->nt; i++) if (!*s->t[i]->parent) xtool(o, s, s->t[i], 1); sa(o, "</tool_tree>"); }
-static long dsize(cs p) { long n = 0; DIR* d = opendir(p); struct dirent* e; struct stat st; while (d && (e = readdir(d))) if (*e->d_name != '.' && !stat(F("%s/%s", p, e->d_name), &st)) n += S_ISDIR(st.st_mode) ? dsize(F("%s/%s", p, e->d_name)) : st.st_size; if (d) closedir(d); return n; }
+static long dsize(cs p) { /* own buffer: the ring still holds the caller's strings */
+  long n = 0; DIR* d = opendir(p); struct dirent* e; struct stat st; char f[4200];
+  while (d && (e = readdir(d))) if (*e->d_name != '.' && (snprintf(f, sizeof f, "%s/%s", p, e->d_name), !stat(f, &st))) n += S_ISDIR(st.st_mode) ? dsize(f) : st.st_size;
+  if (d) closedir(d); return n; }
 static void xwslist(S* o, int rt) {
   sa(o, "<workspaces>");
   for (int i = 0; i < NW[rt]; i++) {
@@ -1280,13 +1299,14 @@ EX(training_validate_tool)(cs ws, cs st, cs to, void* d, void* b) {
 /* parameters */
 static void psetk(WS* w, cs rel, cs val) {
   kset(&w->p, rel, val); w->mod = w->modas = 1; char s[512], t[512];
-  if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) { inval(tl); if (strstr(rel, "/training_parameters/")) tl->needs = 1; } }
+  if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) { inval(tl); if (strstr(rel, "/training_parameters/")) tl->needs = 1; if (!strcmp(rel, F("%stool_type", TP(tl)))) setstr(&tl->type, val); } }
 }
 static U pset(int rt, cs path, cs val) {
   cs rel; WS* w = pws(rt, path, &rel); if (!w) return fail(3000, "no open workspace for parameter '%s'", Z(path));
   rel = pnorm(rel); if (!*rel) return fail(4000, "parameter path '%s' names no parameter", Z(path));
   char s[512]; if (sscanf(rel, "streams/%511[^/]", s) == 1 && !fst(w, s)) return fail(3000, "stream '%s' not found", s);
-  char t[512]; if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2 && !fto(fst(w, s), t)) return fail(3000, "tool '%s' not found", t);
+  char t[512]; Tool* tl = 0; if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2 && !(tl = fto(fst(w, s), t))) return fail(3000, "tool '%s' not found", t);
+  if (tl && !strcmp(rel, F("%stool_type", TP(tl))) && tcat(val) != tl->cat) return fail(4000, "tool '%s' cannot become a '%s' tool", t, Z(val));
   psetk(w, rel, val); return 0;
 }
 EX(training_get_parameter)(cs path, void* b) { LK; if (!inited) return fail(6000, "the engine is not initialized"); S o = {0}; U e = pget(0, path, &o); if (e) { free(o.p); return e; } return outs(b, &o); }
@@ -1409,7 +1429,9 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   }
   double rc = T[2] ? T[4] / T[2] : 0, pr = T[0] ? T[4] / T[0] : 0;
   sa(&o, "<total found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", T[0], T[1], T[2], T[3], rc, pr, rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0);
-  sa(&o, "<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/></tags></database_summary>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
+  sa(&o, "<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/></tags>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
+  if (t && t->cat != 'g') { cs g = t->cat == 'r' ? "known_classes" : "feature_metrics", e = t->cat == 'r' ? "class" : "feature"; sa(&o, "<%s>", g); for (int q = 0; q < nc; q++) sa(&o, "<%s name=\"%s\"/>", e, E(cl[q])); sa(&o, "</%s>", g); }
+  sa(&o, "</database_summary>");
   free(cl); free(sel); return outs(b, &o);
 }
 EX(training_tool_get_marking)(cs ws, cs st, cs to, cs key, cs opt, void* b) {
@@ -1586,8 +1608,8 @@ EX(training_green_train_similarity_model)(cs ws, cs st, cs to) {
 }
 static void twait(Tool* t, U ms) {
   struct timespec d; clock_gettime(CLOCK_REALTIME, &d); d.tv_sec += ms / 1000; d.tv_nsec += (ms % 1000) * 1000000L; if (d.tv_nsec >= 1000000000L) { d.tv_sec++; d.tv_nsec -= 1000000000L; }
-  t->waiters++;
-  while (t->busy) if (ms ? pthread_cond_timedwait(&t->cv, &G, &d) == ETIMEDOUT : (pthread_cond_wait(&t->cv, &G), 0)) break;
+  t->waiters++; /* a zero wait returns at once */
+  while (ms && t->busy) if (pthread_cond_timedwait(&t->cv, &G, &d) == ETIMEDOUT) break;
   t->waiters--; pthread_cond_broadcast(&t->cv);
 }
 EX(training_tool_wait)(cs ws, cs st, cs to, U ms) { T_(0, ws, st, to); twait(t, ms); return 0; }
@@ -1670,10 +1692,10 @@ EX(runtime_tool_get_parameter)(cs ws, cs st, cs to, cs p, void* b) { T_(1, ws, s
 EX(runtime_tool_set_parameter)(cs ws, cs st, cs to, cs p, cs v) { T_(1, ws, st, to); return pset(1, F("workspaces/%s/%s%s", w->name, TP(t), Z(p)), v); }
 EX(runtime_tool_list_parameters)(cs ws, cs st, cs to, void* b) { T_(1, ws, st, to); return raltefen_runtime_list_parameters(F("workspaces/%s/%s", w->name, TP(t)), -1, b); }
 EX(runtime_tool_get_info)(cs ws, cs st, cs to, void* b) {
-  T_(1, ws, st, to); S o = {0}; cs k = t->cat == 'r' ? "class" : t->cat == 'g' ? "tag" : "feature";
-  sa(&o, "<tool_info optimized=\"false\" optimize_target=\"\" type=\"%s\" trained=\"%s\"><known_%ss>", E(t->type), TF(t->trained), k);
+  T_(1, ws, st, to); S o = {0}; cs k = t->cat == 'r' ? "class" : t->cat == 'g' ? "tag" : "feature", ks = t->cat == 'r' ? "classes" : t->cat == 'g' ? "tags" : "features";
+  sa(&o, "<tool_info optimized=\"false\" optimize_target=\"\" type=\"%s\" trained=\"%s\"><known_%s>", E(t->type), TF(t->trained), ks);
   for (int i = 0; i < t->ncls; i++) sa(&o, "<%s name=\"%s\"/>", k, E(t->cls[i]));
-  sa(&o, "</known_%ss><models/></tool_info>", k); return outs(b, &o);
+  sa(&o, "</known_%s><models/></tool_info>", ks); return outs(b, &o);
 }
 EX(runtime_process)(void* img, cs ws, cs st, cs to, cs n, cs par, cs gpu, void* b) { S_(1, ws, st); return smonce(s, img, to, n, b); }
 EX(runtime_get_image)(void* img, cs ws, cs st, cs to, cs n, int32_t vi, void* out) { S_(1, ws, st); return smimg(s, to, F("%s[%d]", Z(n), vi), 0, out); }

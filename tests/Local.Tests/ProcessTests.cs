@@ -47,6 +47,7 @@ namespace Local.Tests
                     Assert.Equal("dark", green.BestTag.Name);
                     var blue = (IBlueView)sample.Markings["blue"].Views[0];
                     Assert.Contains(blue.Features, f => f.Name == "spot");
+                    Assert.Equal(ToolType.GreenStandard, sample.Tools["green"].Type);
                 }
             }
         }

@@ -27,6 +27,7 @@ namespace Local.Tests
                         var ws = runtime.Workspaces.Add("rt", file);
                         var rtStream = ws.Streams["s"];
                         Assert.Equal(new[] { "red", "green", "blue" }, rtStream.Tools.Names);
+                        Assert.Equal(new[] { "defect" }, ((IRedTool)rtStream.Tools["red"]).KnownClasses);
                         using (var bright = ArrayImage.Grey(32, (x, y) => 180))
                         using (var sample = rtStream.Process(bright))
                             Assert.Equal("bright", ((IGreenView)sample.Markings["green"].Views[0]).BestTag.Name);

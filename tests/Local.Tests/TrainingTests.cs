@@ -1,4 +1,4 @@
-using System.Diagnostics;
+using System.ComponentModel;
 using System.Threading;
 using BeldeVia.Training;
 using Xunit;
@@ -29,14 +29,15 @@ namespace Local.Tests
                 Assert.True(tool.Status.IsReady);
 
                 tool.ParametersBase["training_parameters/count_epochs"] = "500";
+                var progressed = new ManualResetEventSlim();
+                ((INotifyPropertyChanged)tool).PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == "Progress" && tool.Progress.Value > 0)
+                        progressed.Set();
+                };
                 tool.Train();
                 Assert.True(tool.Status.IsBusy);
-                var watch = Stopwatch.StartNew();
-                while (tool.Progress.Value <= 0 && watch.ElapsedMilliseconds < 10000)
-                {
-                    Thread.Sleep(20);
-                    tool.Stream.Tools.Invalidate();
-                }
+                Assert.True(progressed.Wait(10000), "no Progress event during the training");
                 Assert.InRange(tool.Progress.Value, 1e-6, 0.5);
                 Assert.StartsWith("epoch", tool.Progress.Description);
                 tool.Interrupt();

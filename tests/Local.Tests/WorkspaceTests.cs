@@ -13,7 +13,10 @@ namespace Local.Tests
             {
                 IWorkspace ws = control.Workspaces.Add("alpha");
                 Assert.True(ws.IsOpen);
-                ws.Streams.Add("s").Tools.Add("r", BeldeVia.ToolType.RedStandard);
+                var database = ws.Streams.Add("s").Tools.Add("r", BeldeVia.ToolType.RedStandard).Database;
+                for (int i = 0; i < 30; i++)
+                    database.AddImage(ArrayImage.Grey(16, (x, y) => (byte)(8 * i)), "img" + i + ".png");
+                Assert.Equal(30, database.List().Count);
                 ws.Save();
                 Assert.False(ws.IsModified);
                 ws.Close();
@@ -23,6 +26,7 @@ namespace Local.Tests
                 ws = control.Workspaces["alpha"];
                 ws.Open();
                 Assert.Equal(new[] { "r" }, ws.Streams["s"].Tools.Names);
+                Assert.Equal(30, ws.Streams["s"].Tools["r"].Database.List().Count);
                 ws.DisplayName = "beta";
                 Assert.Contains("beta", control.Workspaces.Select(w => w.DisplayName));
 
