@@ -329,12 +329,14 @@ typedef struct { char* cls; int inner, n; double* p; } Poly;
 typedef struct { char id[64]; double x, y, a, w, h; } Feat;
 typedef struct { double x0, y0, x1, y1, area, score, cx, cy; } Rg;
 typedef struct { int ok, nrg, ntg, nft, hw, hh; double score, thr, th2, unc, dur; Rg* rg; int* ti; double* ts; Feat* ft; unsigned char* heat; } Res;
-typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref; char *grp, *memo; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
+typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref; char *grp, *memo, mask[48]; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
+typedef struct { char* key; uint32_t w, h; double m[6]; } RV; /* a view the caller gave an external region of interest */
 typedef struct { int idx; double el, minl, curl, mine, cure; } LG;
 struct Stream;
 typedef struct Tool {
   char *name, *parent, *type, cat, uuid[40]; struct Stream* st; View* v; int nv; float* m; int nm; char** cls; int ncls; KVs col;
   int trained, needs, busy, canceled, stop, ep, nep, minep, nlg, waiters; char err[512]; double t0, curl, minl; LG* lg; pthread_cond_t cv;
+  RV* rv; int nrv, roip; KVs roic; RImg mask; char mfile[48]; /* external views, region of interest before a preview, its mask */
 } Tool;
 typedef struct { char *name, file[48]; uint32_t w, h, c, dep; double added; char* sets; RImg px; } Img;
 typedef struct { char* name; RImg* im; int nim; char* xml; KVs done; } Samp; /* done: tools it was processed with */
@@ -382,7 +384,8 @@ static void tfree(Tool* t) {
   for (int i = 0; i < t->nv; i++) vfree(&t->v[i]);
   for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
   free(t->v); free(t->m); free(t->cls); free(t->lg); kfree(&t->col); free(t->name); free(t->parent); free(t->type);
-  pthread_cond_destroy(&t->cv); free(t);
+  for (int i = 0; i < t->nrv; i++) free(t->rv[i].key);
+  free(t->rv); kfree(&t->roic); free(t->mask.d); pthread_cond_destroy(&t->cv); free(t);
 }
 static void smfree(Samp* m) { for (int i = 0; i < m->nim; i++) free(m->im[i].d); free(m->im); free(m->name); free(m->xml); kfree(&m->done); }
 static void tstop(Tool* t) { t->stop = 1; while (t->busy || t->waiters) pthread_cond_wait(&t->cv, &G); } /* then nobody waits on t */
@@ -408,8 +411,11 @@ static cs TDEF = /* category (* all, r red, g green, b blue) directory|key=value
   "*runtime_parameters/|heat_map_on=true;batch_size=1;max_batch_size=1;process_with_trt=false;trt_mode=none;"
   "adaptive_downsampling=false;max_downsampling_size=0;product_knowledge=false;input_data_type=single;sample_selection=all;"
   "optimized_width=0;optimized_height=0;optimized_batch=0\n*processing/|sampling_density=1;low_precision=false\n"
-  "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=normal\n*roi/|update_available=false;"
-  "scale=1x1;manual/mode=full;manual/size=0x0;manual/offset=0x0;manual/angle=0;manual/units=pixels;manual/splitting_grid=1x1\n"
+  "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=1\n*roi/|update_available=false;"
+  "scale=1x1;manual/mode=internal;manual/size=100x100;manual/offset=0,0;manual/angle=0;manual/units=percent;manual/splitting_grid=1x1;"
+  "blue/target_mode=features;blue/feature_filter=;blue/match_filter=;blue/match_items=;blue/match_items_mode=any;blue/centered=true;blue/units=pixel;"
+  "blue/offset=0,0;blue/size=0x0;blue/angle=0;blue/scaled=false;blue/scale=1;red/extract_regions=false;red/region_filter=;red/units=pixel;red/border=0,0;"
+  "red/mask_regions=false;red/fail_on_filter=false;red/fail_filter=;red/recycle_mask=false;red/invert_mask=false;red/grow_shrink_mask=0;green/filter=\n"
   "*database_parameters/|labeled_tags={\"list\":[]}\nrdatabase_parameters/|exclusive=false\ngdatabase_parameters/|exclusive=true\n"
   "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=[0.1,0.1];auto_threshold_on=true;auto_threshold_mode=default;"
   "simple_regions=false;region_smoothing=0;region_filter=;region_colors={\"map\":{}};region_thresholds={\"map\":{}}\n"
@@ -547,12 +553,14 @@ static void wtool(FILE* f, Tool* t, int rel) {
   for (int i = 0; i < t->ncls; i++) fprintf(f, "k\t%s\n", X(t->cls[i]));
   for (int i = 0; i < t->nv; i++) {
     View* v = &t->v[i];
-    if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo)) continue;
+    if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo || *v->mask)) continue;
+    if (*v->mask) fprintf(f, "vm\t%s\t%s\n", X(v->img), v->mask);
     fprintf(f, "v\t%s\t%d %d %d %d %d %d %d\t%s\t%s\n", X(v->img), v->lab, v->train, v->valid, v->manual, v->bm, v->proc, v->sref, X(v->grp), X(v->memo));
     for (int j = 0; j < v->nrg; j++) { fprintf(f, "r\t%s\t%s\t%d\t", X(v->img), X(v->rg[j].cls), v->rg[j].inner); for (int q = 0; q < v->rg[j].n; q++) fprintf(f, "%.3f,%.3f ", v->rg[j].p[2 * q], v->rg[j].p[2 * q + 1]); fputc('\n', f); }
     for (int j = 0; j < v->ntg; j++) fprintf(f, "g\t%s\t%s\n", X(v->img), X(v->tg[j]));
     for (int j = 0; j < v->nft; j++) { Feat* e = &v->ft[j]; fprintf(f, "f\t%s\t%s\t%g %g %g %g %g\n", X(v->img), X(e->id), e->x, e->y, e->a, e->w, e->h); }
   }
+  if (*t->mfile) fprintf(f, "tm\t%s\n", t->mfile);
   for (int i = 0; i < t->nlg; i++) { LG* l = &t->lg[i]; fprintf(f, "l\t%d %g %g %g %g %g\n", l->idx, l->el, l->minl, l->curl, l->mine, l->cure); }
   if (rel) { char pre[2048]; snprintf(pre, sizeof pre, "%s", TP(t)); size_t n = strlen(pre); KVs* p = &t->st->ws->p; for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, n)) fprintf(f, "tp\t%s\t%s\n", X(p->a[i].k + n), X(p->a[i].v)); }
 }
@@ -596,6 +604,8 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "f")) { View* v = fvw(t, f[1], 1); Feat* e = PUSH(v->ft, v->nft); snprintf(e->id, 64, "%s", f[2]); sscanf(f[3], "%lf %lf %lf %lf %lf", &e->x, &e->y, &e->a, &e->w, &e->h); }
     else if (!strcmp(g, "l")) { LG* e = PUSH(t->lg, t->nlg); sscanf(f[1], "%d %lf %lf %lf %lf %lf", &e->idx, &e->el, &e->minl, &e->curl, &e->mine, &e->cure); t->ep = t->nep = e->cure; t->curl = e->curl; t->minl = e->minl; t->minep = e->mine; }
     else if (!strcmp(g, "tp")) kset(&w->p, F("%s%s", TP(t), f[1]), f[2]);
+    else if (!strcmp(g, "tm")) snprintf(t->mfile, 48, "%s", f[1]);
+    else if (!strcmp(g, "vm")) snprintf(fvw(t, f[1], 1)->mask, 48, "%s", f[2]);
   }
 }
 static char* serial(WS* w, int imgs, Tool* t, size_t* n) { char* b; FILE* f = open_memstream(&b, n); if (t) wtool(f, t, 1); else wws(f, w, imgs); fclose(f); return b; }
@@ -649,6 +659,11 @@ static void arws(WS* w, int imgs, S* a) {
   for (int i = 0; imgs && i < w->ns; i++) for (int j = 0; j < w->s[i]->nim; j++) {
     cs f = w->s[i]->im[j].file; char* d = rdfile(F("%s/images/%s", w->path, f), &n); if (d) { aradd(a, F("images/%s", f), d, n); free(d); }
   }
+  for (int i = 0; i < w->ns; i++) for (int j = 0; j < w->s[i]->nt; j++) { /* masks */
+    Tool* t = w->s[i]->t[j]; for (int k = -1; k < (imgs ? t->nv : 0); k++) {
+      cs f = k < 0 ? t->mfile : t->v[k].mask; char* d = *f ? rdfile(F("%s/images/%s", w->path, f), &n) : 0; if (d) { aradd(a, F("images/%s", f), d, n); free(d); }
+    }
+  }
 }
 static U arimport(cs name, cs path, const char* a, size_t an) { /* unpack into a workspace folder and open it */
   size_t n; const char* v = arget(a, an, "workspace.vws", &n);
@@ -656,6 +671,9 @@ static U arimport(cs name, cs path, const char* a, size_t an) { /* unpack into a
   if (fws(0, name)) return fail(5000, "workspace '%s' is already open", name);
   mkdirs(F("%s/images", path));
   char* t = strndup(v, n); WS tmp = {0}; tmp.path = (char*)path; tmp.name = (char*)name; rws(&tmp, t, 0, 0); free(t);
+  for (int i = 0; i < tmp.ns; i++) for (int j = 0; j < tmp.s[i]->nt; j++) { /* masks */
+    Tool* q = tmp.s[i]->t[j]; for (int m = -1; m < q->nv; m++) { size_t k; cs f = m < 0 ? q->mfile : q->v[m].mask; const char* d = *f ? arget(a, an, F("images/%s", f), &k) : 0; if (d) wrfile(F("%s/images/%s", path, f), d, k); }
+  }
   for (int i = 0; i < tmp.ns; i++) for (int j = 0; j < tmp.s[i]->nim; j++) {
     size_t k; cs f = tmp.s[i]->im[j].file; const char* d = arget(a, an, F("images/%s", f), &k); if (d) wrfile(F("%s/images/%s", path, f), d, k);
   }
@@ -711,6 +729,11 @@ static int ivl(cs v, double* lo, double* hi) { /* "[lower,upper]" (a single numb
   if (sscanf(v, "%lf", lo) != 1) return 0; *hi = *lo; return 1;
 }
 static void redthr(Tool* t, Res* r) { r->thr = r->th2 = t->nm > 2 ? t->m[2] : 0.1; ivl(tpar(t, "post_processing/red/threshold"), &r->thr, &r->th2); }
+static RImg* tmask(Tool* t) { /* the tool's region-of-interest mask, loaded on demand */
+  size_t n; char* b = !t->mask.d && *t->mfile ? rdfile(F("%s/images/%s", t->st->ws->path, t->mfile), &n) : 0;
+  if (b) { idec((unsigned char*)b, n, &t->mask, 0); free(b); }
+  return t->mask.d ? &t->mask : 0;
+}
 static void proc(Tool* t, const RImg* im, Res* r) {
   double t0 = now(); memset(r, 0, sizeof *r);
   if (!t->trained || t->nm < 4) return;
@@ -718,7 +741,9 @@ static void proc(Tool* t, const RImg* im, Res* r) {
   if (t->cat == 'r') {
     int g = (int)t->m[1]; float *x = malloc(sizeof(float) * g * g), *d = malloc(sizeof(float) * g * g); unsigned char* mk = malloc(g * g);
     grid(im, g, g, x);
-    r->score = rdev(t->m + 4, t->m + 4 + g * g, x, g, d); for (int i = 0; i < g * g; i++) mk[i] = d[i] > t->m[3];
+    r->score = rdev(t->m + 4, t->m + 4 + g * g, x, g, d); RImg* msk = tmask(t);
+    if (msk) { float* mg = malloc(sizeof(float) * g * g); grid(msk, g, g, mg); r->score = 0; for (int i = 0; i < g * g; i++) { if (mg[i] < .5) d[i] = 0; r->score = fmax(r->score, d[i]); } free(mg); }
+    for (int i = 0; i < g * g; i++) mk[i] = d[i] > t->m[3];
     redthr(t, r); r->nrg = comps(mk, d, g, g, &r->rg);
     double sx = (double)im->w / g, sy = (double)im->h / g;
     for (int i = 0; i < r->nrg; i++) { Rg* q = &r->rg[i]; q->x0 *= sx; q->x1 *= sx; q->y0 *= sy; q->y1 *= sy; q->cx *= sx; q->cy *= sy; q->area *= sx * sy; }
@@ -1665,12 +1690,185 @@ SMX(training_, 0)
 SMX(runtime_, 1)
 EX(training_stream_process_sample)(void* img, cs ws, cs st, cs to, cs n, cs par, cs gpu, void* b) { S_(0, ws, st); return smonce(s, img, to, n, b); }
 
+/* Blue read models: tool parameters below models/<name>/ (its type first), with nodes/<i>/ and regions/<i>/ items */
+static cs MTY[] = {"node", "regex", "string", "layout"};
+static cs mkey(Tool* t, cs m, cs k) { return F("%smodels/%s/%s", TP(t), Z(m), k); }
+static void mdef(Tool* t, cs pre, cs d) { /* "k=v;..." below pre, where not set */
+  for (cs p = d; *p;) { size_t n = strcspn(p, ";"); cs eq = memchr(p, '=', n); cs k = F("%s%.*s", pre, (int)(eq - p), p); if (!kget(&t->st->ws->p, k)) kset(&t->st->ws->p, k, F("%.*s", (int)(n - (eq - p) - 1), eq + 1)); p += n + !!p[n]; }
+}
+static U mfind(Tool* t, cs m, int want) { /* want 1: must exist, 0: must not */
+  if (t->cat != 'b') return fail(4000, "tool '%s' is not a blue tool", t->name);
+  if (!m || !*m || strchr(m, '/')) return fail(4000, "invalid model name '%s'", Z(m));
+  int has = kget(&t->st->ws->p, mkey(t, m, "type")) != 0;
+  return has == want ? 0 : want ? fail(3000, "model '%s' not found in tool '%s'", m, t->name) : fail(5000, "model '%s' already exists in tool '%s'", m, t->name);
+}
+static int mitems(Tool* t, cs m, cs kind) { int n = 0; while (kget(&t->st->ws->p, mkey(t, m, F("%s/%d/threshold", kind, n))) || kget(&t->st->ws->p, mkey(t, m, F("%s/%d/name", kind, n)))) n++; return n; }
+static void mitemadd(Tool* t, cs m, cs kind, cs name) {
+  int i = mitems(t, m, kind); cs pre = mkey(t, m, F("%s/%d/", kind, i));
+  if (*kind == 'n') mdef(t, pre, "names=;fielding=;position=0,0;oriented=false;angle=0;size=16;threshold=0.5");
+  else { kset(&t->st->ws->p, F("%sname", pre), name); mdef(t, pre, "units=pixels;origin=0,0;size=0x0;occurrences=1;feature_filter="); }
+}
+static U mitemdel(Tool* t, cs m, cs kind, U idx) {
+  int n = mitems(t, m, kind); if ((int)idx >= n) return fail(4000, "%s index %u out of range", kind, idx);
+  kdelpre(&t->st->ws->p, mkey(t, m, F("%s/%u/", kind, idx)));
+  for (int i = idx + 1; i < n; i++) { char a[2048]; snprintf(a, sizeof a, "%s", mkey(t, m, F("%s/%d/", kind, i))); kren(&t->st->ws->p, a, mkey(t, m, F("%s/%d/", kind, i - 1))); }
+  return 0;
+}
+static void mlist(Tool* t, S* o) {
+  char pre[2048]; snprintf(pre, sizeof pre, "%smodels/", TP(t)); size_t pl = strlen(pre); KVs* p = &t->st->ws->p; sa(o, "<models>");
+  for (int i = 0; i < p->n; i++) { cs k = p->a[i].k + pl, sl = strchr(k, '/'); if (!strncmp(p->a[i].k, pre, pl) && sl && !strcmp(sl, "/type")) sa(o, "<model id=\"%s\" type=\"%s\"/>", E(F("%.*s", (int)(sl - k), k)), E(p->a[i].v)); }
+  sa(o, "</models>");
+}
+static U mcreate(Tool* t, cs m, U ty) {
+  TRY(mfind(t, m, 0)); if (ty > 3) return fail(4000, "unknown model type %u", ty);
+  kset(&t->st->ws->p, mkey(t, m, "type"), MTY[ty]); cs pre = mkey(t, m, "");
+  mdef(t, pre, "threshold=0.5;occurrences=1;enabled=true;view_filter=");
+  if (ty < 3) mdef(t, F("%ssearch_space/", pre), "angle=[-180,180];clamp_angle=false;scale=[1,1];clamp_scale=false;aspect_ratio=[1,1];clamp_aspect_ratio=false;shear=[0,0];clamp_shear=false;x=[0,0];clamp_x=false;y=[0,0];clamp_y=false");
+  if (ty == 1) mdef(t, pre, "regex/regex=.*"); else if (ty == 2) mdef(t, pre, "string/min_string_length=1");
+  return 0;
+}
+static U mexport(Tool* t, cs m, void* b) { /* "VMODEL1\n" then "key\tvalue\n" below models/<m>/ */
+  TRY(mfind(t, m, 1)); char pre[2048]; snprintf(pre, sizeof pre, "%s", mkey(t, m, "")); size_t pl = strlen(pre); KVs* p = &t->st->ws->p; S o = {0}; sa(&o, "VMODEL1\n");
+  for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, pl)) { sa(&o, "%s\t", X(p->a[i].k + pl)); sa(&o, "%s\n", X(p->a[i].v)); }
+  return outb(b, &o);
+}
+static U mimport(Tool* t, cs m, void* d) {
+  RBuf* b = d; if (!b || !b->d || b->n < 8 || memcmp(b->d, "VMODEL1\n", 8)) return fail(4000, "not an exported model");
+  TRY(mfind(t, m, 0)); char* txt = strndup((char*)b->d + 8, b->n - 8), *sv = 0; char pre[2048]; snprintf(pre, sizeof pre, "%s", mkey(t, m, ""));
+  for (char* l = strtok_r(txt, "\n", &sv); l; l = strtok_r(0, "\n", &sv)) { char* tb = strchr(l, '\t'); if (!tb) continue; *tb = 0; unesc(l); unesc(tb + 1); kset(&t->st->ws->p, F("%s%s", pre, l), tb + 1); }
+  free(txt); return 0;
+}
+static void mnodes(Tool* t, cs m, S* o) {
+  static cs at[] = {"names", "fielding", "position", "oriented", "angle", "size", "threshold"}; sa(o, "<nodes>");
+  for (int i = 0, n = mitems(t, m, "nodes"); i < n; i++) { sa(o, "<node index=\"%d\"", i); for (int k = 0; k < 7; k++) sa(o, " %s=\"%s\"", at[k], E(Z(kget(&t->st->ws->p, mkey(t, m, F("nodes/%d/%s", i, at[k])))))); sa(o, "/>"); }
+  sa(o, "</nodes>");
+}
+static void mregions(Tool* t, cs m, S* o) { sa(o, "<regions>"); for (int i = 0, n = mitems(t, m, "regions"); i < n; i++) sa(o, "<region index=\"%d\" name=\"%s\"/>", i, E(Z(kget(&t->st->ws->p, mkey(t, m, F("regions/%d/name", i)))))); sa(o, "</regions>"); }
+#define MODX(P_, rt) \
+  EX(P_##blue_list_models)(cs ws, cs st, cs to, void* b) { T_(rt, ws, st, to); if (t->cat != 'b') return fail(4000, "tool '%s' is not a blue tool", t->name); S o = {0}; mlist(t, &o); return outs(b, &o); } \
+  EX(P_##blue_create_model)(cs ws, cs st, cs to, cs m, U ty) { T_(rt, ws, st, to); TRY(mcreate(t, m, ty)); MOD; return 0; } \
+  EX(P_##blue_remove_model)(cs ws, cs st, cs to, cs m) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); kdelpre(&w->p, mkey(t, m, "")); MOD; return 0; } \
+  EX(P_##blue_rename_model)(cs ws, cs st, cs to, cs m, cs nn) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); TRY(mfind(t, nn, 0)); char a[2048]; snprintf(a, sizeof a, "%s", mkey(t, m, "")); kren(&w->p, a, mkey(t, nn, "")); MOD; return 0; } \
+  EX(P_##blue_export_model)(cs ws, cs st, cs to, cs m, void* b) { T_(rt, ws, st, to); return mexport(t, m, b); } \
+  EX(P_##blue_import_model)(cs ws, cs st, cs to, cs m, void* d) { T_(rt, ws, st, to); TRY(mimport(t, m, d)); MOD; return 0; } \
+  EX(P_##model_add_node)(cs ws, cs st, cs to, cs m) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); mitemadd(t, m, "nodes", 0); MOD; return 0; } \
+  EX(P_##model_remove_node)(cs ws, cs st, cs to, cs m, U i) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); TRY(mitemdel(t, m, "nodes", i)); MOD; return 0; } \
+  EX(P_##model_list_nodes)(cs ws, cs st, cs to, cs m, void* b) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); S o = {0}; mnodes(t, m, &o); return outs(b, &o); } \
+  EX(P_##layout_model_add_region)(cs ws, cs st, cs to, cs m, cs nm) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); mitemadd(t, m, "regions", Z(nm)); MOD; return 0; } \
+  EX(P_##layout_model_remove_region)(cs ws, cs st, cs to, cs m, U i) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); TRY(mitemdel(t, m, "regions", i)); MOD; return 0; } \
+  EX(P_##layout_model_list_regions)(cs ws, cs st, cs to, cs m, void* b) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); S o = {0}; mregions(t, m, &o); return outs(b, &o); }
+MODX(training_, 0)
+MODX(runtime_, 1)
+
+/* regions of interest: the views a tool takes from a frame, from its roi/ parameters, its parent's results or the
+   caller's views; a preview keeps the parameters as they were until it is applied or discarded */
+static cs rpar(Tool* t, cs k) { return Z(tpar(t, F("roi/%s", k))); }
+static void rxy(cs v, double* x, double* y, char sep) { *x = *y = 0; sscanf(v, sep == 'x' ? "%lf x %lf" : "%lf , %lf", x, y); }
+static void rview(S* o, double w, double h, double a, double x, double y) { /* a view of w x h turned by a degrees with its origin at x,y */
+  char id[40]; uuid(id); double c = cos(a * M_PI / 180), sn = sin(a * M_PI / 180);
+  sa(o, "<view uuid=\"%s\" size=\"%.0fx%.0f\" pose=\"%g,%g,%g,%g,%g,%g\" ref_pose=\"1,0,0,1,0,0\" group=\"\"/>", id, w, h, c, sn, -sn, c, x, y);
+}
+static U roiviews(Stream* s, Tool* t, Img* im, cs key, S* o) {
+  Tool* p = *t->parent ? fto(s, t->parent) : 0; int n = 0; double W = im->w, H = im->h, sw, sh, ox, oy, a;
+  if (!p && !strcmp(rpar(t, "manual/mode"), "internal")) { /* a rectangle, split by a grid */
+    int pc = !strcmp(rpar(t, "manual/units"), "percent"); double gx, gy; rxy(rpar(t, "manual/size"), &sw, &sh, 'x'); rxy(rpar(t, "manual/offset"), &ox, &oy, ',');
+    rxy(rpar(t, "manual/splitting_grid"), &gx, &gy, 'x'); a = atof(rpar(t, "manual/angle"));
+    if (pc) { sw *= W / 100; sh *= H / 100; ox *= W / 100; oy *= H / 100; }
+    if (sw <= 0 || sh <= 0) { sw = W; sh = H; }
+    if (gx < 1) gx = 1; if (gy < 1) gy = 1;
+    double c = cos(a * M_PI / 180), sn = sin(a * M_PI / 180), cw = sw / (int)gx, ch = sh / (int)gy;
+    for (int j = 0; j < (int)gy; j++) for (int i = 0; i < (int)gx; i++, n++) rview(o, cw, ch, a, ox + c * i * cw - sn * j * ch, oy + sn * i * cw + c * j * ch);
+  } else if (!p) { for (int i = 0; i < t->nrv; i++) if (!strcmp(t->rv[i].key, key)) { RV* v = &t->rv[i]; char id[40]; uuid(id); n++;
+      sa(o, "<view uuid=\"%s\" size=\"%ux%u\" pose=\"%g,%g,%g,%g,%g,%g\" ref_pose=\"1,0,0,1,0,0\" group=\"\"/>", id, v->w, v->h, v->m[0], v->m[1], v->m[2], v->m[3], v->m[4], v->m[5]); }
+  } else { /* from the parent's results on the frame */
+    Res r; TRY(ipx(im, s->ws)); proc(p, &im->px, &r);
+    if (p->cat == 'b' && r.ok && !strcmp(rpar(t, "blue/target_mode"), "features")) {
+      cs ff = rpar(t, "blue/feature_filter"), q = strchr(ff, '\''); char want[64] = ""; if (q) sscanf(q + 1, "%63[^']", want); else snprintf(want, sizeof want, "%s", ff);
+      int pc = !strcmp(rpar(t, "blue/units"), "percent"); rxy(rpar(t, "blue/size"), &sw, &sh, 'x'); rxy(rpar(t, "blue/offset"), &ox, &oy, ','); a = atof(rpar(t, "blue/angle"));
+      if (pc) { sw *= W / 100; sh *= H / 100; ox *= W / 100; oy *= H / 100; }
+      for (int i = 0; i < r.nft; i++) {
+        Feat* e = &r.ft[i]; double fw = sw > 0 ? sw : e->w, fh = sh > 0 ? sh : e->h, an = a + e->a, c = cos(an * M_PI / 180), sn = sin(an * M_PI / 180);
+        if (*want && strcmp(want, e->id)) continue;
+        double cx = e->x + (strcmp(rpar(t, "blue/centered"), "true") ? ox : 0) - (c * fw - sn * fh) / 2, cy = e->y + (strcmp(rpar(t, "blue/centered"), "true") ? oy : 0) - (sn * fw + c * fh) / 2;
+        rview(o, fw, fh, an, cx, cy); n++;
+      }
+    } else if (p->cat == 'r' && r.ok && !strcmp(rpar(t, "red/extract_regions"), "true")) {
+      rxy(rpar(t, "red/border"), &ox, &oy, ',');
+      for (int i = 0; i < r.nrg; i++, n++) { Rg* q = &r.rg[i]; double x0 = fmax(0, q->x0 - ox), y0 = fmax(0, q->y0 - oy); rview(o, fmin(W, q->x1 + ox) - x0, fmin(H, q->y1 + oy) - y0, 0, x0, y0); }
+    } else if (p->cat == 'r' || (p->cat == 'g' && (!*rpar(t, "green/filter") || fmatch(s, p, im, rpar(t, "green/filter"), &(U){0})))) { rview(o, W, H, 0, 0, 0); n++; }
+    rfree(&r);
+  }
+  return 0;
+}
+static void roisnap(Tool* t, int back) { /* back 0: keep the roi/ parameters, 1: restore them */
+  char pre[2048]; snprintf(pre, sizeof pre, "%sroi/", TP(t)); KVs* p = &t->st->ws->p; size_t pl = strlen(pre);
+  if (!back) { kfree(&t->roic); for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, pl)) kset(&t->roic, p->a[i].k, p->a[i].v); t->roip = 1; return; }
+  kdelpre(p, pre); for (int i = 0; i < t->roic.n; i++) kset(p, t->roic.a[i].k, t->roic.a[i].v);
+  kfree(&t->roic); t->roip = 0;
+}
+static U maskset(WS* w, char* file, RImg* keep, const RImg* m) { /* a grey mask (NULL clears): a file beside the images, in memory at runtime */
+  if (m && !iok(m)) return fail(4000, "invalid mask image");
+  *file = 0; if (keep) { free(keep->d); memset(keep, 0, sizeof *keep); }
+  if (!m) return 0;
+  RImg g = {0}; ichan(m, &g, 1, 0); if (keep) icopy(&g, keep, 0);
+  if (!w->rt) { S o = {0}; ienc(&g, 5, &o); uuid(file); strcat(file, ".vimg"); mkdirs(F("%s/images", w->path)); int e = wrfile(F("%s/images/%s", w->path, file), o.p, o.n); free(o.p); if (e) { free(g.d); *file = 0; return fail(1000, "cannot store the mask in '%s'", w->path); } }
+  free(g.d); return 0;
+}
+static U maskout(WS* w, cs file, RImg* keep, void* out) {
+  if (!out) return fail(4000, "no output image");
+  if (keep && keep->d) { icopy(keep, out, 1); return 0; }
+  size_t n; char* b = *file ? rdfile(F("%s/images/%s", w->path, file), &n) : 0; memset(out, 0, sizeof(RImg));
+  if (b) { U e = idec((unsigned char*)b, n, out, 1); free(b); return e; }
+  return 0;
+}
+static U roiexp(Tool* t, void* b) { /* "VROI1\n", "key\tvalue\n" below roi/, then "mask\t<n>\n" and the mask */
+  char pre[2048]; snprintf(pre, sizeof pre, "%sroi/", TP(t)); size_t pl = strlen(pre); KVs* p = &t->st->ws->p; S o = {0}, m = {0}; sa(&o, "VROI1\n");
+  for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, pl)) { sa(&o, "%s\t", X(p->a[i].k + pl)); sa(&o, "%s\n", X(p->a[i].v)); }
+  RImg* k = tmask(t); if (k) { ienc(k, 5, &m); sa(&o, "mask\t%zu\n", m.n); sb(&o, m.p, m.n); free(m.p); }
+  return outb(b, &o);
+}
+static U roiimp(WS* w, Tool* t, void* d) {
+  RBuf* b = d; if (!b || !b->d || b->n < 6 || memcmp(b->d, "VROI1\n", 6)) return fail(4000, "not an exported region of interest");
+  const char *p = (char*)b->d + 6, *e = (char*)b->d + b->n; U r = 0;
+  while (p < e) {
+    const char* nl = memchr(p, '\n', e - p); if (!nl) break; char* l = strndup(p, nl - p); p = nl + 1; char* tb = strchr(l, '\t');
+    if (tb) { *tb = 0; if (!strcmp(l, "mask")) { size_t n = strtoull(tb + 1, 0, 10); RImg m = {0}; if (n <= (size_t)(e - p) && !(r = idec((const unsigned char*)p, n, &m, 0))) { r = maskset(w, t->mfile, &t->mask, &m); free(m.d); } p += n; }
+      else { unesc(l); unesc(tb + 1); kset(&w->p, F("%sroi/%s", TP(t), l), tb + 1); } }
+    free(l);
+  }
+  inval(t); return r;
+}
+#define ROIX(P_, rt) \
+  EX(P_##roi_add_view)(cs ws, cs st, cs to, cs key, U vw, U vh, double m0, double m1, double m2, double m3, double m4, double m5, void* mask) { \
+    T_(rt, ws, st, to); if (!vw || !vh) return fail(4000, "a view needs a size"); RV* v = PUSH(t->rv, t->nrv); v->key = sdup(key); v->w = vw; v->h = vh; \
+    double m[6] = {m0, m1, m2, m3, m4, m5}; memcpy(v->m, m, sizeof m); inval(t); return 0; } \
+  EX(P_##roi_clear_views)(cs ws, cs st, cs to, cs key) { /* 002 passes the tool before the key at runtime too */ \
+    T_(rt, ws, st, to); \
+    for (int i = t->nrv - 1; i >= 0; i--) if (!strcmp(t->rv[i].key, Z(key))) { free(t->rv[i].key); DEL(t->rv, t->nrv, i); } \
+    inval(t); return 0; } \
+  EX(P_##roi_set_mask)(cs ws, cs st, cs to, void* m) { T_(rt, ws, st, to); TRY(maskset(w, t->mfile, &t->mask, m)); inval(t); MOD; return 0; } \
+  EX(P_##roi_export)(cs ws, cs st, cs to, void* b) { T_(rt, ws, st, to); return roiexp(t, b); } \
+  EX(P_##roi_import)(cs ws, cs st, cs to, void* d) { T_(rt, ws, st, to); TRY(roiimp(w, t, d)); MOD; return 0; }
+ROIX(training_, 0)
+ROIX(runtime_, 1)
+EX(training_roi_get_mask)(cs ws, cs st, cs to, void* out) { T_(0, ws, st, to); return maskout(w, t->mfile, &t->mask, out); }
+EX(training_roi_preview)(cs ws, cs st, cs to, cs key, void* b) {
+  T_(0, ws, st, to); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key));
+  if (!t->roip) roisnap(t, 0);
+  S o = {0}; sa(&o, "<views>"); U e = roiviews(s, t, im, Z(key), &o); if (e) { free(o.p); return e; } sa(&o, "</views>"); return outs(b, &o);
+}
+EX(training_roi_apply_preview)(cs ws, cs st, cs to) { T_(0, ws, st, to); kfree(&t->roic); t->roip = 0; inval(t); t->needs = 1; MOD; return 0; }
+EX(training_roi_discard_preview)(cs ws, cs st, cs to) { T_(0, ws, st, to); if (t->roip) roisnap(t, 1); return 0; }
+EX(training_view_set_mask)(cs ws, cs st, cs to, cs f, void* m) { T_(0, ws, st, to); FOR_IMG(f) View* v = fvw(t, im->name, 1); TRY(maskset(w, v->mask, 0, m)); END MOD; return 0; }
+EX(training_view_get_mask)(cs ws, cs st, cs to, cs key, void* out) { T_(0, ws, st, to); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key)); View* v = vget(t, im); return maskout(w, v ? v->mask : "", 0, out); }
+
 /* ================= runtime exports ================= */
 static U ropen(cs name, cs path, const char* a, size_t n) {
   if (!name || !*name) return fail(4000, "empty workspace name");
   if (fws(1, name)) return fail(5000, "runtime workspace '%s' is already open", name);
   size_t k; const char* v = arget(a, n, "workspace.vws", &k); if (!v) return fail(4000, "'%s' is not a runtime workspace", Z(path));
   char* t = strndup(v, k); WS* w = wnew(1, name, Z(path)); rws(w, t, 0, 0); free(t);
+  for (int i = 0; i < w->ns; i++) for (int j = 0; j < w->s[i]->nt; j++) { Tool* q = w->s[i]->t[j]; const char* d = *q->mfile ? arget(a, n, F("images/%s", q->mfile), &k) : 0; if (d) idec((const unsigned char*)d, k, &q->mask, 0); }
   logm("info", F("runtime workspace %s opened", name)); return 0;
 }
 EX(runtime_open_workspace_from_file)(cs name, cs path) {
@@ -1707,20 +1905,9 @@ EX(runtime_batched_sample_process)(cs ws, cs st, cs to, cs n, cs gpu) { S_(1, ws
 EX(runtime_get_batched_sample)(cs ws, cs st, cs n, void* b) { S_(1, ws, st); return smget(s, n, b); }
 
 /* ================= exports no job reaches: they answer 5000 naming themselves ================= */
-NI(runtime_blue_create_model, cs a, cs b, cs c, cs d, U e) NI(runtime_blue_export_model, cs a, cs b, cs c, cs d, void* e)
-NI(runtime_blue_import_model, cs a, cs b, cs c, cs d, void* e) NI(runtime_blue_list_models, cs a, cs b, cs c, void* d)
-NI(runtime_blue_remove_model, cs a, cs b, cs c, cs d) NI(runtime_blue_rename_model, cs a, cs b, cs c, cs d, cs e)
-NI(runtime_get_sample_json, cs a, cs b, cs c, void* d) NI(runtime_layout_model_add_region, cs a, cs b, cs c, cs d, cs e)
-NI(runtime_layout_model_list_regions, cs a, cs b, cs c, cs d, void* e) NI(runtime_layout_model_remove_region, cs a, cs b, cs c, cs d, U e)
-NI(runtime_model_add_node, cs a, cs b, cs c, cs d) NI(runtime_model_list_nodes, cs a, cs b, cs c, cs d, void* e)
-NI(runtime_model_remove_node, cs a, cs b, cs c, cs d, U e)
-NI(runtime_roi_add_view, cs a, cs b, cs c, cs d, U e, U f, double g, double h, double i, double j, double k, double l, void* m)
-NI(runtime_roi_clear_views, cs a, cs b, cs c, cs d) NI(runtime_roi_export, cs a, cs b, cs c, void* d) NI(runtime_roi_import, cs a, cs b, cs c, void* d)
-NI(runtime_roi_set_mask, cs a, cs b, cs c, void* d) NI(runtime_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
-NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_blue_create_model, cs a, cs b, cs c, cs d, U e)
-NI(training_blue_export_model, cs a, cs b, cs c, cs d, void* e) NI(training_blue_import_model, cs a, cs b, cs c, cs d, void* e)
-NI(training_blue_list_models, cs a, cs b, cs c, void* d) NI(training_blue_remove_model, cs a, cs b, cs c, cs d)
-NI(training_blue_rename_model, cs a, cs b, cs c, cs d, cs e) NI(training_calculate_max_buffer_size, cs a, cs b, cs c, int32_t d)
+NI(runtime_get_sample_json, cs a, cs b, cs c, void* d)
+NI(runtime_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
+NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_calculate_max_buffer_size, cs a, cs b, cs c, int32_t d)
 NI(training_clear_backup_loss_graph_data, cs a, cs b, cs c) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
 NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_export_artifact_to_memory, cs a, cs b, cs c, void* d)
 NI(training_get_trained_model_info, cs a, void* b) NI(training_green_heatmap_to_labels, cs a, cs b, cs c, cs d, double e, cs f)
@@ -1730,10 +1917,8 @@ NI(training_hpo_interrupt, cs a, cs b, cs c) NI(training_hpo_pause, cs a, cs b, 
 NI(training_hpo_set_parameter, cs a, cs b, cs c, cs d, cs e) NI(training_hpo_train, cs a, cs b, cs c, U d, double e, U f, cs g, cs h)
 NI(training_hpo_wait, cs a, cs b, cs c, U d) NI(training_import_artifact_from_file, cs a, cs b, cs c, cs d)
 NI(training_import_artifact_from_memory, cs a, cs b, cs c, void* d) NI(training_import_talmevo_model_from_file, cs a, cs b, cs c, cs d)
-NI(training_import_talmevo_model_from_memory, cs a, cs b, cs c, void* d) NI(training_layout_model_add_region, cs a, cs b, cs c, cs d, cs e)
-NI(training_layout_model_list_regions, cs a, cs b, cs c, cs d, void* e) NI(training_layout_model_remove_region, cs a, cs b, cs c, cs d, U e)
-NI(training_model_add_node, cs a, cs b, cs c, cs d) NI(training_model_list_nodes, cs a, cs b, cs c, cs d, void* e)
-NI(training_model_remove_node, cs a, cs b, cs c, cs d, U e) NI(training_red_assisted_labeler_clear_prior, cs a, cs b, cs c, int32_t d, U e, U f)
+NI(training_import_talmevo_model_from_memory, cs a, cs b, cs c, void* d)
+NI(training_red_assisted_labeler_clear_prior, cs a, cs b, cs c, int32_t d, U e, U f)
 NI(training_red_assisted_labeler_decoding, cs a, cs b, cs c, cs d, int32_t e, const uint32_t* f, U g, const uint32_t* h, U i, void* j, void* k, void* l)
 NI(training_red_assisted_labeler_encoding, cs a, cs b, cs c, cs d, cs e, int32_t f, int32_t g) NI(training_red_assisted_labeler_load_decoder, cs a, void* b)
 NI(training_red_assisted_labeler_load_encoder, cs a, void* b)
@@ -1742,15 +1927,10 @@ NI(training_red_assisted_labeler_unload_decoder, cs a, cs b, cs c, int32_t d) NI
 NI(training_red_assisted_labeler_unload_encoding, cs a, cs b, cs c, cs d)
 NI(training_red_assisted_labeler_update_prior, cs a, cs b, cs c, cs d, int32_t e, const uint32_t* f, U g, void* h)
 NI(training_red_measure_baseline, cs a, cs b, cs c) NI(training_restore_loss_graph_data, cs a, cs b, cs c)
-NI(training_roi_add_view, cs a, cs b, cs c, cs d, U e, U f, double g, double h, double i, double j, double k, double l, void* m)
-NI(training_roi_apply_preview, cs a, cs b, cs c) NI(training_roi_clear_views, cs a, cs b, cs c, cs d) NI(training_roi_discard_preview, cs a, cs b, cs c)
-NI(training_roi_export, cs a, cs b, cs c, void* d) NI(training_roi_get_mask, cs a, cs b, cs c, void* d) NI(training_roi_import, cs a, cs b, cs c, void* d)
-NI(training_roi_preview, cs a, cs b, cs c, cs d, void* e) NI(training_roi_set_mask, cs a, cs b, cs c, void* d)
 NI(training_stream_add_samples_to_product_set, cs a, cs b, cs c, cs d, cs e) NI(training_stream_change_product_set_color, cs a, cs b, cs c, cs d)
 NI(training_stream_remove_samples_from_product_set, cs a, cs b, cs c, cs d) NI(training_stream_rename_product_set, cs a, cs b, cs c, cs d, cs e)
 NI(training_tool_clear_uncertainty, cs a, cs b, cs c, cs d) NI(training_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
 NI(training_tool_exec_command, cs a, cs b, cs c, cs d, cs e, void* f) NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
 NI(training_tool_get_product_variant_set_info, cs a, cs b, cs c, cs d, void* e) NI(training_tool_label_checker, cs a, cs b, cs c, cs d, cs e)
 NI(training_tool_make_target_compatible, cs a, cs b, cs c, cs d) NI(training_tool_set_mask, cs a, cs b, cs c, void* d)
-NI(training_view_get_mask, cs a, cs b, cs c, cs d, void* e) NI(training_view_set_mask, cs a, cs b, cs c, cs d, void* e)
 NI(training_workspace_clone_stream, cs a, cs b, cs c) NI(training_workspace_move_stream, cs a, cs b, cs c)

@@ -81,5 +81,94 @@ namespace Local.Tests
                 Assert.Equal(ToolType.GreenStandard, ws.Streams["s"].Tools["green"].Type);
             }
         }
+
+        [Fact]
+        public void BlueReadModels_CreateEditExportImportRemoveAndReopen()
+        {
+            using (var control = Engine.Training())
+            {
+                var ws = control.Workspaces.Add("models");
+                var blue = (IBlueTool)ws.Streams.Add("s").Tools.Add("read", ToolType.Blue);
+                var models = ((BeldeVia.IBlueTool)blue).Models;
+                var node = (BeldeVia.INodeModel)models.Add("code", BeldeVia.ModelType.Node);
+                node.Nodes.Add().Position = new Point(3, 4);
+                node.Threshold = 0.7;
+                ((BeldeVia.ILayoutModel)models.Add("page", BeldeVia.ModelType.Layout)).Regions.Add("title");
+                using (var exported = node.Export())
+                    models.Add("copy", exported);
+                models.Remove("code");
+                Assert.Equal(new[] { "page", "copy" }, models.Names);
+                ws.Save();
+                ws.Close();
+                ws = control.Workspaces["models"];
+                ws.Open();
+                models = ((BeldeVia.IBlueTool)ws.Streams["s"].Tools["read"]).Models;
+                var copy = (BeldeVia.INodeModel)models["copy"];
+                Assert.Equal(new Point(3, 4), copy.Nodes.Single().Position);
+                Assert.Equal(0.7, copy.Threshold);
+                Assert.Equal("title", ((BeldeVia.ILayoutModel)models["page"]).Regions.Single().Name);
+            }
+        }
+
+        [Fact]
+        public void RegionOfInterest_PreviewTakesTheParentsFeatures_DiscardRestores()
+        {
+            using (var control = Engine.Training())
+            {
+                var stream = control.Workspaces.Add("roi").Streams.Add("s");
+                var locate = (IBlueTool)stream.Tools.Add("locate", ToolType.Blue);
+                locate.Database.AddImage(ArrayImage.Grey(32, (x, y) => (byte)((x == 8 || x == 24) && y == 8 ? 250 : 40)), "spots.png");
+                var view = locate.Database.List().Single();
+                locate.Database.AddFeature(view, "spot", new Point(8, 8), 0, 4);
+                locate.Database.AddFeature(view, "spot", new Point(24, 8), 0, 4);
+                locate.ParametersBase["training_parameters/count_epochs"] = "2";
+                locate.Train();
+                locate.Wait(ToolTask.Training);
+
+                var byMatch = locate.Children.Add("bymatch", ToolType.RedStandard);
+                byMatch.ParametersBase["roi/blue/target_mode"] = "matches";
+                Assert.Throws<BeldeVia.InvalidOperationException>(() => byMatch.RegionOfInterest.Preview(view));
+                ((BeldeVia.IBlueTool)locate).Models.Add("code", BeldeVia.ModelType.Node);
+                Assert.Throws<System.ArgumentException>(() => byMatch.RegionOfInterest.Preview(view));
+
+                var roi = (IBlueRegionOfInterest)locate.Children.Add("inspect", ToolType.RedStandard).RegionOfInterest;
+                Assert.Equal(new[] { 4.0, 4.0 }, roi.Preview(view).Select(v => v.Size.Width));
+                ((BeldeVia.IBlueRegionOfInterestParameters)roi.Parameters).Size = new BeldeVia.Size(10, 6);
+                var views = roi.Preview(view);
+                Assert.Equal(new[] { 19.5, 3.5 }, views.Select(v => v.Pose.OffsetX).OrderByDescending(x => x));
+                Assert.All(views, v => Assert.Equal(new BeldeVia.Size(10, 6), v.Size));
+                roi.DiscardPreview();
+                Assert.Equal(new BeldeVia.Size(0, 0), ((BeldeVia.IBlueRegionOfInterestParameters)roi.Parameters).Size);
+            }
+        }
+
+        [Fact]
+        public void Masks_TheToolsHidesRedDefects_AViewsIsKept()
+        {
+            using (var control = Engine.Training())
+            {
+                var red = (IRedTool)control.Workspaces.Add("mask").Streams.Add("s").Tools.Add("red", ToolType.RedStandard);
+                for (int i = 0; i < 2; i++)
+                    red.Database.AddImage(ArrayImage.Grey(32, (x, y) => 60), "good" + i + ".png");
+                red.Database.LabelViews("", "");
+                red.ParametersBase["training_parameters/count_epochs"] = "2";
+                red.Train();
+                red.Wait(ToolTask.Training);
+                using (var defect = ArrayImage.Grey(32, (x, y) => (byte)(x > 20 && y > 20 ? 255 : 60)))
+                {
+                    using (var sample = red.Stream.Process(defect))
+                        Assert.Single(((BeldeVia.IRedView)sample.Markings["red"].Views[0]).Regions);
+                    red.RegionOfInterest.Mask = ArrayImage.Grey(32, (x, y) => (byte)(x > 16 && y > 16 ? 0 : 255));
+                    using (var sample = red.Stream.Process(defect))
+                        Assert.Empty(((BeldeVia.IRedView)sample.Markings["red"].Views[0]).Regions);
+                }
+                Assert.Equal(32, red.RegionOfInterest.Mask.Width);
+
+                var view = red.Database.List().First();
+                red.Database.SetViewMask(view.ToFilterString(), ArrayImage.Grey(32, (x, y) => 255));
+                Assert.Equal(32, red.Database.GetViewMask(view).Height);
+                Assert.Null(red.Database.GetViewMask(red.Database.List().Last()));
+            }
+        }
     }
 }
