@@ -757,6 +757,11 @@ static void proc(Tool* t, const RImg* im, Res* r) {
     for (int k = 0; k < nc; k++) r->ts[k] /= z > 0 ? z : 1;
     for (int a = 0; a < nc; a++) for (int b = a + 1; b < nc; b++) if (r->ts[b] > r->ts[a]) { double q = r->ts[a]; r->ts[a] = r->ts[b]; r->ts[b] = q; int k = r->ti[a]; r->ti[a] = r->ti[b]; r->ti[b] = k; }
     r->score = nc ? r->ts[0] : 0; r->unc = nc > 1 ? 1 - (r->ts[0] - r->ts[1]) : 0; r->thr = tnum(t, "post_processing/green/threshold", 0.5);
+    if (nc) { /* heat: cells that look more like the best tag than like the runner-up (or like the only tag) */
+      float *a = t->m + 4 + r->ti[0] * GD, *b = nc > 1 ? t->m + 4 + r->ti[1] * GD : 0, e[64]; double mx = 0; r->hw = r->hh = 8; r->heat = malloc(64);
+      for (int i = 0; i < 64; i++) { e[i] = b ? fmaxf(0, fabsf(f[i] - b[i]) - fabsf(f[i] - a[i])) : fmaxf(0, 1 - fabsf(f[i] - a[i]) / RD); mx = fmax(mx, e[i]); }
+      for (int i = 0; i < 64; i++) r->heat[i] = (unsigned char)(mx > 0 ? e[i] / mx * 255 + .5 : 0);
+    }
   } else {
     int bw = im->w < 128 ? im->w : 128, bh = im->h * bw / im->w; if (bh < 1) bh = 1;
     float* g = malloc(sizeof(float) * bw * bh); grid(im, bw, bh, g);
@@ -813,6 +818,7 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
     } else if (t->cat == 'g') {
       if (ok) sa(o, "<green exclusive=\"true\" threshold=\"%g\" uncertainty=\"%.6f\" outlier_score=\"0\">", r->thr, r->unc); else sa(o, "<green exclusive=\"true\">");
       for (int i = 0; ok && i < r->ntg; i++) sa(o, "<tag name=\"%s\" score=\"%.6f\"/>", E(t->cls[r->ti[i]]), r->ts[i]);
+      if (ok && r->heat) sa(o, "<resource name=\"heat_map\" uuid=\"%s\"/>", rsadd(r->heat, r->hw, r->hh));
       if (ok) { sa(o, "<tag_thresholds>"); for (int i = 0; i < t->ncls; i++) sa(o, "<tag name=\"%s\" threshold=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/green/tag_thresholds"), t->cls[i], r->thr)); sa(o, "</tag_thresholds>"); }
     } else {
       sa(o, "<blue oriented=\"false\" scaled=\"false\" aspected=\"false\" show_feature_chiclets=\"%s\" show_rectangular_features=\"%s\">",
@@ -1862,6 +1868,43 @@ EX(training_roi_discard_preview)(cs ws, cs st, cs to) { T_(0, ws, st, to); if (t
 EX(training_view_set_mask)(cs ws, cs st, cs to, cs f, void* m) { T_(0, ws, st, to); FOR_IMG(f) View* v = fvw(t, im->name, 1); TRY(maskset(w, v->mask, 0, m)); END MOD; return 0; }
 EX(training_view_get_mask)(cs ws, cs st, cs to, cs key, void* out) { T_(0, ws, st, to); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key)); View* v = vget(t, im); return maskout(w, v ? v->mask : "", 0, out); }
 
+/* TensorRT conversion: the stand-in computes on the CPU, so converting records the optimisation the runtime reports */
+static U trt(WS* w, Tool* t, cs mode, int32_t gpu, int32_t wd, int32_t ht, int32_t bs) {
+  if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  if (strcmp(Z(mode), "basic") && strcmp(Z(mode), "int8")) return fail(4000, "TensorRT mode '%s' is not supported", Z(mode));
+  cs k[] = {"process_with_trt", "trt_mode", "optimized_width", "optimized_height", "optimized_batch"}, v[] = {"true", mode, F("%d", wd), F("%d", ht), F("%d", bs > 0 ? bs : 1)};
+  for (int i = 0; i < 5; i++) kset(&w->p, F("%sruntime_parameters/%s", TP(t), k[i]), v[i]);
+  MOD; logm("info", F("tool %s optimised (%s, %dx%d, device %d: computed on the CPU)", t->name, mode, wd, ht, gpu)); return 0;
+}
+EX(training_tool_convert_trt)(cs ws, cs st, cs to, cs mode, int32_t gpu, int32_t wd, int32_t ht, int32_t bs) { T_(0, ws, st, to); return trt(w, t, mode, gpu, wd, ht, bs); }
+EX(runtime_tool_convert_trt)(cs ws, cs st, cs to, cs mode, int32_t gpu, int32_t wd, int32_t ht, int32_t bs) { T_(1, ws, st, to); return trt(w, t, mode, gpu, wd, ht, bs); }
+/* Green heat maps: polygons around the cells past a threshold; labels for a Red tool where they are */
+static int gheat(Tool* t, Img* im, double thr, Rg** rg, cs* tag) {
+  Res* r = vres(t, im); if (!r || !r->ok || !r->heat) return 0;
+  unsigned char mk[64]; for (int i = 0; i < 64; i++) mk[i] = r->heat[i] > thr * 255;
+  int n = comps(mk, 0, 8, 8, rg); double sx = im->w / 8.0, sy = im->h / 8.0;
+  for (int i = 0; i < n; i++) { Rg* q = &(*rg)[i]; q->x0 *= sx; q->x1 *= sx; q->y0 *= sy; q->y1 *= sy; }
+  *tag = t->cls[r->ti[0]]; return n;
+}
+EX(training_green_heatmap_to_polygons)(cs ws, cs st, cs to, cs key, double thr, void* b) {
+  T_(0, ws, st, to); CAT_('g'); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key));
+  Rg* rg = 0; cs tag; int n = gheat(t, im, thr, &rg, &tag); S o = {0}; sa(&o, "<polygons>");
+  for (int i = 0; i < n; i++) sa(&o, "<polygon outer_points=\"%g,%g %g,%g %g,%g %g,%g\"/>", rg[i].x0, rg[i].y0, rg[i].x1, rg[i].y0, rg[i].x1, rg[i].y1, rg[i].x0, rg[i].y1);
+  sa(&o, "</polygons>"); free(rg); return outs(b, &o);
+}
+EX(training_green_heatmap_to_labels)(cs ws, cs st, cs to, cs red, double thr, cs allowed) {
+  T_(0, ws, st, to); CAT_('g'); Tool* rt = fto(s, red); if (!rt) return fail(3000, "tool '%s' not found in stream '%s'", Z(red), s->name);
+  if (rt->cat != 'r') return fail(4000, "tool '%s' is not a red tool", rt->name);
+  for (int i = 0; i < s->nim; i++) {
+    Img* im = &s->im[i]; Rg* rg = 0; cs tag; int n = gheat(t, im, thr, &rg, &tag), ok = !*Z(allowed);
+    for (cs z = Z(allowed); n && *z && !ok;) { size_t k = strcspn(z, "\n"); ok = k == strlen(tag) && !strncmp(z, tag, k); z += k + !!z[k]; }
+    if (n && ok) { View* v = fvw(rt, im->name, 1); for (int j = 0; j < n; j++) rgrect(v, tag, rg[j].x0, rg[j].y0, rg[j].x1, rg[j].y1); v->lab = 1; rt->needs = 1; }
+    free(rg);
+  }
+  trefresh(rt); MOD; return 0;
+}
+
 /* ================= runtime exports ================= */
 static U ropen(cs name, cs path, const char* a, size_t n) {
   if (!name || !*name) return fail(4000, "empty workspace name");
@@ -1891,7 +1934,8 @@ EX(runtime_tool_set_parameter)(cs ws, cs st, cs to, cs p, cs v) { T_(1, ws, st, 
 EX(runtime_tool_list_parameters)(cs ws, cs st, cs to, void* b) { T_(1, ws, st, to); return raltefen_runtime_list_parameters(F("workspaces/%s/%s", w->name, TP(t)), -1, b); }
 EX(runtime_tool_get_info)(cs ws, cs st, cs to, void* b) {
   T_(1, ws, st, to); S o = {0}; cs k = t->cat == 'r' ? "class" : t->cat == 'g' ? "tag" : "feature", ks = t->cat == 'r' ? "classes" : t->cat == 'g' ? "tags" : "features";
-  sa(&o, "<tool_info optimized=\"false\" optimize_target=\"\" type=\"%s\" trained=\"%s\"><known_%s>", E(t->type), TF(t->trained), ks);
+  int opt = !strcmp(Z(tpar(t, "runtime_parameters/process_with_trt")), "true");
+  sa(&o, "<tool_info optimized=\"%s\" optimize_target=\"%s\" type=\"%s\" trained=\"%s\"><known_%s>", TF(opt), opt ? E(tpar(t, "runtime_parameters/trt_mode")) : "", E(t->type), TF(t->trained), ks);
   for (int i = 0; i < t->ncls; i++) sa(&o, "<%s name=\"%s\"/>", k, E(t->cls[i]));
   sa(&o, "</known_%s><models/></tool_info>", ks); return outs(b, &o);
 }
@@ -1906,12 +1950,11 @@ EX(runtime_get_batched_sample)(cs ws, cs st, cs n, void* b) { S_(1, ws, st); ret
 
 /* ================= exports no job reaches: they answer 5000 naming themselves ================= */
 NI(runtime_get_sample_json, cs a, cs b, cs c, void* d)
-NI(runtime_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
 NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_calculate_max_buffer_size, cs a, cs b, cs c, int32_t d)
 NI(training_clear_backup_loss_graph_data, cs a, cs b, cs c) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
 NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_export_artifact_to_memory, cs a, cs b, cs c, void* d)
-NI(training_get_trained_model_info, cs a, void* b) NI(training_green_heatmap_to_labels, cs a, cs b, cs c, cs d, double e, cs f)
-NI(training_green_heatmap_to_polygons, cs a, cs b, cs c, cs d, double e, void* f) NI(training_green_update_unknown_views, cs a, cs b, cs c, cs d)
+NI(training_get_trained_model_info, cs a, void* b)
+NI(training_green_update_unknown_views, cs a, cs b, cs c, cs d)
 NI(training_hpo_get_parameter, cs a, cs b, cs c, cs d, void* e) NI(training_hpo_get_train_info, cs a, cs b, cs c, U d, U e, void* f)
 NI(training_hpo_interrupt, cs a, cs b, cs c) NI(training_hpo_pause, cs a, cs b, cs c) NI(training_hpo_resume, cs a, cs b, cs c)
 NI(training_hpo_set_parameter, cs a, cs b, cs c, cs d, cs e) NI(training_hpo_train, cs a, cs b, cs c, U d, double e, U f, cs g, cs h)
@@ -1929,7 +1972,7 @@ NI(training_red_assisted_labeler_update_prior, cs a, cs b, cs c, cs d, int32_t e
 NI(training_red_measure_baseline, cs a, cs b, cs c) NI(training_restore_loss_graph_data, cs a, cs b, cs c)
 NI(training_stream_add_samples_to_product_set, cs a, cs b, cs c, cs d, cs e) NI(training_stream_change_product_set_color, cs a, cs b, cs c, cs d)
 NI(training_stream_remove_samples_from_product_set, cs a, cs b, cs c, cs d) NI(training_stream_rename_product_set, cs a, cs b, cs c, cs d, cs e)
-NI(training_tool_clear_uncertainty, cs a, cs b, cs c, cs d) NI(training_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
+NI(training_tool_clear_uncertainty, cs a, cs b, cs c, cs d)
 NI(training_tool_exec_command, cs a, cs b, cs c, cs d, cs e, void* f) NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
 NI(training_tool_get_product_variant_set_info, cs a, cs b, cs c, cs d, void* e) NI(training_tool_label_checker, cs a, cs b, cs c, cs d, cs e)
 NI(training_tool_make_target_compatible, cs a, cs b, cs c, cs d) NI(training_tool_set_mask, cs a, cs b, cs c, void* d)

@@ -170,5 +170,43 @@ namespace Local.Tests
                 Assert.Null(red.Database.GetViewMask(red.Database.List().Last()));
             }
         }
+
+        [Fact]
+        public void ConvertTrt_RecordsTheOptimisation()
+        {
+            using (var control = Engine.Training())
+            {
+                var green = ProcessTests.TrainedStream(control, "trt").Tools["green"];
+                green.ConvertTrt("");
+                green.Wait(ToolTask.Training);
+                Assert.Equal(BeldeVia.TensorRTMode.Basic, ((IToolParametersStandard)green.ParametersBase).TensorRTMode);
+            }
+        }
+
+        [Fact]
+        public void GreenHeatmap_GivesPolygonsAndRedLabelsWhereTheBestTagShows()
+        {
+            using (var control = Engine.Training())
+            {
+                var stream = control.Workspaces.Add("heat").Streams.Add("s");
+                var green = (IGreenTool)stream.Tools.Add("green", ToolType.GreenStandard);
+                var red = (IRedTool)stream.Tools.Add("red", ToolType.RedStandard);
+                for (int i = 0; i < 4; i++)
+                    green.Database.AddImage(ArrayImage.Grey(32, (x, y) => (byte)(i % 2 == 1 && x < 8 && y < 8 ? 250 : 60)), "img" + i + ".png");
+                green.Database.Tag("name='img[02]*'", "plain");
+                green.Database.Tag("name='img[13]*'", "spot");
+                green.ParametersBase["training_parameters/count_epochs"] = "2";
+                green.Train();
+                green.Wait(ToolTask.Training);
+
+                var spot = green.Database.List("name='img1*'").Single();
+                var outer = Assert.Single(green.Database.HeatmapToPolygons(spot, 0.5)).Item1.ToList();
+                Assert.Equal(new Point(0, 0), outer[0]);
+                Assert.Equal(new Point(8, 8), outer[2]);
+                green.Database.HeatmapToLabels("red", 0.5, new[] { "spot" });
+                Assert.Equal(2, red.Database.List("labeled").Count);
+                Assert.Equal("spot", Assert.Single(((BeldeVia.IRedLabeledView)red.Database.GetMarking(spot).Views[0]).LabeledRegions).Name);
+            }
+        }
     }
 }

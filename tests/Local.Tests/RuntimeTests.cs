@@ -28,6 +28,9 @@ namespace Local.Tests
                         var rtStream = ws.Streams["s"];
                         Assert.Equal(new[] { "red", "green", "blue" }, rtStream.Tools.Names);
                         Assert.Equal(new[] { "defect" }, ((IRedTool)rtStream.Tools["red"]).KnownClasses);
+                        var rtGreen = (BeldeVia.Runtime.IGreenTool)rtStream.Tools["green"];
+                        rtGreen.OptimizeTensorRT(TensorRTMode.Basic, 0, 32, 32);
+                        Assert.Equal("basic", rtGreen.OptimizeTarget);
                         using (var bright = ArrayImage.Grey(32, (x, y) => 180))
                         using (var sample = rtStream.Process(bright))
                             Assert.Equal("bright", ((IGreenView)sample.Markings["green"].Views[0]).BestTag.Name);
