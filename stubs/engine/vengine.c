@@ -329,7 +329,7 @@ typedef struct { char* cls; int inner, n; double* p; } Poly;
 typedef struct { char id[64]; double x, y, a, w, h; } Feat;
 typedef struct { double x0, y0, x1, y1, area, score, cx, cy; } Rg;
 typedef struct { int ok, nrg, ntg, nft, hw, hh; double score, thr, th2, unc, dur; Rg* rg; int* ti; double* ts; Feat* ft; unsigned char* heat; } Res;
-typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref; char *grp, *memo, mask[48]; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
+typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref, lc, unk, enc; double lq; char *grp, *memo, *pri, mask[48]; /* lc, lq: label checked, its quality; enc, pri: assisted labelling */ Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
 typedef struct { char* key; uint32_t w, h; double m[6]; } RV; /* a view the caller gave an external region of interest */
 typedef struct { int idx; double el, minl, curl, mine, cure; } LG;
 struct Stream;
@@ -337,11 +337,12 @@ typedef struct Tool {
   char *name, *parent, *type, cat, uuid[40]; struct Stream* st; View* v; int nv; float* m; int nm; char** cls; int ncls; KVs col;
   int trained, needs, busy, canceled, stop, ep, nep, minep, nlg, waiters; char err[512]; double t0, curl, minl; LG* lg; pthread_cond_t cv;
   RV* rv; int nrv, roip; KVs roic; RImg mask; char mfile[48]; /* external views, region of interest before a preview, its mask */
+  LG* lgb; int nlgb; /* the loss graph before the last training */
 } Tool;
-typedef struct { char *name, file[48]; uint32_t w, h, c, dep; double added; char* sets; RImg px; } Img;
+typedef struct { char *name, file[48]; uint32_t w, h, c, dep; double added; char *sets, *pset; RImg px; } Img; /* pset: its product set */
 typedef struct { char* name; RImg* im; int nim; char* xml; KVs done; } Samp; /* done: tools it was processed with */
 typedef struct WS WS;
-typedef struct Stream { char *name, uuid[40], *rx; int fw, nim, nt, nsm; WS* ws; Img* im; Tool** t; Samp* sm; KVs tit, setc; } Stream;
+typedef struct Stream { char *name, uuid[40], *rx; int fw, nim, nt, nsm; WS* ws; Img* im; Tool** t; Samp* sm; KVs tit, setc, psc; } Stream;
 struct WS { char *name, *path, uuid[40]; int rt, mod, modas, ver, ns; double lastmod; KVs p; Stream** s; };
 static WS** WL[2]; static int NW[2];
 
@@ -379,22 +380,22 @@ static void vclear(View* v) { /* drop labels */
   for (int i = 0; i < v->ntg; i++) free(v->tg[i]);
   free(v->rg); free(v->tg); free(v->ft); v->rg = 0; v->tg = 0; v->ft = 0; v->nrg = v->ntg = v->nft = 0; v->lab = 0;
 }
-static void vfree(View* v) { vclear(v); rfree(&v->rc); free(v->img); free(v->grp); free(v->memo); }
+static void vfree(View* v) { vclear(v); rfree(&v->rc); free(v->img); free(v->grp); free(v->memo); free(v->pri); }
 static void tfree(Tool* t) {
   for (int i = 0; i < t->nv; i++) vfree(&t->v[i]);
   for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
   free(t->v); free(t->m); free(t->cls); free(t->lg); kfree(&t->col); free(t->name); free(t->parent); free(t->type);
   for (int i = 0; i < t->nrv; i++) free(t->rv[i].key);
-  free(t->rv); kfree(&t->roic); free(t->mask.d); pthread_cond_destroy(&t->cv); free(t);
+  free(t->rv); kfree(&t->roic); free(t->mask.d); free(t->lgb); pthread_cond_destroy(&t->cv); free(t);
 }
 static void smfree(Samp* m) { for (int i = 0; i < m->nim; i++) free(m->im[i].d); free(m->im); free(m->name); free(m->xml); kfree(&m->done); }
 static void tstop(Tool* t) { t->stop = 1; while (t->busy || t->waiters) pthread_cond_wait(&t->cv, &G); } /* then nobody waits on t */
 static void sfree(Stream* s) {
   for (int i = 0; i < s->nt; i++) tstop(s->t[i]);
   for (int i = 0; i < s->nt; i++) tfree(s->t[i]);
-  for (int i = 0; i < s->nim; i++) { free(s->im[i].name); free(s->im[i].sets); free(s->im[i].px.d); }
+  for (int i = 0; i < s->nim; i++) { free(s->im[i].name); free(s->im[i].sets); free(s->im[i].pset); free(s->im[i].px.d); }
   for (int i = 0; i < s->nsm; i++) smfree(&s->sm[i]);
-  free(s->t); free(s->im); free(s->sm); kfree(&s->tit); kfree(&s->setc); free(s->name); free(s->rx); free(s);
+  free(s->t); free(s->im); free(s->sm); kfree(&s->tit); kfree(&s->setc); kfree(&s->psc); free(s->name); free(s->rx); free(s);
 }
 static void wfree(WS* w) { for (int i = 0; i < w->ns; i++) sfree(w->s[i]); free(w->s); kfree(&w->p); free(w->name); free(w->path); free(w); }
 static void wdrop(WS* w) { for (int i = 0; i < NW[w->rt]; i++) if (WL[w->rt][i] == w) { DEL(WL[w->rt], NW[w->rt], i); break; } wfree(w); }
@@ -404,13 +405,13 @@ static cs TDEF = /* category (* all, r red, g green, b blue) directory|key=value
   "*training_parameters/|count_epochs=20;minimum_epochs=1;patience=0;validation_set_ratio=0;update_available=false;"
   "training_mode=accurate;product_knowledge=false;input_data_type=single;product_set=;network_capacity=small;network_type=standard;"
   "heat_map_on=true;incremental=false;accelerated_training=false;adaptive_downsampling=false;resize_mode=none;resize_size=0x0;"
-  "patch_size=64;stride_ratio=1;sample_selection=all;max_buffer_size=0;class_weights={\"map\":{}};"
+  "patch_size=64;stride_ratio=1;sample_selection=all;max_buffer_size=0x0;class_weights={\"map\":{}};"
   "available_network_models={\"list\":[]};pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=none;use_blur=false;"
   "use_brightness=false;use_colorwise=false;use_contrast=false;use_distortion=false;use_gradation=false;use_h_flip=false;"
   "use_noise=false;use_rotation=false;use_rotation_90=false;use_sharpen=false;use_v_flip=false;use_zoom_in=false\n"
   "*runtime_parameters/|heat_map_on=true;batch_size=1;max_batch_size=1;process_with_trt=false;trt_mode=none;"
   "adaptive_downsampling=false;max_downsampling_size=0;product_knowledge=false;input_data_type=single;sample_selection=all;"
-  "optimized_width=0;optimized_height=0;optimized_batch=0\n*processing/|sampling_density=1;low_precision=false\n"
+  "optimized_width=0;optimized_height=0;optimized_batch=0\n*processing/|sampling_density=1;low_precision=false;target_compatibility=<compatibility><target id=\"PC\" compatible=\"true\"/></compatibility>\n"
   "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=1\n*roi/|update_available=false;"
   "scale=1x1;manual/mode=internal;manual/size=100x100;manual/offset=0,0;manual/angle=0;manual/units=percent;manual/splitting_grid=1x1;"
   "blue/target_mode=features;blue/feature_filter=;blue/match_filter=;blue/match_items=;blue/match_items_mode=any;blue/centered=true;blue/units=pixel;"
@@ -553,8 +554,9 @@ static void wtool(FILE* f, Tool* t, int rel) {
   for (int i = 0; i < t->ncls; i++) fprintf(f, "k\t%s\n", X(t->cls[i]));
   for (int i = 0; i < t->nv; i++) {
     View* v = &t->v[i];
-    if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo || *v->mask)) continue;
+    if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo || *v->mask || v->lc || v->unk)) continue;
     if (*v->mask) fprintf(f, "vm\t%s\t%s\n", X(v->img), v->mask);
+    if (v->lc || v->unk) fprintf(f, "vx\t%s\t%d %d %g\n", X(v->img), v->lc, v->unk, v->lq);
     fprintf(f, "v\t%s\t%d %d %d %d %d %d %d\t%s\t%s\n", X(v->img), v->lab, v->train, v->valid, v->manual, v->bm, v->proc, v->sref, X(v->grp), X(v->memo));
     for (int j = 0; j < v->nrg; j++) { fprintf(f, "r\t%s\t%s\t%d\t", X(v->img), X(v->rg[j].cls), v->rg[j].inner); for (int q = 0; q < v->rg[j].n; q++) fprintf(f, "%.3f,%.3f ", v->rg[j].p[2 * q], v->rg[j].p[2 * q + 1]); fputc('\n', f); }
     for (int j = 0; j < v->ntg; j++) fprintf(f, "g\t%s\t%s\n", X(v->img), X(v->tg[j]));
@@ -564,16 +566,18 @@ static void wtool(FILE* f, Tool* t, int rel) {
   for (int i = 0; i < t->nlg; i++) { LG* l = &t->lg[i]; fprintf(f, "l\t%d %g %g %g %g %g\n", l->idx, l->el, l->minl, l->curl, l->mine, l->cure); }
   if (rel) { char pre[2048]; snprintf(pre, sizeof pre, "%s", TP(t)); size_t n = strlen(pre); KVs* p = &t->st->ws->p; for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, n)) fprintf(f, "tp\t%s\t%s\n", X(p->a[i].k + n), X(p->a[i].v)); }
 }
+static void wstream(FILE* f, Stream* s, int imgs, cs name, cs uid) {
+  fprintf(f, "s\t%s\t%s\t%s\t%d\n", X(name), uid, X(s->rx), s->fw);
+  for (int j = 0; j < s->tit.n; j++) fprintf(f, "st\t%s\t%s\n", X(s->tit.a[j].k), X(s->tit.a[j].v));
+  for (int j = 0; j < s->setc.n; j++) fprintf(f, "sc\t%s\t%s\n", X(s->setc.a[j].k), X(s->setc.a[j].v));
+  for (int j = 0; j < s->psc.n; j++) fprintf(f, "pc\t%s\t%s\n", X(s->psc.a[j].k), X(s->psc.a[j].v));
+  for (int j = 0; imgs && j < s->nim; j++) { Img* m = &s->im[j]; fprintf(f, "i\t%s\t%s\t%u %u %u %u\t%.3f\t%s", X(m->name), m->file, m->w, m->h, m->c, m->dep, m->added, X(m->sets)); fprintf(f, "\t%s\n", X(m->pset)); }
+  for (int j = 0; j < s->nt; j++) wtool(f, s->t[j], 0);
+}
 static void wws(FILE* f, WS* w, int imgs) {
   fprintf(f, "ws\t%s\t%d\n", w->uuid, w->ver);
   for (int i = 0; i < w->p.n; i++) fprintf(f, "p\t%s\t%s\n", X(w->p.a[i].k), X(w->p.a[i].v));
-  for (int i = 0; i < w->ns; i++) {
-    Stream* s = w->s[i]; fprintf(f, "s\t%s\t%s\t%s\t%d\n", X(s->name), s->uuid, X(s->rx), s->fw);
-    for (int j = 0; j < s->tit.n; j++) fprintf(f, "st\t%s\t%s\n", X(s->tit.a[j].k), X(s->tit.a[j].v));
-    for (int j = 0; j < s->setc.n; j++) fprintf(f, "sc\t%s\t%s\n", X(s->setc.a[j].k), X(s->setc.a[j].v));
-    for (int j = 0; imgs && j < s->nim; j++) { Img* m = &s->im[j]; fprintf(f, "i\t%s\t%s\t%u %u %u %u\t%.3f\t%s\n", X(m->name), m->file, m->w, m->h, m->c, m->dep, m->added, X(m->sets)); }
-    for (int j = 0; j < s->nt; j++) wtool(f, s->t[j], 0);
-  }
+  for (int i = 0; i < w->ns; i++) wstream(f, w->s[i], imgs, w->s[i]->name, w->s[i]->uuid);
 }
 static void unesc(char* s) { char* d = s; for (; *s; s++) if (*s == '\\' && s[1]) { s++; *d++ = *s == 't' ? '\t' : *s == 'n' ? '\n' : *s; } else *d++ = *s; *d = 0; }
 static void dpts(cs s, double** p, int* n) { *p = 0; *n = 0; double x, y; int k; while (sscanf(s, "%lf,%lf%n", &x, &y, &k) == 2) { *p = realloc(*p, sizeof(double) * 2 * (*n + 1)); (*p)[2 * *n] = x; (*p)[2 * *n + 1] = y; (*n)++; s += k; } }
@@ -590,7 +594,8 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "s") && !ft) { s = snew(w, f[1]); snprintf(s->uuid, 40, "%s", f[2]); setstr(&s->rx, f[3]); s->fw = atoi(f[4]); t = 0; }
     else if (!strcmp(g, "st") && s) kset(&s->tit, f[1], f[2]);
     else if (!strcmp(g, "sc") && s) kset(&s->setc, f[1], f[2]);
-    else if (!strcmp(g, "i") && s) { Img* m = PUSH(s->im, s->nim); m->name = sdup(f[1]); snprintf(m->file, 48, "%s", f[2]); sscanf(f[3], "%u %u %u %u", &m->w, &m->h, &m->c, &m->dep); m->added = atof(f[4]); m->sets = sdup(f[5]); }
+    else if (!strcmp(g, "pc") && s) kset(&s->psc, f[1], f[2]);
+    else if (!strcmp(g, "i") && s) { Img* m = PUSH(s->im, s->nim); m->name = sdup(f[1]); snprintf(m->file, 48, "%s", f[2]); sscanf(f[3], "%u %u %u %u", &m->w, &m->h, &m->c, &m->dep); m->added = atof(f[4]); m->sets = sdup(f[5]); m->pset = sdup(f[6]); }
     else if (!strcmp(g, "t") && s) {
       if (ft) { setstr(&t->type, f[3]); t->cat = tcat(f[3]); } else { t = tnew(s, f[1], f[2], f[3]); snprintf(t->uuid, 40, "%s", f[4]); }
       sscanf(f[5], "%d %d", &t->trained, &t->needs);
@@ -606,6 +611,7 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "tp")) kset(&w->p, F("%s%s", TP(t), f[1]), f[2]);
     else if (!strcmp(g, "tm")) snprintf(t->mfile, 48, "%s", f[1]);
     else if (!strcmp(g, "vm")) snprintf(fvw(t, f[1], 1)->mask, 48, "%s", f[2]);
+    else if (!strcmp(g, "vx")) { View* v = fvw(t, f[1], 1); sscanf(f[2], "%d %d %lf", &v->lc, &v->unk, &v->lq); }
   }
 }
 static char* serial(WS* w, int imgs, Tool* t, size_t* n) { char* b; FILE* f = open_memstream(&b, n); if (t) wtool(f, t, 1); else wws(f, w, imgs); fclose(f); return b; }
@@ -742,6 +748,7 @@ static void proc(Tool* t, const RImg* im, Res* r) {
     int g = (int)t->m[1]; float *x = malloc(sizeof(float) * g * g), *d = malloc(sizeof(float) * g * g); unsigned char* mk = malloc(g * g);
     grid(im, g, g, x);
     r->score = rdev(t->m + 4, t->m + 4 + g * g, x, g, d); RImg* msk = tmask(t);
+    if (!strcmp(Z(tpar(t, "processing/red/use_baseline")), "true")) { double bl = tnum(t, "processing/red/baseline", 0); r->score = 0; for (int i = 0; i < g * g; i++) r->score = fmax(r->score, d[i] = fmax(0, d[i] - bl)); }
     if (msk) { float* mg = malloc(sizeof(float) * g * g); grid(msk, g, g, mg); r->score = 0; for (int i = 0; i < g * g; i++) { if (mg[i] < .5) d[i] = 0; r->score = fmax(r->score, d[i]); } free(mg); }
     for (int i = 0; i < g * g; i++) mk[i] = d[i] > t->m[3];
     redthr(t, r); r->nrg = comps(mk, d, g, g, &r->rg);
@@ -803,8 +810,15 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
   if (t) {
     cs nm = tname(t); int ok = r && r->ok;
     if (t->cat == 'r') {
-      if (ok) sa(o, "<red score=\"%.6f\" threshold=\"[%g,%g]\" filtered_score=\"%.6f\" uncertainty=\"0\" mode=\"deviation\">", r->score, r->thr, r->th2, r->score);
-      else sa(o, "<red mode=\"deviation\">");
+      if (ok) sa(o, "<red score=\"%.6f\" threshold=\"[%g,%g]\" filtered_score=\"%.6f\" uncertainty=\"0\" mode=\"deviation\"", r->score, r->thr, r->th2, r->score);
+      else sa(o, "<red mode=\"deviation\"");
+      sa(o, " label_checking=\"false\" aial_encoded=\"%s\"", TF(v && v->enc)); if (v && v->lc) sa(o, " label_quality=\"%.4f\"", v->lq); sa(o, ">");
+      S pt = {0}; /* label check: a patch for each labeled region, with how much of it the tool finds */
+      for (int j = 0; v && v->lc && j < v->nrg; j++) if (!v->rg[j].inner) {
+        double lb[4], cv = 0; pbox(&v->rg[j], lb); for (int i = 0; ok && i < r->nrg; i++) { double bb[4] = {r->rg[i].x0, r->rg[i].y0, r->rg[i].x1, r->rg[i].y1}; cv += ovl(bb, lb); }
+        double a = (lb[2] - lb[0]) * (lb[3] - lb[1]); sa(&pt, "<patch label_quality=\"%.4f\" rect=\"%d,%d,%d,%d\"/>", a > 0 ? fmin(1, cv / a) : 0, (int)lb[0], (int)lb[1], (int)(lb[2] - lb[0]), (int)(lb[3] - lb[1]));
+      }
+      if (pt.p) { sa(o, "<label_checker_results>%s</label_checker_results>", pt.p); free(pt.p); }
       for (int i = 0; ok && i < r->nrg; i++) {
         Rg* q = &r->rg[i]; double bb[4] = {q->x0, q->y0, q->x1, q->y1}, cov = 0; S c = {0};
         for (int j = 0, k = 0; v && j < v->nrg; j++) if (!v->rg[j].inner) { double lb[4]; pbox(&v->rg[j], lb); double a = ovl(bb, lb); if (a > 0) { sa(&c, "%s%d", c.n ? " " : "", k); cov += a; } k++; }
@@ -816,7 +830,8 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
       for (int i = 0; ok && i < t->ncls; i++) sa(o, "<threshold name=\"%s\" value=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/red/region_thresholds"), t->cls[i], r->th2));
       if (ok) sa(o, "<resource name=\"heat_map\" uuid=\"%s\"/>", rsadd(r->heat, r->hw, r->hh));
     } else if (t->cat == 'g') {
-      if (ok) sa(o, "<green exclusive=\"true\" threshold=\"%g\" uncertainty=\"%.6f\" outlier_score=\"0\">", r->thr, r->unc); else sa(o, "<green exclusive=\"true\">");
+      if (ok) sa(o, "<green exclusive=\"true\" threshold=\"%g\" uncertainty=\"%.6f\" outlier_score=\"0\"", r->thr, r->unc); else sa(o, "<green exclusive=\"true\"");
+      sa(o, " label_checking=\"false\""); if (v && v->lc) sa(o, " label_quality=\"%.4f\"", v->lq); sa(o, ">");
       for (int i = 0; ok && i < r->ntg; i++) sa(o, "<tag name=\"%s\" score=\"%.6f\"/>", E(t->cls[r->ti[i]]), r->ts[i]);
       if (ok && r->heat) sa(o, "<resource name=\"heat_map\" uuid=\"%s\"/>", rsadd(r->heat, r->hw, r->hh));
       if (ok) { sa(o, "<tag_thresholds>"); for (int i = 0; i < t->ncls; i++) sa(o, "<tag name=\"%s\" threshold=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/green/tag_thresholds"), t->cls[i], r->thr)); sa(o, "</tag_thresholds>"); }
@@ -830,7 +845,7 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
       }
     }
     if (v && v->lab) {
-      sa(o, t->cat == 'g' ? "<label unknown=\"false\">" : "<label>");
+      if (t->cat == 'g') sa(o, "<label unknown=\"%s\">", TF(v->unk)); else sa(o, "<label>");
       for (int j = 0, k = 0; j < v->nrg; j++) {
         Poly* p = &v->rg[j]; if (p->inner) continue;
         double a = 0, cx = 0, cy = 0, per = 0, lb[4]; S c = {0}; pbox(p, lb);
@@ -858,7 +873,8 @@ static void xmarking(S* o, Stream* s, Tool* t, Img* im, View* v, Res* r) {
   sa(o, " duration_process_only=\"%.3f\" duration_post_process=\"0\"><image_info size=\"%ux%u\" channels=\"%u\" depth=\"%d\" filename=\"%s\"/><sets>",
      r && r->ok ? r->dur : -1.0, im->w, im->h, im->c, im->dep ? 16 : 8, E(im->name));
   for (cs p = Z(im->sets); *p;) { size_t n = strcspn(p, "\n"); cs nm = F("%.*s", (int)n, p); sa(o, "<set name=\"%s\" color=\"%s\"/>", E(nm), E(kget(&s->setc, nm))); p += n + !!p[n]; }
-  sa(o, "</sets>"); xview(o, t, v, r, im->w, im->h); sa(o, "</marking>");
+  sa(o, "</sets>"); if (*Z(im->pset)) sa(o, "<product_set name=\"%s\" color=\"%s\"/>", E(im->pset), E(kget(&s->psc, im->pset)));
+  xview(o, t, v, r, im->w, im->h); sa(o, "</marking>");
 }
 static int nbusy(Tool* t) { return t->busy; }
 static cs tenum(cs ty) { /* the object model's ToolType name of a library type name */
@@ -1142,11 +1158,12 @@ static int fitem(FP* q, int kind, int* lab, char* nm) { /* [!][[name='x'] or ['x
   return 1;
 }
 static int ffield(FP* q, cs id, int op, cs val) { /* -1: not a field */
-  cs w = F(" %s ", id); Img* im = q->im; int m = 0, k = strstr(" key name filename sample image ", w) ? 1 : strstr(" sets set ", w) ? 2 : strstr(" group ", w) ? 3 : strstr(" best_tag ", w) ? 4 : 0;
+  cs w = F(" %s ", id); Img* im = q->im; int m = 0, k = strstr(" key name filename sample image ", w) ? 1 : strstr(" sets set ", w) ? 2 : strstr(" group ", w) ? 3 : strstr(" best_tag ", w) ? 4 : strstr(" product_set ", w) ? 5 : 0;
   if (!k) return -1; if (op != 1 && op != 4) return ferr(q, "'=' or '!='");
   if (k == 1) m = fkey(q->s, val) == im || !fnmatch(val, im->name, 0);
   else if (k == 2) for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); m |= n == strlen(val) && !strncmp(z, val, n); z += n + !!z[n]; }
   else if (k == 3) m = q->v && !strcmp(q->v->grp, val);
+  else if (k == 5) m = !strcmp(Z(im->pset), val);
   else { cs b = ftop(q); m = b && !strcmp(b, val); }
   return m == (op == 4);
 }
@@ -1352,7 +1369,7 @@ static U addimg(WS* w, Stream* s, const RImg* px, cs name, cs* added) {
   if (!iok(px)) return fail(4000, "invalid image");
   char nm[1024]; snprintf(nm, sizeof nm, "%s", name && *name ? name : "image");
   for (int k = 1; fimi(s, nm) >= 0; k++) { cs dot = strrchr(Z(name), '.'); int bl = dot ? (int)(dot - name) : (int)strlen(Z(name)); snprintf(nm, sizeof nm, "%.*s_%d%s", bl, name && *name ? name : "image", k, dot ? dot : ""); }
-  Img m = {0}; m.name = sdup(nm); uuid(m.file); strcat(m.file, ".vimg"); m.w = px->w; m.h = px->h; m.c = px->c; m.dep = px->dep; m.added = now(); m.sets = sdup("");
+  Img m = {0}; m.name = sdup(nm); uuid(m.file); strcat(m.file, ".vimg"); m.w = px->w; m.h = px->h; m.c = px->c; m.dep = px->dep; m.added = now(); m.sets = sdup(""); m.pset = sdup("");
   icopy(px, &m.px, 0); S o = {0}; ienc(&m.px, 5, &o); mkdirs(F("%s/images", w->path));
   int e = wrfile(F("%s/images/%s", w->path, m.file), o.p, o.n); free(o.p);
   if (e) { free(m.name); free(m.sets); free(m.px.d); return fail(1000, "cannot store image in '%s'", w->path); }
@@ -1368,7 +1385,7 @@ EX(training_stream_add_encoded_image)(cs ws, cs st, void* d, cs name, void* b) {
 EX(training_stream_add_image_from_memory)(cs ws, cs st, void* d, cs name) { return raltefen_training_stream_add_encoded_image(ws, st, d, name, 0); }
 static void imgdel(Stream* s, int i) {
   for (int k = 0; k < s->nt; k++) { Tool* t = s->t[k]; for (int j = t->nv - 1; j >= 0; j--) if (!strcmp(t->v[j].img, s->im[i].name)) { vfree(&t->v[j]); DEL(t->v, t->nv, j); } }
-  free(s->im[i].name); free(s->im[i].sets); free(s->im[i].px.d); DEL(s->im, s->nim, i);
+  free(s->im[i].name); free(s->im[i].sets); free(s->im[i].pset); free(s->im[i].px.d); DEL(s->im, s->nim, i);
 }
 EX(training_stream_remove_images)(cs ws, cs st, cs to, cs f) {
   S_(0, ws, st); OT_(to); TRY(fcheck(s, t, f)); int* del = calloc(s->nim + 1, sizeof(int));
@@ -1428,6 +1445,10 @@ static void lcount(Tool* t, View* v, Res* r, cs k, double* lab, double* fnd) { /
   else if (t->cat == 'g') { for (int i = 0; v && i < v->ntg; i++) *lab += !strcmp(v->tg[i], k); *fnd = ok && r->ntg && !strcmp(t->cls[r->ti[0]], k); }
   else { for (int i = 0; v && i < v->nft; i++) *lab += !strcmp(v->ft[i].id, k); for (int i = 0; ok && i < r->nft; i++) *fnd += !strcmp(r->ft[i].id, k); }
 }
+static int pstrained(Stream* s, Tool* t, cs set) { /* the tool was trained with views of the product set */
+  for (int i = 0; t && t->trained && i < s->nim; i++) { View* v = vget(t, &s->im[i]); if (v && v->lab && v->train && !strcmp(Z(s->im[i].pset), set)) return 1; }
+  return 0;
+}
 EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   S_(0, ws, st); OT_(to); char** cl = 0; int nc = 0; S o = {0};
   for (int i = 0; t && i < t->ncls; i++) *PUSH(cl, nc) = t->cls[i];
@@ -1439,8 +1460,9 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
       if (!f) *PUSH(cl, nc) = (char*)k;
     }
   }
-  int nv = 0, ntr = 0, nlab = 0, nval = 0, *sel = 0; KVs sets = {0};
+  int nv = 0, ntr = 0, nlab = 0, nval = 0, *sel = 0; KVs sets = {0}, ps = {0};
   FOR_IMG(opt) View* v = t ? vget(t, im) : 0; *PUSH(sel, nv) = i_; ntr += v && v->lab && v->train; nlab += v && v->lab; nval += v && v->valid;
+    if (*Z(im->pset)) kset(&ps, im->pset, F("%d", atoi(Z(kget(&ps, im->pset))) + 1));
     for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); cs k = F("%.*s", (int)n, z); kset(&sets, k, F("%d", atoi(Z(kget(&sets, k))) + 1)); z += n + !!z[n]; } END
   sa(&o, "<database_summary filter=\"%s\"><tool type=\"%s\" exclusive=\"%s\"/><counts views=\"%d\" trained=\"%d\" labeled=\"%d\" validation=\"%d\" invalid=\"0\">",
      E(opt), t ? E(t->type) : "", TF(t && t->cat == 'g'), nv, ntr, nlab, nval);
@@ -1462,7 +1484,8 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   sa(&o, "<total found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", T[0], T[1], T[2], T[3], rc, pr, rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0);
   sa(&o, "<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/></tags>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
   if (t && t->cat != 'g') { cs g = t->cat == 'r' ? "known_classes" : "feature_metrics", e = t->cat == 'r' ? "class" : "feature"; sa(&o, "<%s>", g); for (int q = 0; q < nc; q++) sa(&o, "<%s name=\"%s\"/>", e, E(cl[q])); sa(&o, "</%s>", g); }
-  sa(&o, "</database_summary>");
+  for (int i = 0; i < ps.n; i++) sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(pstrained(s, t, ps.a[i].k)));
+  kfree(&ps); sa(&o, "</database_summary>");
   free(cl); free(sel); return outs(b, &o);
 }
 EX(training_tool_get_marking)(cs ws, cs st, cs to, cs key, cs opt, void* b) {
@@ -1618,6 +1641,7 @@ static U train(cs ws, cs st, cs to, int32_t (*cb)(void), int sync) {
   {
     T_(0, ws, st, to); if (t->busy) return fail(5000, "tool '%s' is already training", t->name);
     j = calloc(1, sizeof *j); U e = tprep(t, j); if (e) { jfree(j); return e; }
+    free(t->lgb); t->lgb = t->nlg ? memcpy(malloc(sizeof(LG) * t->nlg), t->lg, sizeof(LG) * t->nlg) : 0; t->nlgb = t->nlg; /* the backup a failed training restores */
     j->cb = cb; t->busy = 1; t->stop = t->canceled = 0; t->err[0] = 0; t->ep = t->minep = t->nlg = 0; t->nep = j->nep; t->t0 = now(); t->minl = t->curl = 0;
     logm("info", F("training tool %s on %d samples", t->name, j->n));
     if (!sync) { pthread_t th; if (pthread_create(&th, 0, trun, j)) { t->busy = 0; jfree(j); return fail(1000, "cannot start a training thread"); } pthread_detach(th); return 0; }
@@ -1905,6 +1929,178 @@ EX(training_green_heatmap_to_labels)(cs ws, cs st, cs to, cs red, double thr, cs
   trefresh(rt); MOD; return 0;
 }
 
+/* product sets: one a sample, with a colour each */
+EX(training_stream_add_samples_to_product_set)(cs ws, cs st, cs to, cs f, cs set) { S_(0, ws, st); OT_(to); if (!set || !*set) return fail(4000, "empty product set name"); FOR_IMG(f) setstr(&im->pset, set); END MOD; return 0; }
+EX(training_stream_remove_samples_from_product_set)(cs ws, cs st, cs to, cs f) { S_(0, ws, st); OT_(to); FOR_IMG(f) setstr(&im->pset, ""); END MOD; return 0; }
+EX(training_stream_rename_product_set)(cs ws, cs st, cs to, cs a, cs b) {
+  S_(0, ws, st); if (!a || !*a || !b || !*b) return fail(4000, "empty product set name");
+  for (int i = 0; i < s->nim; i++) if (!strcmp(Z(s->im[i].pset), a)) setstr(&s->im[i].pset, b);
+  int c = kfind(&s->psc, a); if (c >= 0) { kset(&s->psc, b, s->psc.a[c].v); kdel(&s->psc, kfind(&s->psc, a)); }
+  MOD; return 0;
+}
+EX(training_stream_change_product_set_color)(cs ws, cs st, cs set, cs col) { S_(0, ws, st); kset(&s->psc, Z(set), col); MOD; return 0; }
+EX(training_tool_get_product_variant_set_info)(cs ws, cs st, cs to, cs set, void* b) {
+  T_(0, ws, st, to); KVs ps = {0}; S o = {0}; int pk = !strcmp(Z(tpar(t, "training_parameters/product_knowledge")), "true");
+  for (int i = 0; i < s->nim; i++) { cs p = Z(s->im[i].pset); if (*p && (!*Z(set) || !strcmp(p, set))) kset(&ps, p, F("%d", atoi(Z(kget(&ps, p))) + 1)); }
+  sa(&o, "<product_variant_set_info tool=\"%s\">", E(t->name));
+  for (int i = 0; i < ps.n; i++) { int tr = pstrained(s, t, ps.a[i].k); sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" defect_trained=\"%s\" product_trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(tr), TF(tr && pk)); }
+  sa(&o, "</product_variant_set_info>"); kfree(&ps); return outs(b, &o);
+}
+/* streams cloned within a workspace or moved to another: their records read back under the new name */
+static U scopy(WS* w, Stream* s, WS* to, cs name) {
+  if (!name || !*name || strchr(name, '/')) return fail(4000, "invalid stream name '%s'", Z(name));
+  if (fst(to, name)) return fail(5000, "stream '%s' already exists in workspace '%s'", name, to->name);
+  char pre[2048], u[40]; snprintf(pre, sizeof pre, "streams/%s/", s->name); size_t pl = strlen(pre), n; char* b; uuid(u);
+  FILE* f = open_memstream(&b, &n);
+  for (int i = 0; i < w->p.n; i++) if (!strncmp(w->p.a[i].k, pre, pl)) { fprintf(f, "p\tstreams/%s/", X(name)); fprintf(f, "%s\t", X(w->p.a[i].k + pl)); fprintf(f, "%s\n", X(w->p.a[i].v)); }
+  wstream(f, s, 1, name, u); fclose(f); rws(to, b, 0, 0); free(b);
+  Stream* c = fst(to, name); for (int i = 0; c && i < c->nt; i++) uuid(c->t[i]->uuid);
+  if (to != w) { /* the image and mask files go along */
+    for (int i = 0; i < s->nim; i++) { char* d = rdfile(F("%s/images/%s", w->path, s->im[i].file), &n); if (d) { mkdirs(F("%s/images", to->path)); wrfile(F("%s/images/%s", to->path, s->im[i].file), d, n); free(d); } }
+    for (int j = 0; j < s->nt; j++) for (int k = -1; k < s->t[j]->nv; k++) { cs m = k < 0 ? s->t[j]->mfile : s->t[j]->v[k].mask; char* d = *m ? rdfile(F("%s/images/%s", w->path, m), &n) : 0; if (d) { wrfile(F("%s/images/%s", to->path, m), d, n); free(d); } }
+  }
+  to->mod = to->modas = 1; return 0;
+}
+EX(training_workspace_clone_stream)(cs ws, cs st, cs nn) { S_(0, ws, st); TRY(scopy(w, s, w, nn)); MOD; return 0; }
+EX(training_workspace_move_stream)(cs ws, cs st, cs tws) {
+  S_(0, ws, st); WS* to = fws(0, tws); if (!to) return fail(3000, "workspace '%s' is not open", Z(tws));
+  if (to == w) return 0;
+  for (int i = 0; i < s->nt; i++) if (s->t[i]->busy) return fail(5000, "tool '%s' is busy", s->t[i]->name);
+  TRY(scopy(w, s, to, s->name)); return raltefen_training_workspace_remove_stream(ws, st);
+}
+/* a tool's database as text (the database explorer's export) */
+EX(training_tool_exec_command)(cs ws, cs st, cs to, cs cmd, cs args, void* b) {
+  T_(0, ws, st, to); if (strcmp(Z(cmd), "export_database")) return fail(5000, "tool command '%s' is not supported by the engine stand-in", Z(cmd));
+  S o = {0}; sa(&o, "key\tlabeled\ttraining\tvalidation\tlabels\tresult\n");
+  for (int i = 0; i < s->nim; i++) {
+    Img* im = &s->im[i]; View* v = vget(t, im); Res* r = vres(t, im); S l = {0};
+    for (int j = 0; v && j < v->nrg; j++) if (!v->rg[j].inner) sa(&l, "%s%s", l.n ? "," : "", v->rg[j].cls);
+    for (int j = 0; v && j < v->ntg; j++) sa(&l, "%s%s", l.n ? "," : "", v->tg[j]);
+    for (int j = 0; v && j < v->nft; j++) sa(&l, "%s%s", l.n ? "," : "", v->ft[j].id);
+    sa(&o, "%s[0][0]\t%s\t%s\t%s\t%s\t", im->name, TF(v && v->lab), TF(v && v->train), TF(v && v->valid), l.p ? l.p : ""); free(l.p);
+    if (r && r->ok) sa(&o, t->cat == 'g' ? "%s %.4f" : "%.4f", t->cat == 'g' ? (r->ntg ? t->cls[r->ti[0]] : "") : "", r->score); /* Green: best tag and score */
+    sa(&o, "\n");
+  }
+  return outs(b, &o);
+}
+EX(training_tool_make_target_compatible)(cs ws, cs st, cs to, cs target) { /* the stand-in's only target is the PC it runs on */
+  T_(0, ws, st, to); if (strcmp(Z(target), "PC")) return fail(4000, "unknown deployment target '%s'", Z(target));
+  kset(&w->p, F("%sprocessing/target_compatibility", TP(t)), "<compatibility><target id=\"PC\" compatible=\"true\"/></compatibility>"); MOD; return 0;
+}
+
+/* loss graph backup (kept from the start of the last training), trained model artifacts, buffer size */
+EX(training_restore_loss_graph_data)(cs ws, cs st, cs to) {
+  T_(0, ws, st, to); if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  free(t->lg); t->lg = t->nlgb ? memcpy(malloc(sizeof(LG) * t->nlgb), t->lgb, sizeof(LG) * t->nlgb) : 0; t->nlg = t->nlgb;
+  LG* l = t->nlg ? &t->lg[t->nlg - 1] : 0; t->ep = t->nep = l ? l->cure : 0; t->curl = l ? l->curl : 0; t->minl = l ? l->minl : 0; t->minep = l ? l->mine : 0; MOD; return 0;
+}
+EX(training_clear_backup_loss_graph_data)(cs ws, cs st, cs to) { T_(0, ws, st, to); free(t->lgb); t->lgb = 0; t->nlgb = 0; return 0; }
+EX(training_export_artifact_to_memory)(cs ws, cs st, cs to, void* b) { /* "VART1\n", category, class count, model size, then classes and model */
+  T_(0, ws, st, to); if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  S o = {0}; sa(&o, "VART1\n%c %d %d\n", t->cat, t->ncls, t->nm); for (int i = 0; i < t->ncls; i++) sa(&o, "%s\n", X(t->cls[i])); for (int i = 0; i < t->nm; i++) sa(&o, "%.9g\n", t->m[i]);
+  return outb(b, &o);
+}
+EX(training_import_artifact_from_memory)(cs ws, cs st, cs to, void* d) {
+  T_(0, ws, st, to); RBuf* b = d; char c; int nc, nm; if (!b || !b->d || b->n < 6 || memcmp(b->d, "VART1\n", 6)) return fail(4000, "not a training artifact");
+  if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  char *txt = strndup((char*)b->d + 6, b->n - 6), *sv = 0, *l = strtok_r(txt, "\n", &sv);
+  if (!l || sscanf(l, "%c %d %d", &c, &nc, &nm) != 3 || c != t->cat || nc < 0 || nm < 0) { free(txt); return fail(4000, "the artifact is not one of a %s tool", tname(t)); }
+  for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
+  free(t->cls); t->cls = 0; t->ncls = 0; free(t->m); t->m = calloc(nm + 1, sizeof(float)); t->nm = nm;
+  for (int i = 0; i < nc && (l = strtok_r(0, "\n", &sv)); i++) { unesc(l); *PUSH(t->cls, t->ncls) = sdup(l); }
+  for (int i = 0; i < nm && (l = strtok_r(0, "\n", &sv)); i++) t->m[i] = strtof(l, 0);
+  free(txt); t->trained = 1; t->needs = 0; inval(t); MOD; return 0;
+}
+EX(training_calculate_max_buffer_size)(cs ws, cs st, cs to, int32_t nc) { /* the largest view the training buffers hold */
+  T_(0, ws, st, to); uint32_t mw = 0, mh = 0; for (int i = 0; i < s->nim; i++) if ((uint64_t)s->im[i].w * s->im[i].h > (uint64_t)mw * mh) { mw = s->im[i].w; mh = s->im[i].h; }
+  kset(&w->p, F("%straining_parameters/max_buffer_size", TP(t)), F("%ux%u", mw, mh)); MOD; return 0;
+}
+/* label check: how well each label agrees with what the trained tool finds; Green unknown views */
+EX(training_tool_label_checker)(cs ws, cs st, cs to, cs opt, cs gpu) {
+  T_(0, ws, st, to); if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  for (int i = 0; i < s->nim; i++) {
+    View* v = vget(t, &s->im[i]); Res* r = v && v->lab ? vres(t, &s->im[i]) : 0; if (!r || !r->ok) continue; double q = 0;
+    if (t->cat == 'r') { double k = r->score / (2 * (r->th2 > 0 ? r->th2 : .1)); int bad = 0; for (int j = 0; j < v->nrg; j++) bad |= !v->rg[j].inner; q = bad ? fmin(1, k) : fmax(0, 1 - k); }
+    else if (t->cat == 'g') { for (int j = 0; j < r->ntg; j++) if (v->ntg && !strcmp(t->cls[r->ti[j]], v->tg[0])) q = r->ts[j]; }
+    else { int f = 0; for (int j = 0; j < v->nft; j++) for (int k = 0; k < r->nft; k++) if (!strcmp(v->ft[j].id, r->ft[k].id) && hypot(v->ft[j].x - r->ft[k].x, v->ft[j].y - r->ft[k].y) < r->ft[k].w / 2) { f++; break; } q = v->nft ? (double)f / v->nft : 1; }
+    v->lc = 1; v->lq = q;
+  }
+  MOD; return 0;
+}
+EX(training_tool_clear_uncertainty)(cs ws, cs st, cs to, cs f) { T_(0, ws, st, to); FOR_IMG(f) View* v = vget(t, im); if (v) { v->lc = 0; v->lq = 0; } END MOD; return 0; }
+EX(training_green_update_unknown_views)(cs ws, cs st, cs to, cs f) {
+  T_(0, ws, st, to); CAT_('g'); FOR_IMG(f) View* v = vget(t, im); Res* r = v && v->lab ? vres(t, im) : 0; if (r && r->ok) v->unk = r->ntg && r->ts[0] < r->thr; END MOD; return 0;
+}
+/* Red baseline: the deviation the good labeled views show, taken off when processing/red/use_baseline is on */
+EX(training_red_measure_baseline)(cs ws, cs st, cs to) {
+  T_(0, ws, st, to); CAT_('r'); if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  cs ub = sdup(Z(tpar(t, "processing/red/use_baseline"))); kset(&w->p, F("%sprocessing/red/use_baseline", TP(t)), "false"); double bl = 0; int n = 0;
+  for (int i = 0; i < s->nim; i++) {
+    View* v = vget(t, &s->im[i]); int bad = 0; for (int j = 0; v && j < v->nrg; j++) bad |= !v->rg[j].inner;
+    Res r; if (!v || !v->lab || bad || ipx(&s->im[i], w)) continue; proc(t, &s->im[i].px, &r); if (r.ok) { bl += r.score; n++; } rfree(&r);
+  }
+  kset(&w->p, F("%sprocessing/red/use_baseline", TP(t)), ub); free((char*)ub);
+  kset(&w->p, F("%sprocessing/red/baseline", TP(t)), F("%g", n ? bl / n : 0)); inval(t); MOD; return 0;
+}
+/* Red assisted labelling: grey-level region growing from the caller's points, thresholding in its boxes; the
+   suggestion is the trained tool's regions. It computes on the CPU: the "devices" it loads on are 0. */
+EX(training_red_assisted_labeler_load_encoder)(cs gpu, void* b) { S o = {0}; sa(&o, "0"); return outs(b, &o); }
+EX(training_red_assisted_labeler_load_decoder)(cs gpu, void* b) { S o = {0}; sa(&o, "0"); return outs(b, &o); }
+EX(training_red_assisted_labeler_unload_encoder)(cs ws, cs st, cs to, int32_t gpu) { T_(0, ws, st, to); return 0; }
+EX(training_red_assisted_labeler_unload_decoder)(cs ws, cs st, cs to, int32_t gpu) { T_(0, ws, st, to); return 0; }
+#define AL_(key) T_(0, ws, st, to); CAT_('r'); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key)); TRY(ipx(im, w)); View* v = fvw(t, im->name, 1)
+EX(training_red_assisted_labeler_encoding)(cs ws, cs st, cs to, cs key, cs fmt, int32_t gpu, int32_t force) { AL_(key); v->enc = 1; return 0; }
+EX(training_red_assisted_labeler_unload_encoding)(cs ws, cs st, cs to, cs key) { AL_(key); v->enc = 0; return 0; }
+static void algrow(const RImg* im, unsigned char* m, int x0, int y0, unsigned char val, double* dist) { /* flood from a point over pixels of about its grey */
+  int W = im->w, H = im->h; if (x0 < 0 || y0 < 0 || x0 >= W || y0 >= H) return;
+  double g0 = gpx(im, x0, y0); int *q = malloc(sizeof(int) * W * H), qh = 0, qt = 0; unsigned char* seen = calloc(W * H, 1); q[qt++] = y0 * W + x0; seen[y0 * W + x0] = 1;
+  while (qh < qt) {
+    int c = q[qh++], x = c % W, y = c / W; m[c] = val; dist[c] = fmin(dist[c], fabs(gpx(im, x, y) - g0));
+    int nb[4] = {x > 0 ? c - 1 : -1, x < W - 1 ? c + 1 : -1, y > 0 ? c - W : -1, y < H - 1 ? c + W : -1};
+    for (int k = 0; k < 4; k++) if (nb[k] >= 0 && !seen[nb[k]] && fabs(gpx(im, nb[k] % W, nb[k] / W) - g0) < .1) { seen[nb[k]] = 1; q[qt++] = nb[k]; }
+  }
+  free(q); free(seen);
+}
+static void alout(const RImg* im, unsigned char* m, double* dist, void* lab, void* logit) { /* the label and how sure each pixel is */
+  int n = im->w * im->h; RImg* a = lab; RImg* b = logit; inew(a, im->w, im->h, 1, 0, 1); memcpy(a->d, m, n);
+  inew(b, im->w, im->h, 1, 0, 1); for (int i = 0; i < n; i++) b->d[i] = (unsigned char)(255 * fmin(1, dist[i] / .1));
+}
+EX(training_red_assisted_labeler_decoding)(cs ws, cs st, cs to, cs key, int32_t gpu, const uint32_t* pts, U np, const uint32_t* box, U nb, void* prev, void* lab, void* logit) {
+  AL_(key); if (!lab || !logit) return fail(4000, "no output image"); RImg* px = &im->px; int n = px->w * px->h;
+  unsigned char* m = calloc(n, 1); double* dist = malloc(sizeof(double) * n); for (int i = 0; i < n; i++) dist[i] = 1;
+  RImg* pv = prev; if (pv && iok(pv) && pv->w == px->w && pv->h == px->h) for (int y = 0; y < (int)px->h; y++) for (int x = 0; x < (int)px->w; x++) m[y * px->w + x] = gpx(pv, x, y) > .5 ? 255 : 0;
+  for (U i = 0; i < nb && box; i++) { /* pixels apart from the box's border grey */
+    int x0 = box[4 * i], y0 = box[4 * i + 1], x1 = fmin(box[4 * i + 2], px->w), y1 = fmin(box[4 * i + 3], px->h); double bg = 0; int k = 0;
+    for (int x = x0; x < x1; x++) { bg += gpx(px, x, y0) + gpx(px, x, y1 - 1); k += 2; }
+    bg /= k ? k : 1; for (int y = y0; y < y1; y++) for (int x = x0; x < x1; x++) { double e = fabs(gpx(px, x, y) - bg); m[y * px->w + x] = e > .1 ? 255 : 0; dist[y * px->w + x] = fabs(e - .1); }
+  }
+  for (int pass = 1; pass >= 0; pass--) { /* the prior's and the caller's points: positive ones grow, negative ones cut */
+    for (cs p = Z(v->pri); *p;) { unsigned x, y, l; if (sscanf(p, "%u,%u,%u", &x, &y, &l) == 3 && (int)!!l == pass) algrow(px, m, x, y, l ? 255 : 0, dist); p += strcspn(p, ";"); p += !!*p; }
+    for (U i = 0; i < np && pts; i++) if ((int)!!pts[3 * i + 2] == pass) algrow(px, m, pts[3 * i], pts[3 * i + 1], pts[3 * i + 2] ? 255 : 0, dist);
+  }
+  alout(px, m, dist, lab, logit); free(m); free(dist); return 0;
+}
+EX(training_red_assisted_labeler_suggest_initial_label)(cs ws, cs st, cs to, cs key, int32_t gpu, void* pts, void* lab, void* logit) {
+  AL_(key); (void)v; if (!pts || !lab || !logit) return fail(4000, "no output"); RImg* px = &im->px; int n = px->w * px->h; Res r; proc(t, px, &r);
+  unsigned char* m = calloc(n, 1); double* dist = malloc(sizeof(double) * n); int32_t* out = malloc(sizeof(int32_t) * (3 * (r.ok ? r.nrg : 0) + 1)); int k = 0;
+  for (int i = 0; i < n; i++) dist[i] = 1;
+  for (int i = 0; r.ok && i < r.nrg; i++) {
+    Rg* q = &r.rg[i]; for (int y = (int)q->y0; y < (int)q->y1 && y < (int)px->h; y++) for (int x = (int)q->x0; x < (int)q->x1 && x < (int)px->w; x++) { m[y * px->w + x] = 255; dist[y * px->w + x] = q->score; }
+    out[k++] = (int32_t)q->cx; out[k++] = (int32_t)q->cy; out[k++] = 1;
+  }
+  alout(px, m, dist, lab, logit); free(m); free(dist); rfree(&r); RBuf* o = pts; o->d = out; o->n = k; return 0;
+}
+EX(training_red_assisted_labeler_update_prior)(cs ws, cs st, cs to, cs key, int32_t gpu, const uint32_t* pts, U np, void* img) {
+  AL_(key); S o = {0}; if (v->pri) sa(&o, "%s", v->pri);
+  for (U i = 0; i < np && pts; i++) sa(&o, "%s%u,%u,%u", o.n ? ";" : "", pts[3 * i], pts[3 * i + 1], pts[3 * i + 2] ? 1 : 0);
+  free(v->pri); v->pri = o.p; return 0;
+}
+EX(training_red_assisted_labeler_clear_prior)(cs ws, cs st, cs to, int32_t gpu, U pos, U neg) {
+  T_(0, ws, st, to); CAT_('r');
+  for (int i = 0; i < t->nv; i++) { View* v = &t->v[i]; S o = {0}; for (cs p = Z(v->pri); *p;) { unsigned x, y, l; size_t n = strcspn(p, ";"); if (sscanf(p, "%u,%u,%u", &x, &y, &l) == 3 && !(l ? pos : neg)) sa(&o, "%s%.*s", o.n ? ";" : "", (int)n, p); p += n; p += !!*p; } free(v->pri); v->pri = o.p; }
+  return 0;
+}
+
 /* ================= runtime exports ================= */
 static U ropen(cs name, cs path, const char* a, size_t n) {
   if (!name || !*name) return fail(4000, "empty workspace name");
@@ -1950,30 +2146,13 @@ EX(runtime_get_batched_sample)(cs ws, cs st, cs n, void* b) { S_(1, ws, st); ret
 
 /* ================= exports no job reaches: they answer 5000 naming themselves ================= */
 NI(runtime_get_sample_json, cs a, cs b, cs c, void* d)
-NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_calculate_max_buffer_size, cs a, cs b, cs c, int32_t d)
-NI(training_clear_backup_loss_graph_data, cs a, cs b, cs c) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
-NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_export_artifact_to_memory, cs a, cs b, cs c, void* d)
-NI(training_get_trained_model_info, cs a, void* b)
-NI(training_green_update_unknown_views, cs a, cs b, cs c, cs d)
+NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
+NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_get_trained_model_info, cs a, void* b)
 NI(training_hpo_get_parameter, cs a, cs b, cs c, cs d, void* e) NI(training_hpo_get_train_info, cs a, cs b, cs c, U d, U e, void* f)
 NI(training_hpo_interrupt, cs a, cs b, cs c) NI(training_hpo_pause, cs a, cs b, cs c) NI(training_hpo_resume, cs a, cs b, cs c)
 NI(training_hpo_set_parameter, cs a, cs b, cs c, cs d, cs e) NI(training_hpo_train, cs a, cs b, cs c, U d, double e, U f, cs g, cs h)
 NI(training_hpo_wait, cs a, cs b, cs c, U d) NI(training_import_artifact_from_file, cs a, cs b, cs c, cs d)
-NI(training_import_artifact_from_memory, cs a, cs b, cs c, void* d) NI(training_import_talmevo_model_from_file, cs a, cs b, cs c, cs d)
+NI(training_import_talmevo_model_from_file, cs a, cs b, cs c, cs d)
 NI(training_import_talmevo_model_from_memory, cs a, cs b, cs c, void* d)
-NI(training_red_assisted_labeler_clear_prior, cs a, cs b, cs c, int32_t d, U e, U f)
-NI(training_red_assisted_labeler_decoding, cs a, cs b, cs c, cs d, int32_t e, const uint32_t* f, U g, const uint32_t* h, U i, void* j, void* k, void* l)
-NI(training_red_assisted_labeler_encoding, cs a, cs b, cs c, cs d, cs e, int32_t f, int32_t g) NI(training_red_assisted_labeler_load_decoder, cs a, void* b)
-NI(training_red_assisted_labeler_load_encoder, cs a, void* b)
-NI(training_red_assisted_labeler_suggest_initial_label, cs a, cs b, cs c, cs d, int32_t e, void* f, void* g, void* h)
-NI(training_red_assisted_labeler_unload_decoder, cs a, cs b, cs c, int32_t d) NI(training_red_assisted_labeler_unload_encoder, cs a, cs b, cs c, int32_t d)
-NI(training_red_assisted_labeler_unload_encoding, cs a, cs b, cs c, cs d)
-NI(training_red_assisted_labeler_update_prior, cs a, cs b, cs c, cs d, int32_t e, const uint32_t* f, U g, void* h)
-NI(training_red_measure_baseline, cs a, cs b, cs c) NI(training_restore_loss_graph_data, cs a, cs b, cs c)
-NI(training_stream_add_samples_to_product_set, cs a, cs b, cs c, cs d, cs e) NI(training_stream_change_product_set_color, cs a, cs b, cs c, cs d)
-NI(training_stream_remove_samples_from_product_set, cs a, cs b, cs c, cs d) NI(training_stream_rename_product_set, cs a, cs b, cs c, cs d, cs e)
-NI(training_tool_clear_uncertainty, cs a, cs b, cs c, cs d)
-NI(training_tool_exec_command, cs a, cs b, cs c, cs d, cs e, void* f) NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
-NI(training_tool_get_product_variant_set_info, cs a, cs b, cs c, cs d, void* e) NI(training_tool_label_checker, cs a, cs b, cs c, cs d, cs e)
-NI(training_tool_make_target_compatible, cs a, cs b, cs c, cs d) NI(training_tool_set_mask, cs a, cs b, cs c, void* d)
-NI(training_workspace_clone_stream, cs a, cs b, cs c) NI(training_workspace_move_stream, cs a, cs b, cs c)
+NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
+NI(training_tool_set_mask, cs a, cs b, cs c, void* d)

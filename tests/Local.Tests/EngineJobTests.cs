@@ -208,5 +208,164 @@ namespace Local.Tests
                 Assert.Equal("spot", Assert.Single(((BeldeVia.IRedLabeledView)red.Database.GetMarking(spot).Views[0]).LabeledRegions).Name);
             }
         }
+
+        [Fact]
+        public void ProductSets_AssignColourRenameListAndRemove()
+        {
+            using (var control = Engine.Training())
+            {
+                var red = (IRedTool)control.Workspaces.Add("products").Streams.Add("s").Tools.Add("red", ToolType.RedProductVariant);
+                for (int i = 0; i < 3; i++)
+                    red.Database.AddImage(ArrayImage.Grey(16, (x, y) => 60), "img" + i + ".png");
+                red.Database.AddSamplesToProductSet("name='img[01]*'", "A");
+                red.Database.ChangeProductSetColor("A", "#ff0000");
+                red.Database.RenameProductSet("A", "B");
+                var set = Assert.Single(red.Database.ProductSets);
+                Assert.Equal(("B", 2, "#ff0000"), (set.Name, set.Count, set.Color));
+                Assert.Equal("B", red.Database.GetMarking(red.Database.List("product_set='B'").First()).Product.Name);
+                Assert.Equal("2", red.Database.GetProductVariantSetInfo().SelectSingleNode("product_set[@name='B']/@count").Value);
+                red.Database.RemoveSamplesFromProductSet("product_set='B'");
+                Assert.Empty(red.Database.ProductSets);
+            }
+        }
+
+        [Fact]
+        public void Streams_CloneAndMoveToAnotherWorkspace_KeepImagesLabelsAndTools()
+        {
+            using (var control = Engine.Training())
+            {
+                var source = control.Workspaces.Add("source");
+                var green = (IGreenTool)source.Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                green.Database.AddImage(ArrayImage.Grey(16, (x, y) => 60), "dark.png");
+                green.Database.Tag("", "dark");
+                var clone = source.Streams["s"].Clone("copy");
+                Assert.Equal("dark", clone.Tools["green"].Database.Summary().SelectSingleNode("//tags/tag/@name").Value);
+
+                var target = control.Workspaces.Add("target");
+                source.Streams.Move("copy", target);
+                Assert.Equal(new[] { "s" }, source.Streams.Names);
+                target.Save();
+                target.Close();
+                target = control.Workspaces["target"];
+                target.Open();
+                var moved = target.Streams["copy"].Tools["green"].Database;
+                Assert.Equal(1, moved.List("labeled").Count);
+                Assert.Equal(16, moved.GetImage(moved.List().Single()).Width);
+            }
+        }
+
+        [Fact]
+        public void TrainingRollback_ArtifactAndLossGraphComeBack()
+        {
+            using (var control = Engine.Training())
+            {
+                var green = ProcessTests.TrainedStream(control, "rollback").Tools["green"];
+                using (var artifact = green.ExportTrainingArtifact())
+                {
+                    green.Reset();
+                    Assert.False(green.Status.IsReady);
+                    green.ParametersBase["training_parameters/count_epochs"] = "5";
+                    green.Train();
+                    green.Wait(ToolTask.Training);
+                    Assert.Equal(5, green.GetLossGraphData(false).Count);
+                    green.RestoreLossGraphData();
+                    green.ImportTrainingArtifact(artifact);
+                }
+                Assert.Empty(green.GetLossGraphData(false));
+                Assert.True(green.Status.IsReady);
+                using (var bright = ArrayImage.Grey(32, (x, y) => 180))
+                using (var sample = green.Stream.Process(bright))
+                    Assert.Equal("bright", ((BeldeVia.IGreenView)sample.Markings["green"].Views[0]).BestTag.Name);
+                green.ClearBackupLossGraphData();
+            }
+        }
+
+        [Fact]
+        public void LabelCheck_RatesLabels_ClearsAndMarksUnknownViews()
+        {
+            using (var control = Engine.Training())
+            {
+                var stream = ProcessTests.TrainedStream(control, "check");
+                var green = (IGreenTool)stream.Tools["green"];
+                green.LabelChecker();
+                green.Wait(ToolTask.LabelCheck);
+                var view = green.Database.List().First();
+                var labeled = (BeldeVia.IGreenLabeledView)green.Database.GetMarking(view).Views[0];
+                Assert.InRange(labeled.LabelQuality, 0.5, 1);
+                Assert.False(labeled.Unknown);
+                green.Database.ClearUncertainty("");
+                Assert.Equal(-1, ((BeldeVia.IGreenLabeledView)green.Database.GetMarking(view).Views[0]).LabelQuality);
+                green.ParametersBase["post_process_parameters/green/threshold"] = "0.99";
+                green.Database.UpdateUnknownViews("");
+                Assert.True(((BeldeVia.IGreenLabeledView)green.Database.GetMarking(view).Views[0]).Unknown);
+            }
+        }
+
+        [Fact]
+        public void ToolCommands_ExportDatabaseBufferSizeAndTarget()
+        {
+            using (var control = Engine.Training())
+            {
+                var stream = ProcessTests.TrainedStream(control, "commands");
+                var green = (IGreenTool)stream.Tools["green"];
+                var text = green.ExecCommand("export_database", "");
+                Assert.Equal(5, text.Split('\n').Count(l => l.Length > 0));
+                Assert.Contains("good1.png[0][0]\ttrue", text);
+                green.CalculateMaxBuffSize();
+                green.Wait(ToolTask.CalcMaxBuffSize);
+                Assert.Equal(new BeldeVia.Size(32, 32), ((IGreenStandardParameters)green.ParametersBase).MaxBufferSize);
+                stream.Workspace.MakeTargetCompatible(BeldeVia.DeploymentTarget.PC);
+                Assert.True(green.TargetCompatibility[BeldeVia.DeploymentTarget.PC].Compatible);
+            }
+        }
+
+        [Fact]
+        public void RedBaseline_MeasuredOnTheGoodViews_LowersTheScore()
+        {
+            using (var control = Engine.Training())
+            {
+                var red = (IRedTool)control.Workspaces.Add("baseline").Streams.Add("s").Tools.Add("red", ToolType.RedLegacy);
+                for (int i = 0; i < 3; i++)
+                    red.Database.AddImage(ArrayImage.Grey(32, (x, y) => (byte)(60 + 10 * i)), "good" + i + ".png");
+                red.Database.LabelViews("", "");
+                red.Database.SelectTrainingSet("name='good[01]*'", 2);
+                red.Train();
+                red.Wait(ToolTask.Training);
+                using (var image = ArrayImage.Grey(32, (x, y) => 90))
+                {
+                    double Score() { using (var sample = red.Stream.Process(image)) return ((BeldeVia.IRedView)sample.Markings["red"].Views[0]).Score; }
+                    var before = Score();
+                    ((IRedParameters)red.ParametersBase).UseBaseline = true;
+                    red.Wait(ToolTask.Processing);
+                    Assert.InRange(Score(), 0, before - 0.01);
+                }
+            }
+        }
+
+        [Fact]
+        public void AssistedLabelling_GrowsFromPointsAndSuggestsTheFoundRegions()
+        {
+            using (var control = Engine.Training())
+            {
+                var red = (IRedTool)control.Workspaces.Add("assist").Streams.Add("s").Tools.Add("red", ToolType.RedStandard);
+                for (int i = 0; i < 2; i++)
+                    red.Database.AddImage(ArrayImage.Grey(32, (x, y) => 60), "good" + i + ".png");
+                red.Database.AddImage(ArrayImage.Grey(32, (x, y) => (byte)(x > 20 && y > 20 ? 250 : 60)), "spot.png");
+                red.Database.LabelViews("name='good*'", "");
+                red.ParametersBase["training_parameters/count_epochs"] = "2";
+                red.Train();
+                red.Wait(ToolTask.Training);
+                var spot = red.Database.List("name='spot*'").Single();
+                red.Database.LoadALModel(null, out int encoder, out int decoder);
+                red.Database.EncodeImage(encoder, spot, "", false);
+                var grown = red.Database.DecodeImage(decoder, null, spot, new List<int> { 25, 25, 1 })[0];
+                Assert.Equal(255, grown.Bitmap.GetPixel(30, 30).R);
+                Assert.Equal(0, grown.Bitmap.GetPixel(5, 5).R);
+                var suggested = red.Database.SuggestedLabel(decoder, null, spot);
+                Assert.Equal(3, suggested.Item2.Count);
+                Assert.Equal(255, suggested.Item1[0].Bitmap.GetPixel(28, 28).R);
+                red.Database.UnloadALModel(encoder, decoder);
+            }
+        }
     }
 }
