@@ -401,27 +401,29 @@ static void wfree(WS* w) { for (int i = 0; i < w->ns; i++) sfree(w->s[i]); free(
 static void wdrop(WS* w) { for (int i = 0; i < NW[w->rt]; i++) if (WL[w->rt][i] == w) { DEL(WL[w->rt], NW[w->rt], i); break; } wfree(w); }
 
 /* ---------- parameters (stored per workspace, keys relative to workspaces/<ws>/) ---------- */
-static cs TDEF = /* category (* all, r red, g green, b blue) directory|key=value;... */
+static cs TDEF = /* category (* all, r red, g green, b blue, G legacy green) directory|key=value;... */
   "*training_parameters/|count_epochs=20;minimum_epochs=1;patience=0;validation_set_ratio=0;update_available=false;"
   "training_mode=accurate;product_knowledge=false;input_data_type=single;product_set=;network_capacity=small;network_type=standard;"
-  "heat_map_on=true;incremental=false;accelerated_training=false;adaptive_downsampling=false;resize_mode=none;resize_size=0x0;"
+  "heat_map_on=true;incremental=false;accelerated_training=false;adaptive_downsampling=0;resize_mode=none;resize_size=0x0;"
   "patch_size=64;stride_ratio=1;sample_selection=all;max_buffer_size=0x0;class_weights={\"map\":{}};"
-  "available_network_models={\"list\":[]};pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=none;use_blur=false;"
+  "available_network_models={\"list\":[]};pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=maximize;use_blur=false;"
   "use_brightness=false;use_colorwise=false;use_contrast=false;use_distortion=false;use_gradation=false;use_h_flip=false;"
   "use_noise=false;use_rotation=false;use_rotation_90=false;use_sharpen=false;use_v_flip=false;use_zoom_in=false\n"
   "*runtime_parameters/|heat_map_on=true;batch_size=1;max_batch_size=1;process_with_trt=false;trt_mode=none;"
-  "adaptive_downsampling=false;max_downsampling_size=0;product_knowledge=false;input_data_type=single;sample_selection=all;"
+  "adaptive_downsampling=0;max_downsampling_size=0;product_knowledge=false;input_data_type=single;sample_selection=all;"
   "optimized_width=0;optimized_height=0;optimized_batch=0\n*processing/|sampling_density=1;low_precision=false;target_compatibility=<compatibility><target id=\"PC\" compatible=\"true\"/></compatibility>\n"
-  "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=1\n*roi/|update_available=false;"
+  "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=1;border_type=black;masking_mode=transparent\n"
+  "*training/|train_selection=1;keep_train_selection=false;rotation=;scale=1;aspect_ratio=1;shear=0;flip=none;luminance=0;contrast=0;invert_contrast=false;"
+  "low_precision=false;network_model=standard;available_network_models=standard\nbblue/|legacy_mode=false;oriented_features=false;scaled_features=false;aspected_features=false\n*roi/|update_available=false;"
   "scale=1x1;manual/mode=internal;manual/size=100x100;manual/offset=0,0;manual/angle=0;manual/units=percent;manual/splitting_grid=1x1;"
   "blue/target_mode=features;blue/feature_filter=;blue/match_filter=;blue/match_items=;blue/match_items_mode=any;blue/centered=true;blue/units=pixel;"
   "blue/offset=0,0;blue/size=0x0;blue/angle=0;blue/scaled=false;blue/scale=1;red/extract_regions=false;red/region_filter=;red/units=pixel;red/border=0,0;"
   "red/mask_regions=false;red/fail_on_filter=false;red/fail_filter=;red/recycle_mask=false;red/invert_mask=false;red/grow_shrink_mask=0;green/filter=\n"
   "*database_parameters/|labeled_tags={\"list\":[]}\nrdatabase_parameters/|exclusive=false\ngdatabase_parameters/|exclusive=true\n"
-  "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=[0.1,0.1];auto_threshold_on=true;auto_threshold_mode=default;"
+  "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=[0.1,0.1];auto_threshold_on=true;auto_threshold_mode=views;"
   "simple_regions=false;region_smoothing=0;region_filter=;region_colors={\"map\":{}};region_thresholds={\"map\":{}}\n"
-  "rprocessing/red/|use_baseline=false;sampling_iterations=1\nrtraining/red/|capacity=1;training_passes=1\n"
-  "rsampling/red/|centered=false\ngpost_processing/green/|threshold=0.5;tag_thresholds={\"map\":{}};tag_colors={\"map\":{}};"
+  "rprocessing/red/|use_baseline=false;sampling_iterations=1\nrtraining/|mode=supervised\nrtraining/red/|capacity=1;training_passes=1\n"
+  "rsampling/red/|centered=false\nGpost_processing/green/|tag_colors=\ngpost_processing/green/|threshold=0.5;tag_thresholds={\"map\":{}};tag_colors={\"map\":{}};"
   "tag_uncertainties={\"map\":{}}\ngprocessing/green/|tag_colors={\"map\":{}}\nbprocessing/blue/|threshold=0.5;size_range=[0.5,2];"
   "angle_range=[-180,180];aspect_ratio_range=[1,1];precision=0.5\nbpost_processing/blue/|feature_filter=\n"
   "bpost_processing/display/blue/|show_feature_chiclets=true;show_rectangular_features=false\n";
@@ -434,7 +436,7 @@ static void tdefaults(Tool* t) {
     while (*l && *l != '\n') {
       size_t n = strcspn(l, ";\n"); cs eq = memchr(l, '=', n);
       cs k = F("%s%.*s%.*s", TP(t), (int)dl, dir, (int)(eq - l), l);
-      if ((c == '*' || c == t->cat) && !kget(&t->st->ws->p, k)) kset(&t->st->ws->p, k, F("%.*s", (int)(n - (eq - l) - 1), eq + 1));
+      if ((c == '*' || c == t->cat || (c == 'G' && !strcasecmp(t->type, "green_legacy"))) && !kget(&t->st->ws->p, k)) kset(&t->st->ws->p, k, F("%.*s", (int)(n - (eq - l) - 1), eq + 1));
       l += n + (l[n] == ';');
     }
     if (*l) l++;

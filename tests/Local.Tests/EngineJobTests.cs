@@ -11,7 +11,7 @@ namespace Local.Tests
     public class EngineJobTests
     {
         [Fact]
-        public void StandardParameters_ReadBackTheirPostProcessingValues()
+        public void ToolParameters_ReadBackInTheFormsTheirReadersParse()
         {
             using (var control = Engine.Training())
             {
@@ -29,10 +29,19 @@ namespace Local.Tests
                 greenParameters.TagColors = new Dictionary<string, string> { { "dark", "#112233" } };
                 Assert.Equal("#112233", greenParameters.TagColors["dark"]);
 
+                Assert.Equal(BeldeVia.OutlierStrategy.Maximize, greenParameters.OutlierStrategy);
+
                 var redParameters = (IRedStandardParameters)red.ParametersBase;
                 Assert.False(redParameters.SimpleRegions);
                 Assert.True(redParameters.AutoThresholdOn);
+                Assert.Equal(BeldeVia.AutoThresholdMode.Views, redParameters.AutoThresholdMode);
+                Assert.Equal(BeldeVia.AdaptiveDownsamplingMode.None, redParameters.AdaptiveDownsamplingMode);
                 Assert.Equal(0.5, redParameters.RegionThresholds["defect"]);
+
+                var legacy = (IGreenToolParameters)stream.Tools.Add("legacy", ToolType.GreenLegacy).ParametersBase;
+                Assert.Empty(legacy.TagColors);
+                legacy.TagColors = new Dictionary<string, string> { { "dark", "#112233" } };
+                Assert.Equal("#112233", legacy.TagColors["dark"]);
             }
         }
 

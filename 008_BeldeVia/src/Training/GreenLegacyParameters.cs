@@ -56,7 +56,7 @@ namespace BeldeVia.Training
 			{
 				// One "name:value" pair per line. Blank lines are skipped, and a repeated name
 				// makes Add throw.
-				string[] lines = this["post_processing/green/Tag_colors"].Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+				string[] lines = this["post_processing/green/tag_colors"].Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
 				Dictionary<string, string> colors = new Dictionary<string, string>();
 				foreach (string line in lines)
 				{
