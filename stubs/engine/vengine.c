@@ -2,8 +2,9 @@
    A plain CPU library exporting the same C ABI, written from the managed callers: state is kept per
    workspace on disk, results are computed from the caller's images and labels with simple statistics
    (Red: how far each grid cell leaves the range of the good images, regions from the cells past half of that;
-   Green: nearest class mean; Blue: bright local maxima standing out of their surroundings).
-   Exports no job reaches answer 5000.
+   Green: nearest class mean, its heat map the cells nearer the best tag than the runner-up; Blue: bright local
+   maxima standing out of their surroundings). Blue read models, regions of interest and masks are kept as tool
+   parameters and files. Exports no job reaches answer 5000, and so do the licence updates (no licence to update).
    On disk, per workspace folder: workspace_<version>.vws (text records), workspace_<version>.vws~ (autosave),
    current (version number), images/<uuid>.vimg (raw pixels); exports and runtime workspaces are VARC1 archives.
    Keys are "sample[frame]" and "sample[frame][view]" (read from the right; view -1 = the whole frame), intervals
@@ -1101,7 +1102,7 @@ EX(debug_infos)(U sink, cs path) {
 }
 EX(read_debug_infos)(void* d, void* b) { RBuf* i = d; S o = {0}; if (i && i->d && i->n > 0) sb(&o, i->d, i->n); return outs(b, &o); }
 NI(get_compute_device_runtime_version, void* b)
-NI(license_request_update, void* b)
+NI(license_request_update, void* b) /* the stand-in holds no licence: nothing to update */
 NI(license_apply_update, cs d)
 EX(execute_command)(cs cmd, cs args, void* b) { return fail(5000, "command '%s' is not supported by the engine stand-in", Z(cmd)); }
 
