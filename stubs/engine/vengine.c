@@ -2,8 +2,9 @@
    A plain CPU library exporting the same C ABI, written from the managed callers: state is kept per
    workspace on disk, results are computed from the caller's images and labels with simple statistics
    (Red: how far each grid cell leaves the range of the good images, regions from the cells past half of that;
-   Green: nearest class mean; Blue: bright local maxima standing out of their surroundings).
-   Exports no job reaches answer 5000.
+   Green: nearest class mean, its heat map the cells nearer the best tag than the runner-up; Blue: bright local
+   maxima standing out of their surroundings). Blue read models, regions of interest and masks are kept as tool
+   parameters and files. Exports no job reaches answer 5000, and so do the licence updates (no licence to update).
    On disk, per workspace folder: workspace_<version>.vws (text records), workspace_<version>.vws~ (autosave),
    current (version number), images/<uuid>.vimg (raw pixels); exports and runtime workspaces are VARC1 archives.
    Keys are "sample[frame]" and "sample[frame][view]" (read from the right; view -1 = the whole frame), intervals
@@ -329,17 +330,20 @@ typedef struct { char* cls; int inner, n; double* p; } Poly;
 typedef struct { char id[64]; double x, y, a, w, h; } Feat;
 typedef struct { double x0, y0, x1, y1, area, score, cx, cy; } Rg;
 typedef struct { int ok, nrg, ntg, nft, hw, hh; double score, thr, th2, unc, dur; Rg* rg; int* ti; double* ts; Feat* ft; unsigned char* heat; } Res;
-typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref; char *grp, *memo; Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
+typedef struct { char* img; int lab, train, valid, manual, bm, proc, rcv, sref, lc, unk, enc; double lq; char *grp, *memo, *pri, mask[48]; /* lc, lq: label checked, its quality; enc, pri: assisted labelling */ Poly* rg; int nrg; char** tg; int ntg; Feat* ft; int nft; Res rc; } View;
+typedef struct { char* key; uint32_t w, h; double m[6]; } RV; /* a view the caller gave an external region of interest */
 typedef struct { int idx; double el, minl, curl, mine, cure; } LG;
 struct Stream;
 typedef struct Tool {
   char *name, *parent, *type, cat, uuid[40]; struct Stream* st; View* v; int nv; float* m; int nm; char** cls; int ncls; KVs col;
   int trained, needs, busy, canceled, stop, ep, nep, minep, nlg, waiters; char err[512]; double t0, curl, minl; LG* lg; pthread_cond_t cv;
+  RV* rv; int nrv, roip; KVs roic; RImg mask; char mfile[48]; /* external views, region of interest before a preview, its mask */
+  LG* lgb; int nlgb; /* the loss graph before the last training */
 } Tool;
-typedef struct { char *name, file[48]; uint32_t w, h, c, dep; double added; char* sets; RImg px; } Img;
+typedef struct { char *name, file[48]; uint32_t w, h, c, dep; double added; char *sets, *pset; RImg px; } Img; /* pset: its product set */
 typedef struct { char* name; RImg* im; int nim; char* xml; KVs done; } Samp; /* done: tools it was processed with */
 typedef struct WS WS;
-typedef struct Stream { char *name, uuid[40], *rx; int fw, nim, nt, nsm; WS* ws; Img* im; Tool** t; Samp* sm; KVs tit, setc; } Stream;
+typedef struct Stream { char *name, uuid[40], *rx; int fw, nim, nt, nsm; WS* ws; Img* im; Tool** t; Samp* sm; KVs tit, setc, psc; } Stream;
 struct WS { char *name, *path, uuid[40]; int rt, mod, modas, ver, ns; double lastmod; KVs p; Stream** s; };
 static WS** WL[2]; static int NW[2];
 
@@ -377,46 +381,52 @@ static void vclear(View* v) { /* drop labels */
   for (int i = 0; i < v->ntg; i++) free(v->tg[i]);
   free(v->rg); free(v->tg); free(v->ft); v->rg = 0; v->tg = 0; v->ft = 0; v->nrg = v->ntg = v->nft = 0; v->lab = 0;
 }
-static void vfree(View* v) { vclear(v); rfree(&v->rc); free(v->img); free(v->grp); free(v->memo); }
+static void vfree(View* v) { vclear(v); rfree(&v->rc); free(v->img); free(v->grp); free(v->memo); free(v->pri); }
 static void tfree(Tool* t) {
   for (int i = 0; i < t->nv; i++) vfree(&t->v[i]);
   for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
   free(t->v); free(t->m); free(t->cls); free(t->lg); kfree(&t->col); free(t->name); free(t->parent); free(t->type);
-  pthread_cond_destroy(&t->cv); free(t);
+  for (int i = 0; i < t->nrv; i++) free(t->rv[i].key);
+  free(t->rv); kfree(&t->roic); free(t->mask.d); free(t->lgb); pthread_cond_destroy(&t->cv); free(t);
 }
 static void smfree(Samp* m) { for (int i = 0; i < m->nim; i++) free(m->im[i].d); free(m->im); free(m->name); free(m->xml); kfree(&m->done); }
 static void tstop(Tool* t) { t->stop = 1; while (t->busy || t->waiters) pthread_cond_wait(&t->cv, &G); } /* then nobody waits on t */
 static void sfree(Stream* s) {
   for (int i = 0; i < s->nt; i++) tstop(s->t[i]);
   for (int i = 0; i < s->nt; i++) tfree(s->t[i]);
-  for (int i = 0; i < s->nim; i++) { free(s->im[i].name); free(s->im[i].sets); free(s->im[i].px.d); }
+  for (int i = 0; i < s->nim; i++) { free(s->im[i].name); free(s->im[i].sets); free(s->im[i].pset); free(s->im[i].px.d); }
   for (int i = 0; i < s->nsm; i++) smfree(&s->sm[i]);
-  free(s->t); free(s->im); free(s->sm); kfree(&s->tit); kfree(&s->setc); free(s->name); free(s->rx); free(s);
+  free(s->t); free(s->im); free(s->sm); kfree(&s->tit); kfree(&s->setc); kfree(&s->psc); free(s->name); free(s->rx); free(s);
 }
 static void wfree(WS* w) { for (int i = 0; i < w->ns; i++) sfree(w->s[i]); free(w->s); kfree(&w->p); free(w->name); free(w->path); free(w); }
 static void wdrop(WS* w) { for (int i = 0; i < NW[w->rt]; i++) if (WL[w->rt][i] == w) { DEL(WL[w->rt], NW[w->rt], i); break; } wfree(w); }
 
 /* ---------- parameters (stored per workspace, keys relative to workspaces/<ws>/) ---------- */
-static cs TDEF = /* category (* all, r red, g green, b blue) directory|key=value;... */
+static cs TDEF = /* category (* all, r red, g green, b blue, G legacy green) directory|key=value;... */
   "*training_parameters/|count_epochs=20;minimum_epochs=1;patience=0;validation_set_ratio=0;update_available=false;"
   "training_mode=accurate;product_knowledge=false;input_data_type=single;product_set=;network_capacity=small;network_type=standard;"
-  "heat_map_on=true;incremental=false;accelerated_training=false;adaptive_downsampling=false;resize_mode=none;resize_size=0x0;"
-  "patch_size=64;stride_ratio=1;sample_selection=all;max_buffer_size=0;class_weights={\"map\":{}};"
-  "available_network_models={\"list\":[]};pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=none;use_blur=false;"
+  "heat_map_on=true;incremental=false;accelerated_training=false;adaptive_downsampling=0;resize_mode=none;resize_size=0x0;"
+  "patch_size=64;stride_ratio=1;sample_selection=all;max_buffer_size=0x0;class_weights={\"map\":{}};"
+  "available_network_models={\"list\":[]};pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=maximize;use_blur=false;"
   "use_brightness=false;use_colorwise=false;use_contrast=false;use_distortion=false;use_gradation=false;use_h_flip=false;"
   "use_noise=false;use_rotation=false;use_rotation_90=false;use_sharpen=false;use_v_flip=false;use_zoom_in=false\n"
   "*runtime_parameters/|heat_map_on=true;batch_size=1;max_batch_size=1;process_with_trt=false;trt_mode=none;"
-  "adaptive_downsampling=false;max_downsampling_size=0;product_knowledge=false;input_data_type=single;sample_selection=all;"
-  "optimized_width=0;optimized_height=0;optimized_batch=0\n*processing/|sampling_density=1;low_precision=false\n"
-  "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=normal\n*roi/|update_available=false;"
-  "scale=1x1;manual/mode=full;manual/size=0x0;manual/offset=0x0;manual/angle=0;manual/units=pixels;manual/splitting_grid=1x1\n"
+  "adaptive_downsampling=0;max_downsampling_size=0;product_knowledge=false;input_data_type=single;sample_selection=all;"
+  "optimized_width=0;optimized_height=0;optimized_batch=0\n*processing/|sampling_density=1;low_precision=false;target_compatibility=<compatibility><target id=\"PC\" compatible=\"true\"/></compatibility>\n"
+  "*sampling/|feature_size=16x16;color_channels=3;channel_format=;inverted=false;feature_detail=1;border_type=black;masking_mode=transparent\n"
+  "*training/|train_selection=1;keep_train_selection=false;rotation=;scale=1;aspect_ratio=1;shear=0;flip=none;luminance=0;contrast=0;invert_contrast=false;"
+  "low_precision=false;network_model=standard;available_network_models=standard\nbblue/|legacy_mode=false;oriented_features=false;scaled_features=false;aspected_features=false\n*roi/|update_available=false;"
+  "scale=1x1;manual/mode=internal;manual/size=100x100;manual/offset=0,0;manual/angle=0;manual/units=percent;manual/splitting_grid=1x1;"
+  "blue/target_mode=features;blue/feature_filter=;blue/match_filter=;blue/match_items=;blue/match_items_mode=any;blue/centered=true;blue/units=pixel;"
+  "blue/offset=0,0;blue/size=0x0;blue/angle=0;blue/scaled=false;blue/scale=1;red/extract_regions=false;red/region_filter=;red/units=pixel;red/border=0,0;"
+  "red/mask_regions=false;red/fail_on_filter=false;red/fail_filter=;red/recycle_mask=false;red/invert_mask=false;red/grow_shrink_mask=0;green/filter=\n"
   "*database_parameters/|labeled_tags={\"list\":[]}\nrdatabase_parameters/|exclusive=false\ngdatabase_parameters/|exclusive=true\n"
-  "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=[0.1,0.1];auto_threshold_on=true;auto_threshold_mode=default;"
+  "bdatabase_parameters/|exclusive=false\nrpost_processing/red/|threshold=[0.1,0.1];auto_threshold_on=true;auto_threshold_mode=views;"
   "simple_regions=false;region_smoothing=0;region_filter=;region_colors={\"map\":{}};region_thresholds={\"map\":{}}\n"
-  "rprocessing/red/|use_baseline=false;sampling_iterations=1\nrtraining/red/|capacity=1;training_passes=1\n"
-  "rsampling/red/|centered=false\ngpost_processing/green/|threshold=0.5;tag_thresholds={\"map\":{}};tag_colors={\"map\":{}};"
+  "rprocessing/red/|use_baseline=false;sampling_iterations=1\nrtraining/|mode=supervised\nrtraining/red/|capacity=1;training_passes=1\n"
+  "rsampling/red/|centered=false\nGpost_processing/green/|tag_colors=\ngpost_processing/green/|threshold=0.5;tag_thresholds={\"map\":{}};tag_colors={\"map\":{}};"
   "tag_uncertainties={\"map\":{}}\ngprocessing/green/|tag_colors={\"map\":{}}\nbprocessing/blue/|threshold=0.5;size_range=[0.5,2];"
-  "angle_range=[-180,180];aspect_ratio_range=[1,1];precision=normal\nbpost_processing/blue/|feature_filter=\n"
+  "angle_range=[-180,180];aspect_ratio_range=[1,1];precision=0.5\nbpost_processing/blue/|feature_filter=\n"
   "bpost_processing/display/blue/|show_feature_chiclets=true;show_rectangular_features=false\n";
 static cs TP(Tool* t) { return F("streams/%s/tools/%s/", t->st->name, t->name); }
 static cs tpar(Tool* t, cs k) { return kget(&t->st->ws->p, F("%s%s", TP(t), k)); }
@@ -427,29 +437,35 @@ static void tdefaults(Tool* t) {
     while (*l && *l != '\n') {
       size_t n = strcspn(l, ";\n"); cs eq = memchr(l, '=', n);
       cs k = F("%s%.*s%.*s", TP(t), (int)dl, dir, (int)(eq - l), l);
-      if ((c == '*' || c == t->cat) && !kget(&t->st->ws->p, k)) kset(&t->st->ws->p, k, F("%.*s", (int)(n - (eq - l) - 1), eq + 1));
+      if ((c == '*' || c == t->cat || (c == 'G' && !strcasecmp(t->type, "green_legacy"))) && !kget(&t->st->ws->p, k)) kset(&t->st->ws->p, k, F("%.*s", (int)(n - (eq - l) - 1), eq + 1));
       l += n + (l[n] == ';');
     }
     if (*l) l++;
   }
 }
-static void trefresh(Tool* t) { /* computed parameter: tags in use */
+static void trefresh(Tool* t) { /* computed parameters: tags in use, a Green threshold for each */
   S s = {0}; sa(&s, "{\"list\":[");
   int k = 0; char** seen = 0; int ns = 0;
   for (int i = 0; i < t->nv; i++) for (int j = 0; j < t->v[i].ntg; j++) {
     int f = 0; for (int q = 0; q < ns; q++) f |= !strcmp(seen[q], t->v[i].tg[j]);
     if (!f) { *PUSH(seen, ns) = t->v[i].tg[j]; sa(&s, "%s\"%s\"", k++ ? "," : "", t->v[i].tg[j]); }
   }
-  sa(&s, "]}"); kset(&t->st->ws->p, F("%sdatabase_parameters/labeled_tags", TP(t)), s.p); free(s.p); free(seen);
+  sa(&s, "]}"); kset(&t->st->ws->p, F("%sdatabase_parameters/labeled_tags", TP(t)), s.p); free(s.p);
+  cs m = Z(tpar(t, "post_processing/green/tag_thresholds")); size_t ml = strlen(m); S j = {0};
+  if (t->cat == 'g' && ml >= 2 && !strcmp(m + ml - 2, "}}")) {
+    sb(&j, m, ml - 2); for (int q = 0; q < ns; q++) if (!strstr(m, F("\"%s\":", seen[q]))) sa(&j, "%s\"%s\":%g", j.p[j.n - 1] == '{' ? "" : ",", seen[q], tnum(t, "post_processing/green/threshold", .5));
+    sa(&j, "}}"); kset(&t->st->ws->p, F("%spost_processing/green/tag_thresholds", TP(t)), j.p); free(j.p);
+  }
+  free(seen);
 }
-static cs pnorm(cs rel) { /* aliases onto the stored keys: tools/T/tool/x (legacy and blue) = tools/T/x (standard) */
+static cs pnorm(cs rel) { /* aliases onto the stored keys: tools/T/tool/x (legacy and blue) = tools/T/x (standard), training/count_epochs (legacy) = training_parameters/count_epochs */
   char b[2048]; snprintf(b, sizeof b, "%s", Z(rel)); char* sg[64]; int n = 0;
   for (char* p = strtok(b, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
   S o = {0};
   for (int i = 0; i < n; i++) {
     if ((i == 0 && !strcmp(sg[i], "parameters")) || (i == 2 && !strcmp(sg[0], "streams") && !strcmp(sg[i], "parameters")) ||
         (i == 4 && !strcmp(sg[0], "streams") && !strcmp(sg[2], "tools") && !strcmp(sg[4], "tool"))) continue;
-    sa(&o, "%s%s", o.n ? "/" : "", !strcmp(sg[i], "post_process_parameters") ? "post_processing" : sg[i]);
+    sa(&o, "%s%s", o.n ? "/" : "", !strcmp(sg[i], "post_process_parameters") ? "post_processing" : !strcmp(sg[i], "training") && i + 2 == n && !strcmp(sg[i + 1], "count_epochs") ? "training_parameters" : sg[i]);
   }
   return ring(&o);
 }
@@ -464,6 +480,10 @@ static void reftools(WS* w, cs rel) { /* refresh computed values of the tool a k
   char s[512], t[512];
   if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) trefresh(tl); }
 }
+static int tstd(Tool* t) { static cs N[] = {"red_standard", "green_standard", "red_product_variant", "green_product_variant", "red_product_variant_dynamic"}; for (int i = 0; t && i < 5; i++) if (!strcasecmp(t->type, N[i])) return 1; return 0; }
+static cs gname(WS* w, cs const* sg, int i) { /* standard tools list their post_processing group as post_process_parameters */
+  Stream* s; return i == 4 && !strcmp(sg[0], "streams") && !strcmp(sg[2], "tools") && !strcmp(sg[4], "post_processing") && (s = fst(w, sg[1])) && tstd(fto(s, sg[3])) ? "post_process_parameters" : sg[i];
+}
 static cs ename(cs const* sg, int i) { return i == 1 && !strcmp(sg[0], "streams") ? "stream" : i == 3 && !strcmp(sg[2], "tools") ? "tool" : "group"; }
 static void xsub(S* o, WS* w, cs pre) { /* parameters below a key prefix, as nested XML */
   size_t pl = strlen(pre); int np = 0; cs psg[64]; char pb[2048]; snprintf(pb, sizeof pb, "%s", pre);
@@ -477,7 +497,7 @@ static void xsub(S* o, WS* w, cs pre) { /* parameters below a key prefix, as nes
     for (char* p = strtok(kb, "/"); p && ns < 64; p = strtok(0, "/")) sg[ns++] = p;
     int c = 0; while (c < no && c < ns - 1 && !strcmp(open[c], sg[c])) c++;
     while (no > c) { cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q < no; q++) all[na++] = open[q]; sa(o, "</%s>", ename(all, np + no - 1)); no--; }
-    for (; no < ns - 1; no++) { snprintf(open[no], 256, "%s", sg[no]); cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q <= no; q++) all[na++] = open[q]; sa(o, "<%s name=\"%s\">", ename(all, np + no), E(sg[no])); }
+    for (; no < ns - 1; no++) { snprintf(open[no], 256, "%s", sg[no]); cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q <= no; q++) all[na++] = open[q]; sa(o, "<%s name=\"%s\">", ename(all, np + no), E(gname(w, all, np + no))); }
     sa(o, "<param name=\"%s\"><value>%s</value></param>", E(sg[ns - 1]), E(w->p.a[ix[i]].v));
   }
   while (no > 0) { cs all[64]; int na = 0; for (int q = 0; q < np; q++) all[na++] = psg[q]; for (int q = 0; q < no; q++) all[na++] = open[q]; sa(o, "</%s>", ename(all, np + no - 1)); no--; }
@@ -493,7 +513,7 @@ static U xparams(S* o, int rt, cs path) {
     reftools(w, pnorm(rel)); sa(o, "<workspace name=\"%s\">", E(w->name));
     char rb[2048]; snprintf(rb, sizeof rb, "%s", pnorm(rel)); cs sg[64]; int n = 0;
     for (char* p = strtok(rb, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
-    for (int i = 0; i < n; i++) sa(o, "<%s name=\"%s\">", ename(sg, i), E(sg[i]));
+    for (int i = 0; i < n; i++) sa(o, "<%s name=\"%s\">", ename(sg, i), E(gname(w, sg, i)));
     xsub(o, w, pnorm(rel));
     for (int i = n - 1; i >= 0; i--) sa(o, "</%s>", ename(sg, i));
     sa(o, "</workspace>");
@@ -537,25 +557,30 @@ static void wtool(FILE* f, Tool* t, int rel) {
   for (int i = 0; i < t->ncls; i++) fprintf(f, "k\t%s\n", X(t->cls[i]));
   for (int i = 0; i < t->nv; i++) {
     View* v = &t->v[i];
-    if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo)) continue;
+    if (!(v->lab || v->train || v->valid || v->bm || v->proc || *v->grp || *v->memo || *v->mask || v->lc || v->unk)) continue;
+    if (*v->mask) fprintf(f, "vm\t%s\t%s\n", X(v->img), v->mask);
+    if (v->lc || v->unk) fprintf(f, "vx\t%s\t%d %d %g\n", X(v->img), v->lc, v->unk, v->lq);
     fprintf(f, "v\t%s\t%d %d %d %d %d %d %d\t%s\t%s\n", X(v->img), v->lab, v->train, v->valid, v->manual, v->bm, v->proc, v->sref, X(v->grp), X(v->memo));
     for (int j = 0; j < v->nrg; j++) { fprintf(f, "r\t%s\t%s\t%d\t", X(v->img), X(v->rg[j].cls), v->rg[j].inner); for (int q = 0; q < v->rg[j].n; q++) fprintf(f, "%.3f,%.3f ", v->rg[j].p[2 * q], v->rg[j].p[2 * q + 1]); fputc('\n', f); }
     for (int j = 0; j < v->ntg; j++) fprintf(f, "g\t%s\t%s\n", X(v->img), X(v->tg[j]));
     for (int j = 0; j < v->nft; j++) { Feat* e = &v->ft[j]; fprintf(f, "f\t%s\t%s\t%g %g %g %g %g\n", X(v->img), X(e->id), e->x, e->y, e->a, e->w, e->h); }
   }
+  if (*t->mfile) fprintf(f, "tm\t%s\n", t->mfile);
   for (int i = 0; i < t->nlg; i++) { LG* l = &t->lg[i]; fprintf(f, "l\t%d %g %g %g %g %g\n", l->idx, l->el, l->minl, l->curl, l->mine, l->cure); }
   if (rel) { char pre[2048]; snprintf(pre, sizeof pre, "%s", TP(t)); size_t n = strlen(pre); KVs* p = &t->st->ws->p; for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, n)) fprintf(f, "tp\t%s\t%s\n", X(p->a[i].k + n), X(p->a[i].v)); }
+}
+static void wstream(FILE* f, Stream* s, int imgs, cs name, cs uid) {
+  fprintf(f, "s\t%s\t%s\t%s\t%d\n", X(name), uid, X(s->rx), s->fw);
+  for (int j = 0; j < s->tit.n; j++) fprintf(f, "st\t%s\t%s\n", X(s->tit.a[j].k), X(s->tit.a[j].v));
+  for (int j = 0; j < s->setc.n; j++) fprintf(f, "sc\t%s\t%s\n", X(s->setc.a[j].k), X(s->setc.a[j].v));
+  for (int j = 0; j < s->psc.n; j++) fprintf(f, "pc\t%s\t%s\n", X(s->psc.a[j].k), X(s->psc.a[j].v));
+  for (int j = 0; imgs && j < s->nim; j++) { Img* m = &s->im[j]; fprintf(f, "i\t%s\t%s\t%u %u %u %u\t%.3f\t%s", X(m->name), m->file, m->w, m->h, m->c, m->dep, m->added, X(m->sets)); fprintf(f, "\t%s\n", X(m->pset)); }
+  for (int j = 0; j < s->nt; j++) wtool(f, s->t[j], 0);
 }
 static void wws(FILE* f, WS* w, int imgs) {
   fprintf(f, "ws\t%s\t%d\n", w->uuid, w->ver);
   for (int i = 0; i < w->p.n; i++) fprintf(f, "p\t%s\t%s\n", X(w->p.a[i].k), X(w->p.a[i].v));
-  for (int i = 0; i < w->ns; i++) {
-    Stream* s = w->s[i]; fprintf(f, "s\t%s\t%s\t%s\t%d\n", X(s->name), s->uuid, X(s->rx), s->fw);
-    for (int j = 0; j < s->tit.n; j++) fprintf(f, "st\t%s\t%s\n", X(s->tit.a[j].k), X(s->tit.a[j].v));
-    for (int j = 0; j < s->setc.n; j++) fprintf(f, "sc\t%s\t%s\n", X(s->setc.a[j].k), X(s->setc.a[j].v));
-    for (int j = 0; imgs && j < s->nim; j++) { Img* m = &s->im[j]; fprintf(f, "i\t%s\t%s\t%u %u %u %u\t%.3f\t%s\n", X(m->name), m->file, m->w, m->h, m->c, m->dep, m->added, X(m->sets)); }
-    for (int j = 0; j < s->nt; j++) wtool(f, s->t[j], 0);
-  }
+  for (int i = 0; i < w->ns; i++) wstream(f, w->s[i], imgs, w->s[i]->name, w->s[i]->uuid);
 }
 static void unesc(char* s) { char* d = s; for (; *s; s++) if (*s == '\\' && s[1]) { s++; *d++ = *s == 't' ? '\t' : *s == 'n' ? '\n' : *s; } else *d++ = *s; *d = 0; }
 static void dpts(cs s, double** p, int* n) { *p = 0; *n = 0; double x, y; int k; while (sscanf(s, "%lf,%lf%n", &x, &y, &k) == 2) { *p = realloc(*p, sizeof(double) * 2 * (*n + 1)); (*p)[2 * *n] = x; (*p)[2 * *n + 1] = y; (*n)++; s += k; } }
@@ -572,7 +597,8 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "s") && !ft) { s = snew(w, f[1]); snprintf(s->uuid, 40, "%s", f[2]); setstr(&s->rx, f[3]); s->fw = atoi(f[4]); t = 0; }
     else if (!strcmp(g, "st") && s) kset(&s->tit, f[1], f[2]);
     else if (!strcmp(g, "sc") && s) kset(&s->setc, f[1], f[2]);
-    else if (!strcmp(g, "i") && s) { Img* m = PUSH(s->im, s->nim); m->name = sdup(f[1]); snprintf(m->file, 48, "%s", f[2]); sscanf(f[3], "%u %u %u %u", &m->w, &m->h, &m->c, &m->dep); m->added = atof(f[4]); m->sets = sdup(f[5]); }
+    else if (!strcmp(g, "pc") && s) kset(&s->psc, f[1], f[2]);
+    else if (!strcmp(g, "i") && s) { Img* m = PUSH(s->im, s->nim); m->name = sdup(f[1]); snprintf(m->file, 48, "%s", f[2]); sscanf(f[3], "%u %u %u %u", &m->w, &m->h, &m->c, &m->dep); m->added = atof(f[4]); m->sets = sdup(f[5]); m->pset = sdup(f[6]); }
     else if (!strcmp(g, "t") && s) {
       if (ft) { setstr(&t->type, f[3]); t->cat = tcat(f[3]); } else { t = tnew(s, f[1], f[2], f[3]); snprintf(t->uuid, 40, "%s", f[4]); }
       sscanf(f[5], "%d %d", &t->trained, &t->needs);
@@ -586,6 +612,9 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "f")) { View* v = fvw(t, f[1], 1); Feat* e = PUSH(v->ft, v->nft); snprintf(e->id, 64, "%s", f[2]); sscanf(f[3], "%lf %lf %lf %lf %lf", &e->x, &e->y, &e->a, &e->w, &e->h); }
     else if (!strcmp(g, "l")) { LG* e = PUSH(t->lg, t->nlg); sscanf(f[1], "%d %lf %lf %lf %lf %lf", &e->idx, &e->el, &e->minl, &e->curl, &e->mine, &e->cure); t->ep = t->nep = e->cure; t->curl = e->curl; t->minl = e->minl; t->minep = e->mine; }
     else if (!strcmp(g, "tp")) kset(&w->p, F("%s%s", TP(t), f[1]), f[2]);
+    else if (!strcmp(g, "tm")) snprintf(t->mfile, 48, "%s", f[1]);
+    else if (!strcmp(g, "vm")) snprintf(fvw(t, f[1], 1)->mask, 48, "%s", f[2]);
+    else if (!strcmp(g, "vx")) { View* v = fvw(t, f[1], 1); sscanf(f[2], "%d %d %lf", &v->lc, &v->unk, &v->lq); }
   }
 }
 static char* serial(WS* w, int imgs, Tool* t, size_t* n) { char* b; FILE* f = open_memstream(&b, n); if (t) wtool(f, t, 1); else wws(f, w, imgs); fclose(f); return b; }
@@ -639,6 +668,11 @@ static void arws(WS* w, int imgs, S* a) {
   for (int i = 0; imgs && i < w->ns; i++) for (int j = 0; j < w->s[i]->nim; j++) {
     cs f = w->s[i]->im[j].file; char* d = rdfile(F("%s/images/%s", w->path, f), &n); if (d) { aradd(a, F("images/%s", f), d, n); free(d); }
   }
+  for (int i = 0; i < w->ns; i++) for (int j = 0; j < w->s[i]->nt; j++) { /* masks */
+    Tool* t = w->s[i]->t[j]; for (int k = -1; k < (imgs ? t->nv : 0); k++) {
+      cs f = k < 0 ? t->mfile : t->v[k].mask; char* d = *f ? rdfile(F("%s/images/%s", w->path, f), &n) : 0; if (d) { aradd(a, F("images/%s", f), d, n); free(d); }
+    }
+  }
 }
 static U arimport(cs name, cs path, const char* a, size_t an) { /* unpack into a workspace folder and open it */
   size_t n; const char* v = arget(a, an, "workspace.vws", &n);
@@ -646,6 +680,9 @@ static U arimport(cs name, cs path, const char* a, size_t an) { /* unpack into a
   if (fws(0, name)) return fail(5000, "workspace '%s' is already open", name);
   mkdirs(F("%s/images", path));
   char* t = strndup(v, n); WS tmp = {0}; tmp.path = (char*)path; tmp.name = (char*)name; rws(&tmp, t, 0, 0); free(t);
+  for (int i = 0; i < tmp.ns; i++) for (int j = 0; j < tmp.s[i]->nt; j++) { /* masks */
+    Tool* q = tmp.s[i]->t[j]; for (int m = -1; m < q->nv; m++) { size_t k; cs f = m < 0 ? q->mfile : q->v[m].mask; const char* d = *f ? arget(a, an, F("images/%s", f), &k) : 0; if (d) wrfile(F("%s/images/%s", path, f), d, k); }
+  }
   for (int i = 0; i < tmp.ns; i++) for (int j = 0; j < tmp.s[i]->nim; j++) {
     size_t k; cs f = tmp.s[i]->im[j].file; const char* d = arget(a, an, F("images/%s", f), &k); if (d) wrfile(F("%s/images/%s", path, f), d, k);
   }
@@ -701,6 +738,11 @@ static int ivl(cs v, double* lo, double* hi) { /* "[lower,upper]" (a single numb
   if (sscanf(v, "%lf", lo) != 1) return 0; *hi = *lo; return 1;
 }
 static void redthr(Tool* t, Res* r) { r->thr = r->th2 = t->nm > 2 ? t->m[2] : 0.1; ivl(tpar(t, "post_processing/red/threshold"), &r->thr, &r->th2); }
+static RImg* tmask(Tool* t) { /* the tool's region-of-interest mask, loaded on demand */
+  size_t n; char* b = !t->mask.d && *t->mfile ? rdfile(F("%s/images/%s", t->st->ws->path, t->mfile), &n) : 0;
+  if (b) { idec((unsigned char*)b, n, &t->mask, 0); free(b); }
+  return t->mask.d ? &t->mask : 0;
+}
 static void proc(Tool* t, const RImg* im, Res* r) {
   double t0 = now(); memset(r, 0, sizeof *r);
   if (!t->trained || t->nm < 4) return;
@@ -708,7 +750,10 @@ static void proc(Tool* t, const RImg* im, Res* r) {
   if (t->cat == 'r') {
     int g = (int)t->m[1]; float *x = malloc(sizeof(float) * g * g), *d = malloc(sizeof(float) * g * g); unsigned char* mk = malloc(g * g);
     grid(im, g, g, x);
-    r->score = rdev(t->m + 4, t->m + 4 + g * g, x, g, d); for (int i = 0; i < g * g; i++) mk[i] = d[i] > t->m[3];
+    r->score = rdev(t->m + 4, t->m + 4 + g * g, x, g, d); RImg* msk = tmask(t);
+    if (!strcmp(Z(tpar(t, "processing/red/use_baseline")), "true")) { double bl = tnum(t, "processing/red/baseline", 0); r->score = 0; for (int i = 0; i < g * g; i++) r->score = fmax(r->score, d[i] = fmax(0, d[i] - bl)); }
+    if (msk) { float* mg = malloc(sizeof(float) * g * g); grid(msk, g, g, mg); r->score = 0; for (int i = 0; i < g * g; i++) { if (mg[i] < .5) d[i] = 0; r->score = fmax(r->score, d[i]); } free(mg); }
+    for (int i = 0; i < g * g; i++) mk[i] = d[i] > t->m[3];
     redthr(t, r); r->nrg = comps(mk, d, g, g, &r->rg);
     double sx = (double)im->w / g, sy = (double)im->h / g;
     for (int i = 0; i < r->nrg; i++) { Rg* q = &r->rg[i]; q->x0 *= sx; q->x1 *= sx; q->y0 *= sy; q->y1 *= sy; q->cx *= sx; q->cy *= sy; q->area *= sx * sy; }
@@ -722,6 +767,11 @@ static void proc(Tool* t, const RImg* im, Res* r) {
     for (int k = 0; k < nc; k++) r->ts[k] /= z > 0 ? z : 1;
     for (int a = 0; a < nc; a++) for (int b = a + 1; b < nc; b++) if (r->ts[b] > r->ts[a]) { double q = r->ts[a]; r->ts[a] = r->ts[b]; r->ts[b] = q; int k = r->ti[a]; r->ti[a] = r->ti[b]; r->ti[b] = k; }
     r->score = nc ? r->ts[0] : 0; r->unc = nc > 1 ? 1 - (r->ts[0] - r->ts[1]) : 0; r->thr = tnum(t, "post_processing/green/threshold", 0.5);
+    if (nc) { /* heat: cells that look more like the best tag than like the runner-up (or like the only tag) */
+      float *a = t->m + 4 + r->ti[0] * GD, *b = nc > 1 ? t->m + 4 + r->ti[1] * GD : 0, e[64]; double mx = 0; r->hw = r->hh = 8; r->heat = malloc(64);
+      for (int i = 0; i < 64; i++) { e[i] = b ? fmaxf(0, fabsf(f[i] - b[i]) - fabsf(f[i] - a[i])) : fmaxf(0, 1 - fabsf(f[i] - a[i]) / RD); mx = fmax(mx, e[i]); }
+      for (int i = 0; i < 64; i++) r->heat[i] = (unsigned char)(mx > 0 ? e[i] / mx * 255 + .5 : 0);
+    }
   } else {
     int bw = im->w < 128 ? im->w : 128, bh = im->h * bw / im->w; if (bh < 1) bh = 1;
     float* g = malloc(sizeof(float) * bw * bh); grid(im, bw, bh, g);
@@ -763,8 +813,15 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
   if (t) {
     cs nm = tname(t); int ok = r && r->ok;
     if (t->cat == 'r') {
-      if (ok) sa(o, "<red score=\"%.6f\" threshold=\"[%g,%g]\" filtered_score=\"%.6f\" uncertainty=\"0\" mode=\"deviation\">", r->score, r->thr, r->th2, r->score);
-      else sa(o, "<red mode=\"deviation\">");
+      if (ok) sa(o, "<red score=\"%.6f\" threshold=\"[%g,%g]\" filtered_score=\"%.6f\" uncertainty=\"0\" mode=\"deviation\"", r->score, r->thr, r->th2, r->score);
+      else sa(o, "<red mode=\"deviation\"");
+      sa(o, " label_checking=\"false\" aial_encoded=\"%s\"", TF(v && v->enc)); if (v && v->lc) sa(o, " label_quality=\"%.4f\"", v->lq); sa(o, ">");
+      S pt = {0}; /* label check: a patch for each labeled region, with how much of it the tool finds */
+      for (int j = 0; v && v->lc && j < v->nrg; j++) if (!v->rg[j].inner) {
+        double lb[4], cv = 0; pbox(&v->rg[j], lb); for (int i = 0; ok && i < r->nrg; i++) { double bb[4] = {r->rg[i].x0, r->rg[i].y0, r->rg[i].x1, r->rg[i].y1}; cv += ovl(bb, lb); }
+        double a = (lb[2] - lb[0]) * (lb[3] - lb[1]); sa(&pt, "<patch label_quality=\"%.4f\" rect=\"%d,%d,%d,%d\"/>", a > 0 ? fmin(1, cv / a) : 0, (int)lb[0], (int)lb[1], (int)(lb[2] - lb[0]), (int)(lb[3] - lb[1]));
+      }
+      if (pt.p) { sa(o, "<label_checker_results>%s</label_checker_results>", pt.p); free(pt.p); }
       for (int i = 0; ok && i < r->nrg; i++) {
         Rg* q = &r->rg[i]; double bb[4] = {q->x0, q->y0, q->x1, q->y1}, cov = 0; S c = {0};
         for (int j = 0, k = 0; v && j < v->nrg; j++) if (!v->rg[j].inner) { double lb[4]; pbox(&v->rg[j], lb); double a = ovl(bb, lb); if (a > 0) { sa(&c, "%s%d", c.n ? " " : "", k); cov += a; } k++; }
@@ -776,8 +833,10 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
       for (int i = 0; ok && i < t->ncls; i++) sa(o, "<threshold name=\"%s\" value=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/red/region_thresholds"), t->cls[i], r->th2));
       if (ok) sa(o, "<resource name=\"heat_map\" uuid=\"%s\"/>", rsadd(r->heat, r->hw, r->hh));
     } else if (t->cat == 'g') {
-      if (ok) sa(o, "<green exclusive=\"true\" threshold=\"%g\" uncertainty=\"%.6f\" outlier_score=\"0\">", r->thr, r->unc); else sa(o, "<green exclusive=\"true\">");
+      if (ok) sa(o, "<green exclusive=\"true\" threshold=\"%g\" uncertainty=\"%.6f\" outlier_score=\"0\"", r->thr, r->unc); else sa(o, "<green exclusive=\"true\"");
+      sa(o, " label_checking=\"false\""); if (v && v->lc) sa(o, " label_quality=\"%.4f\"", v->lq); sa(o, ">");
       for (int i = 0; ok && i < r->ntg; i++) sa(o, "<tag name=\"%s\" score=\"%.6f\"/>", E(t->cls[r->ti[i]]), r->ts[i]);
+      if (ok && r->heat) sa(o, "<resource name=\"heat_map\" uuid=\"%s\"/>", rsadd(r->heat, r->hw, r->hh));
       if (ok) { sa(o, "<tag_thresholds>"); for (int i = 0; i < t->ncls; i++) sa(o, "<tag name=\"%s\" threshold=\"%g\"/>", E(t->cls[i]), jnum(tpar(t, "post_processing/green/tag_thresholds"), t->cls[i], r->thr)); sa(o, "</tag_thresholds>"); }
     } else {
       sa(o, "<blue oriented=\"false\" scaled=\"false\" aspected=\"false\" show_feature_chiclets=\"%s\" show_rectangular_features=\"%s\">",
@@ -789,7 +848,7 @@ static void xview(S* o, Tool* t, View* v, Res* r, uint32_t w, uint32_t h) {
       }
     }
     if (v && v->lab) {
-      sa(o, t->cat == 'g' ? "<label unknown=\"false\">" : "<label>");
+      if (t->cat == 'g') sa(o, "<label unknown=\"%s\">", TF(v->unk)); else sa(o, "<label>");
       for (int j = 0, k = 0; j < v->nrg; j++) {
         Poly* p = &v->rg[j]; if (p->inner) continue;
         double a = 0, cx = 0, cy = 0, per = 0, lb[4]; S c = {0}; pbox(p, lb);
@@ -817,11 +876,18 @@ static void xmarking(S* o, Stream* s, Tool* t, Img* im, View* v, Res* r) {
   sa(o, " duration_process_only=\"%.3f\" duration_post_process=\"0\"><image_info size=\"%ux%u\" channels=\"%u\" depth=\"%d\" filename=\"%s\"/><sets>",
      r && r->ok ? r->dur : -1.0, im->w, im->h, im->c, im->dep ? 16 : 8, E(im->name));
   for (cs p = Z(im->sets); *p;) { size_t n = strcspn(p, "\n"); cs nm = F("%.*s", (int)n, p); sa(o, "<set name=\"%s\" color=\"%s\"/>", E(nm), E(kget(&s->setc, nm))); p += n + !!p[n]; }
-  sa(o, "</sets>"); xview(o, t, v, r, im->w, im->h); sa(o, "</marking>");
+  sa(o, "</sets>"); if (*Z(im->pset)) sa(o, "<product_set name=\"%s\" color=\"%s\"/>", E(im->pset), E(kget(&s->psc, im->pset)));
+  xview(o, t, v, r, im->w, im->h); sa(o, "</marking>");
 }
 static int nbusy(Tool* t) { return t->busy; }
-static void xtool(S* o, Stream* s, Tool* t, int st) {
-  sa(o, "<tool id=\"%s\" type=\"%s\" uuid=\"%s\">", E(t->name), E(t->type), t->uuid);
+static cs tenum(cs ty) { /* the object model's ToolType name of a library type name */
+  static cs N[][2] = {{"blue", "Blue"}, {"blue_read", "BlueRead"}, {"red_legacy", "RedLegacy"}, {"green_legacy", "GreenLegacy"}, {"green_standard", "GreenStandard"}, {"red_standard", "RedStandard"},
+    {"anomaly_detection", "AnomalyDetection"}, {"red_product_variant", "RedProductVariant"}, {"green_product_variant", "GreenProductVariant"}, {"red_product_variant_dynamic", "ProductVariant_RedOrder_Dynamic"}};
+  for (int i = 0; i < 10; i++) if (!strcasecmp(ty, N[i][0])) return N[i][1];
+  return "Unknown";
+}
+static void xtool(S* o, Stream* s, Tool* t, int st) { /* st: the tool tree lists library type names, samples the object model's */
+  sa(o, "<tool id=\"%s\" type=\"%s\" uuid=\"%s\">", E(t->name), st ? E(t->type) : tenum(t->type), t->uuid);
   if (st) {
     double el = t->busy ? now() - t->t0 : 0, eta = t->busy && t->ep ? el / t->ep * (t->nep - t->ep) : 0;
     sa(o, "<status ready=\"%s\" busy=\"%s\" loaded=\"true\" legacy_sua_model=\"false\" needs_training=\"%s\" error=\"%s\">", TF(t->trained), TF(t->busy), TF(t->needs || !t->trained), E(t->err));
@@ -854,7 +920,10 @@ static void xstreams(S* o, WS* w) {
   sa(o, "</streams>");
 }
 static void xtree(S* o, Stream* s) { sa(o, "<tool_tree>"); for (int i = 0; i < s->nt; i++) if (!*s->t[i]->parent) xtool(o, s, s->t[i], 1); sa(o, "</tool_tree>"); }
-static long dsize(cs p) { long n = 0; DIR* d = opendir(p); struct dirent* e; struct stat st; while (d && (e = readdir(d))) if (*e->d_name != '.' && !stat(F("%s/%s", p, e->d_name), &st)) n += S_ISDIR(st.st_mode) ? dsize(F("%s/%s", p, e->d_name)) : st.st_size; if (d) closedir(d); return n; }
+static long dsize(cs p) { /* own buffer: the ring still holds the caller's strings */
+  long n = 0; DIR* d = opendir(p); struct dirent* e; struct stat st; char f[4200];
+  while (d && (e = readdir(d))) if (*e->d_name != '.' && (snprintf(f, sizeof f, "%s/%s", p, e->d_name), !stat(f, &st))) n += S_ISDIR(st.st_mode) ? dsize(f) : st.st_size;
+  if (d) closedir(d); return n; }
 static void xwslist(S* o, int rt) {
   sa(o, "<workspaces>");
   for (int i = 0; i < NW[rt]; i++) {
@@ -1033,7 +1102,7 @@ EX(debug_infos)(U sink, cs path) {
 }
 EX(read_debug_infos)(void* d, void* b) { RBuf* i = d; S o = {0}; if (i && i->d && i->n > 0) sb(&o, i->d, i->n); return outs(b, &o); }
 NI(get_compute_device_runtime_version, void* b)
-NI(license_request_update, void* b)
+NI(license_request_update, void* b) /* the stand-in holds no licence: nothing to update */
 NI(license_apply_update, cs d)
 EX(execute_command)(cs cmd, cs args, void* b) { return fail(5000, "command '%s' is not supported by the engine stand-in", Z(cmd)); }
 
@@ -1092,11 +1161,12 @@ static int fitem(FP* q, int kind, int* lab, char* nm) { /* [!][[name='x'] or ['x
   return 1;
 }
 static int ffield(FP* q, cs id, int op, cs val) { /* -1: not a field */
-  cs w = F(" %s ", id); Img* im = q->im; int m = 0, k = strstr(" key name filename sample image ", w) ? 1 : strstr(" sets set ", w) ? 2 : strstr(" group ", w) ? 3 : strstr(" best_tag ", w) ? 4 : 0;
+  cs w = F(" %s ", id); Img* im = q->im; int m = 0, k = strstr(" key name filename sample image ", w) ? 1 : strstr(" sets set ", w) ? 2 : strstr(" group ", w) ? 3 : strstr(" best_tag ", w) ? 4 : strstr(" product_set ", w) ? 5 : 0;
   if (!k) return -1; if (op != 1 && op != 4) return ferr(q, "'=' or '!='");
   if (k == 1) m = fkey(q->s, val) == im || !fnmatch(val, im->name, 0);
   else if (k == 2) for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); m |= n == strlen(val) && !strncmp(z, val, n); z += n + !!z[n]; }
   else if (k == 3) m = q->v && !strcmp(q->v->grp, val);
+  else if (k == 5) m = !strcmp(Z(im->pset), val);
   else { cs b = ftop(q); m = b && !strcmp(b, val); }
   return m == (op == 4);
 }
@@ -1280,13 +1350,14 @@ EX(training_validate_tool)(cs ws, cs st, cs to, void* d, void* b) {
 /* parameters */
 static void psetk(WS* w, cs rel, cs val) {
   kset(&w->p, rel, val); w->mod = w->modas = 1; char s[512], t[512];
-  if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) { inval(tl); if (strstr(rel, "/training_parameters/")) tl->needs = 1; } }
+  if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) { inval(tl); if (strstr(rel, "/training_parameters/")) tl->needs = 1; if (!strcmp(rel, F("%stool_type", TP(tl)))) setstr(&tl->type, val); } }
 }
 static U pset(int rt, cs path, cs val) {
   cs rel; WS* w = pws(rt, path, &rel); if (!w) return fail(3000, "no open workspace for parameter '%s'", Z(path));
   rel = pnorm(rel); if (!*rel) return fail(4000, "parameter path '%s' names no parameter", Z(path));
   char s[512]; if (sscanf(rel, "streams/%511[^/]", s) == 1 && !fst(w, s)) return fail(3000, "stream '%s' not found", s);
-  char t[512]; if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2 && !fto(fst(w, s), t)) return fail(3000, "tool '%s' not found", t);
+  char t[512]; Tool* tl = 0; if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2 && !(tl = fto(fst(w, s), t))) return fail(3000, "tool '%s' not found", t);
+  if (tl && !strcmp(rel, F("%stool_type", TP(tl))) && tcat(val) != tl->cat) return fail(4000, "tool '%s' cannot become a '%s' tool", t, Z(val));
   psetk(w, rel, val); return 0;
 }
 EX(training_get_parameter)(cs path, void* b) { LK; if (!inited) return fail(6000, "the engine is not initialized"); S o = {0}; U e = pget(0, path, &o); if (e) { free(o.p); return e; } return outs(b, &o); }
@@ -1301,7 +1372,7 @@ static U addimg(WS* w, Stream* s, const RImg* px, cs name, cs* added) {
   if (!iok(px)) return fail(4000, "invalid image");
   char nm[1024]; snprintf(nm, sizeof nm, "%s", name && *name ? name : "image");
   for (int k = 1; fimi(s, nm) >= 0; k++) { cs dot = strrchr(Z(name), '.'); int bl = dot ? (int)(dot - name) : (int)strlen(Z(name)); snprintf(nm, sizeof nm, "%.*s_%d%s", bl, name && *name ? name : "image", k, dot ? dot : ""); }
-  Img m = {0}; m.name = sdup(nm); uuid(m.file); strcat(m.file, ".vimg"); m.w = px->w; m.h = px->h; m.c = px->c; m.dep = px->dep; m.added = now(); m.sets = sdup("");
+  Img m = {0}; m.name = sdup(nm); uuid(m.file); strcat(m.file, ".vimg"); m.w = px->w; m.h = px->h; m.c = px->c; m.dep = px->dep; m.added = now(); m.sets = sdup(""); m.pset = sdup("");
   icopy(px, &m.px, 0); S o = {0}; ienc(&m.px, 5, &o); mkdirs(F("%s/images", w->path));
   int e = wrfile(F("%s/images/%s", w->path, m.file), o.p, o.n); free(o.p);
   if (e) { free(m.name); free(m.sets); free(m.px.d); return fail(1000, "cannot store image in '%s'", w->path); }
@@ -1317,7 +1388,7 @@ EX(training_stream_add_encoded_image)(cs ws, cs st, void* d, cs name, void* b) {
 EX(training_stream_add_image_from_memory)(cs ws, cs st, void* d, cs name) { return raltefen_training_stream_add_encoded_image(ws, st, d, name, 0); }
 static void imgdel(Stream* s, int i) {
   for (int k = 0; k < s->nt; k++) { Tool* t = s->t[k]; for (int j = t->nv - 1; j >= 0; j--) if (!strcmp(t->v[j].img, s->im[i].name)) { vfree(&t->v[j]); DEL(t->v, t->nv, j); } }
-  free(s->im[i].name); free(s->im[i].sets); free(s->im[i].px.d); DEL(s->im, s->nim, i);
+  free(s->im[i].name); free(s->im[i].sets); free(s->im[i].pset); free(s->im[i].px.d); DEL(s->im, s->nim, i);
 }
 EX(training_stream_remove_images)(cs ws, cs st, cs to, cs f) {
   S_(0, ws, st); OT_(to); TRY(fcheck(s, t, f)); int* del = calloc(s->nim + 1, sizeof(int));
@@ -1377,6 +1448,10 @@ static void lcount(Tool* t, View* v, Res* r, cs k, double* lab, double* fnd) { /
   else if (t->cat == 'g') { for (int i = 0; v && i < v->ntg; i++) *lab += !strcmp(v->tg[i], k); *fnd = ok && r->ntg && !strcmp(t->cls[r->ti[0]], k); }
   else { for (int i = 0; v && i < v->nft; i++) *lab += !strcmp(v->ft[i].id, k); for (int i = 0; ok && i < r->nft; i++) *fnd += !strcmp(r->ft[i].id, k); }
 }
+static int pstrained(Stream* s, Tool* t, cs set) { /* the tool was trained with views of the product set */
+  for (int i = 0; t && t->trained && i < s->nim; i++) { View* v = vget(t, &s->im[i]); if (v && v->lab && v->train && !strcmp(Z(s->im[i].pset), set)) return 1; }
+  return 0;
+}
 EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   S_(0, ws, st); OT_(to); char** cl = 0; int nc = 0; S o = {0};
   for (int i = 0; t && i < t->ncls; i++) *PUSH(cl, nc) = t->cls[i];
@@ -1388,9 +1463,10 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
       if (!f) *PUSH(cl, nc) = (char*)k;
     }
   }
-  int nv = 0, ntr = 0, nlab = 0, nval = 0, *sel = 0; KVs sets = {0}, grps = {0};
+  int nv = 0, ntr = 0, nlab = 0, nval = 0, *sel = 0; KVs sets = {0}, grps = {0}, ps = {0};
   FOR_IMG(opt) View* v = t ? vget(t, im) : 0; *PUSH(sel, nv) = i_; ntr += v && v->lab && v->train; nlab += v && v->lab; nval += v && v->valid;
     if (v && *v->grp) kset(&grps, v->grp, F("%d", atoi(Z(kget(&grps, v->grp))) + 1));
+    if (*Z(im->pset)) kset(&ps, im->pset, F("%d", atoi(Z(kget(&ps, im->pset))) + 1));
     for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); cs k = F("%.*s", (int)n, z); kset(&sets, k, F("%d", atoi(Z(kget(&sets, k))) + 1)); z += n + !!z[n]; } END
   sa(&o, "<database_summary filter=\"%s\"><tool type=\"%s\" exclusive=\"%s\"/><counts views=\"%d\" trained=\"%d\" labeled=\"%d\" validation=\"%d\" invalid=\"0\">",
      E(opt), t ? E(t->type) : "", TF(t && t->cat == 'g'), nv, ntr, nlab, nval);
@@ -1411,7 +1487,10 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   }
   double rc = T[2] ? T[4] / T[2] : 0, pr = T[0] ? T[4] / T[0] : 0;
   sa(&o, "<total found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", T[0], T[1], T[2], T[3], rc, pr, rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0);
-  sa(&o, "<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/></tags></database_summary>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
+  sa(&o, "<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/></tags>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
+  if (t && t->cat != 'g') { cs g = t->cat == 'r' ? "known_classes" : "feature_metrics", e = t->cat == 'r' ? "class" : "feature"; sa(&o, "<%s>", g); for (int q = 0; q < nc; q++) sa(&o, "<%s name=\"%s\"/>", e, E(cl[q])); sa(&o, "</%s>", g); }
+  for (int i = 0; i < ps.n; i++) sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(pstrained(s, t, ps.a[i].k)));
+  kfree(&ps); sa(&o, "</database_summary>");
   free(cl); free(sel); return outs(b, &o);
 }
 EX(training_tool_get_marking)(cs ws, cs st, cs to, cs key, cs opt, void* b) {
@@ -1567,6 +1646,7 @@ static U train(cs ws, cs st, cs to, int32_t (*cb)(void), int sync) {
   {
     T_(0, ws, st, to); if (t->busy) return fail(5000, "tool '%s' is already training", t->name);
     j = calloc(1, sizeof *j); U e = tprep(t, j); if (e) { jfree(j); return e; }
+    free(t->lgb); t->lgb = t->nlg ? memcpy(malloc(sizeof(LG) * t->nlg), t->lg, sizeof(LG) * t->nlg) : 0; t->nlgb = t->nlg; /* the backup a failed training restores */
     j->cb = cb; t->busy = 1; t->stop = t->canceled = 0; t->err[0] = 0; t->ep = t->minep = t->nlg = 0; t->nep = j->nep; t->t0 = now(); t->minl = t->curl = 0;
     logm("info", F("training tool %s on %d samples", t->name, j->n));
     if (!sync) { pthread_t th; if (pthread_create(&th, 0, trun, j)) { t->busy = 0; jfree(j); return fail(1000, "cannot start a training thread"); } pthread_detach(th); return 0; }
@@ -1588,8 +1668,8 @@ EX(training_green_train_similarity_model)(cs ws, cs st, cs to) {
 }
 static void twait(Tool* t, U ms) {
   struct timespec d; clock_gettime(CLOCK_REALTIME, &d); d.tv_sec += ms / 1000; d.tv_nsec += (ms % 1000) * 1000000L; if (d.tv_nsec >= 1000000000L) { d.tv_sec++; d.tv_nsec -= 1000000000L; }
-  t->waiters++;
-  while (t->busy) if (ms ? pthread_cond_timedwait(&t->cv, &G, &d) == ETIMEDOUT : (pthread_cond_wait(&t->cv, &G), 0)) break;
+  t->waiters++; /* a zero wait returns at once */
+  while (ms && t->busy) if (pthread_cond_timedwait(&t->cv, &G, &d) == ETIMEDOUT) break;
   t->waiters--; pthread_cond_broadcast(&t->cv);
 }
 EX(training_tool_wait)(cs ws, cs st, cs to, U ms) { T_(0, ws, st, to); twait(t, ms); return 0; }
@@ -1645,12 +1725,394 @@ SMX(training_, 0)
 SMX(runtime_, 1)
 EX(training_stream_process_sample)(void* img, cs ws, cs st, cs to, cs n, cs par, cs gpu, void* b) { S_(0, ws, st); return smonce(s, img, to, n, b); }
 
+/* Blue read models: tool parameters below models/<name>/ (its type first), with nodes/<i>/ and regions/<i>/ items */
+static cs MTY[] = {"node", "regex", "string", "layout"};
+static cs mkey(Tool* t, cs m, cs k) { return F("%smodels/%s/%s", TP(t), Z(m), k); }
+static void mdef(Tool* t, cs pre, cs d) { /* "k=v;..." below pre, where not set */
+  for (cs p = d; *p;) { size_t n = strcspn(p, ";"); cs eq = memchr(p, '=', n); cs k = F("%s%.*s", pre, (int)(eq - p), p); if (!kget(&t->st->ws->p, k)) kset(&t->st->ws->p, k, F("%.*s", (int)(n - (eq - p) - 1), eq + 1)); p += n + !!p[n]; }
+}
+static U mfind(Tool* t, cs m, int want) { /* want 1: must exist, 0: must not */
+  if (t->cat != 'b') return fail(4000, "tool '%s' is not a blue tool", t->name);
+  if (!m || !*m || strchr(m, '/')) return fail(4000, "invalid model name '%s'", Z(m));
+  int has = kget(&t->st->ws->p, mkey(t, m, "type")) != 0;
+  return has == want ? 0 : want ? fail(3000, "model '%s' not found in tool '%s'", m, t->name) : fail(5000, "model '%s' already exists in tool '%s'", m, t->name);
+}
+static int mitems(Tool* t, cs m, cs kind) { int n = 0; while (kget(&t->st->ws->p, mkey(t, m, F("%s/%d/threshold", kind, n))) || kget(&t->st->ws->p, mkey(t, m, F("%s/%d/name", kind, n)))) n++; return n; }
+static void mitemadd(Tool* t, cs m, cs kind, cs name) {
+  int i = mitems(t, m, kind); cs pre = mkey(t, m, F("%s/%d/", kind, i));
+  if (*kind == 'n') mdef(t, pre, "names=;fielding=;position=0,0;oriented=false;angle=0;size=16;threshold=0.5");
+  else { kset(&t->st->ws->p, F("%sname", pre), name); mdef(t, pre, "units=pixels;origin=0,0;size=0x0;occurrences=1;feature_filter="); }
+}
+static U mitemdel(Tool* t, cs m, cs kind, U idx) {
+  int n = mitems(t, m, kind); if ((int)idx >= n) return fail(4000, "%s index %u out of range", kind, idx);
+  kdelpre(&t->st->ws->p, mkey(t, m, F("%s/%u/", kind, idx)));
+  for (int i = idx + 1; i < n; i++) { char a[2048]; snprintf(a, sizeof a, "%s", mkey(t, m, F("%s/%d/", kind, i))); kren(&t->st->ws->p, a, mkey(t, m, F("%s/%d/", kind, i - 1))); }
+  return 0;
+}
+static void mlist(Tool* t, S* o) {
+  char pre[2048]; snprintf(pre, sizeof pre, "%smodels/", TP(t)); size_t pl = strlen(pre); KVs* p = &t->st->ws->p; sa(o, "<models>");
+  for (int i = 0; i < p->n; i++) { cs k = p->a[i].k + pl, sl = strchr(k, '/'); if (!strncmp(p->a[i].k, pre, pl) && sl && !strcmp(sl, "/type")) sa(o, "<model id=\"%s\" type=\"%s\"/>", E(F("%.*s", (int)(sl - k), k)), E(p->a[i].v)); }
+  sa(o, "</models>");
+}
+static U mcreate(Tool* t, cs m, U ty) {
+  TRY(mfind(t, m, 0)); if (ty > 3) return fail(4000, "unknown model type %u", ty);
+  kset(&t->st->ws->p, mkey(t, m, "type"), MTY[ty]); cs pre = mkey(t, m, "");
+  mdef(t, pre, "threshold=0.5;occurrences=1;enabled=true;view_filter=");
+  if (ty < 3) mdef(t, F("%ssearch_space/", pre), "angle=[-180,180];clamp_angle=false;scale=[1,1];clamp_scale=false;aspect_ratio=[1,1];clamp_aspect_ratio=false;shear=[0,0];clamp_shear=false;x=[0,0];clamp_x=false;y=[0,0];clamp_y=false");
+  if (ty == 1) mdef(t, pre, "regex/regex=.*"); else if (ty == 2) mdef(t, pre, "string/min_string_length=1");
+  return 0;
+}
+static U mexport(Tool* t, cs m, void* b) { /* "VMODEL1\n" then "key\tvalue\n" below models/<m>/ */
+  TRY(mfind(t, m, 1)); char pre[2048]; snprintf(pre, sizeof pre, "%s", mkey(t, m, "")); size_t pl = strlen(pre); KVs* p = &t->st->ws->p; S o = {0}; sa(&o, "VMODEL1\n");
+  for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, pl)) { sa(&o, "%s\t", X(p->a[i].k + pl)); sa(&o, "%s\n", X(p->a[i].v)); }
+  return outb(b, &o);
+}
+static U mimport(Tool* t, cs m, void* d) {
+  RBuf* b = d; if (!b || !b->d || b->n < 8 || memcmp(b->d, "VMODEL1\n", 8)) return fail(4000, "not an exported model");
+  TRY(mfind(t, m, 0)); char* txt = strndup((char*)b->d + 8, b->n - 8), *sv = 0; char pre[2048]; snprintf(pre, sizeof pre, "%s", mkey(t, m, ""));
+  for (char* l = strtok_r(txt, "\n", &sv); l; l = strtok_r(0, "\n", &sv)) { char* tb = strchr(l, '\t'); if (!tb) continue; *tb = 0; unesc(l); unesc(tb + 1); kset(&t->st->ws->p, F("%s%s", pre, l), tb + 1); }
+  free(txt); return 0;
+}
+static void mnodes(Tool* t, cs m, S* o) {
+  static cs at[] = {"names", "fielding", "position", "oriented", "angle", "size", "threshold"}; sa(o, "<nodes>");
+  for (int i = 0, n = mitems(t, m, "nodes"); i < n; i++) { sa(o, "<node index=\"%d\"", i); for (int k = 0; k < 7; k++) sa(o, " %s=\"%s\"", at[k], E(Z(kget(&t->st->ws->p, mkey(t, m, F("nodes/%d/%s", i, at[k])))))); sa(o, "/>"); }
+  sa(o, "</nodes>");
+}
+static void mregions(Tool* t, cs m, S* o) { sa(o, "<regions>"); for (int i = 0, n = mitems(t, m, "regions"); i < n; i++) sa(o, "<region index=\"%d\" name=\"%s\"/>", i, E(Z(kget(&t->st->ws->p, mkey(t, m, F("regions/%d/name", i)))))); sa(o, "</regions>"); }
+#define MODX(P_, rt) \
+  EX(P_##blue_list_models)(cs ws, cs st, cs to, void* b) { T_(rt, ws, st, to); if (t->cat != 'b') return fail(4000, "tool '%s' is not a blue tool", t->name); S o = {0}; mlist(t, &o); return outs(b, &o); } \
+  EX(P_##blue_create_model)(cs ws, cs st, cs to, cs m, U ty) { T_(rt, ws, st, to); TRY(mcreate(t, m, ty)); MOD; return 0; } \
+  EX(P_##blue_remove_model)(cs ws, cs st, cs to, cs m) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); kdelpre(&w->p, mkey(t, m, "")); MOD; return 0; } \
+  EX(P_##blue_rename_model)(cs ws, cs st, cs to, cs m, cs nn) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); TRY(mfind(t, nn, 0)); char a[2048]; snprintf(a, sizeof a, "%s", mkey(t, m, "")); kren(&w->p, a, mkey(t, nn, "")); MOD; return 0; } \
+  EX(P_##blue_export_model)(cs ws, cs st, cs to, cs m, void* b) { T_(rt, ws, st, to); return mexport(t, m, b); } \
+  EX(P_##blue_import_model)(cs ws, cs st, cs to, cs m, void* d) { T_(rt, ws, st, to); TRY(mimport(t, m, d)); MOD; return 0; } \
+  EX(P_##model_add_node)(cs ws, cs st, cs to, cs m) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); mitemadd(t, m, "nodes", 0); MOD; return 0; } \
+  EX(P_##model_remove_node)(cs ws, cs st, cs to, cs m, U i) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); TRY(mitemdel(t, m, "nodes", i)); MOD; return 0; } \
+  EX(P_##model_list_nodes)(cs ws, cs st, cs to, cs m, void* b) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); S o = {0}; mnodes(t, m, &o); return outs(b, &o); } \
+  EX(P_##layout_model_add_region)(cs ws, cs st, cs to, cs m, cs nm) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); mitemadd(t, m, "regions", Z(nm)); MOD; return 0; } \
+  EX(P_##layout_model_remove_region)(cs ws, cs st, cs to, cs m, U i) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); TRY(mitemdel(t, m, "regions", i)); MOD; return 0; } \
+  EX(P_##layout_model_list_regions)(cs ws, cs st, cs to, cs m, void* b) { T_(rt, ws, st, to); TRY(mfind(t, m, 1)); S o = {0}; mregions(t, m, &o); return outs(b, &o); }
+MODX(training_, 0)
+MODX(runtime_, 1)
+
+/* regions of interest: the views a tool takes from a frame, from its roi/ parameters, its parent's results or the
+   caller's views; a preview keeps the parameters as they were until it is applied or discarded */
+static cs rpar(Tool* t, cs k) { return Z(tpar(t, F("roi/%s", k))); }
+static void rxy(cs v, double* x, double* y, char sep) { *x = *y = 0; sscanf(v, sep == 'x' ? "%lf x %lf" : "%lf , %lf", x, y); }
+static void rview(S* o, double w, double h, double a, double x, double y) { /* a view of w x h turned by a degrees with its origin at x,y */
+  char id[40]; uuid(id); double c = cos(a * M_PI / 180), sn = sin(a * M_PI / 180);
+  sa(o, "<view uuid=\"%s\" size=\"%.0fx%.0f\" pose=\"%g,%g,%g,%g,%g,%g\" ref_pose=\"1,0,0,1,0,0\" group=\"\"/>", id, w, h, c, sn, -sn, c, x, y);
+}
+static U roiviews(Stream* s, Tool* t, Img* im, cs key, S* o) {
+  Tool* p = *t->parent ? fto(s, t->parent) : 0; int n = 0; double W = im->w, H = im->h, sw, sh, ox, oy, a;
+  if (!p && !strcmp(rpar(t, "manual/mode"), "internal")) { /* a rectangle, split by a grid */
+    int pc = !strcmp(rpar(t, "manual/units"), "percent"); double gx, gy; rxy(rpar(t, "manual/size"), &sw, &sh, 'x'); rxy(rpar(t, "manual/offset"), &ox, &oy, ',');
+    rxy(rpar(t, "manual/splitting_grid"), &gx, &gy, 'x'); a = atof(rpar(t, "manual/angle"));
+    if (pc) { sw *= W / 100; sh *= H / 100; ox *= W / 100; oy *= H / 100; }
+    if (sw <= 0 || sh <= 0) { sw = W; sh = H; }
+    if (gx < 1) gx = 1; if (gy < 1) gy = 1;
+    double c = cos(a * M_PI / 180), sn = sin(a * M_PI / 180), cw = sw / (int)gx, ch = sh / (int)gy;
+    for (int j = 0; j < (int)gy; j++) for (int i = 0; i < (int)gx; i++, n++) rview(o, cw, ch, a, ox + c * i * cw - sn * j * ch, oy + sn * i * cw + c * j * ch);
+  } else if (!p) { for (int i = 0; i < t->nrv; i++) if (!strcmp(t->rv[i].key, key)) { RV* v = &t->rv[i]; char id[40]; uuid(id); n++;
+      sa(o, "<view uuid=\"%s\" size=\"%ux%u\" pose=\"%g,%g,%g,%g,%g,%g\" ref_pose=\"1,0,0,1,0,0\" group=\"\"/>", id, v->w, v->h, v->m[0], v->m[1], v->m[2], v->m[3], v->m[4], v->m[5]); }
+  } else { /* from the parent's results on the frame */
+    Res r; TRY(ipx(im, s->ws)); proc(p, &im->px, &r);
+    if (p->cat == 'b' && r.ok && !strcmp(rpar(t, "blue/target_mode"), "features")) {
+      cs ff = rpar(t, "blue/feature_filter"), q = strchr(ff, '\''); char want[64] = ""; if (q) sscanf(q + 1, "%63[^']", want); else snprintf(want, sizeof want, "%s", ff);
+      int pc = !strcmp(rpar(t, "blue/units"), "percent"); rxy(rpar(t, "blue/size"), &sw, &sh, 'x'); rxy(rpar(t, "blue/offset"), &ox, &oy, ','); a = atof(rpar(t, "blue/angle"));
+      if (pc) { sw *= W / 100; sh *= H / 100; ox *= W / 100; oy *= H / 100; }
+      for (int i = 0; i < r.nft; i++) {
+        Feat* e = &r.ft[i]; double fw = sw > 0 ? sw : e->w, fh = sh > 0 ? sh : e->h, an = a + e->a, c = cos(an * M_PI / 180), sn = sin(an * M_PI / 180);
+        if (*want && strcmp(want, e->id)) continue;
+        double cx = e->x + (strcmp(rpar(t, "blue/centered"), "true") ? ox : 0) - (c * fw - sn * fh) / 2, cy = e->y + (strcmp(rpar(t, "blue/centered"), "true") ? oy : 0) - (sn * fw + c * fh) / 2;
+        rview(o, fw, fh, an, cx, cy); n++;
+      }
+    } else if (p->cat == 'r' && r.ok && !strcmp(rpar(t, "red/extract_regions"), "true")) {
+      rxy(rpar(t, "red/border"), &ox, &oy, ',');
+      for (int i = 0; i < r.nrg; i++, n++) { Rg* q = &r.rg[i]; double x0 = fmax(0, q->x0 - ox), y0 = fmax(0, q->y0 - oy); rview(o, fmin(W, q->x1 + ox) - x0, fmin(H, q->y1 + oy) - y0, 0, x0, y0); }
+    } else if (p->cat == 'r' || (p->cat == 'g' && (!*rpar(t, "green/filter") || fmatch(s, p, im, rpar(t, "green/filter"), &(U){0})))) { rview(o, W, H, 0, 0, 0); n++; }
+    rfree(&r);
+  }
+  return 0;
+}
+static void roisnap(Tool* t, int back) { /* back 0: keep the roi/ parameters, 1: restore them */
+  char pre[2048]; snprintf(pre, sizeof pre, "%sroi/", TP(t)); KVs* p = &t->st->ws->p; size_t pl = strlen(pre);
+  if (!back) { kfree(&t->roic); for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, pl)) kset(&t->roic, p->a[i].k, p->a[i].v); t->roip = 1; return; }
+  kdelpre(p, pre); for (int i = 0; i < t->roic.n; i++) kset(p, t->roic.a[i].k, t->roic.a[i].v);
+  kfree(&t->roic); t->roip = 0;
+}
+static U maskset(WS* w, char* file, RImg* keep, const RImg* m) { /* a grey mask (NULL clears): a file beside the images, in memory at runtime */
+  if (m && !iok(m)) return fail(4000, "invalid mask image");
+  *file = 0; if (keep) { free(keep->d); memset(keep, 0, sizeof *keep); }
+  if (!m) return 0;
+  RImg g = {0}; ichan(m, &g, 1, 0); if (keep) icopy(&g, keep, 0);
+  if (!w->rt) { S o = {0}; ienc(&g, 5, &o); uuid(file); strcat(file, ".vimg"); mkdirs(F("%s/images", w->path)); int e = wrfile(F("%s/images/%s", w->path, file), o.p, o.n); free(o.p); if (e) { free(g.d); *file = 0; return fail(1000, "cannot store the mask in '%s'", w->path); } }
+  free(g.d); return 0;
+}
+static U maskout(WS* w, cs file, RImg* keep, void* out) {
+  if (!out) return fail(4000, "no output image");
+  if (keep && keep->d) { icopy(keep, out, 1); return 0; }
+  size_t n; char* b = *file ? rdfile(F("%s/images/%s", w->path, file), &n) : 0; memset(out, 0, sizeof(RImg));
+  if (b) { U e = idec((unsigned char*)b, n, out, 1); free(b); return e; }
+  return 0;
+}
+static U roiexp(Tool* t, void* b) { /* "VROI1\n", "key\tvalue\n" below roi/, then "mask\t<n>\n" and the mask */
+  char pre[2048]; snprintf(pre, sizeof pre, "%sroi/", TP(t)); size_t pl = strlen(pre); KVs* p = &t->st->ws->p; S o = {0}, m = {0}; sa(&o, "VROI1\n");
+  for (int i = 0; i < p->n; i++) if (!strncmp(p->a[i].k, pre, pl)) { sa(&o, "%s\t", X(p->a[i].k + pl)); sa(&o, "%s\n", X(p->a[i].v)); }
+  RImg* k = tmask(t); if (k) { ienc(k, 5, &m); sa(&o, "mask\t%zu\n", m.n); sb(&o, m.p, m.n); free(m.p); }
+  return outb(b, &o);
+}
+static U roiimp(WS* w, Tool* t, void* d) {
+  RBuf* b = d; if (!b || !b->d || b->n < 6 || memcmp(b->d, "VROI1\n", 6)) return fail(4000, "not an exported region of interest");
+  const char *p = (char*)b->d + 6, *e = (char*)b->d + b->n; U r = 0;
+  while (p < e) {
+    const char* nl = memchr(p, '\n', e - p); if (!nl) break; char* l = strndup(p, nl - p); p = nl + 1; char* tb = strchr(l, '\t');
+    if (tb) { *tb = 0; if (!strcmp(l, "mask")) { size_t n = strtoull(tb + 1, 0, 10); RImg m = {0}; if (n <= (size_t)(e - p) && !(r = idec((const unsigned char*)p, n, &m, 0))) { r = maskset(w, t->mfile, &t->mask, &m); free(m.d); } p += n; }
+      else { unesc(l); unesc(tb + 1); kset(&w->p, F("%sroi/%s", TP(t), l), tb + 1); } }
+    free(l);
+  }
+  inval(t); return r;
+}
+#define ROIX(P_, rt) \
+  EX(P_##roi_add_view)(cs ws, cs st, cs to, cs key, U vw, U vh, double m0, double m1, double m2, double m3, double m4, double m5, void* mask) { \
+    T_(rt, ws, st, to); if (!vw || !vh) return fail(4000, "a view needs a size"); RV* v = PUSH(t->rv, t->nrv); v->key = sdup(key); v->w = vw; v->h = vh; \
+    double m[6] = {m0, m1, m2, m3, m4, m5}; memcpy(v->m, m, sizeof m); inval(t); return 0; } \
+  EX(P_##roi_clear_views)(cs ws, cs st, cs to, cs key) { /* 002 passes the tool before the key at runtime too */ \
+    T_(rt, ws, st, to); \
+    for (int i = t->nrv - 1; i >= 0; i--) if (!strcmp(t->rv[i].key, Z(key))) { free(t->rv[i].key); DEL(t->rv, t->nrv, i); } \
+    inval(t); return 0; } \
+  EX(P_##roi_set_mask)(cs ws, cs st, cs to, void* m) { T_(rt, ws, st, to); TRY(maskset(w, t->mfile, &t->mask, m)); inval(t); MOD; return 0; } \
+  EX(P_##roi_export)(cs ws, cs st, cs to, void* b) { T_(rt, ws, st, to); return roiexp(t, b); } \
+  EX(P_##roi_import)(cs ws, cs st, cs to, void* d) { T_(rt, ws, st, to); TRY(roiimp(w, t, d)); MOD; return 0; }
+ROIX(training_, 0)
+ROIX(runtime_, 1)
+EX(training_roi_get_mask)(cs ws, cs st, cs to, void* out) { T_(0, ws, st, to); return maskout(w, t->mfile, &t->mask, out); }
+EX(training_roi_preview)(cs ws, cs st, cs to, cs key, void* b) {
+  T_(0, ws, st, to); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key));
+  if (!t->roip) roisnap(t, 0);
+  S o = {0}; sa(&o, "<views>"); U e = roiviews(s, t, im, Z(key), &o); if (e) { free(o.p); return e; } sa(&o, "</views>"); return outs(b, &o);
+}
+EX(training_roi_apply_preview)(cs ws, cs st, cs to) { T_(0, ws, st, to); kfree(&t->roic); t->roip = 0; inval(t); t->needs = 1; MOD; return 0; }
+EX(training_roi_discard_preview)(cs ws, cs st, cs to) { T_(0, ws, st, to); if (t->roip) roisnap(t, 1); return 0; }
+EX(training_view_set_mask)(cs ws, cs st, cs to, cs f, void* m) { T_(0, ws, st, to); FOR_IMG(f) View* v = fvw(t, im->name, 1); TRY(maskset(w, v->mask, 0, m)); END MOD; return 0; }
+EX(training_view_get_mask)(cs ws, cs st, cs to, cs key, void* out) { T_(0, ws, st, to); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key)); View* v = vget(t, im); return maskout(w, v ? v->mask : "", 0, out); }
+
+/* TensorRT conversion: the stand-in computes on the CPU, so converting records the optimisation the runtime reports */
+static U trt(WS* w, Tool* t, cs mode, int32_t gpu, int32_t wd, int32_t ht, int32_t bs) {
+  if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  if (strcmp(Z(mode), "basic") && strcmp(Z(mode), "int8")) return fail(4000, "TensorRT mode '%s' is not supported", Z(mode));
+  cs k[] = {"process_with_trt", "trt_mode", "optimized_width", "optimized_height", "optimized_batch"}, v[] = {"true", mode, F("%d", wd), F("%d", ht), F("%d", bs > 0 ? bs : 1)};
+  for (int i = 0; i < 5; i++) kset(&w->p, F("%sruntime_parameters/%s", TP(t), k[i]), v[i]);
+  MOD; logm("info", F("tool %s optimised (%s, %dx%d, device %d: computed on the CPU)", t->name, mode, wd, ht, gpu)); return 0;
+}
+EX(training_tool_convert_trt)(cs ws, cs st, cs to, cs mode, int32_t gpu, int32_t wd, int32_t ht, int32_t bs) { T_(0, ws, st, to); return trt(w, t, mode, gpu, wd, ht, bs); }
+EX(runtime_tool_convert_trt)(cs ws, cs st, cs to, cs mode, int32_t gpu, int32_t wd, int32_t ht, int32_t bs) { T_(1, ws, st, to); return trt(w, t, mode, gpu, wd, ht, bs); }
+/* Green heat maps: polygons around the cells past a threshold; labels for a Red tool where they are */
+static int gheat(Tool* t, Img* im, double thr, Rg** rg, cs* tag) {
+  Res* r = vres(t, im); if (!r || !r->ok || !r->heat) return 0;
+  unsigned char mk[64]; for (int i = 0; i < 64; i++) mk[i] = r->heat[i] > thr * 255;
+  int n = comps(mk, 0, 8, 8, rg); double sx = im->w / 8.0, sy = im->h / 8.0;
+  for (int i = 0; i < n; i++) { Rg* q = &(*rg)[i]; q->x0 *= sx; q->x1 *= sx; q->y0 *= sy; q->y1 *= sy; }
+  *tag = t->cls[r->ti[0]]; return n;
+}
+EX(training_green_heatmap_to_polygons)(cs ws, cs st, cs to, cs key, double thr, void* b) {
+  T_(0, ws, st, to); CAT_('g'); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key));
+  Rg* rg = 0; cs tag; int n = gheat(t, im, thr, &rg, &tag); S o = {0}; sa(&o, "<polygons>");
+  for (int i = 0; i < n; i++) sa(&o, "<polygon outer_points=\"%g,%g %g,%g %g,%g %g,%g\"/>", rg[i].x0, rg[i].y0, rg[i].x1, rg[i].y0, rg[i].x1, rg[i].y1, rg[i].x0, rg[i].y1);
+  sa(&o, "</polygons>"); free(rg); return outs(b, &o);
+}
+EX(training_green_heatmap_to_labels)(cs ws, cs st, cs to, cs red, double thr, cs allowed) {
+  T_(0, ws, st, to); CAT_('g'); Tool* rt = fto(s, red); if (!rt) return fail(3000, "tool '%s' not found in stream '%s'", Z(red), s->name);
+  if (rt->cat != 'r') return fail(4000, "tool '%s' is not a red tool", rt->name);
+  for (int i = 0; i < s->nim; i++) {
+    Img* im = &s->im[i]; Rg* rg = 0; cs tag; int n = gheat(t, im, thr, &rg, &tag), ok = !*Z(allowed);
+    for (cs z = Z(allowed); n && *z && !ok;) { size_t k = strcspn(z, "\n"); ok = k == strlen(tag) && !strncmp(z, tag, k); z += k + !!z[k]; }
+    if (n && ok) { View* v = fvw(rt, im->name, 1); for (int j = 0; j < n; j++) rgrect(v, tag, rg[j].x0, rg[j].y0, rg[j].x1, rg[j].y1); v->lab = 1; rt->needs = 1; }
+    free(rg);
+  }
+  trefresh(rt); MOD; return 0;
+}
+
+/* product sets: one a sample, with a colour each */
+EX(training_stream_add_samples_to_product_set)(cs ws, cs st, cs to, cs f, cs set) { S_(0, ws, st); OT_(to); if (!set || !*set) return fail(4000, "empty product set name"); FOR_IMG(f) setstr(&im->pset, set); END MOD; return 0; }
+EX(training_stream_remove_samples_from_product_set)(cs ws, cs st, cs to, cs f) { S_(0, ws, st); OT_(to); FOR_IMG(f) setstr(&im->pset, ""); END MOD; return 0; }
+EX(training_stream_rename_product_set)(cs ws, cs st, cs to, cs a, cs b) {
+  S_(0, ws, st); if (!a || !*a || !b || !*b) return fail(4000, "empty product set name");
+  for (int i = 0; i < s->nim; i++) if (!strcmp(Z(s->im[i].pset), a)) setstr(&s->im[i].pset, b);
+  int c = kfind(&s->psc, a); if (c >= 0) { kset(&s->psc, b, s->psc.a[c].v); kdel(&s->psc, kfind(&s->psc, a)); }
+  MOD; return 0;
+}
+EX(training_stream_change_product_set_color)(cs ws, cs st, cs set, cs col) { S_(0, ws, st); kset(&s->psc, Z(set), col); MOD; return 0; }
+EX(training_tool_get_product_variant_set_info)(cs ws, cs st, cs to, cs set, void* b) {
+  T_(0, ws, st, to); KVs ps = {0}; S o = {0}; int pk = !strcmp(Z(tpar(t, "training_parameters/product_knowledge")), "true");
+  for (int i = 0; i < s->nim; i++) { cs p = Z(s->im[i].pset); if (*p && (!*Z(set) || !strcmp(p, set))) kset(&ps, p, F("%d", atoi(Z(kget(&ps, p))) + 1)); }
+  sa(&o, "<product_variant_set_info tool=\"%s\">", E(t->name));
+  for (int i = 0; i < ps.n; i++) { int tr = pstrained(s, t, ps.a[i].k); sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" defect_trained=\"%s\" product_trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(tr), TF(tr && pk)); }
+  sa(&o, "</product_variant_set_info>"); kfree(&ps); return outs(b, &o);
+}
+/* streams cloned within a workspace or moved to another: their records read back under the new name */
+static U scopy(WS* w, Stream* s, WS* to, cs name) {
+  if (!name || !*name || strchr(name, '/')) return fail(4000, "invalid stream name '%s'", Z(name));
+  if (fst(to, name)) return fail(5000, "stream '%s' already exists in workspace '%s'", name, to->name);
+  char pre[2048], u[40]; snprintf(pre, sizeof pre, "streams/%s/", s->name); size_t pl = strlen(pre), n; char* b; uuid(u);
+  FILE* f = open_memstream(&b, &n);
+  for (int i = 0; i < w->p.n; i++) if (!strncmp(w->p.a[i].k, pre, pl)) { fprintf(f, "p\tstreams/%s/", X(name)); fprintf(f, "%s\t", X(w->p.a[i].k + pl)); fprintf(f, "%s\n", X(w->p.a[i].v)); }
+  wstream(f, s, 1, name, u); fclose(f); rws(to, b, 0, 0); free(b);
+  Stream* c = fst(to, name); for (int i = 0; c && i < c->nt; i++) uuid(c->t[i]->uuid);
+  if (to != w) { /* the image and mask files go along */
+    for (int i = 0; i < s->nim; i++) { char* d = rdfile(F("%s/images/%s", w->path, s->im[i].file), &n); if (d) { mkdirs(F("%s/images", to->path)); wrfile(F("%s/images/%s", to->path, s->im[i].file), d, n); free(d); } }
+    for (int j = 0; j < s->nt; j++) for (int k = -1; k < s->t[j]->nv; k++) { cs m = k < 0 ? s->t[j]->mfile : s->t[j]->v[k].mask; char* d = *m ? rdfile(F("%s/images/%s", w->path, m), &n) : 0; if (d) { wrfile(F("%s/images/%s", to->path, m), d, n); free(d); } }
+  }
+  to->mod = to->modas = 1; return 0;
+}
+EX(training_workspace_clone_stream)(cs ws, cs st, cs nn) { S_(0, ws, st); TRY(scopy(w, s, w, nn)); MOD; return 0; }
+EX(training_workspace_move_stream)(cs ws, cs st, cs tws) {
+  S_(0, ws, st); WS* to = fws(0, tws); if (!to) return fail(3000, "workspace '%s' is not open", Z(tws));
+  if (to == w) return 0;
+  for (int i = 0; i < s->nt; i++) if (s->t[i]->busy) return fail(5000, "tool '%s' is busy", s->t[i]->name);
+  TRY(scopy(w, s, to, s->name)); return raltefen_training_workspace_remove_stream(ws, st);
+}
+/* a tool's database as text (the database explorer's export) */
+EX(training_tool_exec_command)(cs ws, cs st, cs to, cs cmd, cs args, void* b) {
+  T_(0, ws, st, to); if (strcmp(Z(cmd), "export_database")) return fail(5000, "tool command '%s' is not supported by the engine stand-in", Z(cmd));
+  S o = {0}; sa(&o, "key\tlabeled\ttraining\tvalidation\tlabels\tresult\n");
+  for (int i = 0; i < s->nim; i++) {
+    Img* im = &s->im[i]; View* v = vget(t, im); Res* r = vres(t, im); S l = {0};
+    for (int j = 0; v && j < v->nrg; j++) if (!v->rg[j].inner) sa(&l, "%s%s", l.n ? "," : "", v->rg[j].cls);
+    for (int j = 0; v && j < v->ntg; j++) sa(&l, "%s%s", l.n ? "," : "", v->tg[j]);
+    for (int j = 0; v && j < v->nft; j++) sa(&l, "%s%s", l.n ? "," : "", v->ft[j].id);
+    sa(&o, "%s[0][0]\t%s\t%s\t%s\t%s\t", im->name, TF(v && v->lab), TF(v && v->train), TF(v && v->valid), l.p ? l.p : ""); free(l.p);
+    if (r && r->ok) sa(&o, t->cat == 'g' ? "%s %.4f" : "%.4f", t->cat == 'g' ? (r->ntg ? t->cls[r->ti[0]] : "") : "", r->score); /* Green: best tag and score */
+    sa(&o, "\n");
+  }
+  return outs(b, &o);
+}
+EX(training_tool_make_target_compatible)(cs ws, cs st, cs to, cs target) { /* the stand-in's only target is the PC it runs on */
+  T_(0, ws, st, to); if (strcmp(Z(target), "PC")) return fail(4000, "unknown deployment target '%s'", Z(target));
+  kset(&w->p, F("%sprocessing/target_compatibility", TP(t)), "<compatibility><target id=\"PC\" compatible=\"true\"/></compatibility>"); MOD; return 0;
+}
+
+/* loss graph backup (kept from the start of the last training), trained model artifacts, buffer size */
+EX(training_restore_loss_graph_data)(cs ws, cs st, cs to) {
+  T_(0, ws, st, to); if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  free(t->lg); t->lg = t->nlgb ? memcpy(malloc(sizeof(LG) * t->nlgb), t->lgb, sizeof(LG) * t->nlgb) : 0; t->nlg = t->nlgb;
+  LG* l = t->nlg ? &t->lg[t->nlg - 1] : 0; t->ep = t->nep = l ? l->cure : 0; t->curl = l ? l->curl : 0; t->minl = l ? l->minl : 0; t->minep = l ? l->mine : 0; MOD; return 0;
+}
+EX(training_clear_backup_loss_graph_data)(cs ws, cs st, cs to) { T_(0, ws, st, to); free(t->lgb); t->lgb = 0; t->nlgb = 0; return 0; }
+EX(training_export_artifact_to_memory)(cs ws, cs st, cs to, void* b) { /* "VART1\n", category, class count, model size, then classes and model */
+  T_(0, ws, st, to); if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  S o = {0}; sa(&o, "VART1\n%c %d %d\n", t->cat, t->ncls, t->nm); for (int i = 0; i < t->ncls; i++) sa(&o, "%s\n", X(t->cls[i])); for (int i = 0; i < t->nm; i++) sa(&o, "%.9g\n", t->m[i]);
+  return outb(b, &o);
+}
+EX(training_import_artifact_from_memory)(cs ws, cs st, cs to, void* d) {
+  T_(0, ws, st, to); RBuf* b = d; char c; int nc, nm; if (!b || !b->d || b->n < 6 || memcmp(b->d, "VART1\n", 6)) return fail(4000, "not a training artifact");
+  if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  char *txt = strndup((char*)b->d + 6, b->n - 6), *sv = 0, *l = strtok_r(txt, "\n", &sv);
+  if (!l || sscanf(l, "%c %d %d", &c, &nc, &nm) != 3 || c != t->cat || nc < 0 || nm < 0) { free(txt); return fail(4000, "the artifact is not one of a %s tool", tname(t)); }
+  for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
+  free(t->cls); t->cls = 0; t->ncls = 0; free(t->m); t->m = calloc(nm + 1, sizeof(float)); t->nm = nm;
+  for (int i = 0; i < nc && (l = strtok_r(0, "\n", &sv)); i++) { unesc(l); *PUSH(t->cls, t->ncls) = sdup(l); }
+  for (int i = 0; i < nm && (l = strtok_r(0, "\n", &sv)); i++) t->m[i] = strtof(l, 0);
+  free(txt); t->trained = 1; t->needs = 0; inval(t); MOD; return 0;
+}
+EX(training_calculate_max_buffer_size)(cs ws, cs st, cs to, int32_t nc) { /* the largest view the training buffers hold */
+  T_(0, ws, st, to); uint32_t mw = 0, mh = 0; for (int i = 0; i < s->nim; i++) if ((uint64_t)s->im[i].w * s->im[i].h > (uint64_t)mw * mh) { mw = s->im[i].w; mh = s->im[i].h; }
+  kset(&w->p, F("%straining_parameters/max_buffer_size", TP(t)), F("%ux%u", mw, mh)); MOD; return 0;
+}
+/* label check: how well each label agrees with what the trained tool finds; Green unknown views */
+EX(training_tool_label_checker)(cs ws, cs st, cs to, cs opt, cs gpu) {
+  T_(0, ws, st, to); if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  for (int i = 0; i < s->nim; i++) {
+    View* v = vget(t, &s->im[i]); Res* r = v && v->lab ? vres(t, &s->im[i]) : 0; if (!r || !r->ok) continue; double q = 0;
+    if (t->cat == 'r') { double k = r->score / (2 * (r->th2 > 0 ? r->th2 : .1)); int bad = 0; for (int j = 0; j < v->nrg; j++) bad |= !v->rg[j].inner; q = bad ? fmin(1, k) : fmax(0, 1 - k); }
+    else if (t->cat == 'g') { for (int j = 0; j < r->ntg; j++) if (v->ntg && !strcmp(t->cls[r->ti[j]], v->tg[0])) q = r->ts[j]; }
+    else { int f = 0; for (int j = 0; j < v->nft; j++) for (int k = 0; k < r->nft; k++) if (!strcmp(v->ft[j].id, r->ft[k].id) && hypot(v->ft[j].x - r->ft[k].x, v->ft[j].y - r->ft[k].y) < r->ft[k].w / 2) { f++; break; } q = v->nft ? (double)f / v->nft : 1; }
+    v->lc = 1; v->lq = q;
+  }
+  MOD; return 0;
+}
+EX(training_tool_clear_uncertainty)(cs ws, cs st, cs to, cs f) { T_(0, ws, st, to); FOR_IMG(f) View* v = vget(t, im); if (v) { v->lc = 0; v->lq = 0; } END MOD; return 0; }
+EX(training_green_update_unknown_views)(cs ws, cs st, cs to, cs f) {
+  T_(0, ws, st, to); CAT_('g'); FOR_IMG(f) View* v = vget(t, im); Res* r = v && v->lab ? vres(t, im) : 0; if (r && r->ok) v->unk = r->ntg && r->ts[0] < r->thr; END MOD; return 0;
+}
+/* Red baseline: the deviation the good labeled views show, taken off when processing/red/use_baseline is on */
+EX(training_red_measure_baseline)(cs ws, cs st, cs to) {
+  T_(0, ws, st, to); CAT_('r'); if (!t->trained) return fail(5000, "tool '%s' is not trained", t->name);
+  cs ub = sdup(Z(tpar(t, "processing/red/use_baseline"))); kset(&w->p, F("%sprocessing/red/use_baseline", TP(t)), "false"); double bl = 0; int n = 0;
+  for (int i = 0; i < s->nim; i++) {
+    View* v = vget(t, &s->im[i]); int bad = 0; for (int j = 0; v && j < v->nrg; j++) bad |= !v->rg[j].inner;
+    Res r; if (!v || !v->lab || bad || ipx(&s->im[i], w)) continue; proc(t, &s->im[i].px, &r); if (r.ok) { bl += r.score; n++; } rfree(&r);
+  }
+  kset(&w->p, F("%sprocessing/red/use_baseline", TP(t)), ub); free((char*)ub);
+  kset(&w->p, F("%sprocessing/red/baseline", TP(t)), F("%g", n ? bl / n : 0)); inval(t); MOD; return 0;
+}
+/* Red assisted labelling: grey-level region growing from the caller's points, thresholding in its boxes; the
+   suggestion is the trained tool's regions. It computes on the CPU: the "devices" it loads on are 0. */
+EX(training_red_assisted_labeler_load_encoder)(cs gpu, void* b) { S o = {0}; sa(&o, "0"); return outs(b, &o); }
+EX(training_red_assisted_labeler_load_decoder)(cs gpu, void* b) { S o = {0}; sa(&o, "0"); return outs(b, &o); }
+EX(training_red_assisted_labeler_unload_encoder)(cs ws, cs st, cs to, int32_t gpu) { T_(0, ws, st, to); return 0; }
+EX(training_red_assisted_labeler_unload_decoder)(cs ws, cs st, cs to, int32_t gpu) { T_(0, ws, st, to); return 0; }
+#define AL_(key) T_(0, ws, st, to); CAT_('r'); Img* im = fkey(s, key); if (!im) return fail(3000, "view '%s' not found", Z(key)); TRY(ipx(im, w)); View* v = fvw(t, im->name, 1)
+EX(training_red_assisted_labeler_encoding)(cs ws, cs st, cs to, cs key, cs fmt, int32_t gpu, int32_t force) { AL_(key); v->enc = 1; return 0; }
+EX(training_red_assisted_labeler_unload_encoding)(cs ws, cs st, cs to, cs key) { AL_(key); v->enc = 0; return 0; }
+static void algrow(const RImg* im, unsigned char* m, int x0, int y0, unsigned char val, double* dist) { /* flood from a point over pixels of about its grey */
+  int W = im->w, H = im->h; if (x0 < 0 || y0 < 0 || x0 >= W || y0 >= H) return;
+  double g0 = gpx(im, x0, y0); int *q = malloc(sizeof(int) * W * H), qh = 0, qt = 0; unsigned char* seen = calloc(W * H, 1); q[qt++] = y0 * W + x0; seen[y0 * W + x0] = 1;
+  while (qh < qt) {
+    int c = q[qh++], x = c % W, y = c / W; m[c] = val; dist[c] = fmin(dist[c], fabs(gpx(im, x, y) - g0));
+    int nb[4] = {x > 0 ? c - 1 : -1, x < W - 1 ? c + 1 : -1, y > 0 ? c - W : -1, y < H - 1 ? c + W : -1};
+    for (int k = 0; k < 4; k++) if (nb[k] >= 0 && !seen[nb[k]] && fabs(gpx(im, nb[k] % W, nb[k] / W) - g0) < .1) { seen[nb[k]] = 1; q[qt++] = nb[k]; }
+  }
+  free(q); free(seen);
+}
+static void alout(const RImg* im, unsigned char* m, double* dist, void* lab, void* logit) { /* the label and how sure each pixel is */
+  int n = im->w * im->h; RImg* a = lab; RImg* b = logit; inew(a, im->w, im->h, 1, 0, 1); memcpy(a->d, m, n);
+  inew(b, im->w, im->h, 1, 0, 1); for (int i = 0; i < n; i++) b->d[i] = (unsigned char)(255 * fmin(1, dist[i] / .1));
+}
+EX(training_red_assisted_labeler_decoding)(cs ws, cs st, cs to, cs key, int32_t gpu, const uint32_t* pts, U np, const uint32_t* box, U nb, void* prev, void* lab, void* logit) {
+  AL_(key); if (!lab || !logit) return fail(4000, "no output image"); RImg* px = &im->px; int n = px->w * px->h;
+  unsigned char* m = calloc(n, 1); double* dist = malloc(sizeof(double) * n); for (int i = 0; i < n; i++) dist[i] = 1;
+  RImg* pv = prev; if (pv && iok(pv) && pv->w == px->w && pv->h == px->h) for (int y = 0; y < (int)px->h; y++) for (int x = 0; x < (int)px->w; x++) m[y * px->w + x] = gpx(pv, x, y) > .5 ? 255 : 0;
+  for (U i = 0; i < nb && box; i++) { /* pixels apart from the box's border grey */
+    int x0 = box[4 * i], y0 = box[4 * i + 1], x1 = fmin(box[4 * i + 2], px->w), y1 = fmin(box[4 * i + 3], px->h); double bg = 0; int k = 0;
+    for (int x = x0; x < x1; x++) { bg += gpx(px, x, y0) + gpx(px, x, y1 - 1); k += 2; }
+    bg /= k ? k : 1; for (int y = y0; y < y1; y++) for (int x = x0; x < x1; x++) { double e = fabs(gpx(px, x, y) - bg); m[y * px->w + x] = e > .1 ? 255 : 0; dist[y * px->w + x] = fabs(e - .1); }
+  }
+  for (int pass = 1; pass >= 0; pass--) { /* the prior's and the caller's points: positive ones grow, negative ones cut */
+    for (cs p = Z(v->pri); *p;) { unsigned x, y, l; if (sscanf(p, "%u,%u,%u", &x, &y, &l) == 3 && (int)!!l == pass) algrow(px, m, x, y, l ? 255 : 0, dist); p += strcspn(p, ";"); p += !!*p; }
+    for (U i = 0; i < np && pts; i++) if ((int)!!pts[3 * i + 2] == pass) algrow(px, m, pts[3 * i], pts[3 * i + 1], pts[3 * i + 2] ? 255 : 0, dist);
+  }
+  alout(px, m, dist, lab, logit); free(m); free(dist); return 0;
+}
+EX(training_red_assisted_labeler_suggest_initial_label)(cs ws, cs st, cs to, cs key, int32_t gpu, void* pts, void* lab, void* logit) {
+  AL_(key); (void)v; if (!pts || !lab || !logit) return fail(4000, "no output"); RImg* px = &im->px; int n = px->w * px->h; Res r; proc(t, px, &r);
+  unsigned char* m = calloc(n, 1); double* dist = malloc(sizeof(double) * n); int32_t* out = malloc(sizeof(int32_t) * (3 * (r.ok ? r.nrg : 0) + 1)); int k = 0;
+  for (int i = 0; i < n; i++) dist[i] = 1;
+  for (int i = 0; r.ok && i < r.nrg; i++) {
+    Rg* q = &r.rg[i]; for (int y = (int)q->y0; y < (int)q->y1 && y < (int)px->h; y++) for (int x = (int)q->x0; x < (int)q->x1 && x < (int)px->w; x++) { m[y * px->w + x] = 255; dist[y * px->w + x] = q->score; }
+    out[k++] = (int32_t)q->cx; out[k++] = (int32_t)q->cy; out[k++] = 1;
+  }
+  alout(px, m, dist, lab, logit); free(m); free(dist); rfree(&r); RBuf* o = pts; o->d = out; o->n = k; return 0;
+}
+EX(training_red_assisted_labeler_update_prior)(cs ws, cs st, cs to, cs key, int32_t gpu, const uint32_t* pts, U np, void* img) {
+  AL_(key); S o = {0}; if (v->pri) sa(&o, "%s", v->pri);
+  for (U i = 0; i < np && pts; i++) sa(&o, "%s%u,%u,%u", o.n ? ";" : "", pts[3 * i], pts[3 * i + 1], pts[3 * i + 2] ? 1 : 0);
+  free(v->pri); v->pri = o.p; return 0;
+}
+EX(training_red_assisted_labeler_clear_prior)(cs ws, cs st, cs to, int32_t gpu, U pos, U neg) {
+  T_(0, ws, st, to); CAT_('r');
+  for (int i = 0; i < t->nv; i++) { View* v = &t->v[i]; S o = {0}; for (cs p = Z(v->pri); *p;) { unsigned x, y, l; size_t n = strcspn(p, ";"); if (sscanf(p, "%u,%u,%u", &x, &y, &l) == 3 && !(l ? pos : neg)) sa(&o, "%s%.*s", o.n ? ";" : "", (int)n, p); p += n; p += !!*p; } free(v->pri); v->pri = o.p; }
+  return 0;
+}
+
 /* ================= runtime exports ================= */
 static U ropen(cs name, cs path, const char* a, size_t n) {
   if (!name || !*name) return fail(4000, "empty workspace name");
   if (fws(1, name)) return fail(5000, "runtime workspace '%s' is already open", name);
   size_t k; const char* v = arget(a, n, "workspace.vws", &k); if (!v) return fail(4000, "'%s' is not a runtime workspace", Z(path));
   char* t = strndup(v, k); WS* w = wnew(1, name, Z(path)); rws(w, t, 0, 0); free(t);
+  for (int i = 0; i < w->ns; i++) for (int j = 0; j < w->s[i]->nt; j++) { Tool* q = w->s[i]->t[j]; const char* d = *q->mfile ? arget(a, n, F("images/%s", q->mfile), &k) : 0; if (d) idec((const unsigned char*)d, k, &q->mask, 0); }
   logm("info", F("runtime workspace %s opened", name)); return 0;
 }
 EX(runtime_open_workspace_from_file)(cs name, cs path) {
@@ -1672,10 +2134,11 @@ EX(runtime_tool_get_parameter)(cs ws, cs st, cs to, cs p, void* b) { T_(1, ws, s
 EX(runtime_tool_set_parameter)(cs ws, cs st, cs to, cs p, cs v) { T_(1, ws, st, to); return pset(1, F("workspaces/%s/%s%s", w->name, TP(t), Z(p)), v); }
 EX(runtime_tool_list_parameters)(cs ws, cs st, cs to, void* b) { T_(1, ws, st, to); return raltefen_runtime_list_parameters(F("workspaces/%s/%s", w->name, TP(t)), -1, b); }
 EX(runtime_tool_get_info)(cs ws, cs st, cs to, void* b) {
-  T_(1, ws, st, to); S o = {0}; cs k = t->cat == 'r' ? "class" : t->cat == 'g' ? "tag" : "feature";
-  sa(&o, "<tool_info optimized=\"false\" optimize_target=\"\" type=\"%s\" trained=\"%s\"><known_%ss>", E(t->type), TF(t->trained), k);
+  T_(1, ws, st, to); S o = {0}; cs k = t->cat == 'r' ? "class" : t->cat == 'g' ? "tag" : "feature", ks = t->cat == 'r' ? "classes" : t->cat == 'g' ? "tags" : "features";
+  int opt = !strcmp(Z(tpar(t, "runtime_parameters/process_with_trt")), "true");
+  sa(&o, "<tool_info optimized=\"%s\" optimize_target=\"%s\" type=\"%s\" trained=\"%s\"><known_%s>", TF(opt), opt ? E(tpar(t, "runtime_parameters/trt_mode")) : "", E(t->type), TF(t->trained), ks);
   for (int i = 0; i < t->ncls; i++) sa(&o, "<%s name=\"%s\"/>", k, E(t->cls[i]));
-  sa(&o, "</known_%ss><models/></tool_info>", k); return outs(b, &o);
+  sa(&o, "</known_%s><models/></tool_info>", ks); return outs(b, &o);
 }
 EX(runtime_process)(void* img, cs ws, cs st, cs to, cs n, cs par, cs gpu, void* b) { S_(1, ws, st); return smonce(s, img, to, n, b); }
 EX(runtime_get_image)(void* img, cs ws, cs st, cs to, cs n, int32_t vi, void* out) { S_(1, ws, st); return smimg(s, to, F("%s[%d]", Z(n), vi), 0, out); }
@@ -1687,50 +2150,14 @@ EX(runtime_batched_sample_process)(cs ws, cs st, cs to, cs n, cs gpu) { S_(1, ws
 EX(runtime_get_batched_sample)(cs ws, cs st, cs n, void* b) { S_(1, ws, st); return smget(s, n, b); }
 
 /* ================= exports no job reaches: they answer 5000 naming themselves ================= */
-NI(runtime_blue_create_model, cs a, cs b, cs c, cs d, U e) NI(runtime_blue_export_model, cs a, cs b, cs c, cs d, void* e)
-NI(runtime_blue_import_model, cs a, cs b, cs c, cs d, void* e) NI(runtime_blue_list_models, cs a, cs b, cs c, void* d)
-NI(runtime_blue_remove_model, cs a, cs b, cs c, cs d) NI(runtime_blue_rename_model, cs a, cs b, cs c, cs d, cs e)
-NI(runtime_get_sample_json, cs a, cs b, cs c, void* d) NI(runtime_layout_model_add_region, cs a, cs b, cs c, cs d, cs e)
-NI(runtime_layout_model_list_regions, cs a, cs b, cs c, cs d, void* e) NI(runtime_layout_model_remove_region, cs a, cs b, cs c, cs d, U e)
-NI(runtime_model_add_node, cs a, cs b, cs c, cs d) NI(runtime_model_list_nodes, cs a, cs b, cs c, cs d, void* e)
-NI(runtime_model_remove_node, cs a, cs b, cs c, cs d, U e)
-NI(runtime_roi_add_view, cs a, cs b, cs c, cs d, U e, U f, double g, double h, double i, double j, double k, double l, void* m)
-NI(runtime_roi_clear_views, cs a, cs b, cs c, cs d) NI(runtime_roi_export, cs a, cs b, cs c, void* d) NI(runtime_roi_import, cs a, cs b, cs c, void* d)
-NI(runtime_roi_set_mask, cs a, cs b, cs c, void* d) NI(runtime_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
-NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_blue_create_model, cs a, cs b, cs c, cs d, U e)
-NI(training_blue_export_model, cs a, cs b, cs c, cs d, void* e) NI(training_blue_import_model, cs a, cs b, cs c, cs d, void* e)
-NI(training_blue_list_models, cs a, cs b, cs c, void* d) NI(training_blue_remove_model, cs a, cs b, cs c, cs d)
-NI(training_blue_rename_model, cs a, cs b, cs c, cs d, cs e) NI(training_calculate_max_buffer_size, cs a, cs b, cs c, int32_t d)
-NI(training_clear_backup_loss_graph_data, cs a, cs b, cs c) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
-NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_export_artifact_to_memory, cs a, cs b, cs c, void* d)
-NI(training_get_trained_model_info, cs a, void* b) NI(training_green_heatmap_to_labels, cs a, cs b, cs c, cs d, double e, cs f)
-NI(training_green_heatmap_to_polygons, cs a, cs b, cs c, cs d, double e, void* f) NI(training_green_update_unknown_views, cs a, cs b, cs c, cs d)
+NI(runtime_get_sample_json, cs a, cs b, cs c, void* d)
+NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
+NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_get_trained_model_info, cs a, void* b)
 NI(training_hpo_get_parameter, cs a, cs b, cs c, cs d, void* e) NI(training_hpo_get_train_info, cs a, cs b, cs c, U d, U e, void* f)
 NI(training_hpo_interrupt, cs a, cs b, cs c) NI(training_hpo_pause, cs a, cs b, cs c) NI(training_hpo_resume, cs a, cs b, cs c)
 NI(training_hpo_set_parameter, cs a, cs b, cs c, cs d, cs e) NI(training_hpo_train, cs a, cs b, cs c, U d, double e, U f, cs g, cs h)
 NI(training_hpo_wait, cs a, cs b, cs c, U d) NI(training_import_artifact_from_file, cs a, cs b, cs c, cs d)
-NI(training_import_artifact_from_memory, cs a, cs b, cs c, void* d) NI(training_import_talmevo_model_from_file, cs a, cs b, cs c, cs d)
-NI(training_import_talmevo_model_from_memory, cs a, cs b, cs c, void* d) NI(training_layout_model_add_region, cs a, cs b, cs c, cs d, cs e)
-NI(training_layout_model_list_regions, cs a, cs b, cs c, cs d, void* e) NI(training_layout_model_remove_region, cs a, cs b, cs c, cs d, U e)
-NI(training_model_add_node, cs a, cs b, cs c, cs d) NI(training_model_list_nodes, cs a, cs b, cs c, cs d, void* e)
-NI(training_model_remove_node, cs a, cs b, cs c, cs d, U e) NI(training_red_assisted_labeler_clear_prior, cs a, cs b, cs c, int32_t d, U e, U f)
-NI(training_red_assisted_labeler_decoding, cs a, cs b, cs c, cs d, int32_t e, const uint32_t* f, U g, const uint32_t* h, U i, void* j, void* k, void* l)
-NI(training_red_assisted_labeler_encoding, cs a, cs b, cs c, cs d, cs e, int32_t f, int32_t g) NI(training_red_assisted_labeler_load_decoder, cs a, void* b)
-NI(training_red_assisted_labeler_load_encoder, cs a, void* b)
-NI(training_red_assisted_labeler_suggest_initial_label, cs a, cs b, cs c, cs d, int32_t e, void* f, void* g, void* h)
-NI(training_red_assisted_labeler_unload_decoder, cs a, cs b, cs c, int32_t d) NI(training_red_assisted_labeler_unload_encoder, cs a, cs b, cs c, int32_t d)
-NI(training_red_assisted_labeler_unload_encoding, cs a, cs b, cs c, cs d)
-NI(training_red_assisted_labeler_update_prior, cs a, cs b, cs c, cs d, int32_t e, const uint32_t* f, U g, void* h)
-NI(training_red_measure_baseline, cs a, cs b, cs c) NI(training_restore_loss_graph_data, cs a, cs b, cs c)
-NI(training_roi_add_view, cs a, cs b, cs c, cs d, U e, U f, double g, double h, double i, double j, double k, double l, void* m)
-NI(training_roi_apply_preview, cs a, cs b, cs c) NI(training_roi_clear_views, cs a, cs b, cs c, cs d) NI(training_roi_discard_preview, cs a, cs b, cs c)
-NI(training_roi_export, cs a, cs b, cs c, void* d) NI(training_roi_get_mask, cs a, cs b, cs c, void* d) NI(training_roi_import, cs a, cs b, cs c, void* d)
-NI(training_roi_preview, cs a, cs b, cs c, cs d, void* e) NI(training_roi_set_mask, cs a, cs b, cs c, void* d)
-NI(training_stream_add_samples_to_product_set, cs a, cs b, cs c, cs d, cs e) NI(training_stream_change_product_set_color, cs a, cs b, cs c, cs d)
-NI(training_stream_remove_samples_from_product_set, cs a, cs b, cs c, cs d) NI(training_stream_rename_product_set, cs a, cs b, cs c, cs d, cs e)
-NI(training_tool_clear_uncertainty, cs a, cs b, cs c, cs d) NI(training_tool_convert_trt, cs a, cs b, cs c, cs d, int32_t e, int32_t f, int32_t g, int32_t h)
-NI(training_tool_exec_command, cs a, cs b, cs c, cs d, cs e, void* f) NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
-NI(training_tool_get_product_variant_set_info, cs a, cs b, cs c, cs d, void* e) NI(training_tool_label_checker, cs a, cs b, cs c, cs d, cs e)
-NI(training_tool_make_target_compatible, cs a, cs b, cs c, cs d) NI(training_tool_set_mask, cs a, cs b, cs c, void* d)
-NI(training_view_get_mask, cs a, cs b, cs c, cs d, void* e) NI(training_view_set_mask, cs a, cs b, cs c, cs d, void* e)
-NI(training_workspace_clone_stream, cs a, cs b, cs c) NI(training_workspace_move_stream, cs a, cs b, cs c)
+NI(training_import_talmevo_model_from_file, cs a, cs b, cs c, cs d)
+NI(training_import_talmevo_model_from_memory, cs a, cs b, cs c, void* d)
+NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
+NI(training_tool_set_mask, cs a, cs b, cs c, void* d)
