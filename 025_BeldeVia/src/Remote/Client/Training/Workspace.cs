@@ -14,6 +14,7 @@ namespace BeldeVia.Remote.Client.Training
 			{
 				if (args.ContainsKey(name))
 				{
+					workspaceList.Invalidate();
 					foreach (var propertyName in args[name])
 					{
 						this.RaisePropertyChangedWithPropagation(propertyName, false);

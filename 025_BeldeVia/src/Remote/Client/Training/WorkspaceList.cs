@@ -12,6 +12,7 @@ namespace BeldeVia.Remote.Client.Training
 
 			this.workspaceNotificationHandler.WorkspaceListChanged += (e, o) =>
 			{
+				Invalidate();
 				RaiseCollectionChangedWithPropagation(false);
 			};
 		}
