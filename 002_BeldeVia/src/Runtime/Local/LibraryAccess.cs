@@ -58,7 +58,16 @@ namespace BeldeVia.Runtime.Local
 					using (var file = new FileStream(wsPath, FileMode.OpenOrCreate))
 						tempstream.CopyTo(file);
 
-					BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file(workspace.Name, wsPath));
+					try
+					{
+						BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file(workspace.Name, wsPath));
+					}
+					catch
+					{
+						// A refused archive leaves no file behind, so the name stays free for a retry.
+						File.Delete(wsPath);
+						throw;
+					}
 				}
 				else
 				{
