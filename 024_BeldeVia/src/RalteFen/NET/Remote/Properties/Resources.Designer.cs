@@ -210,7 +210,7 @@ namespace RalteFen.NET.Remote.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to You are trying to connect a Runtime control to a Training service. Please create a valid Trainnig connection..
+        ///   Looks up a localized string similar to You are trying to connect a Training control to a Runtime service. Please create a valid Trainnig connection..
         /// </summary>
         public static string TryingToConnectedToARuntimeServiceWithATraining {
             get {
@@ -219,7 +219,7 @@ namespace RalteFen.NET.Remote.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to You are trying to connect a Training control to a Runtime service. Please create a valid Trainnig connection..
+        ///   Looks up a localized string similar to You are trying to connect a Runtime control to a Training service. Please create a valid Trainnig connection..
         /// </summary>
         public static string TryingToConnectedToATrainingServiceWithARuntime {
             get {
