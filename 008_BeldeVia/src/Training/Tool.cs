@@ -973,24 +973,29 @@ namespace BeldeVia.Training
                     // everything below here happens only for standard trainings, since for product variant trainings we have no loss graph to update
                     if (!thiz.Type.IsStandard()) return;
 
-                    var newLossData = thiz.GetLossGraphData(true);
-                    if (newLossData != null && newLossData.Count != 0)
+                    // Both watchdogs (training and general) raise Progress on their own threads: one at a time
+                    // reads the last cached index and appends, or Last() meets a list being resized.
+                    lock (thiz.ListRealtimeLossGraph)
                     {
-                        var lastIndex = newLossData.Last().Index;
-
-                        var lastRealTimeIndex = thiz.ListRealtimeLossGraph.Count == 0 ? 0 : thiz.ListRealtimeLossGraph.Last().Index;
-                        if (lastRealTimeIndex < lastIndex)
+                        var newLossData = thiz.GetLossGraphData(true);
+                        if (newLossData != null && newLossData.Count != 0)
                         {
-                            // The stop check compares CountEpochs with the last index already
-                            // cached, before this batch is appended, so Stop is set on the first
-                            // update after the cache has reached CountEpochs. ParametersBase must
-                            // implement IToolParametersStandard here, or the cast yields null and
-                            // this throws.
-                            if (thiz.Type.IsStandard() && (thiz.ParametersBase as IToolParametersStandard).CountEpochs <= lastRealTimeIndex &&
-                                thiz.TrainingStatus != ToolTrainingStatus.Stop)
-                                thiz.TrainingStatus = ToolTrainingStatus.Stop;
+                            var lastIndex = newLossData.Last().Index;
 
-                            ((List<ILossGraphData>)thiz.ListRealtimeLossGraph).AddRange(newLossData);
+                            var lastRealTimeIndex = thiz.ListRealtimeLossGraph.Count == 0 ? 0 : thiz.ListRealtimeLossGraph.Last().Index;
+                            if (lastRealTimeIndex < lastIndex)
+                            {
+                                // The stop check compares CountEpochs with the last index already
+                                // cached, before this batch is appended, so Stop is set on the first
+                                // update after the cache has reached CountEpochs. ParametersBase must
+                                // implement IToolParametersStandard here, or the cast yields null and
+                                // this throws.
+                                if (thiz.Type.IsStandard() && (thiz.ParametersBase as IToolParametersStandard).CountEpochs <= lastRealTimeIndex &&
+                                    thiz.TrainingStatus != ToolTrainingStatus.Stop)
+                                    thiz.TrainingStatus = ToolTrainingStatus.Stop;
+
+                                ((List<ILossGraphData>)thiz.ListRealtimeLossGraph).AddRange(newLossData);
+                            }
                         }
                     }
 
