@@ -5,6 +5,10 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 export S3RVER_BIN=${S3RVER_BIN:-/opt/s3rver/node_modules/.bin/s3rver}
 for mk in stubs/*/Makefile; do [ -f "$mk" ] && make -s -C "$(dirname "$mk")"; done
+# Without a set path 002 loads its default Linux engine name (the IsLinux branch of LibraryPath in Local/Library.cs):
+# the stand-in answers under that name too (git-ignored), found through LD_LIBRARY_PATH=stubs/engine.
+engine=$(awk '/static String LibraryPath/{p=1} p&&/IsLinux/{l=1} l&&/return "/{split($0,a,"\"");print a[2];exit}' 002_BeldeVia/src/Local/Library.cs | grep .)
+ln -sf libvengine.so "stubs/engine/$engine"
 dotnet build BeldeVia.sln -v:q -nologo
 log=$(mktemp)
 status=0
