@@ -1077,7 +1077,12 @@ EX(resource_get_image)(cs id, uintptr_t a, void* b) {
   for (int i = 0; i < 256; i++) if (RS[i].im.d && !strcmp(RS[i].id, Z(id))) { icopy(&RS[i].im, out, 1); return 0; }
   return fail(3000, "resource '%s' not found", Z(id));
 }
-EX(version)(void* b) { S o = {0}; sa(&o, "<version major=\"1\" minor=\"0\" revision=\"0\" build=\"0\" type=\"stand-in\"/>"); return outs(b, &o); }
+/* The version the program's assemblies carry (the Makefile reads 007's AssemblyVersion.Version): the training
+   program compares it with its own when it connects to a service. */
+EX(version)(void* b) {
+  S o = {0}; unsigned v[4] = {0}; sscanf(ENGINE_VERSION, "%u.%u.%u.%u", &v[0], &v[1], &v[2], &v[3]);
+  sa(&o, "<version major=\"%u\" minor=\"%u\" revision=\"%u\" build=\"%u\" type=\"stand-in\"/>", v[0], v[1], v[2], v[3]); return outs(b, &o);
+}
 EX(list_compute_devices)(void* b) { S o = {0}; sa(&o, "<devices/>"); return outs(b, &o); } /* CPU only: no GPU to list */
 EX(license_get_info)(void* b) { S o = {0}; sa(&o, "<license type=\"unavailable\" performance_level=\"none\" serial_number=\"\" aod=\"none\"/>"); return outs(b, &o); }
 static void cfg(cs c) { for (cs p = Z(c); *p;) { size_t n = strcspn(p, ";,\n"); int v; if (sscanf(p, "epoch_ms=%d", &v) == 1 && v >= 0) epoch_ms = v; p += n + !!p[n]; } }
