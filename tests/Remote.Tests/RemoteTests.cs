@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -133,14 +134,23 @@ namespace Remote.Tests
         public void SecondClient_SeesNewWorkspaceAndLock_ReleasedWhenFirstLeaves()
         {
             int port = StartService();
+            // One control per service address: the second client goes through another name of loopback.
             var first = Connect("127.0.0.1", port);
             var second = Connect("localhost", port);
+            // Read once, the second client's listing is cached: the notices must drop it.
+            Assert.Empty(second.Workspaces);
             var listChanged = new ManualResetEventSlim();
-            second.workspaceNotificationHandler.WorkspaceListChanged += (s, e) => listChanged.Set();
+            ((INotifyCollectionChanged)second.Workspaces).CollectionChanged += (s, e) => listChanged.Set();
             var workspace = first.Workspaces.Add("shared");
             Assert.True(listChanged.Wait(TimeSpan.FromSeconds(10)));
+            var seen = second.Workspaces.Single();
+            Assert.Equal("shared", seen.DisplayName);
+
+            Assert.False(seen.IsLocked);
+            var lockChanged = new ManualResetEventSlim();
+            second.workspaceNotificationHandler.WorkspacesPropertiesChanged += (s, e) => { if (e.ContainsKey(workspace.UniqueName)) lockChanged.Set(); };
             Assert.True(workspace.TryLock());
-            var seen = second.Workspaces.Single(w => w.DisplayName == "shared");
+            Assert.True(lockChanged.Wait(TimeSpan.FromSeconds(10)));
             Assert.True(seen.IsLocked);
             Assert.False(seen.TryLock());
 
