@@ -135,7 +135,7 @@ namespace Local.Tests
                 locate.Wait(ToolTask.Training);
 
                 var byMatch = locate.Children.Add("bymatch", ToolType.RedStandard);
-                byMatch.ParametersBase["roi/blue/target_mode"] = "matches";
+                ((IBlueRegionOfInterest)byMatch.RegionOfInterest).Parameters.TargetMode = BeldeVia.BlueRegionOfInterestTargetMode.Matches;
                 Assert.Throws<BeldeVia.InvalidOperationException>(() => byMatch.RegionOfInterest.Preview(view));
                 ((BeldeVia.IBlueTool)locate).Models.Add("code", BeldeVia.ModelType.Node);
                 Assert.Throws<System.ArgumentException>(() => byMatch.RegionOfInterest.Preview(view));
