@@ -513,9 +513,12 @@ static U xparams(S* o, int rt, cs path) {
     reftools(w, pnorm(rel)); sa(o, "<workspace name=\"%s\">", E(w->name));
     char rb[2048]; snprintf(rb, sizeof rb, "%s", pnorm(rel)); cs sg[64]; int n = 0;
     for (char* p = strtok(rb, "/"); p && n < 64; p = strtok(0, "/")) sg[n++] = p;
-    for (int i = 0; i < n; i++) sa(o, "<%s name=\"%s\">", ename(sg, i), E(gname(w, sg, i)));
+    char a[512], b[512], g[6]; int tg = sscanf(rel, "streams/%511[^/]/tools/%511[^/]/%5[^/]", a, b, g) == 3 && !strcmp(g, "tool"); /* the tools/T/tool/ alias lists as the tool's "tool" group */
+    for (int i = 0; i < n; i++) sa(o, "%s<%s name=\"%s\">", i == 4 && tg ? "<group name=\"tool\">" : "", ename(sg, i), E(gname(w, sg, i)));
+    if (n == 4 && tg) sa(o, "<group name=\"tool\">");
     xsub(o, w, pnorm(rel));
-    for (int i = n - 1; i >= 0; i--) sa(o, "</%s>", ename(sg, i));
+    if (n == 4 && tg) sa(o, "</group>");
+    for (int i = n - 1; i >= 0; i--) sa(o, "</%s>%s", ename(sg, i), i == 4 && tg ? "</group>" : "");
     sa(o, "</workspace>");
   }
   sa(o, "</group></parameters>"); return 0;

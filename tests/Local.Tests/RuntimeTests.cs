@@ -28,6 +28,8 @@ namespace Local.Tests
                         var rtStream = ws.Streams["s"];
                         Assert.Equal(new[] { "red", "green", "blue" }, rtStream.Tools.Names);
                         Assert.Equal(new[] { "defect" }, ((IRedTool)rtStream.Tools["red"]).KnownClasses);
+                        var blueParameters = rtStream.Tools["blue"].ParametersBase;
+                        Assert.Equal(blueParameters["processing/sampling_density"], blueParameters.List.SelectSingleNode("/group/group[@name='processing']/param[@name='sampling_density']/value").InnerText);
                         var rtGreen = (BeldeVia.Runtime.IGreenTool)rtStream.Tools["green"];
                         rtGreen.OptimizeTensorRT(TensorRTMode.Basic, 0, 32, 32);
                         Assert.Equal("basic", rtGreen.OptimizeTarget);
