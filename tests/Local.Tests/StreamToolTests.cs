@@ -30,6 +30,10 @@ namespace Local.Tests
                 Assert.Equal("7", red.ParametersBase["training_parameters/count_epochs"]);
                 Assert.Equal("7", ((BeldeVia.Control)control).LibraryAccess.GetParameter("workspaces/tools/streams/main/tools/red/training_parameters/count_epochs"));
 
+                var anomaly = (IAnomalyDetectionParameters)stream.Tools.Add("anomaly", ToolType.AnomalyDetection).ParametersBase;
+                anomaly.TrainingPasses = 2;
+                Assert.Equal(2, anomaly.TrainingPasses);
+
                 ws.Streams.Remove("main");
                 Assert.Empty(ws.Streams);
             }

@@ -55,6 +55,9 @@ namespace BeldeVia.Training
                 case ToolType.RedStandard:
                     ParametersBase = new RedStandardParameters(this);
                     break;
+                case ToolType.AnomalyDetection:
+                    ParametersBase = new AnomalyDetectionParameters(this);
+                    break;
                 default:
                     ParametersBase = new RedLegacyParameters(this);
                     break;

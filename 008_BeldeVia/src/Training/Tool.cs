@@ -1483,6 +1483,7 @@ namespace BeldeVia.Training
                     break;
                 case ToolType.RedLegacy:
                 case ToolType.RedStandard:
+                case ToolType.AnomalyDetection:
                 case ToolType.ProductVariant_RedOrder_Dynamic:
                 case ToolType.RedProductVariant:
                     tool = new RedTool(stream, parent, name, type);
