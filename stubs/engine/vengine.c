@@ -1676,8 +1676,8 @@ EX(training_green_train_similarity_model)(cs ws, cs st, cs to) {
 }
 static void twait(Tool* t, U ms) {
   struct timespec d; clock_gettime(CLOCK_REALTIME, &d); d.tv_sec += ms / 1000; d.tv_nsec += (ms % 1000) * 1000000L; if (d.tv_nsec >= 1000000000L) { d.tv_sec++; d.tv_nsec -= 1000000000L; }
-  t->waiters++; /* a zero wait returns at once */
-  while (ms && t->busy) if (pthread_cond_timedwait(&t->cv, &G, &d) == ETIMEDOUT) break;
+  t->waiters++; int ep = t->ep; /* no limit (0): until the next epoch or the end, so a watcher sees each epoch */
+  while (t->busy && (ms || t->ep == ep)) if (ms ? pthread_cond_timedwait(&t->cv, &G, &d) == ETIMEDOUT : (pthread_cond_wait(&t->cv, &G), 0)) break;
   t->waiters--; pthread_cond_broadcast(&t->cv);
 }
 EX(training_tool_wait)(cs ws, cs st, cs to, U ms) { T_(0, ws, st, to); twait(t, ms); return 0; }
