@@ -51,7 +51,7 @@ namespace Remote.Tests
             Directory.Delete(workspaces, true);
         }
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using BeldeVia;
 using BeldeVia.Common;
@@ -54,10 +52,7 @@ namespace Remote.Tests
         {
             var workspaces = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid())).FullName;
             var cache = Path.Combine(workspaces, "cache-" + Guid.NewGuid());
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = RemoteTests.FreePort();
             BeldeVia.Training.Local.LibraryAccess.LibraryPath = Local.Tests.Engine.LibraryPath;
             Dongle.dongle = new RemoteTests.DongleDouble();
             var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(new[] { "--use-http=0", "--training-port=" + port, "--workspace-path=" + workspaces,
