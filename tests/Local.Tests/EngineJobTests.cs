@@ -92,6 +92,17 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void ToolType_RefusedByTheEngine_StaysAsBefore()
+        {
+            using (var control = Engine.Training())
+            {
+                var tool = control.Workspaces.Add("refused").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                Assert.Throws<BeldeVia.InvalidArgumentException>(() => tool.Type = ToolType.Unknown);
+                Assert.Equal(ToolType.GreenStandard, tool.Type);
+            }
+        }
+
+        [Fact]
         public void BlueReadModels_CreateEditExportImportRemoveAndReopen()
         {
             using (var control = Engine.Training())

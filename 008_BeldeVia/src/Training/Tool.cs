@@ -1585,10 +1585,6 @@ namespace BeldeVia.Training
 
         protected void SetType(ToolType type)
         {
-            // _type changes before any library write, so if a write throws, the local type already
-            // differs from the library.
-            _type = type;
-
             if (type == ToolType.RedProductVariant)
             {
                 ConvertToRedProductVariant();
@@ -1616,6 +1612,8 @@ namespace BeldeVia.Training
             {
                 SetCoreType(type);
             }
+
+            _type = type;
         }
 
         private void ConvertToRedProductVariant()
