@@ -223,6 +223,7 @@ namespace Local.Tests
                 var outer = Assert.Single(green.Database.HeatmapToPolygons(spot, 0.5)).Item1.ToList();
                 Assert.Equal(new Point(0, 0), outer[0]);
                 Assert.Equal(new Point(8, 8), outer[2]);
+                Assert.Empty(red.Database.List("labeled"));
                 green.Database.HeatmapToLabels("red", 0.5, new[] { "spot" });
                 Assert.Equal(2, red.Database.List("labeled").Count);
                 Assert.Equal("spot", Assert.Single(((BeldeVia.IRedLabeledView)red.Database.GetMarking(spot).Views[0]).LabeledRegions).Name);

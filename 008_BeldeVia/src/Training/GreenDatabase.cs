@@ -104,6 +104,7 @@ namespace BeldeVia.Training
             // Allowed tags are sent as one newline-joined string. A null array makes string.Join
             // throw before the library is called.
             libraryAccess.GreenHeatmapToLabels(tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name, redToolName, threshold, string.Join("\n", allowedTags), null);
+            tool.Stream.Tools[redToolName].Database.SignalChanged(null, true);
         }
 
         public void SetSimilarityReference(string filter)
