@@ -46,6 +46,25 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void StandardParameters_AreTheHighDetailParametersTheScreensRead()
+        {
+            using (var control = Engine.Training())
+            {
+                var stream = control.Workspaces.Add("detail").Streams.Add("s");
+                var green = stream.Tools.Add("green", ToolType.GreenStandard).ParametersBase;
+                var red = stream.Tools.Add("red", ToolType.RedStandard).ParametersBase;
+                ((IGreenHighDetailParameters)green).ClassColors = new Dictionary<string, string> { { "dark", "#112233" } };
+                Assert.Equal("#112233", ((IGreenStandardParameters)green).TagColors["dark"]);
+                ((IGreenStandardParameters)green).CountEpochs = 7;
+                Assert.Equal(7, ((IGreenHighDetailParameters)green).CountEpochs);
+                ((IRedHighDetailParameters)red).PatchSize = "32x32";
+                Assert.Equal("32x32", ((IRedStandardParameters)red).PatchSize);
+                ((IRedStandardParameters)red).AutoThresholdOn = false;
+                Assert.False(((IRedHighDetailParameters)red).AutoThresholdOn);
+            }
+        }
+
+        [Fact]
         public void BlueParameters_PrecisionReadsAndTheEpochCountTrains()
         {
             using (var control = Engine.Training())

@@ -52,6 +52,7 @@ namespace BeldeVia.Training
                 case ToolType.ProductVariant_RedOrder_Dynamic:
                     ParametersBase = new RedProductVariantParameters(this);
                     break;
+                case ToolType.RedHighDetailQuick:
                 case ToolType.RedStandard:
                     ParametersBase = new RedStandardParameters(this);
                     break;
@@ -105,6 +106,7 @@ namespace BeldeVia.Training
                 case ToolType.GreenProductVariant:
                     ParametersBase = new global::BeldeVia.training.ToolParameters.Standard.GreenProductVariantParameters(this);
                     break;
+                case ToolType.GreenHighDetailQuick:
                 case ToolType.GreenStandard:
                     ParametersBase = new GreenStandardParameters(this);
                     break;

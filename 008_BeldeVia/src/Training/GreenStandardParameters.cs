@@ -9,7 +9,7 @@ namespace BeldeVia.Training
 	/// <summary>
 	/// Defines the parameters of a green tool for use with the standard features
 	/// </summary>
-	class GreenStandardParameters : ToolParametersStandard, IGreenStandardParameters
+	class GreenStandardParameters : ToolParametersStandard, IGreenStandardParameters, IGreenHighDetailParameters
 	{
 		public GreenStandardParameters(Tool tool) : base(tool)
 		{
@@ -60,6 +60,13 @@ namespace BeldeVia.Training
 				RaisePropertyChanged(nameof(TagThresholds));
 			}
 		}
+
+		// The high-detail names of the three tag maps.
+		IReadOnlyDictionary<string, double> IGreenHighDetailParameters.ClassThresholds { get => TagThresholds; set => TagThresholds = value; }
+
+		IReadOnlyDictionary<string, double> IGreenHighDetailParameters.ClassUncertainties { get => TagUncertainties; set => TagUncertainties = value; }
+
+		IReadOnlyDictionary<string, string> IGreenHighDetailParameters.ClassColors { get => TagColors; set => TagColors = value; }
 
 		public IReadOnlyDictionary<string, double> TagUncertainties
 		{

@@ -9,7 +9,7 @@ namespace BeldeVia.Training
 	/// <summary>
 	/// Used for red inspection tool
 	/// </summary>
-	internal class RedStandardParameters : ToolParametersStandard, IRedStandardParameters
+	internal class RedStandardParameters : ToolParametersStandard, IRedStandardParameters, IRedHighDetailParameters
 	{
 		public RedStandardParameters(Tool tool) : base(tool)
 		{
@@ -25,6 +25,39 @@ namespace BeldeVia.Training
 			// A null value is ignored. The stored patch size keeps its previous value and no
 			// change is raised.
 			set { if (value == null) return; this["training_parameters/patch_size"] = value; RaisePropertyChanged("PatchSize"); }
+		}
+
+		[ParameterType(1, "%", "[1,100]")]
+		public int Stride
+		{
+			get { return int.Parse(this["training_parameters/stride_ratio"]); }
+			set { this["training_parameters/stride_ratio"] = value.ToString(CultureInfo.InvariantCulture); RaisePropertyChanged("Stride"); }
+		}
+
+		/// <summary>
+		/// The tool is reset before the write; the training-set markings are cleared and the labels updated after it.
+		/// </summary>
+		public string NetworkType
+		{
+			get { return this["training_parameters/network_type"]; }
+			set { tool.Reset(); this["training_parameters/network_type"] = value; RaisePropertyChanged("NetworkType"); tool.Database.ClearViews("", ClearViewMode.Marking); tool.Database.UpdateLabels(UpdateAsync, UpdateCurrentView); tool.Database.SignalChanged(); }
+		}
+
+		/// <summary>
+		/// A threshold set by hand switches auto threshold off.
+		/// </summary>
+		[ParameterType(1, "", "")]
+		public Interval Threshold
+		{
+			get { return Interval.Parse(this["post_process_parameters/red/threshold"], CultureInfo.InvariantCulture); }
+			set { this["post_process_parameters/red/threshold"] = value.ToString(CultureInfo.InvariantCulture); AutoThresholdOn = false; tool.Database.Update("", true, true); RaisePropertyChanged("Threshold"); }
+		}
+
+		[ParameterType(1, "", "")]
+		public int MaxDownSamplingSize
+		{
+			get { return int.Parse(this["runtime_parameters/max_downsampling_size"], CultureInfo.InvariantCulture); }
+			set { this["runtime_parameters/max_downsampling_size"] = value.ToString(CultureInfo.InvariantCulture); RaisePropertyChanged("MaxDownSamplingSize"); }
 		}
 
 		/// <summary>

@@ -479,7 +479,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                string path = ParametersBase is IToolParametersHighDetail ? "tool/processing/target_compatibility" : "processing/target_compatibility";
+                string path = ParametersBase is ToolParametersHighDetail ? "tool/processing/target_compatibility" : "processing/target_compatibility";
                 var doc = new XmlDocument { XmlResolver = null };
                 doc.LoadXml(ParametersBase[path]);
 

@@ -439,6 +439,44 @@ namespace BeldeVia.Training
 			}
 		}
 
+		/// <summary>
+		/// The members below answer IToolParametersHighDetail, which the Green and Red standard parameters also are.
+		/// </summary>
+		public string NetworkModel
+		{
+			get { return this["training_parameters/network_capacity"]; }
+			// The tool is reset before the new model is written.
+			set { tool.Reset(); this["training_parameters/network_capacity"] = value; }
+		}
+
+		public System.Collections.ObjectModel.ReadOnlyCollection<string> AvailableNetworkModels => Array.AsReadOnly(this["training_parameters/available_network_models"].Split(','));
+
+		[ParameterType(1d, "", "[0,100000]")]
+		public int MinimumEpochs
+		{
+			get { return int.Parse(this["training_parameters/minimum_epochs"]); }
+			set { this["training_parameters/minimum_epochs"] = value.ToString(CultureInfo.InvariantCulture); RaisePropertyChanged(nameof(MinimumEpochs)); }
+		}
+
+		public bool Incremental
+		{
+			get { return this["training_parameters/incremental"] == "true"; }
+			set { this["training_parameters/incremental"] = value ? "true" : "false"; RaisePropertyChanged(nameof(Incremental)); }
+		}
+
+		public string PreTrainedModelName
+		{
+			get { return this["training_parameters/pretrained_model_name"]; }
+			set { this["training_parameters/pretrained_model_name"] = value; RaisePropertyChanged(nameof(PreTrainedModelName)); }
+		}
+
+		[ParameterType(1d, "", "[0,1]")]
+		public bool ProcessWithTrt
+		{
+			get { return this["runtime_parameters/process_with_trt"] == "true"; }
+			set { this["runtime_parameters/process_with_trt"] = value ? "true" : "false"; RaisePropertyChanged(nameof(ProcessWithTrt)); }
+		}
+
 		public TensorRTMode TensorRTMode
 		{
 			// Parsing ignores case, and the setter stores the lowercase enum name.
