@@ -111,6 +111,20 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void ToolType_LegacyToStandardAndBack_GivesTheParametersOfTheNewType()
+        {
+            using (var control = Engine.Training())
+            {
+                var tools = control.Workspaces.Add("retype").Streams.Add("s").Tools;
+                var tool = tools.Add("red", ToolType.RedLegacy);
+                tool.Type = ToolType.RedStandard;
+                Assert.IsType(tools.Add("standard", ToolType.RedStandard).ParametersBase.GetType(), tool.ParametersBase);
+                tool.Type = ToolType.RedLegacy;
+                Assert.IsType(tools.Add("legacy", ToolType.RedLegacy).ParametersBase.GetType(), tool.ParametersBase);
+            }
+        }
+
+        [Fact]
         public void ToolType_RefusedByTheEngine_StaysAsBefore()
         {
             using (var control = Engine.Training())

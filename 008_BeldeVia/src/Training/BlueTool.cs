@@ -46,6 +46,13 @@ namespace BeldeVia.Training
         internal RedTool(Stream stream, Tool parent, string name, ToolType type)
             : base(stream, parent, name, type)
         {
+            ChooseParameters();
+            Database = new RedDatabase(this);
+            ProductVariantTrainer = new Trainers.RedProductVariantTrainer(this);
+        }
+
+        protected override void ChooseParameters()
+        {
             switch (Type)
             {
                 case ToolType.RedProductVariant:
@@ -63,8 +70,6 @@ namespace BeldeVia.Training
                     ParametersBase = new RedLegacyParameters(this);
                     break;
             }
-            Database = new RedDatabase(this);
-            ProductVariantTrainer = new Trainers.RedProductVariantTrainer(this);
         }
 
         public new IRedParameters Parameters => ParametersBase as IRedParameters;
@@ -101,6 +106,13 @@ namespace BeldeVia.Training
         internal GreenTool(Stream stream, Tool parent, string name, ToolType type)
             : base(stream, parent, name, type)
         {
+            ChooseParameters();
+            Database = new GreenDatabase(this);
+            ProductVariantTrainer = new Trainers.GreenProductVariantTrainer(this);
+        }
+
+        protected override void ChooseParameters()
+        {
             switch (Type)
             {
                 case ToolType.GreenProductVariant:
@@ -114,8 +126,6 @@ namespace BeldeVia.Training
                     ParametersBase = new GreenLegacyParameters(this);
                     break;
             }
-            Database = new GreenDatabase(this);
-            ProductVariantTrainer = new Trainers.GreenProductVariantTrainer(this);
         }
 
         public new IGreenToolParameters Parameters => ParametersBase as IGreenToolParameters;

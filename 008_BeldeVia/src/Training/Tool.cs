@@ -377,7 +377,10 @@ namespace BeldeVia.Training
             }
             set
             {
+                var type = _type;
                 SetType(value);
+                if (_type != type)
+                    ChooseParameters();
                 RaisePropertyChanged("Type");
             }
         }
@@ -1581,6 +1584,13 @@ namespace BeldeVia.Training
             var param_path = "workspaces/" + Stream.Workspace.UniqueName + "/streams/" + Stream.Name + "/tools/" + Name + "/tool_type";
 
             Stream.Workspace.LibraryAccess.SetParameter(param_path, ToolTypeExt.ToLibraryName(type));
+        }
+
+        /// <summary>
+        /// Gives ParametersBase the parameters of the tool's type; the constructors and a type change call it.
+        /// </summary>
+        protected virtual void ChooseParameters()
+        {
         }
 
         protected void SetType(ToolType type)
