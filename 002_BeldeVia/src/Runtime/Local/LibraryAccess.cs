@@ -102,7 +102,8 @@ namespace BeldeVia.Runtime.Local
 				// File.Copy without overwrite throws if the target exists. The runtime opens the
 				// copy, so the caller's file is never touched.
 				File.Copy(path, wsPath);
-				BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file(workspace.Name, wsPath));
+				try { BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file(workspace.Name, wsPath)); }
+				catch { File.Delete(wsPath); throw; }
 			}
 			else
 				BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file(workspace.Name, path));
@@ -114,7 +115,8 @@ namespace BeldeVia.Runtime.Local
 			{
 				var wsPath = WorkspaceManager.NewWorkspacePath(workspace.Name);
 				File.Copy(path, wsPath);
-				BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file2(workspace.Name, wsPath, gpuStandard));
+				try { BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file2(workspace.Name, wsPath, gpuStandard)); }
+				catch { File.Delete(wsPath); throw; }
 			}
 			else
 				BeldeVia.Local.Library.Check(Library.raltefen_runtime_open_workspace_from_file2(workspace.Name, path, gpuStandard));
