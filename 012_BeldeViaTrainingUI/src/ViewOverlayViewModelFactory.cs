@@ -28,7 +28,7 @@ namespace BeldeVia.Training.UI
             // Red views split on mode; views of no known color get the generic overlay.
             if (view is BeldeVia.IRedView redView)
             {
-                if ((tool.ParametersBase as IRedParameters)?.Mode == RedMode.Unsupervised)
+                if ((tool?.ParametersBase as IRedParameters)?.Mode == RedMode.Unsupervised)
                 {
                     result = new UnsupervisedRedViewOverlayViewModel(parent, tool, context);
                 }
