@@ -64,7 +64,7 @@ namespace BeldeVia.Logging
 
             // Brand major trails the binary major by 4, e.g. binary 6 gives brand 2.
             BrandMajor = BinaryMajor - 4;
-            FullVersionStr = $"{4}.{Minor}.{Revision}.{Build}";
+            FullVersionStr = $"{BinaryMajor}.{Minor}.{Revision}.{Build}";
             if (Type.Length > 0)
             {
                 FullVersionStr += "." + Type;

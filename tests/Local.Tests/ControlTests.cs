@@ -18,5 +18,13 @@ namespace Local.Tests
             var runtimeOnly = Assert.Throws<LicenseException>(() => new BeldeVia.Training.Local.Control(access, GpuMode.SingleDevicePerTool, new List<int>()));
             Assert.NotEqual(none.Message, runtimeOnly.Message);
         }
+
+        [Fact]
+        public void LibraryVersion_ReadsTheMajorTheEngineAnswers()
+        {
+            // The training program shows this string when the service's version differs from its own.
+            using (var control = Engine.Training())
+                Assert.StartsWith(BeldeVia.Common.AssemblyVersion.Version + ".", control.CLibraryVersion.ToString());
+        }
     }
 }
