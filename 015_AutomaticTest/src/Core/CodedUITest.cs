@@ -136,11 +136,12 @@ namespace AutomaticTest.Core
          content.Add("\r\n");
          content.Add("- Work Flow");
 
-         // Only executed steps are listed, so the report shows how far the run got rather than the
-         // whole plan.
+         // Only executed steps are listed (the one running, and those that ended passed or failed,
+         // as PlayScenario clears IsRun at a step's end), so the report shows how far the run got
+         // rather than the whole plan.
          foreach (ISample s in test.ScenarioList)
          {
-            if (s.IsRun)
+            if (s.IsRun || s.IsCompleted || s.IsError)
             {
                content.Add(s.Content);
             }
