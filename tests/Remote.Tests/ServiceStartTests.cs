@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using BeldeVia;
 using BeldeVia.Common;
 using BeldeVia.Logging;
+using BeldeVia.Remote.Client;
 using BeldeVia.Training.Service;
 using Xunit;
 
@@ -64,6 +66,39 @@ namespace Remote.Tests
                     Assert.Equal(TimeSpan.FromMinutes(2).TotalMilliseconds, Assert.Single(started.Parts.OfType<System.Timers.Timer>()).Interval);
                     var logs = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "*.log", SearchOption.AllDirectories);
                     Assert.Contains(logs, f => File.ReadAllText(f).Contains("global config training_image_cache_path=" + cache));
+                }
+            }
+            finally
+            {
+                Dongle.dongle = null;
+                Directory.Delete(workspaces, true);
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AutoSave_SavesAWorkspaceAClientMadeAfterTheFirstTick(bool http)
+        {
+            var workspaces = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid())).FullName;
+            var port = RemoteTests.FreePort();
+            BeldeVia.Training.Local.LibraryAccess.LibraryPath = Local.Tests.Engine.LibraryPath;
+            Dongle.dongle = new RemoteTests.DongleDouble();
+            var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(new[] { "--use-http=" + (http ? 1 : 0), "--training-port=" + port, "--http-address=http://127.0.0.1:" + port,
+                "--workspace-path=" + workspaces, "--gpu-mode=NoSupport", "--auto-save-interval=1" }, new RalteFenServiceCommandLineOptions());
+            try
+            {
+                using (var started = Program.Start(options, FormsImage.Factory))
+                using (var client = http ? (BeldeVia.Training.IControl)new BeldeVia.Training.Remote.Client.Http.HttpControl(FormsImage.Factory) : new BeldeVia.Training.Remote.Client.Control(FormsImage.Factory))
+                {
+                    var timer = started.Parts.OfType<System.Timers.Timer>().Single();
+                    var ticked = new ManualResetEventSlim();
+                    timer.Elapsed += (s, e) => ticked.Set();
+                    timer.Interval = 200;
+                    Assert.True(ticked.Wait(TimeSpan.FromSeconds(10)));
+                    ((IRemoteControl)client).Connect((http ? "http" : "tcp") + "://127.0.0.1:" + port);
+                    client.Workspaces.Add("autosaved").Streams.Add("stream");
+                    Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(workspaces, "*.vws~", SearchOption.AllDirectories).Any(), TimeSpan.FromSeconds(10)));
                 }
             }
             finally

@@ -98,7 +98,7 @@ namespace BeldeVia.Training.Service
                     if (options.AutoSaveInterval.Value > 0)
                     {
                         var autoSaveTimer = new System.Timers.Timer(TimeSpan.FromMinutes(options.AutoSaveInterval.Value).TotalMilliseconds);
-                        autoSaveTimer.Elapsed += (s, e) => { foreach (var workspace in control.Workspaces.Where(w => w.IsModifiedSinceAutoSave)) workspace.Save(true); };
+                        autoSaveTimer.Elapsed += (s, e) => { control.Workspaces.Refresh(); foreach (var workspace in control.Workspaces.Where(w => w.IsModifiedSinceAutoSave)) workspace.Save(true); };
                         started.Parts.Add(autoSaveTimer);
                         autoSaveTimer.Start();
                     }

@@ -17,19 +17,19 @@ namespace BeldeVia.Training.Remote.Service
 		/// </summary>
 		protected override bool TryLock(WorkspaceName workspace, ILibraryAccessContext context = null)
 		{
-			// The context must be a SocketIdContext; the socket ID is mapped to its connected
-			// client before the lock is taken.
-			return LockedWorkspaceManager.TryLockWorkspace(workspace.Name, LockedWorkspaceManager.GetConnectedClientFromSocketId((context as SocketIdContext).SocketId));
+			// Without a SocketIdContext (the service's own calls) there is no client to lock for, so the
+			// call counts as a success; else the socket ID is mapped to its connected client first.
+			return !(context is SocketIdContext) || LockedWorkspaceManager.TryLockWorkspace(workspace.Name, LockedWorkspaceManager.GetConnectedClientFromSocketId(((SocketIdContext)context).SocketId));
 		}
 
 		protected override bool Unlock(WorkspaceName workspace, ILibraryAccessContext context = null)
 		{
-			return LockedWorkspaceManager.UnlockWorkspace(workspace.Name, LockedWorkspaceManager.GetConnectedClientFromSocketId((context as SocketIdContext).SocketId));
+			return !(context is SocketIdContext) || LockedWorkspaceManager.UnlockWorkspace(workspace.Name, LockedWorkspaceManager.GetConnectedClientFromSocketId(((SocketIdContext)context).SocketId));
 		}
 
 		protected override bool IsLocked(WorkspaceName workspace, ILibraryAccessContext context = null)
 		{
-			return LockedWorkspaceManager.IsWorkspaceLocked(workspace.Name, LockedWorkspaceManager.GetConnectedClientFromSocketId((context as SocketIdContext).SocketId));
+			return context is SocketIdContext && LockedWorkspaceManager.IsWorkspaceLocked(workspace.Name, LockedWorkspaceManager.GetConnectedClientFromSocketId(((SocketIdContext)context).SocketId));
 		}
 	}
 }
