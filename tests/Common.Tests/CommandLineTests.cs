@@ -78,7 +78,7 @@ namespace Common.Tests
             Assert.Equal("/ws", Parse<RalteFenServiceCommandLineOptions>("--training-workspace-path=/ws").TrainingWorkspacePath.Value);
             var r = Parse<RalteFenServiceCommandLineOptions>("--training-port=5000", "--runtime-only=0");
             Assert.False(r.RuntimeOnly.Value);
-            Assert.Equal(0u, r.TrainingPort.Value);
+            Assert.Equal(5000u, r.TrainingPort.Value);
         }
 
         [Fact]

@@ -152,8 +152,8 @@ namespace BeldeVia.Training.Service
             {
                 RuntimeOnly.Value = true;
             }
-			// The training port is cleared even when the option is given as =0.
-			TrainingPort.Value = 0; // Doesn't open the port as it is not needed
+			if (RuntimeOnly.Value)
+				TrainingPort.Value = 0; // Doesn't open the port as it is not needed
         }
 
         private void MaxProcessCountModifier(object input)
