@@ -1460,6 +1460,19 @@ static int pstrained(Stream* s, Tool* t, cs set) { /* the tool was trained with 
   for (int i = 0; t && t->trained && i < s->nim; i++) { View* v = vget(t, &s->im[i]); if (v && v->lab && v->train && !strcmp(Z(s->im[i].pset), set)) return 1; }
   return 0;
 }
+static int dcmp(const void* a, const void* b) { double x = *(const double*)a, y = *(const double*)b; return (x > y) - (x < y); }
+static void xscores(S* o, cs el, Stream* s, Tool* t, int* sel, int nv, cs k, int bad) { /* scores of the labeled good views (bad: with a region of class k, of any class for 0), ascending, and their predictions against the threshold */
+  double* a = malloc(sizeof(double) * (nv + 1)); int n = 0, p[3] = {0};
+  for (int i = 0; i < nv; i++) {
+    View* v = vget(t, &s->im[sel[i]]); Res* r = vres(t, &s->im[sel[i]]); int any = 0, hk = 0; if (!v || !v->lab || !r || !r->ok) continue;
+    for (int j = 0; j < v->nrg; j++) if (!v->rg[j].inner) { any = 1; hk |= !k || !strcmp(v->rg[j].cls, k); }
+    if (bad ? hk : !any) { a[n++] = r->score; p[r->score < r->thr ? 0 : r->score > r->th2 ? 2 : 1]++; }
+  }
+  qsort(a, n, sizeof *a, dcmp);
+  sa(o, "<%s count=\"%d\" range=\"[%.6f,%.6f]\" pred_good=\"%d\" pred_inter=\"%d\" pred_bad=\"%d\">", el, n, n ? a[0] : 0, n ? a[n - 1] : 0, p[0], p[1], p[2]);
+  for (int i = 0; i < n; i++) sa(o, "%s%.6f", i ? " " : "", a[i]);
+  sa(o, "</%s>", el); free(a);
+}
 EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   S_(0, ws, st); OT_(to); char** cl = 0; int nc = 0; S o = {0};
   for (int i = 0; t && i < t->ncls; i++) *PUSH(cl, nc) = t->cls[i];
@@ -1476,12 +1489,12 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
     if (v && *v->grp) kset(&grps, v->grp, F("%d", atoi(Z(kget(&grps, v->grp))) + 1));
     if (*Z(im->pset)) kset(&ps, im->pset, F("%d", atoi(Z(kget(&ps, im->pset))) + 1));
     for (cs z = im->sets; *z;) { size_t n = strcspn(z, "\n"); cs k = F("%.*s", (int)n, z); kset(&sets, k, F("%d", atoi(Z(kget(&sets, k))) + 1)); z += n + !!z[n]; } END
-  sa(&o, "<database_summary filter=\"%s\"><tool type=\"%s\" exclusive=\"%s\"/><counts views=\"%d\" trained=\"%d\" labeled=\"%d\" validation=\"%d\" invalid=\"0\">",
-     E(opt), t ? E(t->type) : "", TF(t && t->cat == 'g'), nv, ntr, nlab, nval);
+  sa(&o, "<database_summary filter=\"%s\"><tool type=\"%s\" exclusive=\"%s\" supervised_mode=\"%s\"/><counts views=\"%d\" trained=\"%d\" labeled=\"%d\" validation=\"%d\" invalid=\"0\">",
+     E(opt), t ? E(t->type) : "", TF(t && t->cat == 'g'), TF(t && t->cat == 'r' && !strcasecmp(Z(tpar(t, "training/mode")), "supervised")), nv, ntr, nlab, nval);
   for (int i = 0; i < sets.n; i++) sa(&o, "<set name=\"%s\" count=\"%s\" color=\"%s\"/>", E(sets.a[i].k), sets.a[i].v, E(kget(&s->setc, sets.a[i].k)));
   for (int i = 0; i < grps.n; i++) sa(&o, "<group name=\"%s\" count=\"%s\"/>", E(grps.a[i].k), grps.a[i].v); kfree(&grps);
   sa(&o, "</counts><training_set filter=\"\" count=\"%g\"/><tags>", nlab ? (double)ntr / nlab : 0); kfree(&sets);
-  double T[5] = {0}, A[3] = {0}; /* found trained labeled notclassified tp */
+  double T[5] = {0}, A[3] = {0}; S fm = {0}; /* found trained labeled notclassified tp; fm: the same counts as Blue feature metrics */
   for (int q = 0; q < nc; q++) {
     double c[5] = {0};
     for (int i = 0; i < nv; i++) {
@@ -1489,14 +1502,23 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
       c[0] += f; c[1] += v && v->train ? l : 0; c[2] += l; c[3] += r ? 0 : l; c[4] += fmin(l, f);
     }
     double rc = c[2] ? c[4] / c[2] : 0, pr = c[0] ? c[4] / c[0] : 0, fs = rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0;
-    sa(&o, "<tag name=\"%s\" color=\"%s\" found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", E(cl[q]), E(tcol(t, cl[q])), c[0], c[1], c[2], c[3], rc, pr, fs);
+    cs at = F("found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", c[0], c[1], c[2], c[3], rc, pr, fs);
+    sa(&o, "<tag name=\"%s\" color=\"%s\" %s", E(cl[q]), E(tcol(t, cl[q])), at); sa(&fm, "<feature name=\"%s\" %s", E(cl[q]), at);
     for (int i = 0; i < 5; i++) T[i] += c[i];
     A[0] += rc / nc; A[1] += pr / nc; A[2] += fs / nc;
   }
   double rc = T[2] ? T[4] / T[2] : 0, pr = T[0] ? T[4] / T[0] : 0;
-  sa(&o, "<total found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", T[0], T[1], T[2], T[3], rc, pr, rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0);
-  sa(&o, "<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/></tags>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
-  if (t && t->cat != 'g') { cs g = t->cat == 'r' ? "known_classes" : "feature_metrics", e = t->cat == 'r' ? "class" : "feature"; sa(&o, "<%s>", g); for (int q = 0; q < nc; q++) sa(&o, "<%s name=\"%s\"/>", e, E(cl[q])); sa(&o, "</%s>", g); }
+  cs tot = F("<total found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", T[0], T[1], T[2], T[3], rc, pr, rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0);
+  cs avg = F("<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
+  sa(&o, "%s%s</tags>", tot, avg);
+  if (t && t->cat == 'b') sa(&o, "<feature_metrics>%s%s%s</feature_metrics>", Z(fm.p), tot, avg);
+  if (t && t->cat == 'r') { sa(&o, "<known_classes>"); for (int q = 0; q < nc; q++) sa(&o, "<class name=\"%s\" color=\"%s\"/>", E(cl[q]), E(tcol(t, cl[q]))); sa(&o, "</known_classes>"); }
+  free(fm.p);
+  if (t && t->cat == 'r') { /* view statistics of the labeled good (negatives) and bad (positives) views, in all and by class */
+    Res q; redthr(t, &q); sa(&o, "<all><views threshold=\"[%g,%g]\">", q.thr, q.th2); xscores(&o, "negatives", s, t, sel, nv, 0, 0); xscores(&o, "positives", s, t, sel, nv, 0, 1);
+    for (int c = 0; c < nc; c++) { sa(&o, "<per_class name=\"%s\">", E(cl[c])); xscores(&o, "negatives", s, t, sel, nv, cl[c], 0); xscores(&o, "positives", s, t, sel, nv, cl[c], 1); sa(&o, "</per_class>"); }
+    sa(&o, "</views></all>");
+  }
   for (int i = 0; i < ps.n; i++) sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(pstrained(s, t, ps.a[i].k)));
   kfree(&ps); sa(&o, "</database_summary>");
   free(cl); free(sel); return outs(b, &o);

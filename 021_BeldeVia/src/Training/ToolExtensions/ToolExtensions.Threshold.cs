@@ -19,7 +19,7 @@ namespace BeldeVia.Training.ToolExtensions
                 return;
 
             var thresholds = new Dictionary<string, double>();
-            foreach (XmlElement child in node.ChildNodes)
+            foreach (XmlElement child in node.SelectNodes("*[@name]"))
             {
                 Interval negatives = Interval.Parse(child.SelectSingleNode("negatives").Attributes["range"].Value);
                 Interval positives = Interval.Parse(child.SelectSingleNode("positives").Attributes["range"].Value);

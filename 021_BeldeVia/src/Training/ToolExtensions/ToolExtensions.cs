@@ -90,7 +90,7 @@ namespace BeldeVia.Training.ToolExtensions
         {
             XmlNode xmlNode = tool.Database.Summary().SelectSingleNode("database_summary/all/views");
             var dictionary = new Dictionary<string, double>();
-            foreach (XmlElement childNode in xmlNode.ChildNodes)
+            foreach (XmlElement childNode in xmlNode.SelectNodes("*[@name]"))
             {
                 string text = childNode.Attributes["name"].Value.Trim();
                 Interval input = Interval.Parse(childNode.SelectSingleNode("negatives").Attributes["range"].Value);
