@@ -1461,12 +1461,12 @@ static int pstrained(Stream* s, Tool* t, cs set) { /* the tool was trained with 
   return 0;
 }
 static int dcmp(const void* a, const void* b) { double x = *(const double*)a, y = *(const double*)b; return (x > y) - (x < y); }
-static void xscores(S* o, cs el, Stream* s, Tool* t, int* sel, int nv, cs k, int bad) { /* scores of the labeled good views (bad: with a region of class k, of any class for 0), ascending, and their predictions against the threshold */
-  double* a = malloc(sizeof(double) * (nv + 1)); int n = 0, p[3] = {0};
+static void xscores(S* o, cs el, Stream* s, Tool* t, int* sel, int nv, cs k, int bad) { /* scores of the labeled good views (bad: with a region of class k, of any class for 0; 2: the view's score for each such region, the results have none for a labeled one), ascending, and their predictions against the threshold */
+  double* a = 0; int n = 0, p[3] = {0};
   for (int i = 0; i < nv; i++) {
     View* v = vget(t, &s->im[sel[i]]); Res* r = vres(t, &s->im[sel[i]]); int any = 0, hk = 0; if (!v || !v->lab || !r || !r->ok) continue;
-    for (int j = 0; j < v->nrg; j++) if (!v->rg[j].inner) { any = 1; hk |= !k || !strcmp(v->rg[j].cls, k); }
-    if (bad ? hk : !any) { a[n++] = r->score; p[r->score < r->thr ? 0 : r->score > r->th2 ? 2 : 1]++; }
+    for (int j = 0; j < v->nrg; j++) if (!v->rg[j].inner) { any = 1; hk += !k || !strcmp(v->rg[j].cls, k); }
+    for (int m = bad ? bad > 1 ? hk : !!hk : !any; m > 0; m--) { *PUSH(a, n) = r->score; p[r->score < r->thr ? 0 : r->score > r->th2 ? 2 : 1]++; }
   }
   qsort(a, n, sizeof *a, dcmp);
   sa(o, "<%s count=\"%d\" range=\"[%.6f,%.6f]\" pred_good=\"%d\" pred_inter=\"%d\" pred_bad=\"%d\">", el, n, n ? a[0] : 0, n ? a[n - 1] : 0, p[0], p[1], p[2]);
@@ -1514,10 +1514,10 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   if (t && t->cat == 'b') sa(&o, "<feature_metrics>%s%s%s</feature_metrics>", Z(fm.p), tot, avg);
   if (t && t->cat == 'r') { sa(&o, "<known_classes>"); for (int q = 0; q < nc; q++) sa(&o, "<class name=\"%s\" color=\"%s\"/>", E(cl[q]), E(tcol(t, cl[q]))); sa(&o, "</known_classes>"); }
   free(fm.p);
-  if (t && t->cat == 'r') { /* view statistics of the labeled good (negatives) and bad (positives) views, in all and by class */
-    Res q; redthr(t, &q); sa(&o, "<all><views threshold=\"[%g,%g]\">", q.thr, q.th2); xscores(&o, "negatives", s, t, sel, nv, 0, 0); xscores(&o, "positives", s, t, sel, nv, 0, 1);
-    for (int c = 0; c < nc; c++) { sa(&o, "<per_class name=\"%s\">", E(cl[c])); xscores(&o, "negatives", s, t, sel, nv, cl[c], 0); xscores(&o, "positives", s, t, sel, nv, cl[c], 1); sa(&o, "</per_class>"); }
-    sa(&o, "</views></all>");
+  if (t && t->cat == 'r') { /* view (region) statistics of the labeled good views (negatives, the background) and bad views (their regions), in all and by class */
+    Res q; redthr(t, &q); sa(&o, "<all>"); for (int g = 1; g <= 2; g++) { cs e = g > 1 ? "regions" : "views"; sa(&o, "<%s threshold=\"[%g,%g]\">", e, q.thr, q.th2); xscores(&o, "negatives", s, t, sel, nv, 0, 0); xscores(&o, "positives", s, t, sel, nv, 0, g);
+    for (int c = 0; c < nc; c++) { sa(&o, "<per_class name=\"%s\">", E(cl[c])); xscores(&o, "negatives", s, t, sel, nv, cl[c], 0); xscores(&o, "positives", s, t, sel, nv, cl[c], g); sa(&o, "</per_class>"); }
+    sa(&o, "</%s>", e); } sa(&o, "</all>");
   }
   for (int i = 0; i < ps.n; i++) sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(pstrained(s, t, ps.a[i].k)));
   kfree(&ps); sa(&o, "</database_summary>");

@@ -57,6 +57,7 @@ namespace Local.Tests
                     red.AddImage(ArrayImage.Grey(32, (x, y) => (byte)(x == 8 && y == 8 || i == 3 && x > 20 && y > 20 ? 250 : 60)), "img" + i + ".png");
                 red.LabelViews("name='img[012]*'", "");
                 red.LabelViews("name='img3*'", "defect");
+                red.LabelViews("name='img3*'", "scratch");
                 foreach (var view in blue.List())
                     blue.AddFeature(view, "spot", new Point(8, 8), 0, 4);
                 blue.SelectTrainingSet("", 2);
@@ -90,6 +91,11 @@ namespace Local.Tests
                 Assert.True(Interval.Parse(positives.GetAttribute("range")).Lower > threshold.Upper);
                 Assert.Equal(3, negatives.InnerText.Split(' ').Length);
                 Assert.Equal("1", views.SelectSingleNode("*[@name='defect']/positives/@count").Value);
+
+                // The statistics by region (the report's default): a score for each of the bad view's 2 regions.
+                var regions = red.Summary("").SelectSingleNode("database_summary/all/regions");
+                Assert.Equal(views.Attributes["threshold"].Value, regions.Attributes["threshold"].Value);
+                Assert.Equal("2 3", regions.SelectSingleNode("positives/@count").Value + " " + regions.SelectSingleNode("negatives/@count").Value);
             }
         }
     }
