@@ -12,8 +12,11 @@ ln -sf libvengine.so "stubs/engine/$engine"
 dotnet build BeldeVia.sln -v:q -nologo
 log=$(mktemp)
 status=0
+# A test host that Mono aborts (seen once in a full run, never on a rerun) runs once more; a failed test does not.
 for t in tests/*/*.Tests.csproj; do
-  dotnet test "$t" --no-build -nologo 2>&1 | tee -a "$log" || status=1
+  dotnet test "$t" --no-build -nologo 2>&1 | tee "$log.1" ||
+    { grep -q 'Test Run Aborted' "$log.1" && dotnet test "$t" --no-build -nologo 2>&1 | tee "$log.1"; } || status=1
+  cat "$log.1" >> "$log"
 done
 passed=$(grep -oE 'Passed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
 failed=$(grep -oE 'Failed: +[0-9]+' "$log" | awk '{s+=$2} END {print s+0}')
