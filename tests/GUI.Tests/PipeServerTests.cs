@@ -35,8 +35,11 @@ namespace GUI.Tests
             return message;
         }
 
-        /// <summary>The server opens its next pipe after handing a message on; ClosePipe expects that pipe.</summary>
-        static void WaitForRespawn() => System.Threading.Thread.Sleep(200);
+        /// <summary>
+        /// The server opens its next pipe after handing a message on; ClosePipe expects that pipe. On Mono a client
+        /// that connects before it is open reaches the closing one and its message is lost (a Windows client waits).
+        /// </summary>
+        static void WaitForRespawn() => System.Threading.Thread.Sleep(500);
 
         [Fact]
         public void Arguments_HandedOverOneConnectionEach_ReachOnMessageInTurn()
@@ -48,6 +51,7 @@ namespace GUI.Tests
             {
                 HandOver(@"C:\workspaces\Line A.vwsa");
                 Assert.Equal(@"C:\workspaces\Line A.vwsa", Next(received));
+                WaitForRespawn();
                 HandOver("--gpu-mode=NoSupport");
                 Assert.Equal("--gpu-mode=NoSupport", Next(received));
             }
