@@ -49,24 +49,19 @@ namespace Remote.Tests
             Assert.Equal("BeldeVia.InvalidArgumentException: The argument provided --training-port=99999999999 could not be parsed to a positive integer", answer.error.Trim());
         }
 
-        [Fact]
-        public void Start_AppliesTheImageCachePathAndTheAutoSaveInterval()
+        /// <summary>Starts the service behind the dongle seam on a free port with a new workspace folder and the given options.</summary>
+        static void WithService(Func<string, int, string[]> arguments, Action<Program.Started, string, int> test)
         {
             var workspaces = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid())).FullName;
-            var cache = Path.Combine(workspaces, "cache-" + Guid.NewGuid());
             var port = RemoteTests.FreePort();
             BeldeVia.Training.Local.LibraryAccess.LibraryPath = Local.Tests.Engine.LibraryPath;
             Dongle.dongle = new RemoteTests.DongleDouble();
-            var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(new[] { "--use-http=0", "--training-port=" + port, "--workspace-path=" + workspaces,
-                "--gpu-mode=NoSupport", "--training-image-cache-path=" + cache, "--auto-save-interval=2", "--optimized-gpu-memory=512" }, new RalteFenServiceCommandLineOptions());
+            var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(
+                new[] { "--training-port=" + port, "--workspace-path=" + workspaces, "--gpu-mode=NoSupport" }.Concat(arguments(workspaces, port)).ToArray(), new RalteFenServiceCommandLineOptions());
             try
             {
                 using (var started = Program.Start(options, FormsImage.Factory))
-                {
-                    Assert.Equal(TimeSpan.FromMinutes(2).TotalMilliseconds, Assert.Single(started.Parts.OfType<System.Timers.Timer>()).Interval);
-                    var logs = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "*.log", SearchOption.AllDirectories);
-                    Assert.Contains(logs, f => File.ReadAllText(f).Contains("global config training_image_cache_path=" + cache));
-                }
+                    test(started, workspaces, port);
             }
             finally
             {
@@ -75,37 +70,39 @@ namespace Remote.Tests
             }
         }
 
+        [Fact]
+        public void Start_AppliesTheImageCachePathAndTheAutoSaveInterval()
+        {
+            var cache = "cache-" + Guid.NewGuid();
+            WithService((workspaces, port) => new[] { "--use-http=0", "--training-image-cache-path=" + Path.Combine(workspaces, cache), "--auto-save-interval=2", "--optimized-gpu-memory=512" },
+                (started, workspaces, port) =>
+                {
+                    Assert.Equal(TimeSpan.FromMinutes(2).TotalMilliseconds, Assert.Single(started.Parts.OfType<System.Timers.Timer>()).Interval);
+                    var logs = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "*.log", SearchOption.AllDirectories);
+                    Assert.Contains(logs, f => File.ReadAllText(f).Contains("global config training_image_cache_path=" + Path.Combine(workspaces, cache)));
+                });
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void AutoSave_SavesAWorkspaceAClientMadeAfterTheFirstTick(bool http)
         {
-            var workspaces = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid())).FullName;
-            var port = RemoteTests.FreePort();
-            BeldeVia.Training.Local.LibraryAccess.LibraryPath = Local.Tests.Engine.LibraryPath;
-            Dongle.dongle = new RemoteTests.DongleDouble();
-            var options = CommandLineParser.Parse<RalteFenServiceCommandLineOptions>(new[] { "--use-http=" + (http ? 1 : 0), "--training-port=" + port, "--http-address=http://127.0.0.1:" + port,
-                "--workspace-path=" + workspaces, "--gpu-mode=NoSupport", "--auto-save-interval=1" }, new RalteFenServiceCommandLineOptions());
-            try
-            {
-                using (var started = Program.Start(options, FormsImage.Factory))
-                using (var client = http ? (BeldeVia.Training.IControl)new BeldeVia.Training.Remote.Client.Http.HttpControl(FormsImage.Factory) : new BeldeVia.Training.Remote.Client.Control(FormsImage.Factory))
+            WithService((workspaces, port) => new[] { "--use-http=" + (http ? 1 : 0), "--http-address=http://127.0.0.1:" + port, "--auto-save-interval=1" },
+                (started, workspaces, port) =>
                 {
-                    var timer = started.Parts.OfType<System.Timers.Timer>().Single();
-                    var ticked = new ManualResetEventSlim();
-                    timer.Elapsed += (s, e) => ticked.Set();
-                    timer.Interval = 200;
-                    Assert.True(ticked.Wait(TimeSpan.FromSeconds(10)));
-                    ((IRemoteControl)client).Connect((http ? "http" : "tcp") + "://127.0.0.1:" + port);
-                    client.Workspaces.Add("autosaved").Streams.Add("stream");
-                    Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(workspaces, "*.vws~", SearchOption.AllDirectories).Any(), TimeSpan.FromSeconds(10)));
-                }
-            }
-            finally
-            {
-                Dongle.dongle = null;
-                Directory.Delete(workspaces, true);
-            }
+                    using (var client = http ? (BeldeVia.Training.IControl)new BeldeVia.Training.Remote.Client.Http.HttpControl(FormsImage.Factory) : new BeldeVia.Training.Remote.Client.Control(FormsImage.Factory))
+                    {
+                        var timer = started.Parts.OfType<System.Timers.Timer>().Single();
+                        var ticked = new ManualResetEventSlim();
+                        timer.Elapsed += (s, e) => ticked.Set();
+                        timer.Interval = 200;
+                        Assert.True(ticked.Wait(TimeSpan.FromSeconds(10)));
+                        ((IRemoteControl)client).Connect((http ? "http" : "tcp") + "://127.0.0.1:" + port);
+                        client.Workspaces.Add("autosaved").Streams.Add("stream");
+                        Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(workspaces, "*.vws~", SearchOption.AllDirectories).Any(), TimeSpan.FromSeconds(10)));
+                    }
+                });
         }
     }
 }
