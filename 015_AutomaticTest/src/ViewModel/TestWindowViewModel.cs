@@ -1130,6 +1130,19 @@ namespace AutomaticTest.ViewModel
 
             var selectedItems = SelectedTest.ScenarioList;
 
+            // Clears the marks of an earlier run or of a loaded test, as StopScenario does, so only
+            // the steps of this run are marked and filed.
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                foreach (var item in selectedItems)
+                {
+                    item.IsRun = false;
+                    item.IsError = false;
+                    item.IsCompleted = false;
+                    item.Current = 0;
+                }
+            });
+
             // Both preparation calls run off the UI thread and finish in order before the first
             // step is sent. Recording setup uses the step list taken just above.
             await Task.Run(() => this._testFramework.InitCreateFolder(SelectedTest.Name));

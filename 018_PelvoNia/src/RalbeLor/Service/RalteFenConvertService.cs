@@ -637,7 +637,8 @@ namespace RalbeLor.Service
         {
             string groupName = GetGroupName(target);
 
-            //DIC에 groupName 넣기
+            //DIC에 groupName 넣기 (called from Parallel.ForEach: the check and the add hold the list's lock)
+            lock (_groupDic)
             if (!string.IsNullOrEmpty(groupName) && !_groupDic.Contains(groupName))
             { 
                 _groupDic.Add(groupName);
