@@ -65,6 +65,21 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void GreenThreshold_SetBeforeTheFirstLabel_ReadsBackAndReachesTheFirstClass()
+        {
+            using (var control = Engine.Training())
+            {
+                var green = (IGreenTool)control.Workspaces.Add("threshold").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                var parameters = (IGreenHighDetailParameters)green.ParametersBase;
+                parameters.ProbabilityThreshold = 0.8f;
+                Assert.Equal(0.8f, parameters.ProbabilityThreshold);
+                green.Database.AddImage(ArrayImage.Grey(16, (x, y) => 40), "dark.png");
+                green.Database.Tag("name='dark*'", "dark");
+                Assert.Equal(0.8, parameters.ClassThresholds["dark"], 5);
+            }
+        }
+
+        [Fact]
         public void BlueParameters_PrecisionReadsAndTheEpochCountTrains()
         {
             using (var control = Engine.Training())

@@ -19,8 +19,10 @@ namespace BeldeVia.Training
 		{
 			get
 			{
-				// Only answers when every class shares one threshold. If no classes are stored,
-				// the distinct count is 0, so this throws as well.
+				// Only answers when every class shares one threshold. If no classes are stored, the
+				// threshold the engine gives each new class is read.
+				if (TagThresholds.Count == 0)
+					return float.Parse(this["post_process_parameters/green/threshold"], CultureInfo.InvariantCulture);
 				if (TagThresholds.Values.Distinct().Count() == 1)
 					return (float)TagThresholds.Values.First();
 
@@ -28,9 +30,14 @@ namespace BeldeVia.Training
 			}
 			set
 			{
-				// Overwrites the threshold of every class already listed and adds none, so an
-				// empty map stays empty. It goes through TagThresholds, so the same persistence
-				// steps run.
+				// Overwrites the threshold of every class already listed and adds none. It goes
+				// through TagThresholds, so the same persistence steps run. If no classes are stored,
+				// the threshold the engine gives each new class is written instead.
+				if (TagThresholds.Count == 0)
+				{
+					this["post_process_parameters/green/threshold"] = value.ToString(CultureInfo.InvariantCulture);
+					return;
+				}
 				var d = TagThresholds.ToDictionary(kvp => kvp.Key, kvp => (double)value);
 				TagThresholds = d;
 			}
