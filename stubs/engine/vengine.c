@@ -1329,9 +1329,13 @@ EX(training_stream_move_tool)(cs ws, cs st, cs to, cs np) {
   if (p && isanc(t, p)) return fail(4000, "cannot move tool '%s' below itself", t->name);
   setstr(&t->parent, np); MOD; return 0;
 }
+static int ttype(cs d, char* ty) { /* the type: the fourth field of the "t" record, empty fields (a top-level tool's parent) kept */
+  cs p = d; for (int k = 0; k < 3 && p; k++) if ((p = strchr(p, '\t'))) p++;
+  return !strncmp(d, "t\t", 2) && p && sscanf(p, "%127[^\t]", ty) == 1;
+}
 static U timport(Tool* t, const char* d, size_t n) { /* replace a tool's content with an exported one */
   if (n < 7 || memcmp(d, "VTOOL1\n", 7)) return fail(4000, "not an exported tool");
-  char* txt = strndup(d + 7, n - 7); char ty[128] = ""; sscanf(txt, "t\t%*[^\t]\t%*[^\t]\t%127[^\t]", ty);
+  char* txt = strndup(d + 7, n - 7); char ty[128] = ""; ttype(txt, ty);
   if (tcat(ty) != t->cat) { free(txt); return fail(4000, "exported tool is of type '%s', not '%s'", ty, t->type); }
   for (int i = 0; i < t->nv; i++) vfree(&t->v[i]);
   for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
@@ -1352,7 +1356,7 @@ EX(training_tool_import_from_file)(cs ws, cs st, cs to, cs fn) {
   U e = timport(t, d, n); free(d); MOD; return e;
 }
 EX(training_validate_tool)(cs ws, cs st, cs to, void* d, void* b) {
-  T_(0, ws, st, to); RBuf* i = d; char ty[128] = ""; int ok = i && i->d && i->n > 7 && !memcmp(i->d, "VTOOL1\n", 7) && sscanf((char*)i->d + 7, "t\t%*[^\t]\t%*[^\t]\t%127[^\t]", ty) == 1 && tcat(ty) == t->cat;
+  T_(0, ws, st, to); RBuf* i = d; char ty[128] = ""; int ok = i && i->d && i->n > 7 && !memcmp(i->d, "VTOOL1\n", 7) && ttype((char*)i->d + 7, ty) && tcat(ty) == t->cat;
   S o = {0}; sa(&o, "<validation><result>%d</result></validation>", ok); return outs(b, &o);
 }
 /* parameters */

@@ -284,6 +284,24 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void TopLevelTool_ClonesAndItsExportImportsIntoAnotherWorkspace()
+        {
+            using (var control = Engine.Training())
+            {
+                var green = control.Workspaces.Add("source").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                green.ParametersBase["training_parameters/count_epochs"] = "7";
+                Assert.Equal("7", green.Clone("copy").ParametersBase["training_parameters/count_epochs"]);
+                var target = control.Workspaces.Add("target").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                using (var exported = green.Export())
+                {
+                    Assert.True(target.ValidateTool(exported));
+                    target.Import(exported);
+                }
+                Assert.Equal("7", target.ParametersBase["training_parameters/count_epochs"]);
+            }
+        }
+
+        [Fact]
         public void Streams_CloneAndMoveToAnotherWorkspace_KeepImagesLabelsAndTools()
         {
             using (var control = Engine.Training())
