@@ -407,7 +407,7 @@ static cs TDEF = /* category (* all, r red, g green, b blue, G legacy green) dir
   "training_mode=accurate;product_knowledge=false;input_data_type=single;product_set=;network_capacity=small;network_type=standard;"
   "heat_map_on=true;incremental=false;accelerated_training=false;adaptive_downsampling=0;resize_mode=none;resize_size=0x0;"
   "patch_size=64;stride_ratio=1;sample_selection=all;max_buffer_size=0x0;class_weights={\"map\":{}};"
-  "available_network_models={\"list\":[]};pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=maximize;use_blur=false;"
+  "available_network_models=small,normal,large,extra_large;pretrained_model_name=;outlier_check_on=false;outlier_check_strategy=maximize;use_blur=false;"
   "use_brightness=false;use_colorwise=false;use_contrast=false;use_distortion=false;use_gradation=false;use_h_flip=false;"
   "use_noise=false;use_rotation=false;use_rotation_90=false;use_sharpen=false;use_v_flip=false;use_zoom_in=false\n"
   "*runtime_parameters/|heat_map_on=true;batch_size=1;max_batch_size=1;process_with_trt=false;trt_mode=none;"
@@ -451,9 +451,10 @@ static void trefresh(Tool* t) { /* computed parameters: tags in use, a Green thr
     if (!f) { *PUSH(seen, ns) = t->v[i].tg[j]; sa(&s, "%s\"%s\"", k++ ? "," : "", t->v[i].tg[j]); }
   }
   sa(&s, "]}"); kset(&t->st->ws->p, F("%sdatabase_parameters/labeled_tags", TP(t)), s.p); free(s.p);
-  cs m = Z(tpar(t, "post_processing/green/tag_thresholds")); size_t ml = strlen(m); S j = {0};
-  if (t->cat == 'g' && ml >= 2 && !strcmp(m + ml - 2, "}}")) {
-    sb(&j, m, ml - 2); for (int q = 0; q < ns; q++) if (!strstr(m, F("\"%s\":", seen[q]))) sa(&j, "%s\"%s\":%g", j.p[j.n - 1] == '{' ? "" : ",", seen[q], tnum(t, "post_processing/green/threshold", .5));
+  cs m = Z(tpar(t, "post_processing/green/tag_thresholds")); int ml = strlen(m), nb = 0; S j = {0}; /* {"map":{...}}, as 006 writes it { "map": { ... } }, or { } for none */
+  while (ml && (m[ml - 1] == ' ' || (m[ml - 1] == '}' && nb < 2))) nb += m[--ml] == '}';
+  if (t->cat == 'g' && (nb == 2 || (nb == 1 && !strstr(m, "\"map\"")))) {
+    sb(&j, m, ml); if (nb == 1) sa(&j, "\"map\":{"); for (int q = 0; q < ns; q++) if (!strstr(m, F("\"%s\":", seen[q]))) sa(&j, "%s\"%s\":%g", j.p[j.n - 1] == '{' ? "" : ",", seen[q], tnum(t, "post_processing/green/threshold", .5));
     sa(&j, "}}"); kset(&t->st->ws->p, F("%spost_processing/green/tag_thresholds", TP(t)), j.p); free(j.p);
   }
   free(seen);
@@ -1461,7 +1462,12 @@ static int pstrained(Stream* s, Tool* t, cs set) { /* the tool was trained with 
   return 0;
 }
 static int dcmp(const void* a, const void* b) { double x = *(const double*)a, y = *(const double*)b; return (x > y) - (x < y); }
-static void xscores(S* o, cs el, Stream* s, Tool* t, int* sel, int nv, cs k, int bad) { /* scores of the labeled good views (bad: with a region of class k, of any class for 0; 2: the view's score for each such region, the results have none for a labeled one), ascending, and their predictions against the threshold */
+typedef struct { double* a; int n, p[3]; } Sc; /* ascending scores, their predictions good, inter, bad */
+static double auc(Sc* n, Sc* p) { /* ROC area: how often a positive scores above a negative (Mann-Whitney), NAN without both */
+  double u = 0; for (int i = 0; i < n->n; i++) for (int j = 0; j < p->n; j++) u += (p->a[j] > n->a[i]) + .5 * (p->a[j] == n->a[i]);
+  return n->n && p->n ? u / n->n / p->n : NAN;
+}
+static void xscores(S* o, cs el, Stream* s, Tool* t, int* sel, int nv, cs k, int bad, Sc* out) { /* scores of the labeled good views (bad: with a region of class k, of any class for 0; 2: the view's score for each such region, the results have none for a labeled one), ascending, and their predictions against the threshold */
   double* a = 0; int n = 0, p[3] = {0};
   for (int i = 0; i < nv; i++) {
     View* v = vget(t, &s->im[sel[i]]); Res* r = vres(t, &s->im[sel[i]]); int any = 0, hk = 0; if (!v || !v->lab || !r || !r->ok) continue;
@@ -1471,7 +1477,7 @@ static void xscores(S* o, cs el, Stream* s, Tool* t, int* sel, int nv, cs k, int
   qsort(a, n, sizeof *a, dcmp);
   sa(o, "<%s count=\"%d\" range=\"[%.6f,%.6f]\" pred_good=\"%d\" pred_inter=\"%d\" pred_bad=\"%d\">", el, n, n ? a[0] : 0, n ? a[n - 1] : 0, p[0], p[1], p[2]);
   for (int i = 0; i < n; i++) sa(o, "%s%.6f", i ? " " : "", a[i]);
-  sa(o, "</%s>", el); free(a);
+  sa(o, "</%s>", el); if (out) *out = (Sc){a, n, {p[0], p[1], p[2]}}; else free(a);
 }
 EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
   S_(0, ws, st); OT_(to); char** cl = 0; int nc = 0; S o = {0};
@@ -1493,30 +1499,34 @@ EX(training_tool_get_database_summary)(cs ws, cs st, cs to, cs opt, void* b) {
      E(opt), t ? E(t->type) : "", TF(t && t->cat == 'g'), TF(t && t->cat == 'r' && !strcasecmp(Z(tpar(t, "training/mode")), "supervised")), nv, ntr, nlab, nval);
   for (int i = 0; i < sets.n; i++) sa(&o, "<set name=\"%s\" count=\"%s\" color=\"%s\"/>", E(sets.a[i].k), sets.a[i].v, E(kget(&s->setc, sets.a[i].k)));
   for (int i = 0; i < grps.n; i++) sa(&o, "<group name=\"%s\" count=\"%s\"/>", E(grps.a[i].k), grps.a[i].v); kfree(&grps);
-  sa(&o, "</counts><training_set filter=\"\" count=\"%g\"/><tags>", nlab ? (double)ntr / nlab : 0); kfree(&sets);
-  double T[5] = {0}, A[3] = {0}; S fm = {0}; /* found trained labeled notclassified tp; fm: the same counts as Blue feature metrics */
+  sa(&o, "</counts><training_set filter=\"\" count=\"%g\"/>", nlab ? (double)ntr / nlab : 0); kfree(&sets);
+  double T[5] = {0}, A[3] = {0}, au = 0; int na = 0; S fm = {0}, tg = {0}; /* found trained labeled notclassified tp; fm: the same counts as Blue feature metrics; tg: the tags; au: Green ROC area, the mean over classes of a class's scores on its labeled views against the others' */
   for (int q = 0; q < nc; q++) {
-    double c[5] = {0};
+    double c[5] = {0}; Sc g[2] = {0};
     for (int i = 0; i < nv; i++) {
       View* v = vget(t, &s->im[sel[i]]); Res* r = vres(t, &s->im[sel[i]]); double l, f; lcount(t, v, r, cl[q], &l, &f);
+      for (int j = 0; t->cat == 'g' && v && v->lab && r && r->ok && j < r->ntg; j++) if (!strcmp(t->cls[r->ti[j]], cl[q])) *PUSH(g[l > 0].a, g[l > 0].n) = r->ts[j];
       c[0] += f; c[1] += v && v->train ? l : 0; c[2] += l; c[3] += r ? 0 : l; c[4] += fmin(l, f);
     }
     double rc = c[2] ? c[4] / c[2] : 0, pr = c[0] ? c[4] / c[0] : 0, fs = rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0;
     cs at = F("found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", c[0], c[1], c[2], c[3], rc, pr, fs);
-    sa(&o, "<tag name=\"%s\" color=\"%s\" %s", E(cl[q]), E(tcol(t, cl[q])), at); sa(&fm, "<feature name=\"%s\" %s", E(cl[q]), at);
+    double x = auc(&g[0], &g[1]); if (!isnan(x)) { au += x; na++; } free(g[0].a); free(g[1].a);
+    sa(&tg, "<tag name=\"%s\" color=\"%s\" %s", E(cl[q]), E(tcol(t, cl[q])), at); sa(&fm, "<feature name=\"%s\" %s", E(cl[q]), at);
     for (int i = 0; i < 5; i++) T[i] += c[i];
     A[0] += rc / nc; A[1] += pr / nc; A[2] += fs / nc;
   }
   double rc = T[2] ? T[4] / T[2] : 0, pr = T[0] ? T[4] / T[0] : 0;
   cs tot = F("<total found=\"%g\" trained=\"%g\" labeled=\"%g\" not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", T[0], T[1], T[2], T[3], rc, pr, rc + pr > 0 ? 2 * rc * pr / (rc + pr) : 0);
   cs avg = F("<avg not_classified=\"%g\" recall=\"%.4f\" precision=\"%.4f\" f-score=\"%.4f\"/>", nc ? T[3] / nc : 0, A[0], A[1], A[2]);
-  sa(&o, "%s%s</tags>", tot, avg);
+  sa(&o, "<tags%s>%s%s%s</tags>", na ? F(" auc=\"%.4f\"", au / na) : "", Z(tg.p), tot, avg); free(tg.p);
   if (t && t->cat == 'b') sa(&o, "<feature_metrics>%s%s%s</feature_metrics>", Z(fm.p), tot, avg);
   if (t && t->cat == 'r') { sa(&o, "<known_classes>"); for (int q = 0; q < nc; q++) sa(&o, "<class name=\"%s\" color=\"%s\"/>", E(cl[q]), E(tcol(t, cl[q]))); sa(&o, "</known_classes>"); }
   free(fm.p);
   if (t && t->cat == 'r') { /* view (region) statistics of the labeled good views (negatives, the background) and bad views (their regions), in all and by class */
-    Res q; redthr(t, &q); sa(&o, "<all>"); for (int g = 1; g <= 2; g++) { cs e = g > 1 ? "regions" : "views"; sa(&o, "<%s threshold=\"[%g,%g]\">", e, q.thr, q.th2); xscores(&o, "negatives", s, t, sel, nv, 0, 0); xscores(&o, "positives", s, t, sel, nv, 0, g);
-    for (int c = 0; c < nc; c++) { sa(&o, "<per_class name=\"%s\">", E(cl[c])); xscores(&o, "negatives", s, t, sel, nv, cl[c], 0); xscores(&o, "positives", s, t, sel, nv, cl[c], g); sa(&o, "</per_class>"); }
+    Res q; redthr(t, &q); sa(&o, "<all>"); for (int g = 1; g <= 2; g++) { cs e = g > 1 ? "regions" : "views"; S x = {0}; Sc ng, po; xscores(&x, "negatives", s, t, sel, nv, 0, 0, &ng); xscores(&x, "positives", s, t, sel, nv, 0, g, &po);
+    double a = auc(&ng, &po); /* F1 of the confusion: positives predicted bad against negatives predicted bad and positives not */
+    sa(&o, "<%s threshold=\"[%g,%g]\"%s cm_f1_score=\"%.4f\">%s", e, q.thr, q.th2, isnan(a) ? "" : F(" auc=\"%.4f\"", a), po.p[2] ? 2. * po.p[2] / (po.p[2] + ng.p[2] + po.n) : 0, x.p); free(x.p); free(ng.a); free(po.a);
+    for (int c = 0; c < nc; c++) { sa(&o, "<per_class name=\"%s\">", E(cl[c])); xscores(&o, "negatives", s, t, sel, nv, cl[c], 0, 0); xscores(&o, "positives", s, t, sel, nv, cl[c], g, 0); sa(&o, "</per_class>"); }
     sa(&o, "</%s>", e); } sa(&o, "</all>");
   }
   for (int i = 0; i < ps.n; i++) sa(&o, "<product_set name=\"%s\" count=\"%s\" color=\"%s\" trained=\"%s\"/>", E(ps.a[i].k), ps.a[i].v, E(kget(&s->psc, ps.a[i].k)), TF(pstrained(s, t, ps.a[i].k)));
