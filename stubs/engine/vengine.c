@@ -480,7 +480,7 @@ static void reftools(WS* w, cs rel) { /* refresh computed values of the tool a k
   char s[512], t[512];
   if (sscanf(rel, "streams/%511[^/]/tools/%511[^/]", s, t) == 2) { Stream* st = fst(w, s); Tool* tl = st ? fto(st, t) : 0; if (tl) trefresh(tl); }
 }
-static int tstd(Tool* t) { static cs N[] = {"red_standard", "green_standard", "red_product_variant", "green_product_variant", "red_product_variant_dynamic"}; for (int i = 0; t && i < 5; i++) if (!strcasecmp(t->type, N[i])) return 1; return 0; }
+static int tstd(Tool* t) { static cs N[] = {"red_standard", "green_standard", "red_product_variant", "green_product_variant", "red_product_variant_dynamic", "red_high_detail_quick", "green_high_detail_quick"}; for (int i = 0; t && i < 7; i++) if (!strcasecmp(t->type, N[i])) return 1; return 0; }
 static cs gname(WS* w, cs const* sg, int i) { /* standard tools list their post_processing group as post_process_parameters */
   Stream* s; return i == 4 && !strcmp(sg[0], "streams") && !strcmp(sg[2], "tools") && !strcmp(sg[4], "post_processing") && (s = fst(w, sg[1])) && tstd(fto(s, sg[3])) ? "post_process_parameters" : sg[i];
 }
@@ -533,8 +533,8 @@ static U pget(int rt, cs path, S* o) {
 
 /* ---------- creation ---------- */
 static char tcat(cs ty) { /* the library's tool type names */
-  static cs N = " blue b blue_read b red_legacy r red_standard r anomaly_detection r red_product_variant r red_product_variant_dynamic r"
-                " green_legacy g green_standard g green_product_variant g ";
+  static cs N = " blue b blue_read b red_legacy r red_standard r anomaly_detection r red_product_variant r red_product_variant_dynamic r red_high_detail_quick r"
+                " green_legacy g green_standard g green_product_variant g green_high_detail_quick g ";
   char b[128]; snprintf(b, sizeof b, " %s ", Z(ty)); for (char* p = b; *p; p++) *p = tolower(*p);
   cs f = strlen(b) > 3 ? strstr(N, b) : 0; return f ? f[strlen(b)] : 0;
 }
@@ -885,8 +885,8 @@ static void xmarking(S* o, Stream* s, Tool* t, Img* im, View* v, Res* r) {
 static int nbusy(Tool* t) { return t->busy; }
 static cs tenum(cs ty) { /* the object model's ToolType name of a library type name */
   static cs N[][2] = {{"blue", "Blue"}, {"blue_read", "BlueRead"}, {"red_legacy", "RedLegacy"}, {"green_legacy", "GreenLegacy"}, {"green_standard", "GreenStandard"}, {"red_standard", "RedStandard"},
-    {"anomaly_detection", "AnomalyDetection"}, {"red_product_variant", "RedProductVariant"}, {"green_product_variant", "GreenProductVariant"}, {"red_product_variant_dynamic", "ProductVariant_RedOrder_Dynamic"}};
-  for (int i = 0; i < 10; i++) if (!strcasecmp(ty, N[i][0])) return N[i][1];
+    {"anomaly_detection", "AnomalyDetection"}, {"red_product_variant", "RedProductVariant"}, {"green_product_variant", "GreenProductVariant"}, {"red_product_variant_dynamic", "ProductVariant_RedOrder_Dynamic"}, {"red_high_detail_quick", "RedHighDetailQuick"}, {"green_high_detail_quick", "GreenHighDetailQuick"}};
+  for (int i = 0; i < 12; i++) if (!strcasecmp(ty, N[i][0])) return N[i][1];
   return "Unknown";
 }
 static void xtool(S* o, Stream* s, Tool* t, int st) { /* st: the tool tree lists library type names, samples the object model's */

@@ -40,5 +40,27 @@ namespace Local.Tests
                 Assert.Single(control.Workspaces);
             }
         }
+
+        [Fact]
+        public void QuickHighDetailTools_ListAgainAfterReopening()
+        {
+            using (var control = Engine.Training())
+            {
+                var ws = control.Workspaces.Add("quick");
+                var tools = ws.Streams.Add("s").Tools;
+                tools.Add("r", BeldeVia.ToolType.RedStandard).Type = BeldeVia.ToolType.RedHighDetailQuick;
+                tools.Add("g", BeldeVia.ToolType.GreenStandard).Type = BeldeVia.ToolType.GreenHighDetailQuick;
+                ((IRedHighDetailParameters)tools["r"].ParametersBase).AutoThresholdOn = true;
+                ws.Save();
+                ws.Close();
+
+                ws = control.Workspaces["quick"];
+                ws.Open();
+                tools = ws.Streams["s"].Tools;
+                Assert.Equal(BeldeVia.ToolType.RedHighDetailQuick, tools["r"].Type);
+                Assert.True(((IRedHighDetailParameters)tools["r"].ParametersBase).AutoThresholdOn);
+                Assert.Equal(BeldeVia.ToolType.GreenHighDetailQuick, tools["g"].Type);
+            }
+        }
     }
 }

@@ -1489,11 +1489,13 @@ namespace BeldeVia.Training
                 case ToolType.AnomalyDetection:
                 case ToolType.ProductVariant_RedOrder_Dynamic:
                 case ToolType.RedProductVariant:
+                case ToolType.RedHighDetailQuick:
                     tool = new RedTool(stream, parent, name, type);
                     break;
                 case ToolType.GreenLegacy:
                 case ToolType.GreenStandard:
                 case ToolType.GreenProductVariant:
+                case ToolType.GreenHighDetailQuick:
                     tool = new GreenTool(stream, parent, name, type);
                     break;
                 default:
