@@ -34,6 +34,7 @@ namespace BeldeVia.Runtime
                 case ToolType.RedStandard:
                 case ToolType.AnomalyDetection:
                 case ToolType.RedProductVariant:
+                case ToolType.RedHighDetailQuick:
                     return new RedTool(stream, parent, tool);
                 case ToolType.Blue:
                 case ToolType.BlueRead:
@@ -41,6 +42,7 @@ namespace BeldeVia.Runtime
                 case ToolType.GreenStandard:
                 case ToolType.GreenLegacy:
                 case ToolType.GreenProductVariant:
+                case ToolType.GreenHighDetailQuick:
                     return new GreenTool(stream, parent, tool);
                 default:
                     throw new InvalidArgumentException("unknown tool type");
