@@ -21,10 +21,11 @@ namespace BeldeVia.Training
 			{
 				// Only answers when every class shares one threshold. If no classes are stored, the
 				// threshold the engine gives each new class is read.
-				if (TagThresholds.Count == 0)
+				var thresholds = TagThresholds;
+				if (thresholds.Count == 0)
 					return float.Parse(this["post_process_parameters/green/threshold"], CultureInfo.InvariantCulture);
-				if (TagThresholds.Values.Distinct().Count() == 1)
-					return (float)TagThresholds.Values.First();
+				if (thresholds.Values.Distinct().Count() == 1)
+					return (float)thresholds.Values.First();
 
 				throw new BeldeVia.InvalidOperationException("The thresholds for each class are set differently. Use IGreenStandardParameters.TagThresholds to verify.");
 			}
@@ -33,12 +34,12 @@ namespace BeldeVia.Training
 				// Overwrites the threshold of every class already listed and adds none. It goes
 				// through TagThresholds, so the same persistence steps run. If no classes are stored,
 				// the threshold the engine gives each new class is written instead.
-				if (TagThresholds.Count == 0)
+				var d = TagThresholds.ToDictionary(kvp => kvp.Key, kvp => (double)value);
+				if (d.Count == 0)
 				{
 					this["post_process_parameters/green/threshold"] = value.ToString(CultureInfo.InvariantCulture);
 					return;
 				}
-				var d = TagThresholds.ToDictionary(kvp => kvp.Key, kvp => (double)value);
 				TagThresholds = d;
 			}
 		}

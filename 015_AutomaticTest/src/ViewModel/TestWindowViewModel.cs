@@ -1090,13 +1090,7 @@ namespace AutomaticTest.ViewModel
                     return;
                 }
 
-                foreach (var item in scenarioList)
-                {
-                    item.IsRun = false;
-                    item.IsError = false;
-                    item.IsCompleted = false;
-                    item.Current = 0;
-                }
+                ClearStepStates(scenarioList);
 
                 CurrentLog = string.Empty;
                 LogMessage.Clear();
@@ -1113,6 +1107,18 @@ namespace AutomaticTest.ViewModel
                 }
                 DrawGraph();
             });
+        }
+
+        /// <summary>Clears the marks and the repetition count a run leaves on each step.</summary>
+        private static void ClearStepStates(IEnumerable<ISample> steps)
+        {
+            foreach (var item in steps)
+            {
+                item.IsRun = false;
+                item.IsError = false;
+                item.IsCompleted = false;
+                item.Current = 0;
+            }
         }
 
         private async void PlayScenario()
@@ -1132,16 +1138,7 @@ namespace AutomaticTest.ViewModel
 
             // Clears the marks of an earlier run or of a loaded test, as StopScenario does, so only
             // the steps of this run are marked and filed.
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                foreach (var item in selectedItems)
-                {
-                    item.IsRun = false;
-                    item.IsError = false;
-                    item.IsCompleted = false;
-                    item.Current = 0;
-                }
-            });
+            Application.Current.Dispatcher.Invoke(() => ClearStepStates(selectedItems));
 
             // Both preparation calls run off the UI thread and finish in order before the first
             // step is sent. Recording setup uses the step list taken just above.
