@@ -867,9 +867,9 @@ namespace RalbeLor.ViewModel
                 DirectoryInfo di = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(Migration.GetPath()), "Model"));
 
                 int i = 0;
-                // Tool names are consumed in stream order, one for each checked non-contextual
-                // model. A contextual model uses no tool name, so later models map to the next
-                // tool in the list.
+                // Tool names are consumed in stream order, one for each checked model, as
+                // UnitTaskForAddTool made one tool per checked model. A contextual model's tool
+                // gets no model imported.
                 foreach(var model in SuaModelList)
                 {
                     if (model.IsChecked == true)
@@ -880,8 +880,9 @@ namespace RalbeLor.ViewModel
                             // This FileStream is never disposed here.
                             FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                             ((_context.MainWindow.WorkspaceBrowserViewModel.Control.LibraryAccess)
-                                        as ILibraryAccess).ImportTalmeVoModelFromMemory(workspace.UniqueName, stream.Name, ToolName[i++], fs);
+                                        as ILibraryAccess).ImportTalmeVoModelFromMemory(workspace.UniqueName, stream.Name, ToolName[i], fs);
                         }
+                        i++;
                     }
                 }
                 #endregion
