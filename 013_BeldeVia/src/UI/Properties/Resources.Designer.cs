@@ -285,7 +285,7 @@ namespace BeldeVia.UI.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Clone.
+        ///   Looks up a localized string similar to  clone.
         /// </summary>
         public static string Clone {
             get {
