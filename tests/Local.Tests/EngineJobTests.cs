@@ -76,6 +76,11 @@ namespace Local.Tests
                 green.Database.AddImage(ArrayImage.Grey(16, (x, y) => 40), "dark.png");
                 green.Database.Tag("name='dark*'", "dark");
                 Assert.Equal(0.8, parameters.ClassThresholds["dark"], 5);
+                parameters.ProbabilityThreshold = 0.35f;
+                green.Database.AddImage(ArrayImage.Grey(16, (x, y) => 220), "bright.png");
+                green.Database.Tag("name='bright*'", "bright");
+                Assert.Equal(0.35, parameters.ClassThresholds["bright"], 5);
+                Assert.Equal(0.35f, parameters.ProbabilityThreshold);
             }
         }
 

@@ -13,6 +13,7 @@ namespace BeldeVia.Runtime
             // For any other tool type, no parameters object is assigned here.
             switch (Type)
             {
+                case ToolType.GreenHighDetailQuick:
                 case ToolType.GreenStandard:
                     parameters = new GreenStandardParameters(this);
                     break;

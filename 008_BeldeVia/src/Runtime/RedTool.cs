@@ -18,6 +18,7 @@ namespace BeldeVia.Runtime
          // parameters as the base constructor set it.
          switch (Type)
          {
+            case ToolType.RedHighDetailQuick:
             case ToolType.RedStandard:
                parameters = new RedStandardParameters(this);
                break;

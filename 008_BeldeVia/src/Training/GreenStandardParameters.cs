@@ -31,15 +31,13 @@ namespace BeldeVia.Training
 			}
 			set
 			{
-				// Overwrites the threshold of every class already listed and adds none. It goes
-				// through TagThresholds, so the same persistence steps run. If no classes are stored,
-				// the threshold the engine gives each new class is written instead.
+				// Writes the threshold the engine gives each new class, then overwrites the threshold
+				// of every class already listed and adds none. The latter goes through TagThresholds,
+				// so the same persistence steps run.
+				this["post_process_parameters/green/threshold"] = value.ToString(CultureInfo.InvariantCulture);
 				var d = TagThresholds.ToDictionary(kvp => kvp.Key, kvp => (double)value);
 				if (d.Count == 0)
-				{
-					this["post_process_parameters/green/threshold"] = value.ToString(CultureInfo.InvariantCulture);
 					return;
-				}
 				TagThresholds = d;
 			}
 		}
