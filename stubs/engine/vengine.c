@@ -336,7 +336,7 @@ typedef struct { int idx; double el, minl, curl, mine, cure; } LG;
 struct Stream;
 typedef struct Tool {
   char *name, *parent, *type, cat, uuid[40]; struct Stream* st; View* v; int nv; float* m; int nm; char** cls; int ncls; KVs col;
-  int trained, needs, busy, canceled, stop, ep, nep, minep, nlg, waiters; char err[512]; double t0, curl, minl; LG* lg; pthread_cond_t cv;
+  int trained, needs, legacy, busy, canceled, stop, ep, nep, minep, nlg, waiters; char err[512]; double t0, curl, minl; LG* lg; pthread_cond_t cv;
   RV* rv; int nrv, roip; KVs roic; RImg mask; char mfile[48]; /* external views, region of interest before a preview, its mask */
   LG* lgb; int nlgb; /* the loss graph before the last training */
 } Tool;
@@ -555,7 +555,7 @@ static WS* wnew(int rt, cs name, cs path) {
 
 /* ---------- persistence: one text record per line, tab separated ---------- */
 static void wtool(FILE* f, Tool* t, int rel) {
-  fprintf(f, "t\t%s\t%s\t%s\t%s\t%d %d\n", X(t->name), X(t->parent), X(t->type), t->uuid, t->trained, t->needs);
+  fprintf(f, "t\t%s\t%s\t%s\t%s\t%d %d %d\n", X(t->name), X(t->parent), X(t->type), t->uuid, t->trained, t->needs, t->legacy);
   for (int i = 0; i < t->col.n; i++) fprintf(f, "tc\t%s\t%s\n", X(t->col.a[i].k), X(t->col.a[i].v));
   if (t->nm) { fprintf(f, "m\t%d\t", t->nm); for (int i = 0; i < t->nm; i++) fprintf(f, "%.7g ", t->m[i]); fputc('\n', f); }
   for (int i = 0; i < t->ncls; i++) fprintf(f, "k\t%s\n", X(t->cls[i]));
@@ -605,7 +605,7 @@ static void rws(WS* w, char* txt, Stream* s, Tool* ft) { /* records into w (or i
     else if (!strcmp(g, "i") && s) { Img* m = PUSH(s->im, s->nim); m->name = sdup(f[1]); snprintf(m->file, 48, "%s", f[2]); sscanf(f[3], "%u %u %u %u", &m->w, &m->h, &m->c, &m->dep); m->added = atof(f[4]); m->sets = sdup(f[5]); m->pset = sdup(f[6]); }
     else if (!strcmp(g, "t") && s) {
       if (ft) { setstr(&t->type, f[3]); t->cat = tcat(f[3]); } else { t = tnew(s, f[1], f[2], f[3]); snprintf(t->uuid, 40, "%s", f[4]); }
-      sscanf(f[5], "%d %d", &t->trained, &t->needs);
+      sscanf(f[5], "%d %d %d", &t->trained, &t->needs, &t->legacy);
     } else if (!t) continue;
     else if (!strcmp(g, "tc")) kset(&t->col, f[1], f[2]);
     else if (!strcmp(g, "m")) { t->nm = atoi(f[1]); t->m = calloc(t->nm + 1, sizeof(float)); char* p = f[2]; for (int i = 0; i < t->nm; i++) t->m[i] = strtof(p, &p); }
@@ -894,7 +894,7 @@ static void xtool(S* o, Stream* s, Tool* t, int st) { /* st: the tool tree lists
   sa(o, "<tool id=\"%s\" type=\"%s\" uuid=\"%s\">", E(t->name), st ? E(t->type) : tenum(t->type), t->uuid);
   if (st) {
     double el = t->busy ? now() - t->t0 : 0, eta = t->busy && t->ep ? el / t->ep * (t->nep - t->ep) : 0;
-    sa(o, "<status ready=\"%s\" busy=\"%s\" loaded=\"true\" legacy_sua_model=\"false\" needs_training=\"%s\" error=\"%s\">", TF(t->trained), TF(t->busy), TF(t->needs || !t->trained), E(t->err));
+    sa(o, "<status ready=\"%s\" busy=\"%s\" loaded=\"true\" legacy_sua_model=\"%s\" needs_training=\"%s\" error=\"%s\">", TF(t->trained), TF(t->busy), TF(t->legacy), TF(t->needs || !t->trained), E(t->err));
     for (int k = 0; k < 4; k++) {
       int tr = k == 0, b = tr && t->busy; int e = (int)eta;
       sa(o, "<task taskid=\"%d\" busy=\"%s\" canceled=\"%s\" error=\"%s\">", k, TF(b), TF(tr && t->canceled), tr ? E(t->err) : "");
@@ -1021,7 +1021,7 @@ static void* trun(void* a) {
     for (int i = 0; i < t->ncls; i++) free(t->cls[i]);
     free(t->cls); t->cls = j->cls; t->ncls = j->nc; j->cls = 0; j->nc = 0;
     if (t->cat == 'r' && !t->ncls) *PUSH(t->cls, t->ncls) = sdup("defect");
-    t->trained = 1; t->needs = 0; inval(t);
+    t->trained = 1; t->needs = 0; t->legacy = 0; inval(t);
     for (int i = 0; i < t->st->nim; i++) fvw(t, t->st->im[i].name, 1)->proc = 1;
     t->st->ws->mod = t->st->ws->modas = 1; logm("info", F("tool %s trained in %d epochs", t->name, t->ep));
   }
@@ -1723,7 +1723,7 @@ EX(training_tool_interrupt_task)(cs ws, cs st, cs to, U task) { T_(0, ws, st, to
 EX(training_tool_get_status)(cs ws, cs st, cs to, void* b) { T_(0, ws, st, to); S o = {0}; xtool(&o, s, t, 1); return outs(b, &o); }
 EX(training_tool_reset)(cs ws, cs st, cs to) {
   T_(0, ws, st, to); if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
-  free(t->m); t->m = 0; t->nm = 0; t->trained = 0; t->needs = 1; t->nlg = t->ep = 0; t->canceled = 0; inval(t); MOD; return 0;
+  free(t->m); t->m = 0; t->nm = 0; t->trained = 0; t->needs = 1; t->legacy = 0; t->nlg = t->ep = 0; t->canceled = 0; inval(t); MOD; return 0;
 }
 EX(training_get_loss_graph_data)(cs ws, cs st, cs to, U rt, U last, void* b) {
   T_(0, ws, st, to); S o = {0}; sa(&o, "<loss_graph_data>");
@@ -2058,11 +2058,31 @@ EX(training_import_artifact_from_memory)(cs ws, cs st, cs to, void* d) {
   free(t->cls); t->cls = 0; t->ncls = 0; free(t->m); t->m = calloc(nm + 1, sizeof(float)); t->nm = nm;
   for (int i = 0; i < nc && (l = strtok_r(0, "\n", &sv)); i++) { unesc(l); *PUSH(t->cls, t->ncls) = sdup(l); }
   for (int i = 0; i < nm && (l = strtok_r(0, "\n", &sv)); i++) t->m[i] = strtof(l, 0);
-  free(txt); t->trained = 1; t->needs = 0; inval(t); MOD; return 0;
+  free(txt); t->trained = 1; t->needs = 0; t->legacy = 0; inval(t); MOD; return 0;
 }
 EX(training_calculate_max_buffer_size)(cs ws, cs st, cs to, int32_t nc) { /* the largest view the training buffers hold */
   T_(0, ws, st, to); uint32_t mw = 0, mh = 0; for (int i = 0; i < s->nim; i++) if ((uint64_t)s->im[i].w * s->im[i].h > (uint64_t)mw * mh) { mw = s->im[i].w; mh = s->im[i].h; }
   kset(&w->p, F("%straining_parameters/max_buffer_size", TP(t)), F("%ux%u", mw, mh)); MOD; return 0;
+}
+/* the converter's old models: the stand-in cannot read another program's model files, so it takes a plain form of one */
+static int tmi(const void* p, size_t n) { /* text whose root element is trained_model_info, after an optional XML declaration */
+  char *s = p ? strndup(p, n) : 0, *q = s; size_t k = s ? strlen(s) : 0; int ok = s && k == n;
+  if (ok) {
+    q += strspn(q, " \t\r\n"); if (!strncmp(q, "<?xml", 5) && strstr(q, "?>")) q = strstr(q, "?>") + 2; q += strspn(q, " \t\r\n");
+    while (k && isspace((unsigned char)s[k - 1])) s[--k] = 0;
+    ok = !strncmp(q, "<trained_model_info", 19) && q[19] && strchr("> \t\r\n", q[19]) && k >= 21 && !strcmp(s + k - 21, "</trained_model_info>");
+  }
+  free(s); return ok;
+}
+EX(training_get_trained_model_info)(cs fn, void* b) { /* accepts only the plain form: a file holding a trained_model_info document, returned as it is */
+  size_t n; char* d = rdfile(Z(fn), &n); if (!d) return fail(3000, "cannot read '%s'", Z(fn));
+  if (!tmi(d, n)) { free(d); return fail(4000, "'%s' is not a trained model", Z(fn)); }
+  S o = {d, n, n + 1}; return outs(b, &o);
+}
+EX(training_import_talmevo_model_from_memory)(cs ws, cs st, cs to, void* d) { /* accepts only the plain form: a trained_model_info document; the tool then needs training */
+  T_(0, ws, st, to); RBuf* b = d; if (!b || !b->d || !tmi(b->d, b->n)) return fail(4000, "not a trained model");
+  if (t->busy) return fail(5000, "tool '%s' is busy", t->name);
+  free(t->m); t->m = 0; t->nm = 0; t->trained = 0; t->needs = 1; t->legacy = 1; inval(t); MOD; return 0;
 }
 /* label check: how well each label agrees with what the trained tool finds; Green unknown views */
 EX(training_tool_label_checker)(cs ws, cs st, cs to, cs opt, cs gpu) {
@@ -2196,12 +2216,11 @@ EX(runtime_get_batched_sample)(cs ws, cs st, cs n, void* b) { S_(1, ws, st); ret
 /* ================= exports no job reaches: they answer 5000 naming themselves ================= */
 NI(runtime_get_sample_json, cs a, cs b, cs c, void* d)
 NI(training_blue_add_model, cs a, cs b, cs c, cs d) NI(training_export_artifact_to_file, cs a, cs b, cs c, cs d)
-NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e) NI(training_get_trained_model_info, cs a, void* b)
+NI(training_export_artifact_to_file_by_type, cs a, cs b, cs c, U d, cs e)
 NI(training_hpo_get_parameter, cs a, cs b, cs c, cs d, void* e) NI(training_hpo_get_train_info, cs a, cs b, cs c, U d, U e, void* f)
 NI(training_hpo_interrupt, cs a, cs b, cs c) NI(training_hpo_pause, cs a, cs b, cs c) NI(training_hpo_resume, cs a, cs b, cs c)
 NI(training_hpo_set_parameter, cs a, cs b, cs c, cs d, cs e) NI(training_hpo_train, cs a, cs b, cs c, U d, double e, U f, cs g, cs h)
 NI(training_hpo_wait, cs a, cs b, cs c, U d) NI(training_import_artifact_from_file, cs a, cs b, cs c, cs d)
 NI(training_import_talmevo_model_from_file, cs a, cs b, cs c, cs d)
-NI(training_import_talmevo_model_from_memory, cs a, cs b, cs c, void* d)
 NI(training_tool_get_mask, cs a, cs b, cs c, void* d)
 NI(training_tool_set_mask, cs a, cs b, cs c, void* d)
