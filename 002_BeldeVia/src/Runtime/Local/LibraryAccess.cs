@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using BeldeVia.Local;
 using Buffer = BeldeVia.Local.Buffer;
@@ -190,7 +191,7 @@ namespace BeldeVia.Runtime.Local
 
 						// The match uses the full key, not the stripped id, so the runtime must
 						// list the workspace under the same name it was opened with.
-						var node = doc.SelectSingleNode("/workspaces/workspace[@id='" + kv.Key + "']") as XmlElement;
+						var node = doc.SelectNodes("/workspaces/workspace").Cast<XmlElement>().FirstOrDefault(e => e.GetAttribute("id") == kv.Key);
 						if (node == null)
 						{
 							node = doc.CreateElement("workspace");
