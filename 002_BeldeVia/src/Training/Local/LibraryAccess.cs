@@ -894,11 +894,11 @@ namespace BeldeVia.Training.Local
         /// <param name="context">The context.</param>
         protected void Train(WorkspaceName workspace, StreamName stream, ToolName tool, string gpuDevices, string trainingArtifactKey = "", ILibraryAccessContext context = null)
         {
-            // When unset, the default "num-workers=-1" is stored in the shared static property. It
+            // When unset, the default "--num-workers=-1" is stored in the shared static property. It
             // then also applies to LabelChecker and HPOTrain.
             if (string.IsNullOrEmpty(UserDefinedNumWorkers))
             {
-                UserDefinedNumWorkers = "num-workers=-1";
+                UserDefinedNumWorkers = "--num-workers=-1";
             }
 
             BeldeVia.Local.Library.Check(Library.raltefen_training_tool_train2(
@@ -1523,11 +1523,18 @@ namespace BeldeVia.Training.Local
                 throw new ArgumentException(string.Format(BeldeVia.Local.Properties.Resources.Error_WorkspaceAlreadyExist, newName));
 
             var tmpName = GetTmpFilename() + ".vwsa";
-            BeldeVia.Local.Library.Check(Library.raltefen_training_export_workspace_to_file(workspace.Name, tmpName, 1));
-            BeldeVia.Local.Library.Check(Library.raltefen_training_import_workspace_from_file(
-                newName,
-                WorkspaceManager.NewWorkspacePath(newName),
-                tmpName));
+            try
+            {
+                BeldeVia.Local.Library.Check(Library.raltefen_training_export_workspace_to_file(workspace.Name, tmpName, 1));
+                BeldeVia.Local.Library.Check(Library.raltefen_training_import_workspace_from_file(
+                    newName,
+                    WorkspaceManager.NewWorkspacePath(newName),
+                    tmpName));
+            }
+            finally
+            {
+                File.Delete(tmpName);
+            }
         }
 
         /// <summary>
