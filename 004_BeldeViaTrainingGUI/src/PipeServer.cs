@@ -103,6 +103,15 @@ namespace BeldeVia.Training.GUI
             }
             catch (System.Exception E)
             {
+                ((NamedPipeServerStream)iar.AsyncState).Close();
+                try
+                {
+                    Server = Spawn();
+                    Server.BeginWaitForConnection(WaitForConnectionCallBack, Server);
+                }
+                catch (System.Exception)
+                {
+                }
                 MessageBox.Show(E.Message);
             }
         }
