@@ -28,6 +28,7 @@ namespace BeldeVia.Training.GUI
         public RalteFenGuiCommandLineOptions CommandLineOptionsBase; //for check if "--optimized-gpu-memory" is enabled or not
 
         bool overrideGpuMemory = false;
+        bool applyingRevertedSettings = false; //prevents applying the reverted settings again when they are also invalid
         public StartupOptionsViewModel(RalteFenGuiCommandLineOptions commandLineOptionContainer, List<string> explicitCommandLineArgs, IDisplay messageDisplayer = null)
         : base(false)
         {
@@ -276,7 +277,18 @@ namespace BeldeVia.Training.GUI
             else
             {
                 RevertSettings();
-                ApplySettings(true);
+                if (!applyingRevertedSettings)
+                {
+                    applyingRevertedSettings = true;
+                    try
+                    {
+                        ApplySettings(true);
+                    }
+                    finally
+                    {
+                        applyingRevertedSettings = false;
+                    }
+                }
                 messageDisplayer.ShowMessage(Resources.OptionsErrorApplying + "\n\n" + string.Join("\n", errorMessages));
             }
 
