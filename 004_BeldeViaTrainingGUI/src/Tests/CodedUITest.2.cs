@@ -267,7 +267,7 @@ namespace BeldeVia.Training.GUI.Tests
 				var tool = toolChainTest.Stream.Tools[string.IsNullOrEmpty(param.ToolChainTest.UpperToolName) ? toolChainTest.SelectedToolPillViewModel.Tool.Name : param.ToolChainTest.UpperToolName];
 				if (string.IsNullOrEmpty(param.ToolTest.SelectedToolName))
 				{
-					var selectTool = tool.Children.FirstOrDefault((element) => (int)element.Type == param.ToolTest.SelectedToolType);
+					var selectTool = tool.Children.FirstOrDefault((element) => (int)element.Type == param.ToolTest.SelectedToolType + 1);
 					if (selectTool == null)
 					{
 						WriteLog("[INFO_RUN_FAIL]_SelectToolForToolChain Failed_Tool is Null");
@@ -304,8 +304,8 @@ namespace BeldeVia.Training.GUI.Tests
 				}
 				if (string.IsNullOrEmpty(param.ToolTest.SelectedToolName))
 				{
-					// Here the tool type from the parameters is compared with one added, but
-					// SelectToolForChain and SelectToolForRemove compare it without the offset.
+					// Here the tool type from the parameters is compared with one added, as in
+					// SelectToolForToolChain, but SelectToolForRemove compares its type without the offset.
 					// The two parameters use different numbering.
 					var selectTool = toolChainTest.Stream.Tools.FirstOrDefault((element) => (int)element.Type == param.ToolTest.SelectedToolType + 1);
 					if (selectTool == null)
