@@ -354,12 +354,14 @@ namespace BeldeVia.Training.GUI.Tests
                 if (vm == null)
                 {
                     WriteLog(failMessage);
+                    isBusy = true;
                     return;
                 }
 
                 if (!(vm is IToolViewerViewModel tvm))
                 {
                     WriteLog(failMessage);
+                    isBusy = true;
                     return;
                 }
 
@@ -368,6 +370,7 @@ namespace BeldeVia.Training.GUI.Tests
                 if (editor == null)
                 {
                     WriteLog(failMessage);
+                    isBusy = true;
                     return;
                 }
 
