@@ -10,7 +10,7 @@ namespace BeldeVia.Training.GUI.Tests
 
 		public async Task ImportWorkspace()
 		{
-			var _isBusy = true;
+			var _isBusy = false;
 
 
 
@@ -43,7 +43,7 @@ namespace BeldeVia.Training.GUI.Tests
 
 		public async Task ExportWorkspace()
 		{
-			var _isBusy = true;
+			var _isBusy = false;
 
 			// Same thread split as ImportWorkspace. Only the message text being checked differs.
 			await Task.Run(async () =>
@@ -71,7 +71,7 @@ namespace BeldeVia.Training.GUI.Tests
 
 		public async Task DeleteWorkspace()
 		{
-			var _isBusy = true;
+			var _isBusy = false;
 
 			// Same thread split as ImportWorkspace. Only the message text being checked differs.
 			await Task.Run(async () =>
