@@ -123,7 +123,7 @@ namespace BeldeVia.Training.GUI.Tests
             // completed yet.
             ManualResetEvent?.Set();
             cancel?.Cancel();
-            _runTask?.Dispose();
+            if (_runTask?.IsCompleted == true) _runTask.Dispose();
         }
 
         public async Task CreateIssueFromJira()
@@ -1040,8 +1040,9 @@ namespace BeldeVia.Training.GUI.Tests
                 if (viewerVM == null)
                 {
                     WriteLog("[INFO_RUN_FAIL]_ApplyROI Failed_ViewerViewModel is Null");
-                    // Returning here without setting isBusy after registering leaves the wait
-                    // below spinning forever.
+                    // Setting isBusy before returning lets the wait below end instead of
+                    // spinning forever.
+                    isBusy = true;
                     return;
                 }
 
@@ -1049,6 +1050,7 @@ namespace BeldeVia.Training.GUI.Tests
                 if (toolViewerVM == null)
                 {
                     WriteLog("[INFO_RUN_FAIL]_ApplyROI Failed_IToolViewerViewModel is Null");
+                    isBusy = true;
                     return;
                 }
 
@@ -1056,6 +1058,7 @@ namespace BeldeVia.Training.GUI.Tests
                 if (editViewModel == null)
                 {
                     WriteLog("[INFO_RUN_FAIL]_ApplyROI Failed_EditorViewModel is Null");
+                    isBusy = true;
                     return;
                 }
 
@@ -1076,14 +1079,14 @@ namespace BeldeVia.Training.GUI.Tests
             // starts from false and a stale handler does not flip it again.
             isBusy = false;
             Messenger.Default.Unregister<SelectedViewROIChangedMessage>(this, tool);
-            WriteLog(INFO_RUN_SUCCESS);
+            if (editViewModel != null) WriteLog(INFO_RUN_SUCCESS);
 
             // editor close
             Application.Current.Dispatcher.Invoke(() =>
             {
                 editViewModel?.Close.Execute(null);
             });
-            WriteLog(INFO_RUN_SUCCESS);
+            if (editViewModel != null) WriteLog(INFO_RUN_SUCCESS);
         }
 
         #endregion
