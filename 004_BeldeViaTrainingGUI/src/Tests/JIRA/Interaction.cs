@@ -31,7 +31,7 @@ namespace BeldeVia.Training.GUI.Tests.JIRA
         public async Task GetIssues(string issueId)
         {
             string category = string.Empty;
-            Atlassian.Jira.Jira jira = Jira.CreateRestClient("https://jira.example:8443/", "id","password");
+            Atlassian.Jira.Jira jira = Jira.CreateRestClient("https://jira.example:8443/", Environment.GetEnvironmentVariable("JIRA_USER") ?? "id", Environment.GetEnvironmentVariable("JIRA_PASSWORD") ?? "password");
 
             // The project lookup runs first and must finish before the issue is read. If it fails,
             // no description line is added.
