@@ -115,10 +115,13 @@ namespace BeldeVia.Training.GUI.Tests.ViewModel
             RemoveLayoutCommand = new RelayCommand(OnRemoveLayout);
         }
         /// <summary>
-        /// Needs a selected scenario; with none checked SelectedScenario is null and this throws.
+        /// Needs a selected scenario; with none checked this does nothing.
         /// </summary>
         private void OnAddLayout()
         {
+            if (SelectedScenario == null)
+                return;
+
             if (SelectedScenario.Parameter.BlueLocateTest.Layouts == null)
                 SelectedScenario.Parameter.BlueLocateTest.Layouts = new ObservableCollection<BlueLocateModel>();
 
@@ -145,6 +148,9 @@ namespace BeldeVia.Training.GUI.Tests.ViewModel
         /// </summary>
         private void OnRemoveNode(string param)
         {
+            if (SelectedScenario == null)
+                return;
+
             if (param == "Locate")
             {
                 if (SelectedScenario.Parameter.BlueLocateTest.Nodes == null || SelectedScenario.Parameter.BlueLocateTest.Nodes.Count == 0)
@@ -166,6 +172,9 @@ namespace BeldeVia.Training.GUI.Tests.ViewModel
         }
         private void OnAddNode(string param)
         {
+            if (SelectedScenario == null)
+                return;
+
             if (param == "Locate")
             {
                 if (SelectedScenario.Parameter.BlueLocateTest.Nodes == null)
@@ -254,7 +263,7 @@ namespace BeldeVia.Training.GUI.Tests.ViewModel
         /// </summary>
         private void OnFileDialogCommand(string param)
         {
-            if (string.IsNullOrEmpty(param))
+            if (string.IsNullOrEmpty(param) || SelectedScenario == null)
                 return;
 
             if (param == "ImageFiles")
@@ -358,7 +367,7 @@ namespace BeldeVia.Training.GUI.Tests.ViewModel
 
                         // The check is on the explorer view model but the data comes from the
                         // overview view model.
-                        SelectedScenario.Parameter.TrainTest.SetList = new ObservableCollection<SetInfo>(list);
+                        SelectedScenario.Parameter.TrainTest.SetList = new ObservableCollection<SetInfo>(list ?? new List<SetInfo>());
                     }
                 }
 
