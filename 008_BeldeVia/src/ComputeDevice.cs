@@ -168,7 +168,7 @@ namespace BeldeVia
                 if (!initialized)
                     return;
                 // Any nonzero NVML status means no usable handle, so pState falls back to -1.
-                if (nvmlDeviceGetHandleByUUID(uuid, out device) != 0)
+                if (nvmlDeviceGetHandleByUUID(uuid.Concat(new byte[] { 0 }).ToArray(), out device) != 0)
                     device = IntPtr.Zero;
             }
             public int pState
