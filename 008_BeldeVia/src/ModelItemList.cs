@@ -172,7 +172,8 @@ namespace BeldeVia
                     itemList.deferCounter--;
                     if (itemList.signalPending && itemList.deferCounter == 0)
                         itemList.RaiseCollectionChanged();
-                    itemList.signalPending = false;
+                    if (itemList.deferCounter == 0)
+                        itemList.signalPending = false;
                 }
             }
         }
