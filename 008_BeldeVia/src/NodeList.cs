@@ -50,7 +50,8 @@ namespace BeldeVia
                 this.Invalidate();
                 // The cached Node wrapper is dropped and the ones after it are renumbered so each
                 // Index again matches its position in the listing.
-                this.list.RemoveAt(index);
+                if (index < this.list.Count)
+                    this.list.RemoveAt(index);
                 for (var i = index; i < this.list.Count; ++i)
                     ((Node)this[i]).Index = i;
             }
@@ -167,7 +168,8 @@ namespace BeldeVia
                 if (this.nodeList.signalPending
                     && this.nodeList.deferCounter == 0)
                     this.nodeList.RaiseCollectionChanged();
-                this.nodeList.signalPending = false;
+                if (this.nodeList.deferCounter == 0)
+                    this.nodeList.signalPending = false;
             }
         }
     }
