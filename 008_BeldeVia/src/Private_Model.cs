@@ -346,7 +346,7 @@ namespace BeldeVia
 				IModel model = list.Where((IModel m) => m.Name == name).FirstOrDefault();
 				if (model == null)
 				{
-					XmlElement xmlElement = CachedXml.SelectSingleNode("models/model[@id='" + name + "']") as XmlElement;
+					XmlElement xmlElement = CachedXml.SelectNodes("models/model").Cast<XmlElement>().FirstOrDefault((XmlElement e) => e.GetAttribute("id") == name);
 					if (xmlElement == null)
 					{
 						// An unknown name throws InvalidArgumentException. An unknown type
