@@ -232,7 +232,7 @@ namespace BeldeVia
 			set
 			{
 				this["blue/scale"] = value.ToString(CultureInfo.InvariantCulture);
-				RaisePropertyChanged("Angle");
+				RaisePropertyChanged("Scale");
 			}
 		}
 
