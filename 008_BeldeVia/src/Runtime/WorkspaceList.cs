@@ -163,6 +163,7 @@ namespace BeldeVia.Runtime
         internal virtual void RaiseCollectionChanged()
         {
             Invalidate();
+            this.CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         private event NotifyCollectionChangedEventHandler CollectionChanged;
