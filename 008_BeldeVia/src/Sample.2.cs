@@ -117,8 +117,9 @@ namespace BeldeVia
     public void GetObjectData(SerializationInfo info, StreamingContext context)
     {
       var resourceImages = new Dictionary<Guid, byte[]>();
-      // Needs doc to be loaded already. Reading Frames or Tools loads it, and the deserialization
-      // constructor sets it.
+      // Needs doc and the resource provider. Reading Frames loads both here when they are missing,
+      // and the deserialization constructor sets them.
+      if (resourceImageProvider == null) { var loaded = Frames; }
       foreach (XmlElement element in doc.SelectNodes("//resource"))
       {
         var uuid = new Guid(element.GetAttribute("uuid"));
@@ -137,7 +138,7 @@ namespace BeldeVia
       using (var ms = new MemoryStream())
       {
         // The streaming context may carry an ImageFormat. Otherwise PNG is used.
-        Image.Save(ms, context.Context is ImageFormat ? (ImageFormat)context.Context : ImageFormat.Png);
+        Image?.Save(ms, context.Context is ImageFormat ? (ImageFormat)context.Context : ImageFormat.Png);
         info.AddValue("image", ms.ToArray(), typeof(byte[]));
       }
       info.AddValue("resourceImages", resourceImages, resourceImages.GetType());
@@ -154,8 +155,9 @@ namespace BeldeVia
       Name = info.GetString("name");
       doc = new XmlDocument();
       doc.LoadXml(info.GetString("xmlData"));
-      images.Add(Factory.Load(new MemoryStream((byte[])info.GetValue("image", typeof(byte[]))),
-        ImageFormat.Png));
+      var imageData = (byte[])info.GetValue("image", typeof(byte[]));
+      if (imageData.Length > 0)
+        images.Add(Factory.Load(new MemoryStream(imageData), ImageFormat.Png));
       var resourceImages = (Dictionary<Guid, byte[]>)info.GetValue("resourceImages", typeof(Dictionary<Guid, byte[]>));
       resourceImageProvider = new Func<Guid, IImage>(uuid =>
       {
