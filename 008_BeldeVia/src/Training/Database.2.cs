@@ -338,7 +338,7 @@ namespace BeldeVia.Training
                 if (deferCounter > 0)
                 {
                     // A null key list replaces any collected keys. Later lists are unioned into
-                    // what is pending.
+                    // pending keys; a pending full refresh stays a full refresh.
                     if (vks == null)
                     {
                         signalList = null;
@@ -349,7 +349,7 @@ namespace BeldeVia.Training
                     }
                     else
                     {
-                        signalList = (signalList ?? new List<ViewKey>()).Union(vks).ToList();
+                        signalList = signalList?.Union(vks).ToList();
                     }
                     signalPending = true;
                     return;
