@@ -298,14 +298,14 @@ namespace BeldeVia.Training
         // see fresh data; only the notifications are held back.
         if (this.deferCounter > 0)
         {
-          // A null list replaces any gathered keys, and the first list after a flush replaces
-          // whatever was left from an earlier deferral; later lists are merged without duplicates.
+          // A null list replaces any gathered keys and stays until the flush, and the first list after
+          // a flush replaces whatever was left from an earlier deferral; later lists are merged without duplicates.
           if (vks == null)
             this.signalList = null;
           else if (!this.signalPending)
             this.signalList = vks;
-          else
-            this.signalList = (this.signalList ?? new List<ViewKey>()).Union(vks).ToList();
+          else if (this.signalList != null)
+            this.signalList = this.signalList.Union(vks).ToList();
 
           this.signalPending = true;
           return;
