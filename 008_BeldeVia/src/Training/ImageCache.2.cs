@@ -212,6 +212,10 @@ namespace BeldeVia.Training
         {
           Console.WriteLine("Unauthorized Access: {0}", ex.Message);
         }
+        catch (IOException ex)
+        {
+          Console.WriteLine("IO error: {0}", ex.Message);
+        }
       }
       finally
       {
@@ -271,9 +275,9 @@ namespace BeldeVia.Training
       }
     }
 
-    protected static bool cleanUpSpaceIsRunning = false;
-    private static object cleanUpSpaceSync = new object();
-    private static Task cleanUpSpaceTask = null;
+    protected bool cleanUpSpaceIsRunning = false;
+    private object cleanUpSpaceSync = new object();
+    private Task cleanUpSpaceTask = null;
 
     private void CleanUpSpace()
     {
