@@ -155,7 +155,7 @@ namespace BeldeVia.Training
                     {
                         using (FileStream file = File.Open(path, FileMode.Open))
                         {
-                            return imageFactory.Load(file, ImageFormat.Grayscale);
+                            return imageFactory.Load(file, width == 0 ? ImageFormat.PNG : ImageFormat.JPEG);
                         }
                     }
 
@@ -174,8 +174,8 @@ namespace BeldeVia.Training
                     // Add the image to the cache
                     Add(result, path, width);
 
-                    // The library result is returned here. Later calls load the saved file as
-                    // grayscale instead.
+                    // The library result is returned here. Later calls load the saved file
+                    // instead.
                     return result;
                 }
             }
