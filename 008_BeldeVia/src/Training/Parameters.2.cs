@@ -84,7 +84,8 @@ namespace BeldeVia.Training
           parameters.deferCounter--;
           if (parameters.signalPending && parameters.deferCounter == 0)
             parameters.SignalChanged(parameters.signalName);
-          parameters.signalPending = false;
+          if (parameters.deferCounter == 0)
+            parameters.signalPending = false;
         }
       }
     }
