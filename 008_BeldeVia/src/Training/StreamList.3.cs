@@ -7,7 +7,7 @@ using BeldeVia.Training;
 
 namespace BeldeVia.Training
 {
-    class StreamList : StreamList<Workspace, Stream>, INotifyCollectionChanged, IStreamList, BeldeVia.INameList<IStream>, IEnumerable<IStream>
+    partial class StreamList : StreamList<Workspace, Stream>, INotifyCollectionChanged, IStreamList, BeldeVia.INameList<IStream>, IEnumerable<IStream>
     {
         internal StreamList(Workspace workspace) : base(workspace)
         {
