@@ -107,7 +107,7 @@ namespace BeldeVia.Training
         [XmlAttribute("recall")]
         public string Recall { get; set; }
 
-        [XmlAttribute("precision")]
+        [XmlAttribute("f-score")]
         public string FScore { get; set; }
     }
 }
