@@ -633,18 +633,27 @@ namespace BeldeVia.Training
         /// </summary>
         public bool Wait(uint timeout)
         {
+            bool noWatchdog;
             lock (_watchdogPoolMutex)
             {
-                if (this._generalWatchdog == null)
-                {
-                    StartWatchDogToolCreate();
-                    return this._generalWatchdog.Wait(timeout);
-                }
+                noWatchdog = this._generalWatchdog == null;
+            }
+
+            if (noWatchdog)
+            {
+                StartWatchDogToolCreate();
+                return this._generalWatchdog.Wait(timeout);
+            }
+
+            Task[] tasks;
+            lock (_watchdogPoolMutex)
+            {
+                tasks = _watchdogTaskPool.ToArray();
             }
 
             try
             {
-                var r = Task.WaitAll(_watchdogTaskPool.ToArray(), (int)timeout);
+                var r = Task.WaitAll(tasks, (int)timeout);
                 return r;
             }
             catch (AggregateException ex)
@@ -656,13 +665,19 @@ namespace BeldeVia.Training
                 if (_generalWatchdog.WatchdogTask != null && _generalWatchdog.WatchdogTask.IsCompleted)
                 {
                     ParametersBase.Invalidate();
-                    _watchdogTaskPool.Remove(_generalWatchdog.WatchdogTask);
+                    lock (_watchdogPoolMutex)
+                    {
+                        _watchdogTaskPool.Remove(_generalWatchdog.WatchdogTask);
+                    }
                 }
 
                 if (_trainWatchdog?.WatchdogTask != null && _trainWatchdog.WatchdogTask.IsCompleted)
                 {
                     ParametersBase.Invalidate();
-                    _watchdogTaskPool.Remove(_trainWatchdog.WatchdogTask);
+                    lock (_watchdogPoolMutex)
+                    {
+                        _watchdogTaskPool.Remove(_trainWatchdog.WatchdogTask);
+                    }
                 }
             }
         }
@@ -672,7 +687,7 @@ namespace BeldeVia.Training
             switch (toolTask)
             {
                 case ToolTask.Training:
-                    return _trainWatchdog.Wait(timeout);
+                    return _trainWatchdog?.Wait(timeout) ?? true;
                 case ToolTask.Processing:
                     return _generalWatchdog.Wait(timeout);
                 default:
@@ -682,20 +697,29 @@ namespace BeldeVia.Training
 
         public void Wait()
         {
+            bool noWatchdog;
             lock (_watchdogPoolMutex)
             {
-                if (this._generalWatchdog == null)
-                {
-                    StartWatchDogToolCreate();
-                    this._generalWatchdog.Wait();
-                    return;
-                }
+                noWatchdog = this._generalWatchdog == null;
+            }
+
+            if (noWatchdog)
+            {
+                StartWatchDogToolCreate();
+                this._generalWatchdog.Wait();
+                return;
+            }
+
+            Task[] tasks;
+            lock (_watchdogPoolMutex)
+            {
+                tasks = _watchdogTaskPool.ToArray();
             }
 
             try
             {
-                // The untimed wait empties the whole pool afterwards, even when a task failed.
-                Task.WaitAll(_watchdogTaskPool.ToArray());
+                // The untimed wait removes every waited task from the pool afterwards, even when a task failed.
+                Task.WaitAll(tasks);
             }
             catch (AggregateException ex)
             {
@@ -704,7 +728,11 @@ namespace BeldeVia.Training
             finally
             {
                 ParametersBase.Invalidate();
-                _watchdogTaskPool.Clear();
+                lock (_watchdogPoolMutex)
+                {
+                    foreach (var task in tasks)
+                        _watchdogTaskPool.Remove(task);
+                }
             }
         }
 
@@ -713,7 +741,7 @@ namespace BeldeVia.Training
             switch (toolTask)
             {
                 case ToolTask.Training:
-                    _trainWatchdog.Wait();
+                    _trainWatchdog?.Wait();
                     return;
                 case ToolTask.Processing:
                     _generalWatchdog.Wait();
@@ -864,7 +892,7 @@ namespace BeldeVia.Training
                         if (attr == null || uint.Parse(attr.Value) != (uint)taskType)
                             continue;
 
-                        var eta = node.FirstChild?.Attributes["eta"].Value;
+                        var eta = node.FirstChild?.Attributes?["eta"]?.Value;
 
                         if (eta == null)
                             return new TimeSpan(0, 0, 0);
