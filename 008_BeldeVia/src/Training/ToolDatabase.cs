@@ -382,7 +382,7 @@ namespace BeldeVia.Training
             // always uses this tool's name, with an empty format and width 0.
             return Marking.Create( markingsCache.GetValue( new Tuple<string, string>( frameKey.ToString(), axisFilter ) ),
                 uuid => libraryAccess.ResourceGetImage( uuid.ToString(), true ),
-                ( toolName, viewIndex ) => Stream.Workspace.ImageCache?.Get( Stream, frameKey, GetMarking( frameKey ).Added, "", 0, null ) ??
+                ( toolName, viewIndex ) => Stream.Workspace.ImageCache?.Get( Stream, new ViewKey( frameKey, viewIndex ), GetMarking( frameKey ).Added, "", 0, tool ) ??
                                            libraryAccess.ToolGetImage( Stream.Workspace.UniqueName, Stream.Name, ToolName, new ViewKey( frameKey, viewIndex ).ToString(), "", 0 ),
                 ( toolName, viewIndex, options ) => libraryAccess.ToolGetOverlay( Stream.Workspace.UniqueName, Stream.Name, ToolName, new ViewKey( frameKey, viewIndex ).ToString(), 0, options ),
                 Tool.Type );
