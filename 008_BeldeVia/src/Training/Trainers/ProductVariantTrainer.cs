@@ -207,6 +207,7 @@ namespace BeldeVia.Training.Trainers
 
         protected void TrainDefectKnowledge(string[] targetProducts)
         {
+            var previousProductSet = Parameters.ProductSet;
             try
             {
                 status = ProductVariantTrainerStatus.DefectKnowledgeTraining;
@@ -221,6 +222,7 @@ namespace BeldeVia.Training.Trainers
             }
             finally
             {
+                Parameters.ProductSet = previousProductSet;
                 status = ProductVariantTrainerStatus.Idle;
             }
         }
@@ -279,14 +281,14 @@ namespace BeldeVia.Training.Trainers
         }
 
         /// <summary>
-        /// Returns null when there is no set info. Results are lazy, so a missing or malformed
+        /// Returns an empty sequence when there is no set info. Results are lazy, so a missing or malformed
         /// count or defect_trained attribute throws on enumeration, not here.
         /// </summary>
         protected IEnumerable<BeldeVia.IProductSetInfo> GetProductSets()
         {
             XmlElement info = gd.Database.GetProductVariantSetInfo();
             if (info == null)
-                return null;
+                return Enumerable.Empty<BeldeVia.IProductSetInfo>();
             return info.SelectNodes("product_set").Cast<XmlElement>().Select(e => (BeldeVia.IProductSetInfo)new ProductSetInfo(
                 e.GetAttribute("name"),
                 int.Parse(e.GetAttribute("count")),
@@ -320,6 +322,8 @@ namespace BeldeVia.Training.Trainers
             if (!ProductKnowledgeUseTotalEpochs)
                 return ProductKnowledgeEpochs;
             var count = ((IDatabase)Database).List("product_set='" + productSet + "' and " + GoodFilter, "", true).Count();
+            if (count == 0)
+                return ProductKnowledgeEpochs;
             return Math.Max((int)Math.Round((double)((float)ProductKnowledgeTotalEpochs / count)), 1);
         }
 
@@ -333,7 +337,6 @@ namespace BeldeVia.Training.Trainers
                 throw new System.Exception("No task is running");
             cancelTask.Cancel();
             gd.Interrupt();
-            runningTask = null;
         }
 
         protected virtual void PostProcess()
