@@ -248,7 +248,10 @@ namespace BeldeVia.Training
                 if (LibraryAccess.UseCaching)
                 {
                     var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@ready");
-                    node.Value = value.ToString().ToLower();
+                    if (node != null)
+                        node.Value = value.ToString().ToLower();
+                    else
+                        workspaceList.Invalidate();
                 }
                 else
                 {
