@@ -183,7 +183,7 @@ namespace BeldeVia.Training
                 {
                     return cached;
                 }
-                if (CachedXml.SelectSingleNode("/workspaces/workspace[@id='" + name + "']") != null)
+                if (CachedXml.SelectNodes("/workspaces/workspace/@id").Cast<XmlAttribute>().Any(a => a.Value == name))
                 {
                     list.Add(cached = CreateNewWorkspace(name) as Workspace);
                     return cached;
@@ -250,7 +250,12 @@ namespace BeldeVia.Training
                 {
                     // Post returns at once and the handler runs later on the captured context.
                     // Reset tells listeners to reload the whole list.
-                    SynchronizationContext.Post(x => CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)), null);  // Asynchronous invoke
+                    SynchronizationContext.Post(x =>
+                    {
+                        var handler = CollectionChanged;
+                        if (handler != null)
+                            handler(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+                    }, null);  // Asynchronous invoke
                 }
                 else
                     CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
