@@ -92,7 +92,7 @@ namespace BeldeVia.Training
                 workspace.RaisePropertyChanged("IsModified");
             }
             
-            workspace.RaisePropertyChanged("Available");
+            RaisePropertyChanged("Available");
         }
 
         /// <inheritdoc />
