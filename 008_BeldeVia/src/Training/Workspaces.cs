@@ -612,7 +612,7 @@ namespace BeldeVia.Training
                 {
                     SynchronizationContext.Post(_ =>
                     {
-                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+                        CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
                     }, null);
                     return;
                 }
