@@ -52,7 +52,7 @@ namespace BeldeVia
 
     public override string ToString()
     {
-      var s = string.Format("{0}.{1}.{2}.{3}", 2, Minor, Revision, Build);
+      var s = string.Format("{0}.{1}.{2}.{3}", Major, Minor, Revision, Build);
 
       if (Type.Length > 0)
         s += "." + Type;
