@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Threading;
 using System.Xml;
 
 namespace BeldeVia
@@ -14,8 +15,8 @@ namespace BeldeVia
         private Func<Guid, IImage> resource;
         private IImage mask;
         /// <summary>
-        /// The cache is static and shared by all views. Each constructor replaces it with a new
-        /// cache bound to that view's resource provider.
+        /// The cache is static and shared by all views. It is created once, and each view fills
+        /// entries from its own resource provider.
         /// </summary>
         private static Cache<string, WeakReference> maskCache;
 
@@ -40,11 +41,11 @@ namespace BeldeVia
         {
             // Entries hold weak references, so a mask is shared across views only while something
             // else keeps it alive.
-            maskCache = new Cache<string, WeakReference>(maskUuid =>
-            {
-                IImage img = resource(new Guid(maskUuid));
-                return new WeakReference(img);
-            }, true, null, 100); // should be enough to hold masks that are currently shown
+            if (maskCache == null)
+                Interlocked.CompareExchange(ref maskCache, new Cache<string, WeakReference>(maskUuid =>
+                {
+                    return new WeakReference(null);
+                }, true, null, 100), null); // should be enough to hold masks that are currently shown
         }
 
         public IMarking Parent => parent;
