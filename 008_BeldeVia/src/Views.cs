@@ -279,8 +279,8 @@ namespace BeldeVia
 			{
 				get
 				{
-					// Drops the first ten characters, so "score_map:edges" gives "edges".
-					return _element.GetAttribute("name").Substring("score_map:".Length);
+					// Drops everything up to the first colon, so "score_map:edges" gives "edges".
+					return _element.GetAttribute("name").Substring(_element.GetAttribute("name").IndexOf(':') + 1);
 				}
 			}
 
@@ -833,6 +833,8 @@ namespace BeldeVia
 
 		private static Cache<string, WeakReference> maskCache;
 
+		private static readonly object maskCacheInitLock = new object();
+
 
         private IImage mask;
 
@@ -910,10 +912,13 @@ namespace BeldeVia
 
 		protected void InitMaskCache()
 		{
-			// The cache is static and shared by all views, yet each constructed view replaces it.
-			// Earlier entries are dropped, and from then on the loader uses the provider of the
-			// most recently constructed view.
-			maskCache = new Cache<string, WeakReference>(maskUuid => new WeakReference(resource(new Guid(maskUuid))), true, null, 100);
+			// The cache is static and shared by all views, and is created once. Entries start
+			// empty, so each view loads a missing mask through its own provider.
+			lock (maskCacheInitLock)
+			{
+				if (maskCache == null)
+					maskCache = new Cache<string, WeakReference>(maskUuid => new WeakReference(null), true, null, 100);
+			}
 		}
 
 		internal XmlElement element;
