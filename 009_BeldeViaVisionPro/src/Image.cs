@@ -105,7 +105,8 @@ namespace BeldeVia.VisionPro
                 if (Channels == 3)
                 {
                     var format = System.Windows.Media.PixelFormats.Bgr24;
-                    var bitmap = Bitmap;
+                    using (var bitmap = Bitmap)
+                    {
                     var bitmapdata = bitmap.LockBits(
                                                      new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
                                                      ImageLockMode.ReadOnly,
@@ -124,6 +125,7 @@ namespace BeldeVia.VisionPro
 
                     bitmap.UnlockBits(bitmapdata);
                     return source;
+                    }
                 }
 
                 BitmapSource bitmapsource;
@@ -454,6 +456,7 @@ namespace BeldeVia.VisionPro
                                 }
                             }
 
+                            dstMem.Dispose();
                             return image;
                         }
                     }
@@ -486,6 +489,7 @@ namespace BeldeVia.VisionPro
                             }
                         }
 
+                        dstMem.Dispose();
                         return image;
                     }
 
@@ -515,6 +519,7 @@ namespace BeldeVia.VisionPro
                         // NativeCopy takes the destination row stride in bytes plus one pointer
                         // per plane. The 16-bit stride is doubled from pixels to bytes.
                         source.NativeCopy((uint)(dstMem.Stride * 2), new[] { dstMem.Scan0 });
+                        dstMem.Dispose();
                         return image;
                     }
                     else
@@ -523,6 +528,7 @@ namespace BeldeVia.VisionPro
                         var dstMem = image.Get8GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, source.Width, source.Height);
 
                         source.NativeCopy((uint)dstMem.Stride, new[] { dstMem.Scan0 });
+                        dstMem.Dispose();
                         return image;
                     }
 
@@ -535,6 +541,9 @@ namespace BeldeVia.VisionPro
 
                         // notice the inverted order due to libraryimage being bgr
                         source.NativeCopy((uint)red.Stride, new[] { blue.Scan0, green.Scan0, red.Scan0 });
+                        red.Dispose();
+                        green.Dispose();
+                        blue.Dispose();
                         return image;
                     }
 
