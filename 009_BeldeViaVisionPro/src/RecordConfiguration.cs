@@ -65,7 +65,7 @@ namespace BeldeVia.VisionPro
                 if (blueTool != null)
                 {
                     BlueToolRecordConfiguration blueConfiguration;
-                    if (BlueTools.TryGetValue(record.Annotation, out blueConfiguration))
+                    if (BlueTools != null && BlueTools.TryGetValue(record.Annotation, out blueConfiguration))
                         blueConfiguration.ApplyConfiguration(blueTool);
                 }
 
@@ -75,7 +75,7 @@ namespace BeldeVia.VisionPro
                 {
                     RedToolRecordConfiguration redConfiguration;
                     // Red and green configurations also receive the root record, unlike blue.
-                    if (RedTools.TryGetValue(record.Annotation, out redConfiguration))
+                    if (RedTools != null && RedTools.TryGetValue(record.Annotation, out redConfiguration))
                         redConfiguration.ApplyConfiguration(redTool, rootRecord);
                 }
 
@@ -84,7 +84,7 @@ namespace BeldeVia.VisionPro
                 if (greenTool != null)
                 {
                     GreenToolRecordConfiguration greenConfiguration;
-                    if (GreenTools.TryGetValue(record.Annotation, out greenConfiguration))
+                    if (GreenTools != null && GreenTools.TryGetValue(record.Annotation, out greenConfiguration))
                         greenConfiguration.ApplyConfiguration(greenTool, rootRecord);
                 }
             }
