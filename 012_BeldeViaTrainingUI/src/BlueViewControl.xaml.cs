@@ -377,8 +377,8 @@ namespace BeldeVia.Training.UI
                 {
                     // The scale on each axis is the ratio of the current offset from the centre to
                     // the offset at the press. If the press lies exactly on the centre's x or y,
-                    // that axis divides by zero.
-                    var newSize = new System.Windows.Size(model.Feature.Size.Width * Math.Abs(mouseMove.X / mouseDown.X), model.Feature.Size.Height * Math.Abs(mouseMove.Y / mouseDown.Y));
+                    // that axis keeps its size.
+                    var newSize = new System.Windows.Size(mouseDown.X == 0 ? model.Feature.Size.Width : model.Feature.Size.Width * Math.Abs(mouseMove.X / mouseDown.X), mouseDown.Y == 0 ? model.Feature.Size.Height : model.Feature.Size.Height * Math.Abs(mouseMove.Y / mouseDown.Y));
                     // aspect ratio fixed, all selected features keep resizing
                     foreach (var sv in model.Parent.SelectedFeatures)
                         sv.Size = newSize.raltefen();
