@@ -444,7 +444,7 @@ namespace BeldeVia.Training.UI
                         // The summary's own filter is added, so the cell also keeps to that
                         // subset.
                         if (!string.IsNullOrEmpty(filter))
-                            e.Filter.Value += " and " + filter;
+                            e.Filter.Value += " and (" + filter + ")";
 
                         // Runs one database query per cell, so cost grows with the square of the
                         // class count. For example, 10 classes take 100 cell queries.
@@ -495,7 +495,7 @@ namespace BeldeVia.Training.UI
                                      type == "feature" ? new Filter("","feature![id='" + name + "' and not covered]","", false) :
                                      new Filter("","region![name='" + name + "' and not covered]","", false);
                     if (!string.IsNullOrEmpty(filter))
-                        fnEntry.Filter.Value += " and " + filter;
+                        fnEntry.Filter.Value += " and (" + filter + ")";
                     fnEntry.PredCount = Database == null ? 0 : Database.List(fnEntry.Filter.Value ?? "", "", true).Count;
                     if (CountClasses > 8)
                     {
@@ -556,7 +556,7 @@ namespace BeldeVia.Training.UI
                     fpEntry.Filter = type == "feature" ? new Filter("","feature[id='" + classname + "' and not covered] and labeled","", false) :
                                      new Filter("","region[name='" + classname + "' and not covered] and labeled","", false);
                     if (!string.IsNullOrEmpty(filter))
-                        fpEntry.Filter.Value += " and " + filter;
+                        fpEntry.Filter.Value += " and (" + filter + ")";
                     fpEntry.PredCount = Database == null ? 0 : Database.List(fpEntry.Filter.Value ?? "", "", true).Count;
                     if (CountClasses > 8)
                     {
