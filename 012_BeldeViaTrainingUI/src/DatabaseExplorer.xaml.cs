@@ -248,8 +248,8 @@ namespace BeldeVia.Training.UI
             }
             else
             {
-                listBox.SelectedItems.Add(selectedViewItemViewModel);
-                listBox.ScrollIntoView(listBox.Items[listBox.SelectedIndex]);
+                listBox.SelectedItem = selectedViewItemViewModel;
+                listBox.ScrollIntoView(selectedViewItemViewModel);
             }
         }
 
