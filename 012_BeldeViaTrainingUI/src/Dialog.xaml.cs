@@ -55,9 +55,9 @@ namespace BeldeVia.Training.UI
                         ErrorList.Remove(inputElement);
                 }
 
-                // One element can clear its error while another still has one, so when more than
-                // one element is tracked, all of them are rechecked.
-                if(ErrorList.Count() > 1)
+                // One element can clear its error while another still has one, so whenever any
+                // element is still tracked, all of them are rechecked.
+                if(ErrorList.Count() > 0)
                 {
                     bool hasError = false;
 
