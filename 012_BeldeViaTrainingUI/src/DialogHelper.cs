@@ -208,7 +208,7 @@ namespace BeldeVia.Training.UI
                         tempToolNameList.Add(string.Format(toolNameFormat, streamName, child.Name));
                     }
 
-                    if (child.Children?.Count != 0)
+                    if ((child.Children?.Count ?? 0) != 0)
                     {
                         AddToolNameList(child, toolNameFormat, streamName, ref bSynced, ref tempToolNameList);
                     }
