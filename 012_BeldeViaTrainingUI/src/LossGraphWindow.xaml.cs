@@ -293,6 +293,12 @@ namespace BeldeVia.Training.UI
 				return;
 			}
 
+			if (lossDatas == null)
+			{
+				ShowGraph = false;
+				return;
+			}
+
 			this.UpdateSavedLossData(new List<ILossGraphData>(lossDatas));
 		}
 
