@@ -18,7 +18,7 @@ namespace BeldeVia.Training.UI
         {
             var arr = value as object[];
             // An empty array converts back to null rather than to an empty selection.
-            if (arr.Length == 0)
+            if (arr == null || arr.Length == 0)
                 return null;
 
             var s = new NodeSelection
