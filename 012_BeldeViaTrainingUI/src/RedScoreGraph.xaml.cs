@@ -63,7 +63,7 @@ namespace BeldeVia.Training.UI
             // Abs keeps the width non-negative even when the lower limit sits right of the upper
             // one.
             grayZone.Width = System.Math.Abs(Canvas.GetLeft(upperThreshold) - Canvas.GetLeft(lowerThreshold));
-            Canvas.SetLeft(grayZone, Canvas.GetLeft(lowerThreshold));
+            Canvas.SetLeft(grayZone, System.Math.Min(Canvas.GetLeft(lowerThreshold), Canvas.GetLeft(upperThreshold)));
         }
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
