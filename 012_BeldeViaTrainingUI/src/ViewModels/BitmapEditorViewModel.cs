@@ -316,9 +316,12 @@ namespace BeldeVia.Training.UI.ViewModels
 
 					if (dialog.ShowDialog() == true)
 					{
+						var image = Render();
+						if (image == null)
+							return;
 						using (var fs = new FileStream(dialog.FileName, System.IO.FileMode.Create))
 						{
-							Render().Save(fs, BeldeVia.ImageFormat.PNG);
+							image.Save(fs, BeldeVia.ImageFormat.PNG);
 						}
 					}
 				}, () => true);
@@ -402,7 +405,7 @@ namespace BeldeVia.Training.UI.ViewModels
 			var image = RenderDrawingToBitmap();
 			// The clipped children are saved for Undo; their clips are then cleared so a restored
 			// collection shows the pre-erase state.
-			_history.Push(_drawingGroup.Children);
+			_history.Push(new DrawingCollection(_drawingGroup.Children));
 			foreach (DrawingGroup childDrawingGroup in _drawingGroup.Children)
 			{
 				childDrawingGroup.ClipGeometry = null;
