@@ -93,6 +93,8 @@ namespace BeldeVia.Training.UI.ViewModels
                                         {
                                             // Shows the same filter that Apply accepts, so the
                                             // list holds exactly the views that would be labeled.
+                                            if (SelectedModel == null)
+                                                return;
                                             ToolDatabaseExplorerViewModel.Filter = new Filter("", FilterString , $"match[name='{SelectedModel.Name}']/score", true);
                                         }
                                         );
@@ -104,7 +106,7 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             get
             {
-                return $"match[name='{SelectedModel.Name}' and score > {MatchThreshold} and /{NameRegex}/.extract(view.filename)=feature_string] and not labeled";
+                return $"match[name='{SelectedModel.Name}' and score > {MatchThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture)} and /{NameRegex}/.extract(view.filename)=feature_string] and not labeled";
             }
         }
     }
