@@ -93,7 +93,7 @@ namespace BeldeVia.Training.UI.ViewModels.DatabaseExplorer
                     return null;
 
                 return
-                    Matches.Select(
+                    Matches.Where(match => match is ILayoutModelMatch || match.Features.Any()).Select(
                         match =>
                         {
                             var rect = BoundingRect(match);
