@@ -95,21 +95,21 @@ namespace BeldeVia.Training.UI.ViewModels
                             throw new NotSupportedException();
                         }
 
-                        WriteableBitmap bySource = new WriteableBitmap((int)sourceImage.Width, (int)sourceImage.Height, sourceImage.DpiX, sourceImage.DpiY, fmt, null);
+                        WriteableBitmap bySource = new WriteableBitmap(sourceImage.PixelWidth, sourceImage.PixelHeight, sourceImage.DpiX, sourceImage.DpiY, fmt, null);
 
                         sourceImage.Lock();
                         bySource.Lock();
                         {
-                            byte* pSrc = ((byte*)sourceImage.BackBuffer);
-                            pSrc++;
-                            byte* pDst = ((byte*)bySource.BackBuffer);
-
-                            // The copy stops after 2*width*height bytes of the 16-bit buffer.
-                            while (pSrc < (byte*)sourceImage.BackBuffer + (int)(2 * sourceImage.Height * sourceImage.Width))
+                            // Every sample of every row is copied, following each buffer's stride.
+                            int samples = sourceImage.PixelWidth * Channels;
+                            for (int y = 0; y < sourceImage.PixelHeight; ++y)
                             {
-                                *pDst = *pSrc;
-                                pSrc += 2;
-                                pDst++;
+                                byte* pSrc = (byte*)sourceImage.BackBuffer + y * sourceImage.BackBufferStride + 1;
+                                byte* pDst = (byte*)bySource.BackBuffer + y * bySource.BackBufferStride;
+                                for (int i = 0; i < samples; ++i)
+                                {
+                                    pDst[i] = pSrc[2 * i];
+                                }
                             }
                         }
                         sourceImage.Unlock();
@@ -250,11 +250,11 @@ namespace BeldeVia.Training.UI.ViewModels
 
                         if (pt.y < sourceImage.PixelHeight - 1)
                         {
-                            // Only neighbors still 0 are queued, and they are marked 1 at once so
+                            // Only neighbors still 1 are queued, and they are marked 0 at once so
                             // none is queued twice.
-                            if (dest[nb.dstIndex += mask.BackBufferStride] == 0)
+                            if (dest[nb.dstIndex += mask.BackBufferStride] == 1)
                             {
-                                dest[nb.dstIndex] = 1;
+                                dest[nb.dstIndex] = 0;
                                 ++nb.y;
                                 nb.srcIndex = pt.srcIndex + sourceImage.BackBufferStride;
                                 pending.Enqueue(nb);
@@ -263,9 +263,9 @@ namespace BeldeVia.Training.UI.ViewModels
                         nb = pt;
                         if (pt.y > 0)
                         {
-                            if (dest[nb.dstIndex -= mask.BackBufferStride] == 0)
+                            if (dest[nb.dstIndex -= mask.BackBufferStride] == 1)
                             {
-                                dest[nb.dstIndex] = 1;
+                                dest[nb.dstIndex] = 0;
                                 --nb.y;
                                 nb.srcIndex = pt.srcIndex - sourceImage.BackBufferStride;
                                 pending.Enqueue(nb);
@@ -274,9 +274,9 @@ namespace BeldeVia.Training.UI.ViewModels
                         nb = pt;
                         if (pt.x < sourceImage.PixelWidth - 1)
                         {
-                            if (dest[++nb.dstIndex] == 0)
+                            if (dest[++nb.dstIndex] == 1)
                             {
-                                dest[nb.dstIndex] = 1;
+                                dest[nb.dstIndex] = 0;
                                 ++nb.x;
                                 nb.srcIndex = pt.srcIndex + channels;
                                 pending.Enqueue(nb);
@@ -285,9 +285,9 @@ namespace BeldeVia.Training.UI.ViewModels
                         nb = pt;
                         if (pt.x > 0)
                         {
-                            if (dest[--nb.dstIndex] == 0)
+                            if (dest[--nb.dstIndex] == 1)
                             {
-                                dest[nb.dstIndex] = 1;
+                                dest[nb.dstIndex] = 0;
                                 --nb.x;
                                 nb.srcIndex = pt.srcIndex - channels;
                                 pending.Enqueue(nb);
