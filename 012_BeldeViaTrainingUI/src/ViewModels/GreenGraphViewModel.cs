@@ -40,8 +40,8 @@ namespace BeldeVia.Training.UI.ViewModels
       // thread.
       DispatcherHelper.CheckBeginInvokeOnUI(() => _Update());
     }
-    protected override List<double> NegativeScores => ((Summary.SelectSingleNode("//tag[position() = 2]") as XmlElement)?.InnerText ?? "").ParseScores();
-    protected override List<double> PositiveScores => ((Summary.SelectSingleNode("//tag[position() = 1]") as XmlElement)?.InnerText ?? "").ParseScores();
+    protected override List<double> NegativeScores => ((Summary.SelectSingleNode("//tag[position() = 1]") as XmlElement)?.InnerText ?? "").ParseScores();
+    protected override List<double> PositiveScores => ((Summary.SelectSingleNode("//tag[position() = 2]") as XmlElement)?.InnerText ?? "").ParseScores();
     protected XmlNode Element => document?.SelectSingleNode("");
 
     /// <summary>
