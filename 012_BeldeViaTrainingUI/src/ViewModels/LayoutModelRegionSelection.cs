@@ -146,7 +146,7 @@ namespace BeldeVia.Training.UI.ViewModels
         /// True when the filter text contains "count"; the FeatureFilter setter raises this
         /// property too.
         /// </summary>
-        public bool RegionOccurrencesOverride => FeatureFilter.Contains("count");
+        public bool RegionOccurrencesOverride => FeatureFilter?.Contains("count") == true;
 
         public int? Occurrences
         {
@@ -194,10 +194,10 @@ namespace BeldeVia.Training.UI.ViewModels
                         // the filter to the advanced mode handler.
                         if (ids.Count(id => new System.Text.RegularExpressions.Regex(@"^(id='\S.*')$").Match(id).Success) == ids.Count())
                         {
-                            // A feature is selected when exactly one part contains its name, so a
-                            // name contained in two parts stays unselected.
+                            // A feature is selected when exactly one part is id='name', so a
+                            // name given in two parts stays unselected.
                             foreach (var target in _Targets)
-                                target.IsSelected = ids.Count(id => id.Contains(target.Name)) == 1;
+                                target.IsSelected = ids.Count(id => id == "id='" + target.Name + "'") == 1;
                             return _Targets;
                         }
                         throw new InvalidOperationException("");
