@@ -203,6 +203,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // as well.
                 if (Set(ref _KnownFeatures, value))
                 {
+                    _Targets = null;
                     RaisePropertyChanged(nameof(Targets));
                 }
             }
@@ -215,8 +216,8 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             get
             {
-                // The list is built once, on first read after KnownFeatures is set. Later changes
-                // to KnownFeatures or to the selection do not rebuild the cached _Targets.
+                // The list is built on first read after KnownFeatures is set. A new KnownFeatures
+                // list clears the cached _Targets; a selection change does not rebuild it.
                 if (_Targets == null && KnownFeatures != null)
                 {
                     // A target starts selected only if every selected node shares one fielding
