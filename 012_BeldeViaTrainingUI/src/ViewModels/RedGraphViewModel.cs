@@ -381,8 +381,8 @@ namespace BeldeVia.Training.UI.ViewModels
 		{
 			get
 			{
-				if (document != null)
-					return Interval.Parse(document.SelectSingleNode(XPathFilter).Attributes["threshold"].Value,
+				if (Element != null)
+					return Interval.Parse(Element.Attributes["threshold"].Value,
 						CultureInfo.InvariantCulture);
 				return new Interval(0, 0);
 			}
