@@ -197,7 +197,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // Negative or unlabeled views become positive with label; positive views are
                 // cleared to negative.
                 GetTool().Database.LabelViews(ViewKey.ToFilterString(),
-                    !IsLabeled || LabeledPositive ? "" : label);
+                    IsLabeled && LabeledPositive ? "" : label);
             }
         }
 
