@@ -97,7 +97,7 @@ namespace BeldeVia.Training.UI.ViewModels
                     classToChange.Color = changes.NewClassColor;
                     if (classToChange == SelectedClass)
                     {
-                        Color = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(classToChange.Color ?? DefaultColor);
+                        Color = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(string.IsNullOrEmpty(classToChange.Color) ? DefaultColor : classToChange.Color);
                     }
                 }
             }
