@@ -143,16 +143,15 @@ namespace BeldeVia.Training.UI.ViewModels
         {
             IOptionsDialogService optionsDialogService = ServiceLocator.Instance.GetNewInstance<IOptionsDialogService>();
             optionsDialogService.Title = Resources.RemoveModel;
-            optionsDialogService.DataContext = new ConfirmActionData() { Text = string.Format(Resources.RemoveModel0FromTool, ModelEditorViewModel.Model.Name) };
+            optionsDialogService.DataContext = new ConfirmActionData() { Text = string.Format(Resources.RemoveModel0FromTool, Model.Name) };
             // Dismissing the dialog ends the command without removing anything.
             if (optionsDialogService.ShowDialog().Value == false)
             {
                 return;
             }
 
-            // The name comes from the current editor, so this assumes an editor exists for the
-            // selected model.
-            Tool.Models.Remove(ModelEditorViewModel.Model.Name);
+            // The name comes from the selected model, so no editor is needed for it.
+            Tool.Models.Remove(Model.Name);
             // After removal, selection falls back to the first remaining model, or null.
             Model = Tool.Models.FirstOrDefault();
             RemoveModelCommand.RaiseCanExecuteChanged(true);
