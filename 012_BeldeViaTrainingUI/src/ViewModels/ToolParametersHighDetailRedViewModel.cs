@@ -62,6 +62,15 @@ namespace BeldeVia.Training.UI.ViewModels
                     return RefreshStatus.Dirty;
                 }
 
+                // Class weights are compared entry by entry, sorted by key, since the dictionary's
+                // text form does not reflect its content.
+                if (propinfo.Name == "ClassWeights")
+                {
+                    var cacheWeights = cachevalue as ReadOnlyDictionary<string, double>;
+                    if (cacheWeights.OrderBy(kvp => kvp.Key).SequenceEqual(Parameters.ClassWeights.OrderBy(kvp => kvp.Key))) { continue; }
+                    return RefreshStatus.Dirty;
+                }
+
                 // Values are compared by their text form, so two values that print alike count as
                 // equal.
                 if (propinfo.GetValue(Parameters).ToString() != cachevalue.ToString())
