@@ -80,6 +80,16 @@ namespace BeldeVia.Training.UI.ViewModels
                     return ToolParameters.RefreshStatus.Dirty;
                 }
 
+                // Class weights are a dictionary, so ToString would not compare their contents.
+                if (property.Name == "ClassWeights")
+                {
+                    var cachedWeights = value as ReadOnlyDictionary<string, double>;
+                    if (cachedWeights.OrderBy(kvp => kvp.Key).SequenceEqual(Parameters.ClassWeights.OrderBy(kvp => kvp.Key)))
+                        continue;
+
+                    return ToolParameters.RefreshStatus.Dirty;
+                }
+
                 // Values are compared by their string form, so every marked property needs a cache
                 // entry, and two values that print the same count as equal.
                 if (property.GetValue(Parameters).ToString() != value.ToString())
@@ -244,15 +254,14 @@ namespace BeldeVia.Training.UI.ViewModels
             get
             {
                 // The getter corrects a patch size that is not among the available sizes for the
-                // current network, which writes to Parameters just by reading the property. With
-                // exactly two entries whose keys equal their values, a missing size makes the
-                // indexer throw KeyNotFoundException.
+                // current network, which writes to Parameters just by reading the property. A size
+                // that is missing from the list moves to its first entry.
                 if (!string.IsNullOrEmpty(PatchSize) && 
                     AvailablePatchSizes != null &&
                     AvailablePatchSizes.Count == 2 && 
-                    PatchSize != AvailablePatchSizes[PatchSize])
+                    !AvailablePatchSizes.ContainsKey(PatchSize))
                 {
-                    PatchSize = AvailablePatchSizes[PatchSize];
+                    PatchSize = AvailablePatchSizes.First().Key;
                 }
                 return Parameters.NetworkType;
             } 
