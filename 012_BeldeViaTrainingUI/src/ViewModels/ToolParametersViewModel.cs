@@ -297,6 +297,8 @@ namespace BeldeVia.Training.UI.ViewModels
             }
 
             RaisePropertyChanged("NetworkModel");
+            RaisePropertyChanged("AvailableNetworkModels");
+            RaisePropertyChanged("NetworkModelIndex");
         }
 
         /// <summary>
