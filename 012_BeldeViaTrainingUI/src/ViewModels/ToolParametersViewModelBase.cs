@@ -107,14 +107,21 @@ namespace BeldeVia.Training.UI.ViewModels
                         }
                         catch (BeldeVia.Exception ex)
                         {
-                            // Only this exact message gets a warning; other BeldeVia exceptions
-                            // are swallowed without notice.
+                            // This exact message gets an untrained-tool warning; other BeldeVia
+                            // exceptions are shown with their own message.
                             if (ex.Message.Equals("This tool does not have pre-trained model."))
                             {
                                 ServiceLocator.Instance.GetNewInstance<IMessageBoxService>()
                                     .Show(Resources.ToolCommands_Untrained_Tool_selected,
                                         Resources.ToolCommands_Title_Untrained_Tool_Selected,
                                         MessageBoxButton.OK, MessageBoxImage.Warning);
+                            }
+                            else
+                            {
+                                ServiceLocator.Instance.GetNewInstance<IMessageBoxService>()
+                                    .Show(ex.Message,
+                                        Resources.ToolCommands_ImportPretrainedToolTitle,
+                                        MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                         }
                         // Sent after a successful or failed import, so the tool refreshes either
