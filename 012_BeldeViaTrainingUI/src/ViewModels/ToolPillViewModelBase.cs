@@ -342,6 +342,8 @@ namespace BeldeVia.Training.UI.ViewModels
 					// Cancel leaves training running.
 					if (result == MessageBoxResult.Yes || result == MessageBoxResult.No)
 						Tool.Interrupt();
+					else
+						return;
 
 					// If the tool went on to processing after the interrupt, no keep, restore or
 					// reset decision is made here.
