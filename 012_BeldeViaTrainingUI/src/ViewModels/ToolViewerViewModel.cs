@@ -148,7 +148,7 @@ namespace BeldeVia.Training.UI.ViewModels
           if (data.Marking)
           {
             var ctx = new DrawingContext { ShowLabels = data.Labels };
-            var image = data.Focused ? View.OverlayImage(ctx, imageFormat, data.Zoom, data.Image) : Marking.OverlayImage(ctx, null, imageFormat, data.Zoom, data.Image);
+            var image = data.Focused && View != null ? View.OverlayImage(ctx, imageFormat, data.Zoom, data.Image) : Marking.OverlayImage(ctx, null, imageFormat, data.Zoom, data.Image);
             using (var stream = File.OpenWrite(dialog.FileName))
               image.Save(stream, imageFormat);
           }
@@ -599,7 +599,7 @@ namespace BeldeVia.Training.UI.ViewModels
       {
         lock (cachedViewImageMutex)
         {
-          if (cachedViewImage == null)
+          if (cachedViewImage == null && ViewKey != null)
             Monitor.Wait(cachedViewImageMutex, 10000);
           return cachedViewImage;
         }
