@@ -48,6 +48,7 @@ namespace BeldeVia.Training.UI.ViewModels
             }
             WorkspaceList.Clear();
 
+            if (_Control != null)
             foreach (var workspace in _Control.Workspaces)
             {
                 WorkspaceList.Add(ServiceLocator.Instance
@@ -85,17 +86,9 @@ namespace BeldeVia.Training.UI.ViewModels
             }
             set
             {
-                // Detach from the old workspace's version events before anything else, so Update
-                // is never subscribed twice when the same workspace is assigned again (as the
-                // revert command does to force a reload).
-                if (_CurrentWorkspace != null)
-                {
-                    _CurrentWorkspace.Version.Changed -= Update;
-                }
-
                 // A workspace that is not open is opened first; if the user cancels or opening
-                // throws, the setter returns with the old workspace still current but already
-                // detached from its Version.Changed event above.
+                // throws, the setter returns with the old workspace still current and still
+                // attached to its Version.Changed event.
                 if (value != null && !value.IsOpen && !OpenWorkspace(value))
                 {
                     return;
@@ -115,6 +108,14 @@ namespace BeldeVia.Training.UI.ViewModels
                     }
 
                     _CurrentWorkspace?.Unlock();
+                }
+
+                // Detach from the old workspace's version events just before the assignment, so
+                // Update is never subscribed twice when the same workspace is assigned again (as
+                // the revert command does to force a reload).
+                if (_CurrentWorkspace != null)
+                {
+                    _CurrentWorkspace.Version.Changed -= Update;
                 }
 
                 _CurrentWorkspace = value;
