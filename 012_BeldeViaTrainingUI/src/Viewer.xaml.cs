@@ -391,7 +391,7 @@ namespace BeldeVia.Training.UI
                 _listSortLabels.Clear();
                 // This runs before the DataGrid sorts, so SortDirection still holds the previous
                 // direction. The saved entry is the direction this click moves to.
-                if (!dg.SortDirection.HasValue)
+                if (!dg.SortDirection.HasValue || dg.SortDirection == ListSortDirection.Descending)
                 {
                     _listSortLabels.Add(new SortDescription(dg.SortMemberPath, ListSortDirection.Ascending));
                 }
@@ -414,7 +414,7 @@ namespace BeldeVia.Training.UI
                 // Same rule as dgLabels_Sorting: only the last column is kept, saved with the
                 // direction the click moves to.
                 _listSortMarkings.Clear();
-                if (!dg.SortDirection.HasValue)
+                if (!dg.SortDirection.HasValue || dg.SortDirection == ListSortDirection.Descending)
                 {
                     _listSortMarkings.Add(new SortDescription(dg.SortMemberPath, ListSortDirection.Ascending));
                 }
