@@ -200,7 +200,7 @@ namespace BeldeVia.Training.UI
                 (object o, CanExecuteRoutedEventArgs e) => { e.CanExecute = bitmapEditing(); }));
             
             parent.CommandBindings.Add(new SaveCommandBinding(BitmapEditorCommands.Clear, 
-                (object o, ExecutedRoutedEventArgs e) => { Clear(); }, 
+                (object o, ExecutedRoutedEventArgs e) => { Clear(); ChangedSinceRender = true; }, 
                 (object o, CanExecuteRoutedEventArgs e) => { e.CanExecute = bitmapEditing(); }));
 
             parent.CommandBindings.Add(new SaveCommandBinding(BitmapEditorCommands.Grow, 
@@ -239,6 +239,7 @@ namespace BeldeVia.Training.UI
                         // brings them back.
                         Clear();
                         drawingGroup.Children.Add(new ImageDrawing(MarkingOverlay.ToOpacityMask(image), new Rect(new Size(Drawing.Width, Drawing.Height))));
+                        ChangedSinceRender = true;
                     }
                 },
                 (object o, CanExecuteRoutedEventArgs e) =>
@@ -257,9 +258,13 @@ namespace BeldeVia.Training.UI
 
                     if (dlg.ShowDialog().Value)
                     {
-                        using (var stream = new FileStream(dlg.FileName, FileMode.Create))
+                        var rendered = Render();
+                        if (rendered != null)
                         {
-                            Render().Save(stream, BeldeVia.ImageFormat.PNG);
+                            using (var stream = new FileStream(dlg.FileName, FileMode.Create))
+                            {
+                                rendered.Save(stream, BeldeVia.ImageFormat.PNG);
+                            }
                         }
                     }
                 }, 
