@@ -65,6 +65,8 @@ namespace BeldeVia.Training.UI
                 // A fresh command is built on every get.
                 return new RelayCommand(() =>
                 {
+                    if (SelectedModel == null)
+                        return;
                     // Shows matching views in the explorer, keyed on the model's match score.
                     ToolDatabaseExplorerViewModel.Filter = new Filter("", FilterString, $"match[name='{SelectedModel.Name}']/score", true);
                 });
