@@ -24,9 +24,9 @@ namespace BeldeVia.Training.UI
             bool v = (bool)value;
             // The prompt appears for unchecking when ConfirmUncheck is true and for checking when
             // it is false. The parameter supplies the message text.
-            if (!v != ConfirmUncheck && MessageBox.Show(parameter as string, Properties.Resources.Generic_Confirm,
+            if (!v == ConfirmUncheck && MessageBox.Show(parameter as string, Properties.Resources.Generic_Confirm,
                     MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
-                return !ConfirmUncheck;
+                return ConfirmUncheck;
             return v;
         }
     }
