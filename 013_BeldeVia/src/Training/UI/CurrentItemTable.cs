@@ -20,6 +20,11 @@ namespace BeldeVia.Training.UI
         {
             // Reads until the end tag named after this class, so the wrapping element must be
             // named CurrentItemTable.
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
             while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.LocalName == this.GetType().Name))
             {
                 // Every node read here must carry both attributes; a missing or malformed Guid
@@ -28,6 +33,7 @@ namespace BeldeVia.Training.UI
                 // The indexer overwrites, so a repeated parent uuid keeps the last child read.
                 this[uuid] = Guid.Parse(reader["current_child"]);
             }
+            reader.Read();
         }
 
         public void WriteXml(XmlWriter writer)
