@@ -123,10 +123,11 @@ namespace BeldeVia.Training.UI {
 
                     // The property is read on the dispatcher's thread.
                     var displayChannelFormat = Dispatcher.Invoke(() => DatabaseExplorer.DisplayChannelFormat);
+                    var actualWidth = DatabaseExplorer.Dispatcher.Invoke(() => DatabaseExplorer.ActualWidth);
                     // Requests an image width at which the largest clip fills the panel less a 25
                     // px margin. For example, a panel 825 wide, a largest box of 200 and a view
                     // 1000 wide give (800 / 200) * 1000 = 4000 px. The cast to uint truncates.
-                    using (var img = (DatabaseExplorer.Database as IToolDatabase).GetViewImage(Key, displayChannelFormat, (uint)((DatabaseExplorer.ActualWidth - 25) / maxSize * View.Size.Width))) {
+                    using (var img = (DatabaseExplorer.Database as IToolDatabase).GetViewImage(Key, displayChannelFormat, (uint)((actualWidth - 25) / maxSize * View.Size.Width))) {
                         image = img.BitmapSource;
                     }
                 }
