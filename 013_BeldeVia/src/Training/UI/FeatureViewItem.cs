@@ -91,6 +91,8 @@ namespace BeldeVia.Training.UI
                 // Runs on the UI thread because Image and the crops are created there.
                 DatabaseExplorer.Dispatcher.Invoke(() =>
                 {
+                    if (Image == null)
+                        return;
                     // factor converts view coordinates to pixels of the scaled image.
                     double factor = Image.PixelWidth / View.Size.Width;
                     foreach (IFeature feature in Features)
