@@ -45,20 +45,23 @@ namespace BeldeVia.Training.UI
                         throw new NotSupportedException();
 
                     WriteableBitmap target = new WriteableBitmap(
-                        (int)sourceImage.Width, (int)sourceImage.Height, sourceImage.DpiX, sourceImage.DpiY, targetFormat, null);
+                        sourceImage.PixelWidth, sourceImage.PixelHeight, sourceImage.DpiX, sourceImage.DpiY, targetFormat, null);
                     sourceImage.Lock();
                     target.Lock();
                     // Starting one byte in and stepping by two keeps only the high byte of each
                     // little-endian 16-bit sample.
-                    byte* srcPtr = (byte*)sourceImage.BackBuffer + 1; // MSB
-                    byte* dstPtr = (byte*)target.BackBuffer;
-                    // The end bound counts Width*Height pixels at 2 bytes each and ignores channel
-                    // count and stride.
-                    while (srcPtr < (byte*)sourceImage.BackBuffer + (int)(2 * sourceImage.Height * sourceImage.Width))
+                    // Each row is copied on its own, counting every channel and honouring stride.
+                    int channels = Channels;
+                    for (int y = 0; y < sourceImage.PixelHeight; y++)
                     {
-                        *dstPtr = *srcPtr;
-                        srcPtr += 2;
-                        dstPtr += 1;
+                        byte* srcPtr = (byte*)sourceImage.BackBuffer + y * sourceImage.BackBufferStride + 1; // MSB
+                        byte* dstPtr = (byte*)target.BackBuffer + y * target.BackBufferStride;
+                        for (int x = 0; x < sourceImage.PixelWidth * channels; x++)
+                        {
+                            *dstPtr = *srcPtr;
+                            srcPtr += 2;
+                            dstPtr += 1;
+                        }
                     }
                     sourceImage.Unlock();
                     target.Unlock();
