@@ -281,7 +281,7 @@ namespace BeldeVia.Training.UI
                     g.Width /= rrect.Size.Width;
                     g.Height /= rrect.Size.Height;
 
-                    rrect.Offset = new Point(matrix.OffsetX / g.Width * rrect.Scale.Width, matrix.OffsetY / g.Height * rrect.Scale.Height);
+                    rrect.Offset = new Point(matrix.OffsetX / (g.Width * rrect.Scale.Width), matrix.OffsetY / (g.Height * rrect.Scale.Height));
                 }
                 else
                 {
