@@ -559,17 +559,20 @@ namespace BeldeVia.Training.UI.ViewModels
 
                     unsafe
                     {
-                        byte* ptrPixels = (byte*)sourceImage.BackBuffer;
-                        ptrPixels++; // Skip LSB.
-                        byte* ptrNewPixels = (byte*)newImg.BackBuffer;
-                        // The end pointer assumes rows without padding, i.e. a stride equal to
-                        // width times two bytes per channel.
-                        byte* ptrEnd = (byte*)sourceImage.BackBuffer + 2 * Channels * sourceImage.PixelHeight * sourceImage.PixelWidth;
-                        while (ptrPixels < ptrEnd)
+                        int rowBytes = 2 * Channels * sourceImage.PixelWidth;
+                        for (int row = 0; row < sourceImage.PixelHeight; ++row)
                         {
-                            *ptrNewPixels = *ptrPixels;
-                            ptrPixels += 2;
-                            ptrNewPixels++;
+                            byte* ptrPixels = (byte*)sourceImage.BackBuffer + row * sourceImage.BackBufferStride;
+                            byte* ptrNewPixels = (byte*)newImg.BackBuffer + row * newImg.BackBufferStride;
+                            // Each row is walked separately so stride padding is skipped.
+                            byte* ptrEnd = ptrPixels + rowBytes;
+                            ptrPixels++; // Skip LSB.
+                            while (ptrPixels < ptrEnd)
+                            {
+                                *ptrNewPixels = *ptrPixels;
+                                ptrPixels += 2;
+                                ptrNewPixels++;
+                            }
                         }
                     }
 
@@ -583,7 +586,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 // back buffer, so the fill compares against blurred values.
                 System.Drawing.Imaging.PixelFormat format = Channels == 1 ? System.Drawing.Imaging.PixelFormat.Format8bppIndexed :
                     Channels == 3 ? System.Drawing.Imaging.PixelFormat.Format24bppRgb :
-                    System.Drawing.Imaging.PixelFormat.Format32bppPArgb;
+                    System.Drawing.Imaging.PixelFormat.Format32bppArgb;
 
                 sourceImage.Lock();
 
