@@ -62,6 +62,6 @@ namespace BeldeVia.Training.UI.ViewModels
     /// Views match if the score exceeds the threshold, the regex capture of the filename equals the
     /// feature string, and they are unlabeled.
     /// </summary>
-    public string FilterString { get { return string.Format("match[name='{0}' and score > {1} and /{2}/.extract(view.filename)=feature_string] and not labeled", SelectedModel.Name, MatchThreshold, NameRegex); } }
+    public string FilterString { get { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "match[name='{0}' and score > {1} and /{2}/.extract(view.filename)=feature_string] and not labeled", SelectedModel.Name, MatchThreshold, NameRegex); } }
   }
 }
