@@ -63,9 +63,9 @@ namespace BeldeVia.Training.UI.ViewModels
 
             foreach (var target in _Targets)
             {
-              // A target is selected only if exactly one id contains its name, so a name that is a
-              // substring of another may be matched more than once.
-              target.IsSelected = ids.Count(id => id.Contains(target.Name)) == 1;
+              // A target is selected only if some id equals id='name' or name='name' for its
+              // name.
+              target.IsSelected = ids.Any(id => id == IdString + "='" + target.Name + "'");
             }
 
             return _Targets;
