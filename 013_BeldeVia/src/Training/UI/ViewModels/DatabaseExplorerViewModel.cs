@@ -202,13 +202,13 @@ namespace BeldeVia.Training.UI.ViewModels
 				{
 					return;
 				}
-				// A prefix containing an invalid path character throws before anything is renamed.
-				// The Refresh command catches this exception type, but this command does not.
+				// A prefix containing an invalid path character is reported before anything is renamed.
 				foreach (var chars in Path.GetInvalidPathChars())
 				{
 					if (viewModel.Prefix.Contains(chars))
 					{
-						throw new InvalidArgumentException(String.Format(Resources._0IsAnInvalidCharacterForAFilename, chars));
+						UIView.ShowMessageBox(String.Format(Resources._0IsAnInvalidCharacterForAFilename, chars), Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+						return;
 					}
 				}
 
@@ -859,7 +859,7 @@ namespace BeldeVia.Training.UI.ViewModels
 
 					var removeList = viewList
 						.Where(view => !keepSelectedViewInListForEditing || !view.Key.Equals(SelectedView)).
-						Where(view => !itemType.IsInstanceOfType(view) || !viewKeys.Except(intersect, compare).Contains(view.Key, compare)).ToList();
+						Where(view => !itemType.IsInstanceOfType(view) || viewKeys.Except(intersect, compare).Contains(view.Key, compare)).ToList();
 
 					// Moves the selection before anything is removed. A scratch ListCollectionView
 					// walks viewList: if the current item is about to be removed, the selection
