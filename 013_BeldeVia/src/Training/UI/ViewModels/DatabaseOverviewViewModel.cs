@@ -72,6 +72,8 @@ namespace BeldeVia.Training.UI.ViewModels
       get { return _Name; }
       set
       {
+        if (value == _Name) return;
+
         // Add, remove and recolor run under one deferred signal so listeners see one change, not
         // three.
         using (Database.DeferChangedSignal())
@@ -117,6 +119,7 @@ namespace BeldeVia.Training.UI.ViewModels
   {
     XmlDocument _Summary;
     string _Filter;
+    int _SummaryVersion;
 
     /// <summary>
     /// Subscribes to database and stream changes; Cleanup must run to unsubscribe, or the database
@@ -191,7 +194,9 @@ namespace BeldeVia.Training.UI.ViewModels
         // and the exception still reaches the caller.
         try
         {
-          Summary = Database.Summary(value);
+          var summary = Database.Summary(value);
+          System.Threading.Interlocked.Increment(ref _SummaryVersion);
+          Summary = summary;
         }
         catch (FilterParseError ex)
         {
@@ -225,7 +230,19 @@ namespace BeldeVia.Training.UI.ViewModels
     {
       // Runs off the UI thread and reapplies the current filter, so a change does not reset the
       // user's filter.
-      Task.Run(() => Summary = Database.Summary(Filter));
+      var version = System.Threading.Interlocked.Increment(ref _SummaryVersion);
+      Task.Run(() =>
+      {
+        var summary = Database.Summary(Filter);
+        DispatcherHelper.CheckBeginInvokeOnUI(new Action(() =>
+        {
+          // Only the most recently started update or filter change may replace the summary.
+          if (version == _SummaryVersion)
+          {
+            Summary = summary;
+          }
+        }));
+      });
     }
   }
 
