@@ -72,11 +72,11 @@ namespace BeldeVia.Training.UI.ViewModels
                 var origin = modelItem.Origin;
                 var size = modelItem.Size;
                 modelItem.Units = value.Value;
-                // Switching to Scaled multiplies by the view size and switching to Pixel divides
+                // Switching to Scaled divides by the view size and switching to Pixel multiplies
                 // by it; with a 640-wide view, X 0.5 becomes 320 and back again. A zero view size
-                // gives infinity or NaN when converting to Pixel.
-                modelItem.Origin = modelItem.Units == UnitsMode.Scaled ? new Point(origin.X * ViewInfo.Width, origin.Y * ViewInfo.Height) : new Point(origin.X / ViewInfo.Width, origin.Y / ViewInfo.Height);
-                modelItem.Size = modelItem.Units == UnitsMode.Scaled ? new Size(size.Width * ViewInfo.Width, size.Height * ViewInfo.Height) : new Size(size.Width / ViewInfo.Width, size.Height / ViewInfo.Height);
+                // gives infinity or NaN when converting to Scaled.
+                modelItem.Origin = modelItem.Units == UnitsMode.Scaled ? new Point(origin.X / ViewInfo.Width, origin.Y / ViewInfo.Height) : new Point(origin.X * ViewInfo.Width, origin.Y * ViewInfo.Height);
+                modelItem.Size = modelItem.Units == UnitsMode.Scaled ? new Size(size.Width / ViewInfo.Width, size.Height / ViewInfo.Height) : new Size(size.Width * ViewInfo.Width, size.Height * ViewInfo.Height);
               }
             }
           }
@@ -125,7 +125,7 @@ namespace BeldeVia.Training.UI.ViewModels
       get => IsSingle ? ModelItems.Single().FeatureFilter : null;
       set
       {
-        ModelItems.Single().FeatureFilter = value;
+        if (IsSingle) ModelItems.Single().FeatureFilter = value;
 
         RaisePropertyChanged(nameof(FeatureFilter));
         RaisePropertyChanged(nameof(RegionOccurrencesOverride));
