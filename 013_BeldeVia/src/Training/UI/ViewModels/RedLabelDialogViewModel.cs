@@ -23,7 +23,7 @@ namespace BeldeVia.Training.UI.ViewModels {
           // Apply's enabled state depends on whether any item is selected, so it is re-evaluated
           // whenever selection changes.
           if (Set(ref _IsSelected, value))
-            Parent.Apply.RaiseCanExecuteChanged();
+            Parent.Apply?.RaiseCanExecuteChanged();
         }
       }
     }
