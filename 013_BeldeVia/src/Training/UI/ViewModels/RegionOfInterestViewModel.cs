@@ -78,8 +78,9 @@ namespace BeldeVia.Training.UI.ViewModels
     {
       base.Cleanup();
 
-      // Parameters is not null-checked here, unlike in the constructor.
-      Tool.Parameters.ChangedAsync -= ParameterChangedHandler;
+      // Parameters may be null, as in the constructor.
+      if (Tool.Parameters != null)
+        Tool.Parameters.ChangedAsync -= ParameterChangedHandler;
     }
 
     #region Properties: Model Tool Branch
