@@ -156,9 +156,8 @@ namespace BeldeVia.Training.UI.ViewModels
 
         public IEnumerable<IToolChainToolPillViewModel> ToolPillViewModels
         {
-            // Every read rebuilds the pills and cleans up the previous set. The Select is lazy, so
-            // each enumeration of the returned sequence creates fresh pill instances; callers that
-            // enumerate twice get different objects.
+            // Every read rebuilds the pills and cleans up the previous set. The pills are built once
+            // per read, so enumerating the returned sequence again yields the same objects.
             get
             {
                 if (_ToolPillViewModels != null)
@@ -170,7 +169,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 }
 
                 _ToolPillViewModels = Stream?.Tools.Select(t =>
-                    ServiceLocator.Instance.GetNewInstance<IToolPillViewModelFactory>().Create(this, t))
+                    ServiceLocator.Instance.GetNewInstance<IToolPillViewModelFactory>().Create(this, t)).ToList()
                 ?? new List<IToolChainToolPillViewModel>();
 
 
