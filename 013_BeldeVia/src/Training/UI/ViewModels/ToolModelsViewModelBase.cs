@@ -120,6 +120,7 @@ namespace BeldeVia.Training.UI.ViewModels
             Model = model;
 
             RemoveModelCommand.RaiseCanExecuteChanged(true);
+            ExportModelCommand.RaiseCanExecuteChanged(true);
         }
 
         public void ExecuteRemoveModelCommand()
@@ -138,6 +139,7 @@ namespace BeldeVia.Training.UI.ViewModels
             Model = Tool.Models.FirstOrDefault();
 
             RemoveModelCommand.RaiseCanExecuteChanged(true);
+            ExportModelCommand.RaiseCanExecuteChanged(true);
         }
 
         private const string DefaultModelFileExtension = "vbtma";
@@ -177,6 +179,7 @@ namespace BeldeVia.Training.UI.ViewModels
             }
 
             RemoveModelCommand.RaiseCanExecuteChanged(true);
+            ExportModelCommand.RaiseCanExecuteChanged(true);
         }
 
         public void ExecuteExportModelCommand()
