@@ -246,9 +246,10 @@ namespace BeldeVia.Training.UI.ViewModels
                         : key.StartsWith(value + "/"));
                 }
 
-                // Only NetworkModel is raised here, because the mode itself is stored through
-                // NetworkModel.
+                // NetworkModel and the models available for the mode are raised here, because the
+                // mode itself is stored through NetworkModel.
                 RaisePropertyChanged(nameof(NetworkModel));
+                RaisePropertyChanged(nameof(AvailableNetworkModels));
             }
         }
 
