@@ -147,6 +147,8 @@ namespace BeldeVia.Training.UI.ViewModels
 
                         greenTool.Database.Process("trained");
                         greenTool.Wait(ToolTask.ExtractFeatures);
+                        if (JobAborted)
+                            return;
 
                         greenTool.Database.SetSimilarityReference("trained");
                         greenTool.TrainSimilarityModel();
