@@ -20,7 +20,7 @@ namespace BeldeVia.UI
         }
 
         /// <summary>
-        /// The element starts collapsed. Visibility is recomputed only when ToolType changes after
+        /// The element starts collapsed. Visibility is then computed from the current ToolType on
         /// attaching, because a change seen before attaching finds no AssociatedObject and returns.
         /// </summary>
         protected override void OnAttached()
@@ -31,6 +31,8 @@ namespace BeldeVia.UI
             {
                 AssociatedObject.Visibility = Visibility.Collapsed;
             }
+
+            UpdateVisibility();
         }
 
         private static void OnToolTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
