@@ -55,6 +55,7 @@ namespace BeldeVia.UI
             // The ancestor walk needs the element to be in the visual tree, which is the case once
             // it has been sized. So the work runs on SizeChanged, and each size change walks the
             // ancestors again.
+            Viewbox hookedViewbox = null;
             target.SizeChanged += (o, e1) =>
             {
                 DependencyObject current = target;
@@ -91,7 +92,11 @@ namespace BeldeVia.UI
                     // factor follows its size.
                     apply();
 
-                    (current as Viewbox).SizeChanged += (o1, a) => apply();
+                    if (hookedViewbox != current)
+                    {
+                        hookedViewbox = (Viewbox)current;
+                        (current as Viewbox).SizeChanged += (o1, a) => apply();
+                    }
                     return;
 				}
                 else if (current is FrameworkElement vb && vb.Name == refName)
@@ -147,6 +152,8 @@ namespace BeldeVia.UI
             var refName = (string)e.NewValue;
             DependencyObject current = target;
             RalteFen.NET.UI.ZoomControl.ZoomControlScrollViewer zoomControlScrollViewer = null;
+            RalteFen.NET.UI.ZoomControl.ZoomControlScrollViewer hookedZoomControl = null;
+            ScrollViewer hookedScrollViewer = null;
 
             target.SizeChanged += (s1, e1) =>
             {
@@ -210,14 +217,19 @@ namespace BeldeVia.UI
 
                 // Scroll may change parent size, so we need to update zoom when scroll event
                 var scrollViewer = GetScrollViewer(target, "scrollViewer");
-                if (scrollViewer != null)
+                if (scrollViewer != null && scrollViewer != hookedScrollViewer)
                 {
+                    hookedScrollViewer = scrollViewer;
                     scrollViewer.ScrollChanged += (s2, e2) => inverseScale();
                 }
 
                 // Recomputed on every zoom change, and once right away so the current zoom is
                 // already countered.
-                zoomControlScrollViewer.ZoomAndPanContent.ContentZoomChanged += (s2, e2) => inverseScale();
+                if (zoomControlScrollViewer != hookedZoomControl)
+                {
+                    hookedZoomControl = zoomControlScrollViewer;
+                    zoomControlScrollViewer.ZoomAndPanContent.ContentZoomChanged += (s2, e2) => inverseScale();
+                }
                 inverseScale();
             };
         }
