@@ -117,7 +117,7 @@ namespace BeldeVia.UI.ViewModels
 			{
 				var name = Feature?.Name;
 				// Null or empty names show the generic empty label.
-				return Feature != null && name.Length > 0 ? name : Resources.Generic_EmptyLabel;
+				return !string.IsNullOrEmpty(name) ? name : Resources.Generic_EmptyLabel;
 			}
 			set
 			{
