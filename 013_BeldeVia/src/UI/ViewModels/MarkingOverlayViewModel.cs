@@ -67,6 +67,9 @@ namespace BeldeVia.UI.ViewModels
                         } : null;
                     });
                     _Marking = value;
+                    RaisePropertyChanged();
+                    RaisePropertyChanged("Views");
+                    RaisePropertyChanged("ViewsClipGeometry");
                 }
             }
         }
