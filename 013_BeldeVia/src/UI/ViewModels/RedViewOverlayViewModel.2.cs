@@ -157,9 +157,10 @@ namespace BeldeVia.UI.ViewModels
                 if (view.Scores == null)
                 {
                     // Without per-class scores the first threshold decides; a score equal to it
-                    // falls through to the per-class check below.
+                    // counts as ok.
                     if (view.FilteredScore < view.RegionThresholds.FirstOrDefault().Value) return RedViewState.ok;
                     if (view.FilteredScore > view.RegionThresholds.FirstOrDefault().Value) return RedViewState.overkill;
+                    return RedViewState.ok;
                 }
                 // With thresholds present every score key must exist in them, or the lookup
                 // throws.
