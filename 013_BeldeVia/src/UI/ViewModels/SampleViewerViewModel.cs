@@ -54,11 +54,11 @@ namespace BeldeVia.UI.ViewModels
                             build_elligibles(tool);
                         }
 
-                        // First throws when the sample has no tools. Otherwise the first
+                        // Nothing is selected when the sample has no tools. Otherwise the first
                         // depth-first leaf wins.
-                        var elligible = elligibles.First();
+                        var elligible = elligibles.FirstOrDefault();
 
-                        if (toolName != elligible.Name)
+                        if (elligible != null && toolName != elligible.Name)
                         {
                             // Writing the field bypasses the setter, so AutoSelectTool stays on
                             // and ViewIndex is not reset.
@@ -66,6 +66,8 @@ namespace BeldeVia.UI.ViewModels
                             SignalToolSelected(elligible);
                         }
                     }
+
+                    if (Marking != null && viewIndex >= Marking.Views.Count) { viewIndex = -1; RaisePropertyChanged(nameof(ViewIndex)); }
 
                     RaisePropertyChanged(nameof(Sample));
                     RaisePropertyChanged(nameof(BitmapSource));
