@@ -103,7 +103,8 @@ namespace BeldeVia.UI
                 var data = target.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, target.Size), Gdip.ImageLockMode.WriteOnly, Gformat);
                 // Int32Rect.Empty copies the whole image, and the target stride is used so the
                 // GDI+ row padding is kept.
-                source.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
+                Wpf.BitmapSource copySource = source.Format == Wpm.PixelFormats.Rgb24 ? new Wpf.FormatConvertedBitmap(source, Wpm.PixelFormats.Bgr24, null, 0) : source;
+                copySource.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
                 target.UnlockBits(data);
                 // The palette is filled so that entry i is gray level i, a ramp from 0 to 255.
                 if (target.PixelFormat == Gdip.PixelFormat.Format8bppIndexed)
