@@ -59,8 +59,7 @@ namespace BeldeVia.Training.GUI.Plugins.ScriptEditor.Models
         {
             Application.Current.Dispatcher.Invoke((Action)delegate
             {
-                textBox.AppendText(value);
-                textBox.AppendText(ovalue.ToString() + Environment.NewLine);
+                textBox.AppendText(string.Format(FormatProvider, value, ovalue) + Environment.NewLine);
                 textBox.ScrollToLine(textBox.LineCount - 1);
                 System.Windows.Forms.Application.DoEvents();
             });
