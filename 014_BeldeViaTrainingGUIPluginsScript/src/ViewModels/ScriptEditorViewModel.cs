@@ -486,6 +486,11 @@ namespace BeldeVia.Training.GUI.Plugins.ScriptEditor.ViewModels
                         // the worker is reported by the continuation instead.
                         MessageBox.Show(Resources.ScriptExecutionCanceled);
                     }
+                    catch
+                    {
+                        isScriptExecuting = false;
+                        throw;
+                    }
                 }
                 else
                 {
@@ -527,6 +532,11 @@ namespace BeldeVia.Training.GUI.Plugins.ScriptEditor.ViewModels
                     {
                         case MessageBoxResult.Yes:
                             SaveFileClick();
+                            if (ScriptEditorView.TabItemGetHeader().Contains("*"))
+                            {
+                                e.Handled = true;
+                                return;
+                            }
                             break;
                         case MessageBoxResult.Cancel:
                             e.Handled = true; // Indicate we have handled the event
