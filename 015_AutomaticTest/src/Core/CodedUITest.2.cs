@@ -183,6 +183,7 @@ namespace AutomaticTest.Core
                 if (viewViewModel == null)
                 {
                     WriteLog($"[{INFO_RUN_FAIL_NOTWORKED}]_ApplyROI Failed_ViewerViewModel is Null");
+                    isBusy = true;
                     return;
                 }
 
@@ -190,6 +191,7 @@ namespace AutomaticTest.Core
                 if (toolViewerViewModel == null)
                 {
                     WriteLog($"[{INFO_RUN_FAIL_NOTWORKED}]_ApplyROI Failed_IToolViewerViewModel is Null");
+                    isBusy = true;
                     return;
                 }
 
@@ -197,6 +199,7 @@ namespace AutomaticTest.Core
                 if (editViewModel == null)
                 {
                     WriteLog($"[{INFO_RUN_FAIL_NOTWORKED}]_ApplyROI Failed_EditorViewModel is Null");
+                    isBusy = true;
                     return;
                 }
 
