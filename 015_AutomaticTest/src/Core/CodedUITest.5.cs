@@ -125,9 +125,8 @@ namespace AutomaticTest.Core
             bool checkFlag = true;
             string failMessage = "Doesn't have BlueLocate ToolParametersViewModel.";
 
-            // The two watcher loops read checkFlag, which nothing here ever sets to false. They
-            // keep polling and confirming dialogs after the settings have been applied and this
-            // method has returned, and they are never awaited.
+            // The two watcher loops read checkFlag, which is cleared once the settings have been
+            // applied. This method then waits for both loops to finish before it returns.
             Task checkTask = Task.Run(async () =>
             {
                 while (checkFlag)
@@ -351,7 +350,12 @@ namespace AutomaticTest.Core
                 {
                     WriteLog(failMessage + " : " + e.Message);
                 }
+                finally
+                {
+                    checkFlag = false;
+                }
             });
+            await Task.WhenAll(checkTask, processTask);
         }
     }
 }
