@@ -164,11 +164,16 @@ namespace AutomaticTest.Core
                 // blocked on the dialog it raises.
                 var checkTask = Task.Run((() => Check()));
 
-                await Task.Run(() => RedView_TrainClassifier_ActionClick());
-
-                // The poller stops only after the train action returns; awaiting checkTask lets
+                // The poller stops once the train action returns or throws; awaiting checkTask lets
                 // the last loop finish before returning.
-                checkFlag = false;
+                try
+                {
+                    await Task.Run(() => RedView_TrainClassifier_ActionClick());
+                }
+                finally
+                {
+                    checkFlag = false;
+                }
                 await checkTask;
 
                 return true;
@@ -312,9 +317,14 @@ namespace AutomaticTest.Core
 
                 // Runs the green tool's train action off the calling thread while Check keeps
                 // confirming dialogs.
-                await Task.Run(() => GreenView_TrainClassifier_ActionClick());
-
-                checkFlag = false;
+                try
+                {
+                    await Task.Run(() => GreenView_TrainClassifier_ActionClick());
+                }
+                finally
+                {
+                    checkFlag = false;
+                }
                 await checkTask;
 
                 return true;
