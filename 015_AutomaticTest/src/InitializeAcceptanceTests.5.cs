@@ -243,7 +243,7 @@ namespace AutomaticTest
             acceptanceTest.Add(Filter("all"));
 
             acceptanceTest.Add(Sets_Add("down", false, false, true));
-            acceptanceTest.Add(SelectTool("BlueLocate"));
+            acceptanceTest.Add(SelectTool("BlueRead"));
             acceptanceTest.Add(CloneTool(""));
             // Filtering on "down" needs Sets_Add("down") to have run earlier with all views
             // chosen.
