@@ -59,6 +59,7 @@ namespace AutomaticTest.ViewModel
         private bool _isStop;
         private int _testIdx;
         private IList<TestScenario> _selectedTests;
+        private int _runId;
         #endregion
 
         #region Property
@@ -295,8 +296,8 @@ namespace AutomaticTest.ViewModel
                 };
                 loginView.ShowDialog();
 
-                // Becomes true only once an issue was created and an ErrorReport window's button
-                // was restored. After that, a failure does not start another login attempt.
+                // Becomes true once an issue was created. After that, a failure does not start
+                // another login attempt.
                 var ignoreMC = false;
                 if (loginView.DialogResult == true)
                 {
@@ -305,6 +306,7 @@ namespace AutomaticTest.ViewModel
                         var result = await CreateIssue(m.ErrorMsg, RESULT_FOLDER, loginView.idTxt.Text.Trim(), loginView.psTxt.Text.Trim());
                         if (result != null)
                         {
+                            ignoreMC = true;
                             CreateIssueFolder(result);
 
                             // Every open ErrorReport window gets its close button re-enabled and
@@ -317,16 +319,16 @@ namespace AutomaticTest.ViewModel
                                     var openBtn = VisualTreeHelperUtil.FindVisualChildByName<Button>(errorWindow, "ErrorCloseBtn");
                                     openBtn.Content = errorWindow._originName;
                                     openBtn.IsEnabled = true;
-                                    ignoreMC = true;
                                 }
                             }
                         }
                     }
                     catch (Exception e)
                     {
-                        // Any failure before the error window is updated shows the login dialog
+                        // Any failure before the issue is created shows the login dialog
                         // again, for example bad credentials or a CreateIssue error. Cancelling
                         // the dialog ends the loop, because only DialogResult == true gets here.
+                        LogMessage.Add($"[ERROR] {e.Message}");
                         if (!ignoreMC)
                         {
                             await Task.Run(() => LoginAndCreate(m));
@@ -1065,11 +1067,17 @@ namespace AutomaticTest.ViewModel
             {
                 // run selected items only
                 _selectedTests = TestsDataGrid.SelectedItems.Cast<TestScenario>().OrderBy(s => s.Num).ToList();
+                if (_selectedTests.Count == 0)
+                {
+                    IsBusy = false;
+                    return;
+                }
                 // Only reached while IsBusy is true, so the play/stop toggle binding is expected
                 // to have set IsBusy before the command runs. _testIdx starts at 0 here because
                 // StopScenario and the end of the last run both reset it to 0. With no grid rows
-                // selected, the indexer throws.
+                // selected, no run is started.
                 SelectedTest = _selectedTests[_testIdx];
+                _runId++;
                 PlayScenario();
             }
         }
@@ -1131,6 +1139,7 @@ namespace AutomaticTest.ViewModel
             // Cleared on every start, so a stop request only holds for the run in progress.
             // Setting it after the loop begins would also end the next run.
             _isStop = false;
+            var runId = _runId;
 
             SelectedTest = _selectedTests[_testIdx];
 
@@ -1151,7 +1160,7 @@ namespace AutomaticTest.ViewModel
 
             foreach (var scene in selectedItems)
             {
-                if (_isStop)
+                if (_isStop || runId != _runId)
                 {
                     break;
                 }
@@ -1168,7 +1177,7 @@ namespace AutomaticTest.ViewModel
                 // Total comes from SetCount, which counts how many Step values share this step's
                 // description. That is 1 for a unique description, and 0 would skip the step while
                 // still marking it completed.
-                for (var i = 0; i < SelectedTest.SelectedScenenario.Total; i++)
+                for (var i = 0; runId == _runId && i < SelectedTest.SelectedScenenario.Total; i++)
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
@@ -1178,6 +1187,11 @@ namespace AutomaticTest.ViewModel
                     // Fixed 1.5 s pause after each repetition before the next step is sent. With
                     // Total = 3, one step adds 4.5 s on top of the run time.
                     await Task.Delay(1500);
+                }
+
+                if (runId != _runId)
+                {
+                    break;
                 }
 
                 Application.Current.Dispatcher.Invoke(() =>
@@ -1201,7 +1215,7 @@ namespace AutomaticTest.ViewModel
                 });
             }
 
-            if (_isStop)
+            if (_isStop || runId != _runId)
             {
                 return;
             }
