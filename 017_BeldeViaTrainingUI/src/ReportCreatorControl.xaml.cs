@@ -519,6 +519,7 @@ namespace BeldeVia.Training.UI
                 w.RenderEndTag();
                 w.RenderBeginTag(HtmlTextWriterTag.Tfoot);
                 XmlElement total = summary.SelectSingleNode("//tags/total") as XmlElement;
+                if (total != null) {
                 
                     w.RenderBeginTag(HtmlTextWriterTag.Tr);
                     w.RenderBeginTag(HtmlTextWriterTag.Td);
@@ -543,6 +544,7 @@ namespace BeldeVia.Training.UI
                     w.RenderEndTag();
                     w.RenderEndTag();
                 
+                }
                 XmlElement avg = summary.SelectSingleNode("//tags/avg") as XmlElement;
                 w.RenderBeginTag(HtmlTextWriterTag.Tr);
                 w.RenderBeginTag(HtmlTextWriterTag.Td);
