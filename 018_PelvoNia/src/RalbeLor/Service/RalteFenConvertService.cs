@@ -53,6 +53,7 @@ namespace RalbeLor.Service
         double minY;
         double maxX;
         double maxY;
+        bool _minSet;
 
         public RalteFenConvertService(IMigration migration)
         {
@@ -563,13 +564,14 @@ namespace RalbeLor.Service
             //단일 ROI 추가
             if (!target.InfoROIAlreadySet)
             {
-                // A value of zero is treated as unset, so a real ROI at x = 0 is replaced by the
-                // next image's x. It can then lower min again only through the comparison below.
-                if(minX == 0)
+                // The first ROI seen sets the min bounds; later ROIs lower them only through the
+                // comparison below.
+                if(!_minSet)
                     minX = target.InfoROIPosX;
                 
-                if(minY == 0)
+                if(!_minSet)
                     minY = target.InfoROIPosY;
+                _minSet = true;
 
                 if (minX > target.InfoROIPosX)
                     minX = target.InfoROIPosX;
@@ -588,11 +590,12 @@ namespace RalbeLor.Service
             //다중 ROI 추가
             else if (target.InfoROIAlreadySet)
             {
-                if (minX == 0)
+                if (!_minSet)
                     minX = target.InfoROIData.X;
 
-                if (minY == 0)
+                if (!_minSet)
                     minY = target.InfoROIData.Y;
+                _minSet = true;
 
                 if (minX > target.InfoROIData.X)
                     minX = target.InfoROIData.X;
