@@ -62,9 +62,10 @@ namespace RalbeLor
 
         private void RunPlugin()
         {
+            WaitingDialog waitingDialog = null;
             try
             {
-                WaitingDialog waitingDialog = new WaitingDialog();
+                waitingDialog = new WaitingDialog();
                 DispatcherHelper.CheckBeginInvokeOnUI(() => { waitingDialog.Show(); }); //Thread로 생성한 Dialog라서 UI thread에서 띄워준다.
 
                 var migrationService = new MigrationService();
@@ -92,7 +93,7 @@ namespace RalbeLor
             }
             catch (Exception e)
             {
-                DispatcherHelper.CheckBeginInvokeOnUI(() => { WindowService.ShowMessageBox(ResourcesRalbeLor.VersionAlert_Message, ResourcesRalbeLor.VersionAlert_Caption, MessageBoxButton.OK, MessageBoxImage.Hand); });//Thread로 생성한 Dialog라서 UI thread에서 띄워준다.
+                DispatcherHelper.CheckBeginInvokeOnUI(() => { if (waitingDialog != null) { waitingDialog.Hide(); } WindowService.ShowMessageBox(ResourcesRalbeLor.VersionAlert_Message, ResourcesRalbeLor.VersionAlert_Caption, MessageBoxButton.OK, MessageBoxImage.Hand); });//Thread로 생성한 Dialog라서 UI thread에서 띄워준다.
             }
         }
     }
