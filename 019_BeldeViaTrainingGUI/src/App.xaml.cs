@@ -125,10 +125,12 @@ namespace BeldeVia.Training.GUI
             catch (InvalidArgumentException)
             {
                 // A parse error ends startup here, before the startup dialog is shown.
+                Shutdown();
                 return;
             }
             catch (LogicException)
             {
+                Shutdown();
                 return;
             }
 
@@ -282,7 +284,7 @@ namespace BeldeVia.Training.GUI
                 while (connectionErrorCreatingWindows)
                     Monitor.Wait(connectionErrorMut);
 
-                connectionErrorClosingWindows = true;
+                connectionErrorClosingWindows = connectionErrorWindow != null;
             }
             if (connectionErrorWindow != null)
             {
