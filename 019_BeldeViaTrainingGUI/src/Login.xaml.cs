@@ -38,7 +38,7 @@ namespace BeldeVia.Training.GUI
             set { Settings.Default.Username = value; }
         }
 
-        public string Pass { get { Settings.Default.Password = PwdPassword.Password;
+        public string Pass { get { Settings.Default.Password = string.Empty;
                 return PwdPassword.Password; } }
 
         private void LkCreate_Click(object sender, RoutedEventArgs e)
