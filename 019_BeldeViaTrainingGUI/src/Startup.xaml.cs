@@ -135,7 +135,7 @@ namespace BeldeVia.Training.GUI
         /// </summary>
         public bool CanContinue
         {
-            get { return (!Properties.Settings.Default.ConnectToService) || Validation.GetErrors(CServers).Count + Validation.GetErrors(CServers).Count == 0; }
+            get { return (!this.ConnectToService) || Validation.GetErrors(CServers).Count + Validation.GetErrors(CServers).Count == 0; }
         }
 
         public bool LogDebug
@@ -233,6 +233,8 @@ namespace BeldeVia.Training.GUI
             // Validation errors on the server field fall back to localhost:46892.
             if (Validation.GetErrors(CServers).Count != 0)
             {
+                if (ConnectUriBuilder == null)
+                    ConnectUriBuilder = new UriBuilder();
                 ConnectUriBuilder.Host = "localhost";
                 ConnectUriBuilder.Port = 46892;
             }
