@@ -107,7 +107,8 @@ namespace BeldeVia
                 // Int32Rect.Empty copies the whole image. The buffer size and stride come from the
                 // GDI bitmap, whose rows are padded to four bytes, so the WPF rows must share that
                 // stride.
-                source.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
+                BitmapSource copySource = source.Format == PixelFormats.Rgb24 ? new FormatConvertedBitmap(source, PixelFormats.Bgr24, null, 0) : source;
+                copySource.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
                 result.UnlockBits(data);
                 if (result.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed)
                 {
