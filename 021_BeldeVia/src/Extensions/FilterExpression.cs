@@ -75,7 +75,7 @@ namespace BeldeVia.Extensions
             // An extra filter is joined with "and", so it narrows the cell and never widens it.
             if (!string.IsNullOrEmpty(filter))
             {
-                result.Value = result.Value + " and " + filter;
+                result.Value = result.Value + " and (" + filter + ")";
             }
 
             return result;
