@@ -22,7 +22,7 @@ namespace BeldeVia
             Bitmap bitmap = images.Bitmap;
             Bitmap target2 = target.Bitmap;
 
-            if (bitmap.Width != target2.Width || bitmap.Height != target2.Height)
+            if (bitmap.Width != target2.Width || bitmap.Height != target2.Height || bitmap.PixelFormat != target2.PixelFormat)
             {
                 return false;
             }
@@ -39,6 +39,11 @@ namespace BeldeVia
 
                     // Stride includes row padding, so the whole locked buffer is scanned; Abs
                     // covers bottom-up bitmaps, whose stride is negative.
+                    if (bitmapData.Stride != bitmapData2.Stride)
+                    {
+                        return false;
+                    }
+
                     int num = System.Math.Abs(bitmapData.Stride) * bitmap.Height;
 
                     for (int i = 0; i < num; i++)
