@@ -100,12 +100,11 @@ namespace BeldeVia.Training.ToolExtensions
                 if (int.Parse(childNode.SelectSingleNode("positives").Attributes["count"].Value) == 0)
                 {
                     // With fewer than 20 negatives the upper bound of the negative range is used,
-                    // and the method stops at once, so later views are not added.
+                    // and the loop moves on to the next view.
                     if (num < 20)
                     {
                         dictionary[text] = input.Upper;
-                        parameters.RegionThresholds = dictionary;
-                        return;
+                        continue;
                     }
 
                     List<double> list = ParseScores(childNode.SelectSingleNode("negatives").InnerText);
