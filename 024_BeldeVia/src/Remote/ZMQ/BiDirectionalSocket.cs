@@ -177,25 +177,28 @@ namespace BeldeVia.Remote.ZMQ
           reply.RequestID = requestId;
           reply.Messages = msg;
 
-          // tasks is only touched from the poller thread here, and cleared in Dispose.
-          tasks.RemoveAll((t) => t.IsCompleted);
-
-          CancellationToken ct = cancellationTockenSource.Token;
-
-          //need to handle the request and reply
-          tasks.Add(Task.Factory.StartNew(() =>
+          // tasks is shared with Dispose, so it is only touched while holding its lock.
+          lock (tasks)
           {
-            // Handlers run off the poller thread so a slow handler does not stop message delivery.
-            Message outgoing = requestHandler(reply);
-            reply.Dispose();
+            tasks.RemoveAll((t) => t.IsCompleted);
 
-            // After Dispose begins the response is dropped rather than enqueued onto a disposed
-            // queue.
-            if (ct.IsCancellationRequested)
-              return;
+            CancellationToken ct = cancellationTockenSource.Token;
 
-            queue.Enqueue(outgoing);
-          }, ct, TaskCreationOptions.LongRunning, TaskScheduler.Current));
+            //need to handle the request and reply
+            tasks.Add(Task.Factory.StartNew(() =>
+            {
+              // Handlers run off the poller thread so a slow handler does not stop message delivery.
+              Message outgoing = requestHandler(reply);
+              reply.Dispose();
+
+              // After Dispose begins the response is dropped rather than enqueued onto a disposed
+              // queue.
+              if (ct.IsCancellationRequested)
+                return;
+
+              queue.Enqueue(outgoing);
+            }, ct, TaskCreationOptions.LongRunning, TaskScheduler.Current));
+          }
         }
       }
     }
@@ -208,11 +211,19 @@ namespace BeldeVia.Remote.ZMQ
       // poller.
       cancellationTockenSource.Cancel();
 
-      foreach (var t in tasks)
+      Task[] running;
+      lock (tasks)
       {
-        t.Wait();
+        running = tasks.ToArray();
       }
-      tasks.Clear();
+      foreach (var t in running)
+      {
+        try { t.Wait(); } catch (AggregateException) { }
+      }
+      lock (tasks)
+      {
+        tasks.Clear();
+      }
 
       pollerQueue.Stop();
       pollerQueue.Dispose();
