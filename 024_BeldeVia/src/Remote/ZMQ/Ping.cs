@@ -57,7 +57,7 @@ namespace BeldeVia.Remote.ZMQ
                 success = response.Messages.Pop().ConvertToString() == "pong";
 
                 // The reply carries the server's socket id after "pong"; a different id than the
-                // first one seen means the server was replaced.
+                // last one seen means the server was replaced.
                 string remoteid = response.Messages.Pop().ConvertToString();
                 if (remoteSocketId == "")
                   remoteSocketId = remoteid;
@@ -65,6 +65,7 @@ namespace BeldeVia.Remote.ZMQ
                 {
                   if (remoteid != remoteSocketId)
                   {
+                    remoteSocketId = remoteid;
                     if (ServerChanged != null)
                       ServerChanged("");
 
@@ -127,7 +128,7 @@ namespace BeldeVia.Remote.ZMQ
         tokenSource.Cancel();
         if (task != null)
         {
-          task.Wait();
+          try { task.Wait(); } catch (AggregateException) { }
           task.Dispose();
         }
 
