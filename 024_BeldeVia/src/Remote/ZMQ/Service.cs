@@ -155,7 +155,7 @@ namespace BeldeVia.Remote.ZMQ
                                 using (var ms = new MemoryStream(request.Messages.Pop().ToByteArray(false)))
                                 {
                                     ms.Position = 0;
-                                    parametersArray.SetValue(imageFactory.Load(ms, ImageFormat.PNG), i);
+                                    parametersArray.SetValue(imageFactory.Load(ms, imageFormat), i);
                                 }
                             }
                             else if (transportType == "stream")
@@ -166,7 +166,7 @@ namespace BeldeVia.Remote.ZMQ
                                 if (imageFormatName == ImageFormat.JPEG.ToString()) imageFormat = ImageFormat.JPEG;
 
                                 string imageUuid = request.Messages.Pop().ConvertToString();
-                                parametersArray.SetValue(imageFactory.Load(new ZMQInputStream(router, imageUuid), ImageFormat.PNG), i);
+                                parametersArray.SetValue(imageFactory.Load(new ZMQInputStream(router, imageUuid), imageFormat), i);
                             }
                         }
                         else if (typename[0] == "stream")
