@@ -43,7 +43,7 @@ namespace BeldeVia.Runtime.Remote.ZMQ
         void ILibraryAccess.OpenWorkspaceFromFile(string name, string path)
         {
             // The file is held open only until the request returns, then disposed.
-            using (var stream = new FileStream(path, FileMode.Open))
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 ((ILibraryAccess)this).OpenWorkspaceFromMemory(name, stream);
             }
