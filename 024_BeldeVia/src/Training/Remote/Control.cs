@@ -46,12 +46,14 @@ namespace BeldeVia.Training.Remote
                                 throw new LogicException(string.Format(BeldeVia.Resources.UserManagerRsx.YouAreNotAllowedToInstantiateMoreThanOneControlOn, libAccess.ServiceUri));
                             }
                             initPerServiceCounter[libAccess.ServiceUri]++;
+                            registered = true;
                         }
                         else
                         {
                             // First control registered for this URI, for example after the
                             // previous one was disposed and its count dropped back to 0.
                             initPerServiceCounter.Add(libAccess.ServiceUri, 1);
+                            registered = true;
                         }
                     }
 
@@ -73,6 +75,7 @@ namespace BeldeVia.Training.Remote
                             // Roll back the registration made above; the outer catch then disposes
                             // the base object and rethrows.
                             initPerServiceCounter[libAccess.ServiceUri]--;
+                            registered = false;
                         }
                         throw;
                     }
@@ -101,6 +104,7 @@ namespace BeldeVia.Training.Remote
         /// </summary>
         private static Dictionary<string, int> initPerServiceCounter = new Dictionary<string, int>();
         private static object localInitializationMut = new object();
+        private bool registered;
         
         /// <summary>
         /// The finalizer runs the full Dispose override, so an undisposed control still releases
@@ -115,9 +119,10 @@ namespace BeldeVia.Training.Remote
             {
                 // The > 0 guard means repeated Dispose calls, such as an explicit call followed by
                 // the finalizer, never push the count below zero.
-                if (ServiceUri != null && initPerServiceCounter.ContainsKey(ServiceUri) && initPerServiceCounter[ServiceUri] > 0)
+                if (registered && ServiceUri != null && initPerServiceCounter.ContainsKey(ServiceUri) && initPerServiceCounter[ServiceUri] > 0)
                 {
                     initPerServiceCounter[ServiceUri]--;
+                    registered = false;
                 }
             }
             base.Dispose();
