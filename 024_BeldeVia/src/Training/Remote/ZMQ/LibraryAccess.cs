@@ -178,7 +178,7 @@ namespace BeldeVia.Training.Remote.ZMQ
                 var exception = resp.Messages.Pop().ConvertToString();
 
                 // unpack .NET exception if there is one! (the exception string starts with "exception:")
-                if (exception.Substring(0, 9) == "exception")
+                if (exception.StartsWith("exception", StringComparison.Ordinal))
                 {
                     // Substring(10) skips the 10 characters of "exception:". Type.GetType returns
                     // null for names it cannot resolve from here, which falls through to
@@ -194,6 +194,8 @@ namespace BeldeVia.Training.Remote.ZMQ
 
                     throw new BeldeVia.Remote.RemoteException(msg); // alternatively, can't create this type of exception
                 }
+
+                throw new BeldeVia.Remote.RemoteException(exception);
             }
         }
 
