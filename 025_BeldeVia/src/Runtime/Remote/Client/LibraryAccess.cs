@@ -19,7 +19,7 @@ namespace BeldeVia.Runtime.Remote.Client
         #region Workspace
         void ILibraryAccess.OpenWorkspaceFromFile(WorkspaceName workspace, string path, ILibraryAccessContext context)
         {
-            using (var fileStream = new FileStream(path, FileMode.Open))
+            using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 ((ILibraryAccess)this).OpenWorkspaceFromMemory(workspace, fileStream, null);
             }
