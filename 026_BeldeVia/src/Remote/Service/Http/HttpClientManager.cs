@@ -89,6 +89,10 @@ namespace BeldeVia.Remote.Service.Http
                 {
                     client.LockedWorkspaces.Add(workspaceName);
                 }
+                else
+                {
+                    return false;
+                }
 
                 return true;
             }
