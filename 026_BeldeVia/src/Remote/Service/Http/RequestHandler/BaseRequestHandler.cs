@@ -265,7 +265,7 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
 
         private void WriteResponseToOutputStream(HttpContent rstr, IHttpListenerContext ct)
         {
-            ct.Response.ContentType = rstr?.Headers.ContentType.MediaType;
+            ct.Response.ContentType = rstr?.Headers.ContentType?.MediaType;
 
             // the application must explicitly set the ContentLength Http property, 
             // because we cannot say how big the expected stream will be
