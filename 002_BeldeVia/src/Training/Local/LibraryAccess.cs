@@ -91,7 +91,7 @@ namespace BeldeVia.Training.Local
                     }
 
                     // if no workspace element in doc with the workspace name, add it
-                    var element = doc.SelectSingleNode("/workspaces/workspace[@id='" + item.Key + "']") as XmlElement;
+                    var element = doc.SelectNodes("/workspaces/workspace").Cast<XmlElement>().FirstOrDefault(e => e.GetAttribute("id") == item.Key);
                     // No matching element means the library does not have this workspace open.
                     if (element == null)
                     {
@@ -1457,7 +1457,7 @@ namespace BeldeVia.Training.Local
             }
             var doc = new XmlDocument();
             doc.LoadXml(inputText);
-            var element = doc.SelectSingleNode("/workspaces/workspace[@id='" + workspace.Name + "']");
+            var element = doc.SelectNodes("/workspaces/workspace").Cast<XmlElement>().FirstOrDefault(e => e.GetAttribute("id") == workspace.Name);
 
             return element != null;
         }
