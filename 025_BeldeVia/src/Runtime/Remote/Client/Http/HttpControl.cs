@@ -47,7 +47,14 @@ namespace BeldeVia.Runtime.Remote.Client.Http
 			if (ServiceInfos.ServiceRequiresUserAuthentication)
 			{
 				if (!userAuthenticationRequester.Authenticate(ServiceInfos.ServiceResourceID))
+				{
+					lock (initPerServiceCounter)
+					{
+						initPerServiceCounter[ServiceUri] = false;
+					}
+					IsConnected = false;
 					throw new System.UnauthorizedAccessException(Resources.FailedToLogin);
+				}
 				libraryAccessRequester.ConfigureAuthentication(userAuthenticationRequester, ServiceInfos.ServiceResourceID);
 			}
 
