@@ -95,7 +95,7 @@ namespace BeldeVia.Remote.Connection
         {
             lock (sync)
             {
-                if (IsWorkspaceLocked(workspaceName, client))
+                if (client == null || IsWorkspaceLocked(workspaceName, client))
                     return false;
                 client?.LockedWorkspaces.Add(workspaceName);
                 return true;
