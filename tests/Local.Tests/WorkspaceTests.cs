@@ -42,6 +42,16 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void WorkspaceNameWithApostrophe_IsListed()
+        {
+            using (var control = Engine.Training())
+            {
+                control.Workspaces.Add("Bob's line");
+                Assert.Equal(new[] { "Bob's line" }, control.Workspaces.Names);
+            }
+        }
+
+        [Fact]
         public void QuickHighDetailTools_ListAgainAfterReopening()
         {
             using (var control = Engine.Training())
