@@ -115,7 +115,6 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
         {
             lock (syncObject)
             {
-                // # [BugFix 21024]
                 ServicePointManager.DefaultConnectionLimit = Int32.MaxValue;
 
                 ThreadPool.QueueUserWorkItem((o) =>
@@ -254,7 +253,6 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
 
             ms.CopyToAsync(ct.Response.OutputStream).Wait(tokenSource.Token);
 
-            // # [BugFix 21024]
             if (ct.Response.TestStream != null)
             {
                 ms.Position = 0;
@@ -279,7 +277,6 @@ namespace BeldeVia.Remote.Service.Http.RequestHandler
 
             rstr?.CopyToAsync(ct.Response.OutputStream).Wait(tokenSource.Token);
 
-            // # [BugFix 21024]
             if (ct.Response.TestStream != null)
             {
                 rstr?.CopyToAsync(ct.Response.TestStream).Wait(tokenSource.Token);
