@@ -172,7 +172,7 @@ namespace BeldeVia.Remote.ZMQ
                             var ms = new MemoryStream();
                             (o as IImage).Save(ms, ImageFormat.PNG);
 
-                            if (ms.Length > 1048576)
+                            if (ms.Length > StreamsHandler.MaxMessageSize)
                             {
                                 ms.Position = 0;
                                 streamsHandler.SendImageStream(ms, dealer.SocketID, requestMessage, ImageFormat.PNG);

@@ -215,7 +215,7 @@ namespace BeldeVia.Remote.ZMQ
 
                         responseImage.Save(ms, imageFormat);
 
-                        if (ms.Length > 1048576)
+                        if (ms.Length > StreamsHandler.MaxMessageSize)
                         {
                             ms.Position = 0;
                             streamsHandler.SendImageStream(ms, serverGuid.ToString(), response, imageFormat);
