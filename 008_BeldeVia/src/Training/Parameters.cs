@@ -93,7 +93,8 @@ namespace BeldeVia.Training
                     {
                         parameters.SignalChanged(parameters.signalName);
                     }
-                    parameters.signalPending = false;
+                    if (parameters.deferCounter == 0)
+                        parameters.signalPending = false;
                 }
             }
         }
