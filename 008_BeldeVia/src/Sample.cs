@@ -55,7 +55,9 @@ namespace BeldeVia
             doc = new XmlDocument();
             doc.LoadXml(info.GetString("xmlData"));
 
-            images.Add(Factory.Load(new MemoryStream((Byte[])info.GetValue("image", typeof(Byte[]))), ImageFormat.BMP));
+            var imageData = (Byte[])info.GetValue("image", typeof(Byte[]));
+            if (imageData.Length > 0)
+                images.Add(Factory.Load(new MemoryStream(imageData), ImageFormat.BMP));
 
             var resourceImages = (Dictionary<Guid, byte[]>)info.GetValue("resourceImages", typeof(Dictionary<Guid, byte[]>));
             // Resource images come only from the serialized dictionary. An unknown uuid throws
@@ -119,7 +121,9 @@ namespace BeldeVia
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             var resourceImages = new Dictionary<Guid, byte[]>();
-            // doc must be loaded first. On a live sample, reading Frames or Tools does that.
+            // Needs doc and the resource provider. Reading Frames loads both on a live sample when
+            // they are missing, and the deserialization constructor sets them.
+            if (resourceImageProvider == null) _ = Frames;
             foreach (XmlElement resourceElement in doc.SelectNodes("//resource").Cast<XmlElement>())
             {
                 var uuid = new Guid(resourceElement.GetAttribute("uuid"));
@@ -137,7 +141,7 @@ namespace BeldeVia
             {
                 // The main image uses the ImageFormat passed as the streaming context, and BMP
                 // otherwise.
-                Image.Save( ms, (context.Context is ImageFormat) ? (ImageFormat)context.Context : ImageFormat.BMP);
+                Image?.Save( ms, (context.Context is ImageFormat) ? (ImageFormat)context.Context : ImageFormat.BMP);
                 info.AddValue("image", ms.ToArray(), typeof(Byte[]));
             }
             info.AddValue("resourceImages", resourceImages, resourceImages.GetType());
