@@ -10,8 +10,8 @@ namespace BeldeVia.Training
 {
     /// <summary>
     /// Disk cache of images under the temp folder, laid out as workspace/stream/tool/width/view.
-    /// The reader-writer lock, the per-path locks and the cleanup task are static, so every
-    /// instance shares them.
+    /// The reader-writer lock and the per-path locks are static, so every instance shares them;
+    /// each instance runs its own cleanup task.
     /// </summary>
     public class ImageCache : IImageCache
     {
@@ -34,9 +34,9 @@ namespace BeldeVia.Training
         /// is cleared only under the writer lock, when no reader can be holding one.
         /// </summary>
         private static ConcurrentDictionary<string, object> imageLocks = new ConcurrentDictionary<string, object>();
-        protected static bool cleanUpSpaceIsRunning = false;
-        private static object cleanUpSpaceSync = new object();
-        private static Task cleanUpSpaceTask = null;
+        protected bool cleanUpSpaceIsRunning = false;
+        private object cleanUpSpaceSync = new object();
+        private Task cleanUpSpaceTask = null;
 
         private struct WorkspaceCache
         {
@@ -235,6 +235,10 @@ namespace BeldeVia.Training
                 catch (UnauthorizedAccessException ua)
                 {
                     Console.WriteLine("Unauthorized Access: {0}", ua.Message);
+                }
+                catch (IOException io)
+                {
+                    Console.WriteLine("IO error: {0}", io.Message);
                 }
             }
             finally
