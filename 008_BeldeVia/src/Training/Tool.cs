@@ -503,22 +503,24 @@ namespace BeldeVia.Training
 
         public bool Wait(uint timeout)
         {
-            lock (_watchdogPoolMutex)
+            // With no general watchdog yet, one is created and waited on. If the tool is idle,
+            // no task is started and the wait returns true at once. The pool mutex is not held
+            // here, as Watchdog.Start takes it after the watchdog's own lock.
+            if (_generalWatchdog == null)
             {
-                // With no general watchdog yet, one is created and waited on. If the tool is idle,
-                // no task is started and the wait returns true at once.
-                if (_generalWatchdog == null)
-                {
-                    StartWatchDogToolCreate();
-                    return _generalWatchdog.Wait(timeout);
-                }
+                StartWatchDogToolCreate();
+                return _generalWatchdog.Wait(timeout);
             }
+
+            Task[] tasks;
+            lock (_watchdogPoolMutex)
+                tasks = _watchdogTaskPool.ToArray();
 
             // The timeout covers all pooled tasks together and is cast to int as in Watchdog.Wait.
             // Only completed tasks from the two watchdogs are removed afterwards.
             try
             {
-                return Task.WaitAll(_watchdogTaskPool.ToArray(), (int)timeout);
+                return Task.WaitAll(tasks, (int)timeout);
             }
             catch (System.AggregateException e)
             {
@@ -529,21 +531,23 @@ namespace BeldeVia.Training
                 if (_generalWatchdog.WatchdogTask != null && _generalWatchdog.WatchdogTask.IsCompleted)
                 {
                     ParametersBase.Invalidate();
-                    _watchdogTaskPool.Remove(_generalWatchdog.WatchdogTask);
+                    lock (_watchdogPoolMutex)
+                        _watchdogTaskPool.Remove(_generalWatchdog.WatchdogTask);
                 }
                 if (_trainWatchdog?.WatchdogTask != null && _trainWatchdog.WatchdogTask.IsCompleted)
                 {
                     ParametersBase.Invalidate();
-                    _watchdogTaskPool.Remove(_trainWatchdog.WatchdogTask);
+                    lock (_watchdogPoolMutex)
+                        _watchdogTaskPool.Remove(_trainWatchdog.WatchdogTask);
                 }
             }
         }
 
         public bool Wait(ToolTask toolTask, uint timeout)
         {
-            // The grouping must match StartWatchDog. The watchdog for the group must already
-            // exist, as it is created only by StartWatchDog or, for the general one, by
-            // StartWatchDogToolCreate.
+            // The grouping must match StartWatchDog. The general watchdog must already exist, as
+            // it is created only by StartWatchDog or StartWatchDogToolCreate. Without a training
+            // watchdog nothing was started, so there is nothing to wait for.
             switch (toolTask)
             {
                 case ToolTask.CalcMaxBuffSize:
@@ -551,7 +555,7 @@ namespace BeldeVia.Training
                     return _generalWatchdog.Wait(timeout);
                 case ToolTask.LabelCheck:
                 case ToolTask.Training:
-                    return _trainWatchdog.Wait(timeout);
+                    return _trainWatchdog?.Wait(timeout) ?? true;
                 default:
                     throw new RuntimeException("invalid tool task");
             }
@@ -559,21 +563,22 @@ namespace BeldeVia.Training
 
         public void Wait()
         {
-            lock (_watchdogPoolMutex)
+            if (_generalWatchdog == null)
             {
-                if (_generalWatchdog == null)
-                {
-                    StartWatchDogToolCreate();
-                    _generalWatchdog.Wait();
-                    return;
-                }
+                StartWatchDogToolCreate();
+                _generalWatchdog.Wait();
+                return;
             }
+
+            Task[] tasks;
+            lock (_watchdogPoolMutex)
+                tasks = _watchdogTaskPool.ToArray();
 
             try
             {
-                // The untimed wait blocks until every pooled task has finished, then empties the
-                // pool even if one of them threw.
-                Task.WaitAll(_watchdogTaskPool.ToArray());
+                // The untimed wait blocks until every pooled task has finished, then removes them
+                // from the pool even if one of them threw.
+                Task.WaitAll(tasks);
             }
             catch (System.AggregateException e)
             {
@@ -582,7 +587,9 @@ namespace BeldeVia.Training
             finally
             {
                 ParametersBase.Invalidate();
-                _watchdogTaskPool.Clear();
+                lock (_watchdogPoolMutex)
+                    foreach (var task in tasks)
+                        _watchdogTaskPool.Remove(task);
             }
         }
 
@@ -596,7 +603,7 @@ namespace BeldeVia.Training
                     break;
                 case ToolTask.LabelCheck:
                 case ToolTask.Training:
-                    _trainWatchdog.Wait();
+                    _trainWatchdog?.Wait();
                     break;
                 default:
                     throw new RuntimeException("invalid tool task");
