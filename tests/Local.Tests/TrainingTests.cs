@@ -48,6 +48,17 @@ namespace Local.Tests
         }
 
         [Fact]
+        public void WaitOnTraining_BeforeAnyTrainingReturnsAtOnce()
+        {
+            using (var control = Engine.Training())
+            {
+                var tool = control.Workspaces.Add("idle").Streams.Add("s").Tools.Add("green", ToolType.GreenStandard);
+                tool.Wait(ToolTask.Training);
+                Assert.True(tool.Wait(ToolTask.Training, 1000));
+            }
+        }
+
+        [Fact]
         public void SimilarityMode_TrainsOnTheReferenceViewsOnly()
         {
             using (var control = Engine.Training())
