@@ -54,6 +54,15 @@ namespace BeldeVia.Training
         }
 
         /// <summary>
+        /// The named attribute of this workspace's entry in the listing, or null. The id is
+        /// compared rather than written into the path, so a quote in the name does no harm.
+        /// </summary>
+        internal XmlAttribute ListingAttribute(string attribute)
+        {
+            return workspaceList.CachedXml.SelectNodes("//workspace").Cast<XmlElement>().FirstOrDefault(e => e.GetAttribute("id") == UniqueName)?.GetAttributeNode(attribute);
+        }
+
+        /// <summary>
         /// This property provides access to the image cache of the control this workspace belongs to. It is an alias for Control.ImageCache.
         /// </summary>
         public virtual IImageCache ImageCache
@@ -105,7 +114,7 @@ namespace BeldeVia.Training
             {
                 // Reads display_name from the workspace element whose id equals UniqueName; if the
                 // attribute is missing, the unique name itself is shown.
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@display_name");
+                var node = ListingAttribute("display_name");
 
                 string label = node != null ? node.Value : null;
                 return label ?? UniqueName;
@@ -231,7 +240,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@ready");
+                var node = ListingAttribute("ready");
 
                 if (node == null)
                     return false;
@@ -247,7 +256,7 @@ namespace BeldeVia.Training
                 // ToLower writes "true"/"false", the same form the getters read.
                 if (LibraryAccess.UseCaching)
                 {
-                    var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@ready");
+                    var node = ListingAttribute("ready");
                     if (node != null)
                         node.Value = value.ToString().ToLower();
                     else
@@ -271,7 +280,7 @@ namespace BeldeVia.Training
                 if (IsExporting)
                     return true;
 
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@busy");
+                var node = ListingAttribute("busy");
 
                 if (node == null)
                     return false;
@@ -282,8 +291,11 @@ namespace BeldeVia.Training
             {
                 if (LibraryAccess.UseCaching)
                 {
-                    var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@busy");
-                    node.Value = value.ToString().ToLower();
+                    var node = ListingAttribute("busy");
+                    if (node != null)
+                        node.Value = value.ToString().ToLower();
+                    else
+                        workspaceList.Invalidate();
                 }
                 else
                 {
@@ -385,7 +397,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@size");
+                var node = ListingAttribute("size");
 
                 if (node == null)
                     return 0;
@@ -399,7 +411,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@is_modified");
+                var node = ListingAttribute("is_modified");
 
                 // Only the exact lowercase text "true" counts here, unlike the bool.Parse getters.
                 return node != null && node.Value == "true";
@@ -408,8 +420,11 @@ namespace BeldeVia.Training
             {
                 if (LibraryAccess.UseCaching)
                 {
-                    var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@is_modified");
-                    node.Value = value.ToString().ToLower();
+                    var node = ListingAttribute("is_modified");
+                    if (node != null)
+                        node.Value = value.ToString().ToLower();
+                    else
+                        workspaceList.Invalidate();
                 }
                 else
                 {
@@ -425,7 +440,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@last_modified");
+                var node = ListingAttribute("last_modified");
 
                 // A missing last_modified attribute is treated as the workspace not being open.
                 if (node == null)
@@ -441,7 +456,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@is_modified_since_auto_save");
+                var node = ListingAttribute("is_modified_since_auto_save");
                 return node != null && node.Value == "true";
             }
         }
@@ -451,7 +466,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@is_open");
+                var node = ListingAttribute("is_open");
                 return node != null && node.Value == "true";
             }
         }
@@ -467,7 +482,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@uuid");
+                var node = ListingAttribute("uuid");
 
                 if (node != null)
                 {
@@ -582,7 +597,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@is_locked");
+                var node = ListingAttribute("is_locked");
                 
                 if (node == null)
                     return false;
@@ -596,7 +611,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@shared_with_current_user");
+                var node = ListingAttribute("shared_with_current_user");
 
                 // Null, not false, when the attribute is missing or not a boolean, so callers can
                 // tell unknown from not shared.
@@ -613,7 +628,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + UniqueName + "']/@owner_email");
+                var node = ListingAttribute("owner_email");
 
                 if (node == null)
                     return null;
