@@ -100,7 +100,7 @@ namespace BeldeVia.Training
         {
             get
             {
-                var node = workspace.workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + workspace.UniqueName + "']/@version");
+                var node = workspace.ListingAttribute("version");
 
                 if (node != null)
                 {
@@ -141,7 +141,7 @@ namespace BeldeVia.Training
             get
             {
                 var list = new List<int>();
-                var node = workspace.workspaceList.CachedXml.SelectSingleNode("//workspace[@id = '" + workspace.UniqueName + "']/@available_versions");
+                var node = workspace.ListingAttribute("available_versions");
 
                 if (node != null)
                 {
