@@ -22,7 +22,7 @@ namespace BeldeVia.Training
                 throw new LogicException("workspace is not open");
 
             var x = new XmlDocument();
-            x.LoadXml(d.SelectSingleNode("/workspaces/workspace[@id='" + workspace.UniqueName + "']/parameters").OuterXml);
+            x.LoadXml(d.SelectNodes("/workspaces/workspace").Cast<XmlElement>().FirstOrDefault(e => e.GetAttribute("id") == workspace.UniqueName)["parameters"].OuterXml);
 
             return x;
         })
