@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Xunit;
@@ -115,6 +116,30 @@ namespace BeldeVia.ObjectModel.Tests
             Assert.Equal(((string)null, 0d, 0d, 0), (region.Name, region.Area, region.Coverage, region.Covers.Count));
             Assert.Null(marking.ImageInfo.Filename);
             Assert.Throws<FormatException>(() => view.Regions[0].Perimeter);
+        }
+
+        [Fact]
+        public void ScoreMapsAreNamedWithoutTheirPrefix()
+        {
+            var marking = Create(ToolType.RedLegacy.ToLibraryName(),
+                "<view size='1x1' pose='1,0,0,1,0,0'><red score='0'><resource name='score_map:edges' uuid='" + Guid.Empty + "'/><resource name='filtered_score_map:edges' uuid='" + Guid.Empty + "'/></red></view>");
+            var view = Assert.Single(((IRedMarking)marking).Views);
+
+            Assert.Equal("edges", Assert.Single(view.ScoreMaps).Name);
+            Assert.Equal("edges", Assert.Single(view.FilteredScoreMaps).Name);
+        }
+
+        [Fact]
+        public void EachViewLoadsItsMaskThroughItsOwnMarking()
+        {
+            var asked = new List<string>();
+            IRedView View(string source) => ((IRedMarking)Marking.Create(Xml("<marking tool_type='" + ToolType.RedLegacy.ToLibraryName() + "'><view size='1x1' pose='1,0,0,1,0,0'>" +
+                "<resource name='mask' uuid='" + Guid.NewGuid() + "'/><red score='0'/></view></marking>"), uuid => { asked.Add(source); return null; }, null, null)).Views[0];
+            var first = View("first");
+            View("second");
+
+            Assert.Null(first.Mask);
+            Assert.Equal(new[] { "first" }, asked);
         }
 
         [Fact]
