@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using BeldeVia.Training;
 using Xunit;
 
 namespace Local.Tests
@@ -27,6 +29,25 @@ namespace Local.Tests
 
                 database.AddImage(ArrayImage.Grey(8, (x, y) => 128), "c.png");
                 Assert.Equal(2, changed);
+            }
+        }
+
+        [Fact]
+        public void ToolDatabase_AWholeRefreshStaysWholeWhenKeyedChangesFollowInTheDeferral()
+        {
+            using (var control = Engine.Training())
+            {
+                var database = control.Workspaces.Add("import").Streams.Add("s").Tools.Add("r", BeldeVia.ToolType.RedStandard).Database;
+                database.AddImage(ArrayImage.Grey(8, (x, y) => 0), "a.png");
+                var signalled = new List<ICollection<ViewKey>>();
+                database.Changed += views => signalled.Add(views);
+
+                using (database.DeferChangedSignal())
+                {
+                    database.AddImage(ArrayImage.Grey(8, (x, y) => 255), "b.png");
+                    database.SetBookmark("name='a*'", true);
+                }
+                Assert.Null(Assert.Single(signalled));
             }
         }
     }
