@@ -16,9 +16,9 @@ namespace BeldeVia
         protected override void AddItem()
         {
             LibraryAccess.ModelAddNode(
-                (WorkspaceName)((ITool)model.Tool).Stream.Workspace.UniqueName,
-                (StreamName)((ITool)model.Tool).Stream.Name,
-                (ToolName)((ITool)model.Tool).Name,
+                (WorkspaceName)model.Tool.Stream.Workspace.UniqueName,
+                (StreamName)model.Tool.Stream.Name,
+                (ToolName)model.Tool.Name,
                 model.Name);
         }
 
@@ -30,9 +30,9 @@ namespace BeldeVia
         protected override void RemoveItem(int index)
         {
             LibraryAccess.ModelRemoveNode(
-                (WorkspaceName)((ITool)model.Tool).Stream.Workspace.UniqueName,
-                (StreamName)((ITool)model.Tool).Stream.Name,
-                (ToolName)((ITool)model.Tool).Name,
+                (WorkspaceName)model.Tool.Stream.Workspace.UniqueName,
+                (StreamName)model.Tool.Stream.Name,
+                (ToolName)model.Tool.Name,
                 model.name,
                 index);
         }
@@ -41,9 +41,9 @@ namespace BeldeVia
         protected override string ListItems()
         {
             return LibraryAccess.ModelListNodes(
-                (WorkspaceName)((ITool)model.Tool).Stream.Workspace.UniqueName,
-                (StreamName)((ITool)model.Tool).Stream.Name,
-                (ToolName)((ITool)model.Tool).Name,
+                (WorkspaceName)model.Tool.Stream.Workspace.UniqueName,
+                (StreamName)model.Tool.Stream.Name,
+                (ToolName)model.Tool.Name,
                 model.Name);
         }
 

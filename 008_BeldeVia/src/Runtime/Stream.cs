@@ -67,7 +67,7 @@ namespace BeldeVia.Runtime
                 // Builds a new copy keyed by sample index on every read. Two titles with the same
                 // Index make ToDictionary throw ArgumentException.
                 return new ReadOnlyDictionary<int, string>(
-                    (IDictionary<int, string>)_cachedStream.SampleTitles.SampleTitleList.Select(
+                    _cachedStream.SampleTitles.SampleTitleList.Select(
                         delegate (SampleTitle s)
                         {
                             return new KeyValuePair<int, string>(s.Index, s.Title);
@@ -111,7 +111,7 @@ namespace BeldeVia.Runtime
             // on the same sample.
             foreach (Tool tool in Tools.Descendants)
             {
-                sample.Process((BeldeVia.ITool)tool, gpuDevices);
+                sample.Process(tool, gpuDevices);
             }
             return sample;
         }

@@ -22,7 +22,7 @@ namespace BeldeVia.Training
             doc.Load(reader);
             // Every view element at any depth becomes a View that fetches its images from the
             // library by uuid.
-            return doc.SelectNodes("//view").Cast<XmlElement>().Select(elem => (IView)new View(elem, uuid => ((ILibraryAccess)tool.Stream.Workspace.LibraryAccess).ResourceGetImage(uuid.ToString()))).ToList();
+            return doc.SelectNodes("//view").Cast<XmlElement>().Select(elem => (IView)new View(elem, uuid => tool.Stream.Workspace.LibraryAccess.ResourceGetImage(uuid.ToString()))).ToList();
         }
 
         public static void ApplyPreview(Tool tool)

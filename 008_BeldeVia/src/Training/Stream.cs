@@ -124,7 +124,7 @@ namespace BeldeVia.Training
             // notified in both cases.
             private set
             {
-                if (((ILibraryAccess)Workspace.LibraryAccess).UseCaching)
+                if (Workspace.LibraryAccess.UseCaching)
                 {
                     if (_cachedStream != null)
                     {
@@ -144,7 +144,7 @@ namespace BeldeVia.Training
             get => _cachedStream?.Ready ?? false;
             private set
             {
-                if (((ILibraryAccess)Workspace.LibraryAccess).UseCaching)
+                if (Workspace.LibraryAccess.UseCaching)
                 {
                     if (_cachedStream != null)
                     {

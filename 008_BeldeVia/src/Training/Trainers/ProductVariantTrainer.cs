@@ -321,7 +321,7 @@ namespace BeldeVia.Training.Trainers
         {
             if (!ProductKnowledgeUseTotalEpochs)
                 return ProductKnowledgeEpochs;
-            var count = ((IDatabase)Database).List("product_set='" + productSet + "' and " + GoodFilter, "", true).Count();
+            var count = Database.List("product_set='" + productSet + "' and " + GoodFilter, "", true).Count();
             if (count == 0)
                 return ProductKnowledgeEpochs;
             return Math.Max((int)Math.Round((double)((float)ProductKnowledgeTotalEpochs / count)), 1);
