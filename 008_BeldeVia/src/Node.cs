@@ -137,8 +137,7 @@ namespace BeldeVia
 				// Expects "x,y" in invariant culture, e.g. "12.5,40" gives (12.5, 40). A missing
 				// or malformed value throws.
 				string[] strParts = Element.GetAttribute("position").Split(new char[] { ',' });
-				Point pos = new Point(double.Parse(strParts[0], CultureInfo.InvariantCulture), double.Parse(strParts[1], CultureInfo.InvariantCulture));
-				return pos;
+				return new Point(double.Parse(strParts[0], CultureInfo.InvariantCulture), double.Parse(strParts[1], CultureInfo.InvariantCulture));
 			}
 			set
 			{
