@@ -1025,10 +1025,10 @@ namespace BeldeVia.Training
                     return ToolTask.LabelCheck;
                 if (_status.CalcMaxBuffSize.IsBusy)
                     return ToolTask.CalcMaxBuffSize;
-                // When nothing is busy, 1000 cast to ToolTask is returned. The getters compare it
+                // When nothing is busy, ToolTask.None (1000) is returned. The getters compare it
                 // with task ids and fall back to their defaults unless some id equals 1000. The
                 // order of the checks sets priority when several tasks are busy.
-                return (ToolTask)1000;
+                return ToolTask.None;
             }
 
             public double Value
