@@ -956,9 +956,9 @@ namespace BeldeVia.Training
             {
                 _status = status;
 
-                var thiz = _status.tool;
-                if (thiz.ListRealtimeLossGraph == null)
-                    thiz.ListRealtimeLossGraph = new List<ILossGraphData>();
+                var tool = _status.tool;
+                if (tool.ListRealtimeLossGraph == null)
+                    tool.ListRealtimeLossGraph = new List<ILossGraphData>();
 
                 status.tool.PropertyChanged += (o, e) =>
                 {
@@ -981,18 +981,18 @@ namespace BeldeVia.Training
                     RaisePropertyChanged(nameof(CurrentEpoch));
 
                     // everything below here happens only for standard trainings, since for product variant trainings we have no loss graph to update
-                    if (!thiz.Type.IsStandard()) return;
+                    if (!tool.Type.IsStandard()) return;
 
                     // Both watchdogs (training and general) raise Progress on their own threads: one at a time
                     // reads the last cached index and appends, or Last() meets a list being resized.
-                    lock (thiz.ListRealtimeLossGraph)
+                    lock (tool.ListRealtimeLossGraph)
                     {
-                        var newLossData = thiz.GetLossGraphData(true);
+                        var newLossData = tool.GetLossGraphData(true);
                         if (newLossData != null && newLossData.Count != 0)
                         {
                             var lastIndex = newLossData.Last().Index;
 
-                            var lastRealTimeIndex = thiz.ListRealtimeLossGraph.Count == 0 ? 0 : thiz.ListRealtimeLossGraph.Last().Index;
+                            var lastRealTimeIndex = tool.ListRealtimeLossGraph.Count == 0 ? 0 : tool.ListRealtimeLossGraph.Last().Index;
                             if (lastRealTimeIndex < lastIndex)
                             {
                                 // The stop check compares CountEpochs with the last index already
@@ -1000,18 +1000,18 @@ namespace BeldeVia.Training
                                 // update after the cache has reached CountEpochs. ParametersBase must
                                 // implement IToolParametersStandard here, or the cast yields null and
                                 // this throws.
-                                if (thiz.Type.IsStandard() && (thiz.ParametersBase as IToolParametersStandard).CountEpochs <= lastRealTimeIndex &&
-                                    thiz.TrainingStatus != ToolTrainingStatus.Stop)
-                                    thiz.TrainingStatus = ToolTrainingStatus.Stop;
+                                if (tool.Type.IsStandard() && (tool.ParametersBase as IToolParametersStandard).CountEpochs <= lastRealTimeIndex &&
+                                    tool.TrainingStatus != ToolTrainingStatus.Stop)
+                                    tool.TrainingStatus = ToolTrainingStatus.Stop;
 
-                                ((List<ILossGraphData>)thiz.ListRealtimeLossGraph).AddRange(newLossData);
+                                ((List<ILossGraphData>)tool.ListRealtimeLossGraph).AddRange(newLossData);
                             }
                         }
                     }
 
                     // This fires on every Progress change of a standard tool, even when no new
                     // points were appended.
-                    thiz.LossGraphUpdated?.Invoke(this, System.EventArgs.Empty);
+                    tool.LossGraphUpdated?.Invoke(this, System.EventArgs.Empty);
                 };
             }
 
@@ -1084,7 +1084,7 @@ namespace BeldeVia.Training
             {
                 get
                 {
-                    var thiz = _status.tool;
+                    var tool = _status.tool;
                     var tmpDescription = Description;
                     if (string.IsNullOrEmpty(tmpDescription)) return "";
 
@@ -1092,11 +1092,11 @@ namespace BeldeVia.Training
                     var isProcessing = _status.Processing.IsBusy;
 
                     // if we're in training or processing, we need to prefix with what type of data we're training/processing
-                    if (!(isTraining || isProcessing) || (thiz.Type != ToolType.GreenProductVariant && thiz.Type != ToolType.RedProductVariant))
+                    if (!(isTraining || isProcessing) || (tool.Type != ToolType.GreenProductVariant && tool.Type != ToolType.RedProductVariant))
                         return Description;
 
-                    var productVariantParam = (IProductVariantParameters)thiz.ParametersBase;
-                    var pvt = (ProductVariantTrainer)((IProductVariantTool)thiz).ProductVariantTrainer;
+                    var productVariantParam = (IProductVariantParameters)tool.ParametersBase;
+                    var pvt = (ProductVariantTrainer)((IProductVariantTool)tool).ProductVariantTrainer;
 
                     // Product knowledge shows the single product set. Otherwise the defect tag
                     // lists the sets selected for defect training while training, and the trained
