@@ -117,14 +117,14 @@ namespace BeldeVia.Runtime
         {
             get
             {
-                var wname = this._list.Find(w => w.UniqueName == name);
-                if (wname != null)
+                var workspace = this._list.Find(w => w.UniqueName == name);
+                if (workspace != null)
                 {
-                    return wname;
+                    return workspace;
                 }
                 if (this.CachedObj.Workspaces.FirstOrDefault(w => w.Id == name) == null) throw new System.ArgumentException(string.Format(BeldeVia.Properties.Resources.Error_WorkspaceNotFound, name));
-                this._list.Add(wname = new Workspace(this, name));
-                return wname;
+                this._list.Add(workspace = new Workspace(this, name));
+                return workspace;
             }
         }
 
