@@ -95,6 +95,8 @@ namespace BeldeVia.Training.GUI
             }
             catch (System.Exception ex)
             {
+                ((NamedPipeServerStream)iar.AsyncState).Close();
+                Listen();
                 MessageBox.Show(ex.Message);
             }
         }
