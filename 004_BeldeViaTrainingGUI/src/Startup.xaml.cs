@@ -22,8 +22,8 @@ namespace BeldeVia.Training.GUI
     public partial class Startup : Window, INotifyPropertyChanged
     {
         /// <summary>
-        /// Set by the Continue handler or through ConnectUriBuilder; CorrectUriBuilder needs it set
-        /// when the address box has errors.
+        /// Set by the Continue handler or through ConnectUriBuilder; CorrectUriBuilder creates it
+        /// when the address box has errors and none was set.
         /// </summary>
         UriBuilder uriBuilder;
 
@@ -154,9 +154,8 @@ namespace BeldeVia.Training.GUI
         {
             get
             {
-                // Reads the stored flag, not ConnectToService, so ShowService and ShowLocal play
-                // no part here.
-                if (!Training.GUI.Properties.Settings.Default.ConnectToService)
+                // Reads ConnectToService, so a hidden local option counts as the service choice.
+                if (!ConnectToService)
                 {
                     return true;
                 }
@@ -271,6 +270,8 @@ namespace BeldeVia.Training.GUI
             if (numErrors != 0)
             {
                 // A box with errors falls back to localhost:46892.
+                if (ConnectUriBuilder == null)
+                    ConnectUriBuilder = new UriBuilder();
                 ConnectUriBuilder.Host = "localhost";
                 ConnectUriBuilder.Port = 46892;
             }
