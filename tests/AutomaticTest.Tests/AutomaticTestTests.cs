@@ -56,6 +56,17 @@ public class AutomaticTestTests
         Assert.All(steps, s => Assert.True(descriptions.Contains(s.Content), $"{name}: {s.Content}"));
     }
 
+    [Theory, MemberData(nameof(AcceptanceLists))]
+    public void EveryToolSelectedByNameIsCreatedEarlierInTheList(string name, List<ISample> steps)
+    {
+        var created = new HashSet<string>();
+        foreach (var s in steps)
+        {
+            if (s.Content == "Create Tool") created.Add(s.Parameter.ToolTest.ToolName);
+            if (s.Content == "Select Tool") Assert.True(created.Contains(s.Parameter.ToolTest.SelectedToolName), $"{name}: {s.Parameter.ToolTest.SelectedToolName}");
+        }
+    }
+
     [Fact]
     public void CloneCopiesEveryParameterAndSharesNothing()
     {
