@@ -298,7 +298,7 @@ namespace AutomaticTest.ViewModel
 
                 // Becomes true once an issue was created. After that, a failure does not start
                 // another login attempt.
-                var ignoreMC = false;
+                var issueCreated = false;
                 if (loginView.DialogResult == true)
                 {
                     try
@@ -306,7 +306,7 @@ namespace AutomaticTest.ViewModel
                         var result = await CreateIssue(m.ErrorMsg, RESULT_FOLDER, loginView.idTxt.Text.Trim(), loginView.psTxt.Text.Trim());
                         if (result != null)
                         {
-                            ignoreMC = true;
+                            issueCreated = true;
                             CreateIssueFolder(result);
 
                             // Every open ErrorReport window gets its close button re-enabled and
@@ -329,7 +329,7 @@ namespace AutomaticTest.ViewModel
                         // again, for example bad credentials or a CreateIssue error. Cancelling
                         // the dialog ends the loop, because only DialogResult == true gets here.
                         LogMessage.Add($"[ERROR] {e.Message}");
-                        if (!ignoreMC)
+                        if (!issueCreated)
                         {
                             await Task.Run(() => LoginAndCreate(m));
                         }
