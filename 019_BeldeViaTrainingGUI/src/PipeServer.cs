@@ -76,11 +76,11 @@ namespace BeldeVia.Training.GUI
 
                 // The callback runs on a new thread so a slow handler does not delay reopening the
                 // pipe; it must marshal to the UI thread itself.
-                var dummy = new Thread(() =>
+                var messageThread = new Thread(() =>
                 {
                     OnMessage(stringData);
                 });
-                dummy.Start();
+                messageThread.Start();
 
                 //Kill current pipe
                 Server.Close();
