@@ -111,5 +111,26 @@ namespace BeldeVia.ObjectModel.Tests
 
             library.Verify(l => l.OptimizeTensorRT(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), It.IsAny<ToolName>(), TensorRTMode.Basic, 1, 224, 160, 1, null));
         }
+
+        [Fact]
+        public void AnomalyDetectionAutoThresholdCoversEveryView()
+        {
+            library.Setup(l => l.ListTools(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), null)).Returns(
+                "<tool_tree><tool id='anomaly' type='anomaly_detection' uuid='5b0b7a5c-8d9e-4f3a-9e7c-444444444444'><status ready='true' busy='false'/></tool></tool_tree>");
+            library.Setup(l => l.GetDatabaseSummary(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), It.IsAny<ToolName>(), "", null)).Returns(
+                "<database_summary><all><views>" +
+                "<view name='few'><negatives range='[0.1,0.3]' count='3'>0.1 0.2 0.3</negatives><positives range='[0,0]' count='0'/></view>" +
+                "<view name='mixed'><negatives range='[0.2,0.4]' count='2'>0.2 0.4</negatives><positives range='[0.6,0.9]' count='1'/></view>" +
+                "</views></all></database_summary>");
+            library.Setup(l => l.ListDatabase(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), It.IsAny<ToolName>(), It.IsAny<string>(), It.IsAny<string>(), It.IsAny<bool>(), null)).Returns("<database filtered_views='0' scanning='false'/>");
+            string thresholds = null;
+            library.Setup(l => l.SetParameter(It.Is<string>(p => p.EndsWith("/region_thresholds")), It.IsAny<string>(), null))
+                .Callback<string, string, ILibraryAccessContext>((path, value, context) => thresholds = value);
+
+            ((Training.IRedTool)Tool("anomaly")).AutoThreshold();
+
+            Assert.Contains("\"few\"", thresholds);
+            Assert.Contains("\"mixed\"", thresholds);
+        }
     }
 }
