@@ -109,6 +109,18 @@ namespace BeldeVia.VisionPro.Tests
             Assert.Same(red.HeatMapImage, root2.Content);
         }
 
+        [Fact]
+        public void RecordConfigurationWithoutOneToolKindLeavesThoseToolsAsTheyAre()
+        {
+            var root = new Record(null, "root");
+            root.SubRecords.Add(BlueRecord());
+            root.SubRecords.Add(GreenRecord(new Image(Samples.Image(1, 8, 12, 10))));
+
+            JsonConvert.DeserializeObject<RecordConfiguration>("{\"BlueTools\":{}}").ApplyRecordConfiguration(root);
+
+            Assert.True(((GreenToolRecord)root.SubRecords[1]).IsHeatMapVisible());
+        }
+
         /// <summary>Draws regions as their outer polygon; the "heat map" is a blank image of the same size.</summary>
         private class RegionOutlines : ICreateRedToolGraphics
         {
