@@ -92,32 +92,32 @@ namespace BeldeVia.Training.ToolExtensions
             var dictionary = new Dictionary<string, double>();
             foreach (XmlElement childNode in xmlNode.SelectNodes("*[@name]"))
             {
-                string text = childNode.Attributes["name"].Value.Trim();
-                Interval input = Interval.Parse(childNode.SelectSingleNode("negatives").Attributes["range"].Value);
+                string name = childNode.Attributes["name"].Value.Trim();
+                Interval negatives = Interval.Parse(childNode.SelectSingleNode("negatives").Attributes["range"].Value);
                 Interval.Parse(childNode.SelectSingleNode("positives").Attributes["range"].Value);
-                int num = int.Parse(childNode.SelectSingleNode("negatives").Attributes["count"].Value);
+                int negativeCount = int.Parse(childNode.SelectSingleNode("negatives").Attributes["count"].Value);
                 // A view with no positives gets a threshold from its negative scores alone.
                 if (int.Parse(childNode.SelectSingleNode("positives").Attributes["count"].Value) == 0)
                 {
                     // With fewer than 20 negatives the upper bound of the negative range is used,
                     // and the loop moves on to the next view.
-                    if (num < 20)
+                    if (negativeCount < 20)
                     {
-                        dictionary[text] = input.Upper;
+                        dictionary[name] = negatives.Upper;
                         continue;
                     }
 
-                    List<double> list = ParseScores(childNode.SelectSingleNode("negatives").InnerText);
+                    List<double> scores = ParseScores(childNode.SelectSingleNode("negatives").InnerText);
                     // Takes the 95th-percentile score by index, assuming the list is sorted
                     // ascending; for example 40 scores give index (int)(40 * 0.95) = 38.
-                    double num2 = list[(int)((double)list.Count() * 0.95)];
-                    dictionary[text] = num2;
+                    double threshold = scores[(int)(scores.Count() * 0.95)];
+                    dictionary[name] = threshold;
                 }
                 else
                 {
                     // When positives exist, the upper bound of the negative range becomes the
                     // threshold.
-                    dictionary[text] = input.Upper;
+                    dictionary[name] = negatives.Upper;
                 }
             }
 
@@ -181,23 +181,23 @@ namespace BeldeVia.Training.ToolExtensions
                 // Counts regions labeled with this class; a class name containing a quote changes
                 // the filter.
                 IReadOnlyList<SortedViewKey> list = tool.Database.List("region![name='" + attribute + "']").ToList();
-                int num = 0;
-                foreach (SortedViewKey item2 in list)
+                int trainedCount = 0;
+                foreach (SortedViewKey key in list)
                 {
-                    ReadOnlyCollection<IRedView> views = tool.Database.GetMarking(item2)?.Views;
+                    ReadOnlyCollection<IRedView> views = tool.Database.GetMarking(key)?.Views;
                     // A region counts only if at least one of its labeled views is marked for
                     // training.
-                    if (views == null || views == null || !views.OfType<ILabeledView>().Any((ILabeledView view) => view.Train))
+                    if (views == null || !views.OfType<ILabeledView>().Any((ILabeledView view) => view.Train))
                     {
                         continue;
                     }
 
-                    num++;
+                    trainedCount++;
                 }
 
                 // Fewer than MinTrainSet (4) training regions fails the class; every failing class
                 // is still collected, not just the first.
-                if (num < 4)
+                if (trainedCount < MinTrainSet)
                 {
                     result = false;
                     checkTrainclass?.Add(attribute);
@@ -302,10 +302,10 @@ namespace BeldeVia.Training.ToolExtensions
                     XmlNodeList xmlNodeList = xmlDocument.SelectSingleNode("database_summary/tags").SelectNodes("tag");
                     foreach (XmlNode item in xmlNodeList)
                     {
-                        int num = int.Parse(item.Attributes["labeled"].Value);
+                        int labeled = int.Parse(item.Attributes["labeled"].Value);
                         // Tags with zero labels are listed as incomplete here, unlike in
                         // CalculateAndCheckLabeledView.
-                        if (num < MinLabelCheckerViewCount)
+                        if (labeled < MinLabelCheckerViewCount)
                         {
                             list.Add(item.Attributes["name"].Value);
                         }
@@ -336,8 +336,8 @@ namespace BeldeVia.Training.ToolExtensions
                     foreach (XmlElement item in enumerable)
                     {
                         string attribute = item.GetAttribute("name");
-                        IReadOnlyList<SortedViewKey> list2 = tool.Database.List("region![name='" + attribute + "']").ToList();
-                        if (list2.Count < 5)
+                        IReadOnlyList<SortedViewKey> views = tool.Database.List("region![name='" + attribute + "']").ToList();
+                        if (views.Count < MinLabelCheckerViewCount)
                         {
                             list.Add(attribute);
                         }
