@@ -54,22 +54,22 @@ namespace BeldeVia.Training.ModelExtensions
         public static void Reorder(this INodeModel model)
         {
             // Sorted Y positions; an empty model makes the array size below negative and throws.
-            List<double> list = model.Nodes.Select((INode n) => n.Position.Y).OrderBy((double d) => (d)).ToList();
-            double[] array = new double[list.Count - 1];
-            for (int i = 0; i < list.Count - 1; i++)
+            List<double> sortedY = model.Nodes.Select((INode n) => n.Position.Y).OrderBy((double d) => (d)).ToList();
+            double[] gaps = new double[sortedY.Count - 1];
+            for (int i = 0; i < sortedY.Count - 1; i++)
             {
-                array[i] = list[i + 1] - list[i];
+                gaps[i] = sortedY[i + 1] - sortedY[i];
             }
 
             // A gap larger than half the mean node size starts a new line; for example a mean size
             // of 20 splits lines at gaps over 10.
             double lineStep = model.Nodes.Average((INode n) => n.Size) / 2.0;
             List<double> breaks = new List<double>();
-            for (int j = 0; j < array.Length; j++)
+            for (int j = 0; j < gaps.Length; j++)
             {
-                if (array[j] > lineStep)
+                if (gaps[j] > lineStep)
                 {
-                    breaks.Add(list[j + 1]);
+                    breaks.Add(sortedY[j + 1]);
                 }
             }
 
@@ -82,11 +82,11 @@ namespace BeldeVia.Training.ModelExtensions
             {
                 // The first break above a node's Y identifies its line; nodes are ordered by line,
                 // then by X.
-                double num2 = breaks.First((double b) => b > l.Position.Y);
-                double num3 = breaks.First((double b) => b > r.Position.Y);
-                if (num2 != num3)
+                double leftLine = breaks.First((double b) => b > l.Position.Y);
+                double rightLine = breaks.First((double b) => b > r.Position.Y);
+                if (leftLine != rightLine)
                 {
-                    return num2.CompareTo(num3);
+                    return leftLine.CompareTo(rightLine);
                 }
                 else
                 {
@@ -130,71 +130,68 @@ namespace BeldeVia.Training.ModelExtensions
                 throw new InvalidOperationException(String.Format(Extensions.Properties.Resources.NoMatchesFoundToOptimizeModel0, model.Name));
             }
 
-            int num = 0;
-            var list2 = new List<List<string>>();
-            var list3 = new List<Vector>();
-            var list4 = new List<Vector>();
-            var list5 = new List<double[]>();
+            var fieldings = new List<List<string>>();
+            var positionSums = new List<Vector>();
+            var directionSums = new List<Vector>();
+            var poses = new List<double[]>();
             foreach (INode node in model.Nodes)
             {
                 // There is one accumulator per node; match features are assumed to share the
                 // model's node order and count.
-                list3.Add(new Vector(0.0, 0.0));
-                list4.Add(new Vector(0.0, 0.0));
-                list2.Add(new List<string>());
+                positionSums.Add(new Vector(0.0, 0.0));
+                directionSums.Add(new Vector(0.0, 0.0));
+                fieldings.Add(new List<string>());
             }
 
             foreach (SortedViewKey sortedViewKey in sortedViewKeys)
             {
                 IBlueView blueView = database.GetMarking(sortedViewKey).Views[sortedViewKey.Index];
                 var models = labeled ? ((IBlueLabeledView)blueView).LabeledMatches : blueView.Matches;
-                foreach (INodeModelMatch item in models.OfType<INodeModelMatch>())
+                foreach (INodeModelMatch match in models.OfType<INodeModelMatch>())
                 {
-                    list5.Add(new double[6]
+                    poses.Add(new double[6]
                     {
-                        item.Orientation,
-                        item.Scale,
-                        item.AspectRatio,
-                        item.Shear,
-                        item.Position.X / (double)blueView.Size.Width,
-                        item.Position.Y / (double)blueView.Size.Height
+                        match.Orientation,
+                        match.Scale,
+                        match.AspectRatio,
+                        match.Shear,
+                        match.Position.X / blueView.Size.Width,
+                        match.Position.Y / blueView.Size.Height
                     });
 
-                    Matrix matrix = item.Pose;
+                    Matrix matrix = match.Pose;
                     // The inverse pose maps feature positions back into model coordinates before
                     // they are averaged.
                     matrix.Invert();
-                    for (int i = 0; i < item.Features.Count; i++)
+                    for (int i = 0; i < match.Features.Count; i++)
                     {
-                        IFeature feature = item.Features[i];
+                        IFeature feature = match.Features[i];
                         if (feature.Name != "")
                         {
-                            list2[i].Add(feature.Name);
+                            fieldings[i].Add(feature.Name);
                         }
 
-                        list3[i] += (Vector)matrix.Transform(feature.Position);
+                        positionSums[i] += (Vector)matrix.Transform(feature.Position);
                         // Angles are averaged as unit vectors so that values near plus or minus pi
                         // do not cancel out.
-                        list4[i] += matrix.Transform(new Vector(Math.Cos(feature.Angle), Math.Sin(feature.Angle)));
-
-                        num++;
+                        directionSums[i] += matrix.Transform(new Vector(Math.Cos(feature.Angle), Math.Sin(feature.Angle)));
                     }
                 }
             }
 
-            Interval[] array = new Interval[6];
+            Interval[] ranges = new Interval[6];
             for (int j = 0; j < 6; j++)
             {
                 // Each range starts at the first match, which exists because an empty view list
                 // has already thrown.
-                array[j] = new Interval(list5[0][j], list5[0][j]);
+                ranges[j] = new Interval(poses[0][j], poses[0][j]);
             }
 
-            foreach (double[] item2 in list5)
+            foreach (double[] pose in poses)
             {
                 for (int k = 0; k < 6; k++)
                 {
-                    array[k].Extend(item2[k]);
+                    ranges[k].Extend(pose[k]);
                 }
             }
 
@@ -202,43 +199,43 @@ namespace BeldeVia.Training.ModelExtensions
             {
                 // Rounding to four decimals removes float noise before snapping; for example
                 // 1.00000001 becomes 1.0 instead of ceiling to 1.05.
-                array[l].Upper = Math.Round(array[l].Upper * 10000.0) * 0.0001;
-                array[l].Lower = Math.Round(array[l].Lower * 10000.0) * 0.0001;
+                ranges[l].Upper = Math.Round(ranges[l].Upper * 10000.0) * 0.0001;
+                ranges[l].Lower = Math.Round(ranges[l].Lower * 10000.0) * 0.0001;
                 // Angle snaps outward to 5 degrees and the other parameters to 0.05; for example a
                 // scale of 0.93 to 1.02 becomes 0.90 to 1.05.
-                double num2 = ((l > 0) ? 0.05 : 5.0.DegreesToRadians());
-                array[l].Upper = Math.Ceiling(array[l].Upper / num2) * num2;
-                array[l].Lower = Math.Floor(array[l].Lower / num2) * num2;
+                double step = ((l > 0) ? 0.05 : 5.0.DegreesToRadians());
+                ranges[l].Upper = Math.Ceiling(ranges[l].Upper / step) * step;
+                ranges[l].Lower = Math.Floor(ranges[l].Lower / step) * step;
             }
 
             if (searchSpace)
             {
-                model.SearchSpace.Angle = array[0];
-                model.SearchSpace.Scale = array[1];
-                model.SearchSpace.AspectRatio = array[2];
-                model.SearchSpace.Shear = array[3];
-                model.SearchSpace.X = array[4];
-                model.SearchSpace.Y = array[5];
+                model.SearchSpace.Angle = ranges[0];
+                model.SearchSpace.Scale = ranges[1];
+                model.SearchSpace.AspectRatio = ranges[2];
+                model.SearchSpace.Shear = ranges[3];
+                model.SearchSpace.X = ranges[4];
+                model.SearchSpace.Y = ranges[5];
             }
 
-            for (int m = 0; m < (model.Nodes as IModelItemList<INode>).Count; m++)
+            for (int m = 0; m < model.Nodes.Count; m++)
             {
-                INode node2 = (model.Nodes as IModelItemList<INode>)[m];
+                INode node = model.Nodes[m];
                 if (nodeFielding)
                 {
-                    node2.Fielding = list2[m];
+                    node.Fielding = fieldings[m];
                 }
 
                 if (nodePosition)
                 {
                     // Dividing by the view count, not the match count, assumes one match per view.
-                    node2.Position = (Point)(list3[m] / (double)sortedViewKeys.Count);
+                    node.Position = (Point)(positionSums[m] / sortedViewKeys.Count);
                 }
 
-                if (nodeOrientation && node2.Oriented)
+                if (nodeOrientation && node.Oriented)
                 {
-                    Vector vector = list4[m] / (double)sortedViewKeys.Count;
-                    node2.Angle = Math.Atan2(vector.Y, vector.X);
+                    Vector vector = directionSums[m] / sortedViewKeys.Count;
+                    node.Angle = Math.Atan2(vector.Y, vector.X);
                 }
             }
         }
