@@ -11,24 +11,24 @@ namespace BeldeVia
         /// <summary>
         /// Checks if the specified image is identical to the object you're calling it on.
         /// </summary>
-        /// <param name="images"></param>
+        /// <param name="image"></param>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static bool Compare(this IImage images, IImage target)
+        public static bool Compare(this IImage image, IImage target)
         {
             // Returns true only when both bitmaps have equal size and every byte of their locked
             // buffers matches, so a difference in pixel format or row padding also counts as
             // unequal.
-            Bitmap bitmap = images.Bitmap;
-            Bitmap target2 = target.Bitmap;
+            Bitmap bitmap = image.Bitmap;
+            Bitmap targetBitmap = target.Bitmap;
 
-            if (bitmap.Width != target2.Width || bitmap.Height != target2.Height || bitmap.PixelFormat != target2.PixelFormat)
+            if (bitmap.Width != targetBitmap.Width || bitmap.Height != targetBitmap.Height || bitmap.PixelFormat != targetBitmap.PixelFormat)
             {
                 return false;
             }
 
             BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
-            BitmapData bitmapData2 = target2.LockBits(new Rectangle(0, 0, target2.Width, target2.Height), ImageLockMode.ReadOnly, target2.PixelFormat);
+            BitmapData bitmapData2 = targetBitmap.LockBits(new Rectangle(0, 0, targetBitmap.Width, targetBitmap.Height), ImageLockMode.ReadOnly, targetBitmap.PixelFormat);
 
             try
             {
@@ -59,7 +59,7 @@ namespace BeldeVia
             {
                 // Both locks are released even on an early return from the loop.
                 bitmap.UnlockBits(bitmapData);
-                target2.UnlockBits(bitmapData2);
+                targetBitmap.UnlockBits(bitmapData2);
             }
 
             return true;
