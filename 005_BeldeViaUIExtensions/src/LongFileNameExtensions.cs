@@ -7,7 +7,7 @@ namespace BeldeVia.UI.Extensions
     public static class LongFileNameExtensions
     {
         public const string longFileNamePrefix = @"\\?\";
-        private const string forbiddenChararcters = "<>:\"/|?*\0";
+        private const string forbiddenCharacters = "<>:\"/|?*\0";
 
         public static string[] getLongFileNames(this OpenFileDialog dialog, bool validate = false)
         {
@@ -22,18 +22,18 @@ namespace BeldeVia.UI.Extensions
                 // Takes the text after the last backslash, or the whole path when there is none,
                 // so characters in directory names are not checked.
                 var fileName = name.Substring(name.LastIndexOf('\\') + 1);
-                bool containsForbiddenCharacters = true;
-                foreach (var character in forbiddenChararcters)
+                bool hasNoForbiddenCharacter = true;
+                foreach (var character in forbiddenCharacters)
                 {
                     if (fileName.Contains(character.ToString()))
                     {
-                        containsForbiddenCharacters = false;
+                        hasNoForbiddenCharacter = false;
                         break;
                     }
                 }
 
                 // A name is kept only when none of the listed characters occur in it.
-                if (containsForbiddenCharacters)
+                if (hasNoForbiddenCharacter)
                     validNames.Add(name);
             }
 
