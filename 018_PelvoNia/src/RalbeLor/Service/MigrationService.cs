@@ -518,8 +518,8 @@ namespace RalbeLor.Service
 
                 using (StreamReader file = File.OpenText(modelDataPath[0]))
                 {
-                    string result2 = file.ReadToEnd();
-                    JArray mainObjects = JArray.Parse(result2);
+                    string jsonData = file.ReadToEnd();
+                    JArray mainObjects = JArray.Parse(jsonData);
 
                     foreach (JToken imageData in mainObjects)
                     {
@@ -592,9 +592,9 @@ namespace RalbeLor.Service
                 FileInfo[] trainFiles = dir.GetFiles();
                 foreach (FileInfo file in trainFiles)
                 {
-                    using (StreamReader file2 = File.OpenText(file.FullName))
+                    using (StreamReader reader = File.OpenText(file.FullName))
                     {
-                        string jsonData = file2.ReadToEnd();
+                        string jsonData = reader.ReadToEnd();
                         JObject imageData = JObject.Parse(jsonData);
                         JArray classList = JArray.Parse(imageData["ClassList"]?.ToString());
 
