@@ -213,7 +213,7 @@ namespace BeldeVia.Training.GUI.Plugins.ScriptEditor.ViewModels
             else
             {
                 //Add * to the current tab header
-                currentFileName = currentFileName += "*";
+                currentFileName += "*";
                 ScriptEditorView.TabItemSetHeader(currentFileName);
             }
         }
