@@ -480,7 +480,7 @@ namespace BeldeVia.Training.UI.ViewModels
       // The new condition is combined with the current overview filter using "and", so the result
       // stays inside the current filter.
       if (!string.IsNullOrWhiteSpace(Filter))
-        filter.Value = Filter + " and " + filter.Value;
+        filter.Value = "(" + Filter + ") and " + filter.Value;
 
       Messenger.Default.Send(new FilterRequestedMessage(filter), Database);
     }
@@ -553,7 +553,7 @@ namespace BeldeVia.Training.UI.ViewModels
           if (untrained)
             filter.Value += " and not trained";
           if (!string.IsNullOrEmpty(Filter))
-            filter.Value += " and " + Filter;
+            filter.Value += " and (" + Filter + ")";
           Messenger.Default.Send(new FilterRequestedMessage(filter), Database);
         }
         catch (BeldeVia.Exception e)
