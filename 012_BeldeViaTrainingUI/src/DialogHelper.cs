@@ -17,14 +17,14 @@ namespace BeldeVia.Training.UI
         internal static bool HasIncrementalLearning(ITool tool)
         {
             string preTrainedModelName;
-            IToolParametersHighDetail highDetail = (tool as ITool).ParametersBase as IToolParametersHighDetail;
+            IToolParametersHighDetail highDetail = tool.ParametersBase as IToolParametersHighDetail;
             if (highDetail != null)
             {
                 preTrainedModelName = highDetail.PreTrainedModelName;
             }
             else
             {
-                var normalDetail = (tool as ITool).ParametersBase as IToolParameters;
+                var normalDetail = tool.ParametersBase as IToolParameters;
                 preTrainedModelName = normalDetail != null ? normalDetail.PreTrainedModelName : string.Empty;
             }
 

@@ -87,7 +87,7 @@ namespace BeldeVia.Training.UI
 
 				// Assumes the item template holds a TextBox; if none is found the next line
 				// throws.
-				var textBox = (TextBox)FindVisualChild<TextBox>(listBoxItem);
+				var textBox = FindVisualChild<TextBox>(listBoxItem);
 
 				textBox.Focus();
 				textBox.CaretIndex = textBox.Text.Length;

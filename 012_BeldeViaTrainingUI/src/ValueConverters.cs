@@ -122,7 +122,7 @@ namespace BeldeVia.Training.UI
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 

@@ -155,11 +155,11 @@ namespace BeldeVia.Training.UI.ViewModels {
                 if(_FilterString == null)
                     switch(TargetMode) {
                         case BlueRegionOfInterestTargetMode.Features:
-                            _FilterString = ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).FeatureFilter;
+                            _FilterString = RegionOfInterestParameters.FeatureFilter;
                             break;
                         case BlueRegionOfInterestTargetMode.Matches:
                         case BlueRegionOfInterestTargetMode.MatchItems:
-                            _FilterString = ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).MatchFilter;
+                            _FilterString = RegionOfInterestParameters.MatchFilter;
                             break;
                         default:
                             throw new ArgumentOutOfRangeException();
@@ -174,11 +174,11 @@ namespace BeldeVia.Training.UI.ViewModels {
                 RaisePropertyChanged("DisplayFilterString");
                 switch(TargetMode) {
                     case BlueRegionOfInterestTargetMode.Features:
-                        ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).FeatureFilter = _FilterString;
+                        RegionOfInterestParameters.FeatureFilter = _FilterString;
                         break;
                     case BlueRegionOfInterestTargetMode.Matches:
                     case BlueRegionOfInterestTargetMode.MatchItems:
-                        ((IBlueRegionOfInterestParameters)RegionOfInterestParameters).MatchFilter = _FilterString;
+                        RegionOfInterestParameters.MatchFilter = _FilterString;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

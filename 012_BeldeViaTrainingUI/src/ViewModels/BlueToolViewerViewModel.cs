@@ -136,7 +136,7 @@ namespace BeldeVia.Training.UI.ViewModels
             {
                 // Create and paste entries go in at the position of the EditROI command, followed
                 // by a separator.
-                var baseMenu = ((IList<IMenuItemViewModel>)base.ContextMenuViewModel).InsertAtCommand(EditROI, new List<IMenuItemViewModel>
+                var baseMenu = base.ContextMenuViewModel.InsertAtCommand(EditROI, new List<IMenuItemViewModel>
                 {
                     CreateModelMenuItem,
                     new MenuItemViewModel(BeldeVia.UI.Properties.Resources.ViewerCommand_PasteLabel, PasteSelectionAtPointCommand) { AutomationId = "ViewerContextMenu_PasteFeatures", InputGestureText = "Ctrl+V" },
@@ -154,7 +154,7 @@ namespace BeldeVia.Training.UI.ViewModels
                         ShowRoundFeatureGraphicsMenuItemViewModel
                     });
 
-                    baseMenu = ((IList<IMenuItemViewModel>)baseMenu).InsertAtCommand(ToggleOverlay, new List<IMenuItemViewModel> { displayItem, new SeparatorMenuItemViewModel() });
+                    baseMenu = baseMenu.InsertAtCommand(ToggleOverlay, new List<IMenuItemViewModel> { displayItem, new SeparatorMenuItemViewModel() });
                 }
 
                 return baseMenu;

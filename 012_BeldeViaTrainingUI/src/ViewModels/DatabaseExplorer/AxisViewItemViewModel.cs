@@ -34,7 +34,7 @@ namespace BeldeVia.Training.UI.ViewModels.DatabaseExplorer
                 {
                     // Unlike the base class, the marking is fetched through the explorer's current
                     // filter, so Filter must have a value.
-                    marking = DatabaseExplorerViewModel.Database.GetMarking(Key, DatabaseExplorerViewModel.Filter.Value) as IMarking;
+                    marking = DatabaseExplorerViewModel.Database.GetMarking(Key, DatabaseExplorerViewModel.Filter.Value);
                 }
 
                 return marking;

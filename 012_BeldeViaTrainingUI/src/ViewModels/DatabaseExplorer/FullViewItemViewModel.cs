@@ -19,7 +19,7 @@ namespace BeldeVia.Training.UI.ViewModels.DatabaseExplorer
             : base(databaseExplorerViewModel, key)
         {
             // The initial size comes from the key; View replaces it once the real view is loaded.
-            Size = ((BeldeVia.Size)(key.Size)).wpf();
+            Size = key.Size.wpf();
         }
 
         IDatabase IViewSetsViewModel.Database
@@ -102,7 +102,7 @@ namespace BeldeVia.Training.UI.ViewModels.DatabaseExplorer
                     // changed nothing visible.
                     if ((oldView != null && !(oldView.Size.Equals(value.Size) && oldView.Pose.Equals(value.Pose))) || oldView == null)
                     {
-                        Size = ((BeldeVia.Size)(value.Size)).wpf();
+                        Size = value.Size.wpf();
                         RaisePropertyChanged("Size");
                         UpdateImage();
                     }

@@ -61,7 +61,7 @@ namespace BeldeVia.Training.UI.ViewModels.DatabaseExplorer
                 // Loaded once and cached until Update clears it.
                 if (marking == null)
                 {
-                    marking = DatabaseExplorerViewModel.Database.GetMarking(Key) as IMarking;
+                    marking = DatabaseExplorerViewModel.Database.GetMarking(Key);
                 }
 
                 return marking;
@@ -78,7 +78,7 @@ namespace BeldeVia.Training.UI.ViewModels.DatabaseExplorer
                 // A negative index denotes a key without a single view, so View stays null.
                 if (view == null && Key.Index >= 0)
                 {
-                    view = Marking.Views[Key.Index] as IView;
+                    view = Marking.Views[Key.Index];
                 }
                 return view;
             }
