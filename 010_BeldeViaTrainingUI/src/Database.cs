@@ -7,7 +7,7 @@ using BeldeVia.UI;
 
 namespace BeldeVia.Training.UI
 {
-	// Filter is BeldeVia.Training.Filter (part 011), the same class, which the tools' recent filters hold.
+	// Filter is BeldeVia.Training.Filter, the same class, which the tools' recent filters hold.
 
     public enum EditingMode
     {

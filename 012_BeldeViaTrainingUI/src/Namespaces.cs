@@ -1,4 +1,4 @@
-// Namespaces the first commit's files import without using a type from them.
+// Namespaces that files import without using a type from them.
 namespace BeldeVia.Training.UI.Interfaces { }
 namespace BeldeVia.UI.Interfaces { }
 namespace BeldeVia.Training.UI.Windows { }
