@@ -26,6 +26,30 @@ namespace TrainingUI.Tests
             Assert.Equal(table.OrderBy(e => e.Key), read.OrderBy(e => e.Key));
         }
 
+        public class TableHolder
+        {
+            public CurrentItemTable CurrentItemTable;
+            public string Next;
+        }
+
+        [Theory]
+        [InlineData(0)]
+        [InlineData(2)]
+        public void CurrentItemTable_LeavesTheMembersAfterItToTheSerializer(int entries)
+        {
+            var holder = new TableHolder { CurrentItemTable = new CurrentItemTable(), Next = "next" };
+            for (var i = 0; i < entries; i++)
+                holder.CurrentItemTable[Guid.NewGuid()] = Guid.NewGuid();
+            var serializer = new XmlSerializer(typeof(TableHolder));
+            var text = new StringWriter();
+            serializer.Serialize(text, holder);
+
+            var read = (TableHolder)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Equal(entries, read.CurrentItemTable.Count);
+            Assert.Equal("next", read.Next);
+        }
+
         [Fact]
         public void ImageFileProvider_KeepsTheFolderStructureBelowADroppedFolder()
         {
