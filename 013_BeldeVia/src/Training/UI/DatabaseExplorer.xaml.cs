@@ -208,7 +208,8 @@ namespace BeldeVia.Training.UI {
                     });
 
                     var displayChannelFormat = Dispatcher.Invoke(() => DatabaseExplorer.DisplayChannelFormat);
-                    using (var img = (DatabaseExplorer.Database as IToolDatabase).GetViewImage(Key, displayChannelFormat, (uint)((DatabaseExplorer.ActualWidth - 25) / maxSize * View.Size.Width))) {
+                    var actualWidth = DatabaseExplorer.Dispatcher.Invoke(() => DatabaseExplorer.ActualWidth);
+                    using (var img = (DatabaseExplorer.Database as IToolDatabase).GetViewImage(Key, displayChannelFormat, (uint)((actualWidth - 25) / maxSize * View.Size.Width))) {
                         image = img.BitmapSource;
                     }
                 }
