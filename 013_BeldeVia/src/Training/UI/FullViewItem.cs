@@ -28,13 +28,14 @@ namespace BeldeVia.Training.UI
                 {
                     ImageLoadFailed = null;
                     string format = Dispatcher.Invoke(() => DatabaseExplorer.DisplayChannelFormat);
+                    var actualWidth = DatabaseExplorer.Dispatcher.Invoke(() => DatabaseExplorer.ActualWidth);
                     try
                     {
                         // A non-negative view index on a tool database loads the posed view image.
                         // Otherwise the whole frame is loaded.
                         using (var img = ((ViewKey)Key).Index >= 0 && db is IToolDatabase ?
-                                (db as IToolDatabase).GetViewImage((ViewKey)Key, format, (uint)DatabaseExplorer.ActualWidth) :
-                                db.GetImage((FrameKey)Key, format, (uint)DatabaseExplorer.ActualWidth))
+                                (db as IToolDatabase).GetViewImage((ViewKey)Key, format, (uint)actualWidth) :
+                                db.GetImage((FrameKey)Key, format, (uint)actualWidth))
                             image = img.BitmapSource;
                     }
                     catch (Exception e)
