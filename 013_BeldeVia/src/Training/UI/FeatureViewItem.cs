@@ -73,7 +73,8 @@ namespace BeldeVia.Training.UI
                     // give 800/(4·50·1.1)·1000 ≈ 3636.
                     double maxDimension = Features.Max(f => f.Size.Width);
                     string format = Dispatcher.Invoke(() => DatabaseExplorer.DisplayChannelFormat);
-                    using (var viewImage = (DatabaseExplorer.Database as IToolDatabase).GetViewImage((ViewKey)Key, format, (uint)(DatabaseExplorer.ActualWidth / (Columns * maxDimension * 1.1) * View.Size.Width)))
+                    var columnWidth = Dispatcher.Invoke(() => DatabaseExplorer.ActualWidth / Columns);
+                    using (var viewImage = (DatabaseExplorer.Database as IToolDatabase).GetViewImage((ViewKey)Key, format, (uint)(columnWidth / (maxDimension * 1.1) * View.Size.Width)))
                         image = viewImage.BitmapSource;
                 }
                 return image;
