@@ -77,7 +77,7 @@ namespace BeldeVia.Training.UI
         {
             get
             {
-                return $"match[name='{SelectedModel.Name}' and score > {MatchThreshold}" +
+                return $"match[name='{SelectedModel.Name}' and score > {MatchThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture)}" +
                     $" and /{NameRegex}/.extract(view.filename)=feature_string] and not labeled";
             }
         }
