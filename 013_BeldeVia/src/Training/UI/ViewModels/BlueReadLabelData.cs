@@ -53,9 +53,9 @@ namespace BeldeVia.Training.UI.ViewModels
 
     public ICommand Preview
     {
-      // Preview shows matching views sorted by the chosen model's score; requires a selected
-      // model.
-      get { return new RelayCommand(() => ToolDatabaseExplorerViewModel.Filter = new Filter("", FilterString, "match[name='" + SelectedModel.Name + "']/score", true)); }
+      // Preview shows matching views sorted by the chosen model's score; without a selected
+      // model it does nothing.
+      get { return new RelayCommand(() => { if (SelectedModel != null) ToolDatabaseExplorerViewModel.Filter = new Filter("", FilterString, "match[name='" + SelectedModel.Name + "']/score", true); }); }
     }
 
     /// <summary>
