@@ -134,9 +134,8 @@ namespace BeldeVia.Training.UI
             get => IsSingle ? ModelItems.Single().FeatureFilter : null;
             set
             {
-                // Unlike the other setters this does not check IsSingle, so it expects exactly one
-                // region.
-                ModelItems.Single().FeatureFilter = value;
+                // Like the other setters this is ignored unless exactly one region is selected.
+                if (IsSingle) ModelItems.Single().FeatureFilter = value;
                 RaisePropertyChanged(nameof(FeatureFilter));
                 RaisePropertyChanged(nameof(RegionOccurrencesOverride));
             }
