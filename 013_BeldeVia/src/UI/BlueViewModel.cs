@@ -265,7 +265,7 @@ namespace BeldeVia.UI
 		{
 			// An empty name displays as a placeholder. The setter maps that placeholder back to an
 			// empty name.
-			get { return Feature != null && Feature.Name.Length > 0 ? Feature.Name : "�"; }
+			get { return !string.IsNullOrEmpty(Feature?.Name) ? Feature.Name : "�"; }
 			set
 			{
 				IBlueDatabase db = Parent.Context.Tool.Database as IBlueDatabase;
