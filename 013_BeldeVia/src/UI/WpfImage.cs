@@ -98,7 +98,7 @@ namespace BeldeVia.UI
                     throw new NotSupportedException();
                 // The GDI+ format is picked by channel count alone; its byte layout has to match
                 // the WPF source for the raw copy below.
-                Gdip.PixelFormat Gformat = (Gdip.PixelFormat)(Channels == 1 ? 0x00030803 : (Channels == 3 ? 0x00021808 : 0x0026200A));
+                Gdip.PixelFormat Gformat = Channels == 1 ? Gdip.PixelFormat.Format8bppIndexed : (Channels == 3 ? Gdip.PixelFormat.Format24bppRgb : Gdip.PixelFormat.Format32bppArgb);
                 var target = new System.Drawing.Bitmap(Width, Height, Gformat);
                 var data = target.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, target.Size), Gdip.ImageLockMode.WriteOnly, Gformat);
                 // Int32Rect.Empty copies the whole image, and the target stride is used so the
