@@ -98,13 +98,13 @@ namespace AForge.Imaging.Filters
         }
     }
 
-    /// <summary>Binary erosion with a 3x3 square: a pixel stays (255) only if it and its neighbours are nonzero.</summary>
+    /// <summary>Binary erosion with a 3x3 square: a pixel keeps its value only if it and its neighbours are
+    /// nonzero, else it becomes 0 (a 0/1 mask stays 0/1, as FloodFill reads it).</summary>
     public class BinaryErosion3x3 : InPlaceFilter
     {
         protected override void Process(byte[] pixels, UnmanagedImage image)
         {
             Morph(pixels, image, false);
-            Binarize(pixels, image);
         }
     }
 
