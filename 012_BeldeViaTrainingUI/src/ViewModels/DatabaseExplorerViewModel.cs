@@ -186,9 +186,11 @@ namespace BeldeVia.Training.UI.ViewModels {
                 foreach (var c in Path.GetInvalidPathChars()) {
                     // Only the invalid path characters are checked here; characters that are
                     // invalid only in file names pass.
-                    if (viewModel.Prefix.Contains(c))
-                        throw new InvalidArgumentException(
-                            string.Format(BeldeVia.UI.Properties.Resources._0IsAnInvalidCharacterForAFilename, c));
+                    if (viewModel.Prefix.Contains(c)) {
+                        UIView.ShowMessageBox(string.Format(BeldeVia.UI.Properties.Resources._0IsAnInvalidCharacterForAFilename, c),
+                            BeldeVia.UI.Properties.Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                        return;
+                    }
                 }
                 // use filtername in case of overall rename (re-engineered: overall rename no longer available, use all-filter instead)
                 Database.RenameImages(Filter.Value, viewModel.Prefix, viewModel.AppendMode);
