@@ -119,6 +119,8 @@ namespace BeldeVia.Training.UI.ViewModels
       get { return _Name; }
       set
       {
+        if (value == _Name) return;
+
         // The add and remove calls run under one deferred changed signal, so listeners get a
         // single change notification after both have run.
         using (Database.DeferChangedSignal())
@@ -182,6 +184,7 @@ namespace BeldeVia.Training.UI.ViewModels
   public class DatabaseOverviewViewModel : DatabaseOverviewViewModelBase
   {
     private XmlDocument _Summary;
+    private int _SummaryVersion;
 
     /// <summary>
     /// The update argument lets derived classes finish their own setup before the first summary is
@@ -259,7 +262,9 @@ namespace BeldeVia.Training.UI.ViewModels
         {
           // The summary, and so Filter, only changes if the database accepts the filter. A filter
           // that fails to parse leaves the previous summary in place.
-          Summary = Database.Summary(value);
+          var summary = Database.Summary(value);
+          System.Threading.Interlocked.Increment(ref _SummaryVersion);
+          Summary = summary;
         }
         catch (BeldeVia.FilterParseError ex)
         {
@@ -291,14 +296,21 @@ namespace BeldeVia.Training.UI.ViewModels
     }
 
     /// <summary>
-    /// The summary is computed on a worker thread, so the Summary setter and its change
-    /// notifications run on that thread too.
+    /// The summary is computed on a worker thread; the Summary setter and its change
+    /// notifications run on the UI thread.
     /// </summary>
     protected void Update()
     {
+      var version = System.Threading.Interlocked.Increment(ref _SummaryVersion);
       Task.Run(() =>
       {
-        return Summary = Database.Summary(Filter);
+        var summary = Database.Summary(Filter);
+        // Only the most recently started update or filter change may replace the summary.
+        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+        {
+          if (version == _SummaryVersion)
+            Summary = summary;
+        });
       });
     }
   }
