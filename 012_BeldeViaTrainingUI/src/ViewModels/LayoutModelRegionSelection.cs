@@ -136,7 +136,8 @@ namespace BeldeVia.Training.UI.ViewModels
             get { return IsSingle ? ModelItems.Single().FeatureFilter : null; }
             set
             {
-                ModelItems.Single().FeatureFilter = value;
+                if (IsSingle)
+                    ModelItems.Single().FeatureFilter = value;
                 RaisePropertyChanged(nameof(FeatureFilter));
                 RaisePropertyChanged(nameof(RegionOccurrencesOverride));
             }
