@@ -72,6 +72,7 @@ namespace BeldeVia.Training.UI.ViewModels
                 {
                     ModelEditorViewModel?.Cleanup();
                     ModelEditorViewModel = _Model == null ? null : ServiceLocator.Instance.GetNewInstance<IModelEditorViewModelFactory>(Model.Type.ToString())?.Create(Tool, Model);
+                    ExportModelCommand.RaiseCanExecuteChanged(true);
                 }
             }
         }
