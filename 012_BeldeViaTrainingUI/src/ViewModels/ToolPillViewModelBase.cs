@@ -188,6 +188,10 @@ namespace BeldeVia.Training.UI.ViewModels
 						}
 						greenTool.Database.Process("trained");
 						greenTool.Wait(ToolTask.Processing);
+						if (greenTool.Status.Processing.IsCanceled)
+						{
+							return;
+						}
 						greenTool.Database.SetSimilarityReference("trained");
 						greenTool.TrainSimilarityModel();
 						greenTool.Wait(ToolTask.Training);
