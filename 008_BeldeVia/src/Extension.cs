@@ -27,5 +27,18 @@ namespace BeldeVia
         {
             src.CopyTo(dst);
         }
+
+        /// <summary>
+        /// The value as an XPath string literal: in apostrophes, in quotes when it holds an
+        /// apostrophe, or joined by concat when it holds both.
+        /// </summary>
+        internal static string XPathLiteral(string value)
+        {
+            if (!value.Contains("'"))
+                return "'" + value + "'";
+            if (!value.Contains("\""))
+                return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "', \"'\", '") + "')";
+        }
     }
 }

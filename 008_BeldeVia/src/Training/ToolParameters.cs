@@ -29,7 +29,7 @@ namespace BeldeVia.Training
         {
             var doc = new XmlDocument { XmlResolver = null };
             doc.LoadXml(tool.LibraryAccess.ListParameters("workspaces/" + tool.Stream.Workspace.UniqueName + "/streams/" + tool.Stream.Name + "/tools/" + tool.Name, -1));
-            var node = doc.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name='" + tool.Stream.Workspace.UniqueName + "']/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']" + (group == null ? "" : "/group[@name='" + group + "']"));
+            var node = doc.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name=" + Extension.XPathLiteral(tool.Stream.Workspace.UniqueName) + "]/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']" + (group == null ? "" : "/group[@name='" + group + "']"));
             if (node != null)
                 doc.LoadXml(node.OuterXml);
             return doc;
