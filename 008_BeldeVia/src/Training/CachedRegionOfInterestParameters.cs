@@ -21,7 +21,7 @@ namespace BeldeVia.Training
             // The listing comes wrapped in the full workspace/stream/tool tree; reloading from the
             // roi group's outer XML leaves that group as the document root, which the indexer
             // expects.
-            d.LoadXml(d.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name='" + tool.Stream.Workspace.UniqueName + "']/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']/group[@name='roi']").OuterXml);
+            d.LoadXml(d.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name=" + Extension.XPathLiteral(tool.Stream.Workspace.UniqueName) + "]/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']/group[@name='roi']").OuterXml);
             return d;
         }, libraryAccess.UseCaching))
         {
