@@ -90,7 +90,7 @@ namespace BeldeVia.Training
             // the indexer starts. The tool element must be present, or SelectSingleNode yields
             // null.
             this.List.LoadXml(tool.LibraryAccess.ListParameters(string.Format(@"workspaces/{0}/streams/{1}/tools/{2}", tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name), -1));
-            this.List.LoadXml(List.SelectSingleNode(string.Format("/parameters/group[@name='workspaces']/workspace[@name='{0}']/group[@name='streams']/stream[@name='{1}']/group[@name='tools']/tool[@name='{2}']", tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name)).OuterXml);
+            this.List.LoadXml(List.SelectSingleNode(string.Format("/parameters/group[@name='workspaces']/workspace[@name={0}]/group[@name='streams']/stream[@name='{1}']/group[@name='tools']/tool[@name='{2}']", Extension.XPathLiteral(tool.Stream.Workspace.UniqueName), tool.Stream.Name, tool.Name)).OuterXml);
             PropertyChanged += (o, e) =>
                                    {
                                        // An empty property name tells listeners that every
