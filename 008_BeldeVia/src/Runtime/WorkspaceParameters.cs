@@ -34,7 +34,7 @@ namespace BeldeVia.Runtime
                 doc.LoadXml(LibraryAccess.ListParameters(BasePath + "parameters", -1, null));
                 // Reloading replaces the whole tree with only this workspace's node; if no node
                 // matches, SelectSingleNode returns null and this throws.
-                doc.LoadXml(doc.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name='" + workspace.UniqueName + "']").OuterXml);
+                doc.LoadXml(doc.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name=" + Extension.XPathLiteral(workspace.UniqueName) + "]").OuterXml);
                 return doc;
             }
         }
