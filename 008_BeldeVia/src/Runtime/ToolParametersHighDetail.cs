@@ -32,7 +32,7 @@ namespace BeldeVia.Runtime
                 // Lists from the tool path itself, then cuts the tree down to this tool's element;
                 // a missing element makes the second load throw.
                 xml.LoadXml(LibraryAccess.ListParameters(BasePath, -1));
-                xml.LoadXml(xml.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name='" + tool.Stream.Workspace.UniqueName + "']/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']").OuterXml);
+                xml.LoadXml(xml.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name=" + Extension.XPathLiteral(tool.Stream.Workspace.UniqueName) + "]/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']").OuterXml);
                 return xml;
             }
         }
