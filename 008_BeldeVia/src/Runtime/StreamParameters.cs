@@ -33,7 +33,7 @@ namespace BeldeVia.Runtime
 				// The library returns the whole parameter tree; this narrows the document to the
 				// one stream element. If no such element exists, SelectSingleNode returns null and
 				// this line throws.
-				xml.LoadXml(xml.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name='" + stream.Workspace.UniqueName + "']/group[@name='streams']/stream[@name='" + stream.Name + "']").OuterXml);
+				xml.LoadXml(xml.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name=" + Extension.XPathLiteral(stream.Workspace.UniqueName) + "]/group[@name='streams']/stream[@name='" + stream.Name + "']").OuterXml);
 				return xml;
 			}
 		}
