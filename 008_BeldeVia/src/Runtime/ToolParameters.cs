@@ -34,8 +34,8 @@ namespace BeldeVia.Runtime
                 // Reloads the document so the tool's own group element becomes its root. The
                 // listing must contain that group, or OuterXml is read on null.
                 toolParameters.LoadXml(
-                    toolParameters.SelectSingleNode(string.Format(CultureInfo.InvariantCulture, @"/parameters/group[@name='workspaces']/workspace[@name='{0}']/group[@name='streams']/stream[@name='{1}']/group[@name='tools']/tool[@name='{2}']/group[@name='tool']",
-                               tool.Stream.Workspace.UniqueName, tool.Stream.Name, tool.Name)).OuterXml);
+                    toolParameters.SelectSingleNode(string.Format(CultureInfo.InvariantCulture, @"/parameters/group[@name='workspaces']/workspace[@name={0}]/group[@name='streams']/stream[@name='{1}']/group[@name='tools']/tool[@name='{2}']/group[@name='tool']",
+                               Extension.XPathLiteral(tool.Stream.Workspace.UniqueName), tool.Stream.Name, tool.Name)).OuterXml);
 
                 return toolParameters;
             }
