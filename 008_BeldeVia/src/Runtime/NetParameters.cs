@@ -334,7 +334,7 @@ namespace BeldeVia.Runtime
             // The second load replaces the document with just this tool's element, so callers see
             // the tool as the root. If the element is not found, SelectSingleNode returns null and
             // this line throws.
-            retval.LoadXml(retval.SelectSingleNode($"/parameters/group[@name='workspaces']/workspace[@name='{tool.Stream.Workspace.UniqueName}']/group[@name='streams']/stream[@name='{tool.Stream.Name}']/group[@name='tools']/tool[@name='{tool.Name}']").OuterXml);
+            retval.LoadXml(retval.SelectSingleNode($"/parameters/group[@name='workspaces']/workspace[@name={Extension.XPathLiteral(tool.Stream.Workspace.UniqueName)}]/group[@name='streams']/stream[@name='{tool.Stream.Name}']/group[@name='tools']/tool[@name='{tool.Name}']").OuterXml);
 
             return retval;
          }
