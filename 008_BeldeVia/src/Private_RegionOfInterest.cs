@@ -558,7 +558,7 @@ namespace BeldeVia
 				// roi element so that roi becomes the root. If that element is absent,
 				// SelectSingleNode returns null and OuterXml throws.
 				xmlDocument.LoadXml(base.LibraryAccess.ListParameters(BasePath, -1));
-				xmlDocument.LoadXml(xmlDocument.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name='" + tool.Stream.Workspace.UniqueName + "']/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']/roi").OuterXml);
+				xmlDocument.LoadXml(xmlDocument.SelectSingleNode("/parameters/group[@name='workspaces']/workspace[@name=" + Extension.XPathLiteral(tool.Stream.Workspace.UniqueName) + "]/group[@name='streams']/stream[@name='" + tool.Stream.Name + "']/group[@name='tools']/tool[@name='" + tool.Name + "']/roi").OuterXml);
 				return xmlDocument;
 			}
 		}
