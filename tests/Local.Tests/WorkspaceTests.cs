@@ -46,8 +46,10 @@ namespace Local.Tests
         {
             using (var control = Engine.Training())
             {
-                control.Workspaces.Add("Bob's line");
+                var tool = control.Workspaces.Add("Bob's line").Streams.Add("s").Tools.Add("r", BeldeVia.ToolType.RedStandard);
                 Assert.Equal(new[] { "Bob's line" }, control.Workspaces.Names);
+                tool.ParametersBase["training_parameters/count_epochs"] = "2";
+                Assert.Equal("2", tool.ParametersBase["training_parameters/count_epochs"]);
             }
         }
 
