@@ -123,13 +123,13 @@ namespace BeldeVia.Local
 									byte* pixelData = (byte*)nativeStruct.data;
 									byte temp = 0;
 									int channels = image.Channels;
-									// Byte offsets run over every row including any padding past
-									// width*channels, so the swap also touches padding bytes.
-									// Example: Step 30, Height 2 gives 60 bytes and swaps at 0, 3,
-									// 6 and so on.
-									int imageSize = image.Lock.Step * image.Height / ((int)ImageChannelDepth.Depth8 + 1);
+									// Each row starts at its step and only its width*channels bytes
+									// are swapped, so padding past them is left alone. Example:
+									// Width 9, Step 30 swaps at 0, 3, ... 24, then at 30, 33, ... 54.
+									int step = imageLock.Step / ((int)ImageChannelDepth.Depth8 + 1);
 
-									for (int i = 0; i < imageSize; i += channels)
+									for (int y = 0; y < image.Height; y++)
+									for (int i = y * step; i < y * step + image.Width * channels; i += channels)
 									{
 										temp = pixelData[i + 2];
 										pixelData[i + 2] = pixelData[i];
