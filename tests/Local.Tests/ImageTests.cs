@@ -31,6 +31,7 @@ namespace Local.Tests
 
         [Theory]
         [InlineData(ImageChannelDepth.Depth8)]
+        [InlineData(ImageChannelDepth.Depth16)]
         public void PaddedRgbImage_BecomesBgrInEveryRow_PaddingLeftAlone(ImageChannelDepth depth)
         {
             // 3x2 pixels: rows of 9 values in a step of 10 values, and one value after the last row.

@@ -144,10 +144,12 @@ namespace BeldeVia.Local
 									short temp = 0;
 									int channels = image.Channels;
 									// Step is in bytes, so dividing by 2 turns it into a count of
-									// 16-bit elements. Example: Step 60, Height 2 gives 60 shorts.
-									int imageSize = image.Lock.Step * image.Height / ((int)ImageChannelDepth.Depth16 + 1);
+									// 16-bit elements; only width*channels of each row are swapped.
+									// Example: Width 9, Step 60 swaps at 0, 3, ... 24, then at 30.
+									int step = imageLock.Step / ((int)ImageChannelDepth.Depth16 + 1);
 
-									for (int i = 0; i < imageSize; i += channels)
+									for (int y = 0; y < image.Height; y++)
+									for (int i = y * step; i < y * step + image.Width * channels; i += channels)
 									{
 										temp = pixelData[i + 2];
 										pixelData[i + 2] = pixelData[i];
