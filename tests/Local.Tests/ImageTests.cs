@@ -56,5 +56,25 @@ namespace Local.Tests
                 handle.Free();
             }
         }
+
+        [Fact]
+        public void DisposingAnImageTwice_LeavesItsCopyWhole()
+        {
+            using (Engine.Training())
+            using (var grey = ArrayImage.Grey(8, (x, y) => (byte)(x * 30 + y)))
+            {
+                var image = new LibraryImage(grey);
+                using (var copy = new LibraryImage((IImage)image))
+                using (var before = new MemoryStream())
+                using (var after = new MemoryStream())
+                {
+                    copy.Save(before, ImageFormat.PNG);
+                    image.Dispose();
+                    image.Dispose();
+                    copy.Save(after, ImageFormat.PNG);
+                    Assert.Equal(before.ToArray(), after.ToArray());
+                }
+            }
+        }
     }
 }

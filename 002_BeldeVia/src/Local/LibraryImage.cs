@@ -27,6 +27,7 @@ namespace BeldeVia.Local
 
 		IImageLock imageLock;
 		internal ReferenceCounter referenceCounter;
+		bool disposed;
 
 		internal LibraryImage(ImageFormat serializationFormatHint = ImageFormat.Auto)
 		{
@@ -309,6 +310,10 @@ namespace BeldeVia.Local
 		#region Dispose
 		private void Dispose(bool isFinalizer)
 		{
+			// Each instance gives up its hold once, however often it is disposed.
+			if (disposed)
+				return;
+			disposed = true;
 			referenceCounter.DeRegister();
 			// Only the last holder frees the native memory. The Library.Handle check skips freeing
 			// once the native library handle is zero.
