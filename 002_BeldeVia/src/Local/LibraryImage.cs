@@ -281,10 +281,10 @@ namespace BeldeVia.Local
 				lock (mutex)
 					++count;
 			}
-			internal void DeRegister()
+			internal int DeRegister()
 			{
 				lock (mutex)
-					--count;
+					return --count;
 			}
 			internal long MemoryPressure
 			{
@@ -314,10 +314,10 @@ namespace BeldeVia.Local
 			if (disposed)
 				return;
 			disposed = true;
-			referenceCounter.DeRegister();
 			// Only the last holder frees the native memory. The Library.Handle check skips freeing
-			// once the native library handle is zero.
-			if (referenceCounter.Count == 0)
+			// once the native library handle is zero. The decrement hands back the count it left, so
+			// two holders disposed at once never both see zero.
+			if (referenceCounter.DeRegister() == 0)
             {
                 if (Library.Handle != IntPtr.Zero)
                 {
