@@ -173,7 +173,7 @@ namespace BeldeVia.Remote.Socket
             }
             catch (System.Exception e)
             {
-                if (message is INotificationMessage || ct.IsCancellationRequested)
+                if (message is INotificationMessage || message is IReplyMessage || ct.IsCancellationRequested)
                     return;
                 if (e is KeyNotFoundException)
                     e = new NotSupportedException(RemoteResources.GenericRequestedOperationNotSupported);

@@ -107,8 +107,8 @@ namespace BeldeVia.Remote.ZMQ
           else
             keepWaiting = Monitor.Wait(reply, (TimeSpan)timeout);
 
-          // On timeout the entry is removed so a late reply is treated as a new incoming request
-          // rather than delivered.
+          // On timeout the entry is left to a throwaway message, so a late reply lands there and
+          // is dropped rather than taken for a new incoming request.
           if (!keepWaiting) //we timeout
           {
             lock (pending)
@@ -116,7 +116,7 @@ namespace BeldeVia.Remote.ZMQ
               if (pending.ContainsKey(id))
               {
                 reply = pending[id];
-                pending.Remove(id);
+                pending[id] = new Message();
               }
             }
           }
