@@ -60,9 +60,9 @@ namespace BeldeVia {
             foreach(XmlNode devElem in doc.SelectNodes("//device"))
               computeDevices.Add(new ComputeDevice(LibraryAccess, devElem as XmlElement, index++));
           }
+          // This returns the shared list itself, not a copy.
+          return computeDevices;
         }
-        // This returns the shared list itself, not a copy.
-        return computeDevices;
       }
     }
 

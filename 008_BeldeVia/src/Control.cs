@@ -70,10 +70,10 @@ namespace BeldeVia
                             computeDevices.Add(new ComputeDevice(LibraryAccess, node as XmlElement, i++));
                         }
                     }
+                    // The shared cached list is returned, so a caller that changes it changes the
+                    // cache.
+                    return computeDevices;
                 }
-                // The shared cached list is returned outside the lock, so a caller that changes it
-                // changes the cache.
-                return computeDevices;
             }
         }
 
