@@ -75,8 +75,8 @@ namespace BeldeVia
               (toolName, frameIndex, viewIndex, options) => LibraryAccess.SampleGetOverlayImage(Stream.Workspace.UniqueName, Stream.Name, toolName, new BeldeVia.Training.ViewKey(new FrameKey(Name, (uint)frameIndex), viewIndex).ToString(), options, null)
               );
           }
+          return frames;
         }
-        return frames;
       }
     }
 

@@ -101,9 +101,9 @@ namespace BeldeVia
                             return LibraryAccess.SampleGetOverlayImage(Stream.Workspace.UniqueName, Stream.Name, toolName, viewKey.ToString(), options);
                         });
                     }
-                }
 
-                return frames;
+                    return frames;
+                }
             }
         }
 
