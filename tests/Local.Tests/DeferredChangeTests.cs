@@ -50,5 +50,24 @@ namespace Local.Tests
                 Assert.Null(Assert.Single(signalled));
             }
         }
+
+        [Fact]
+        public void ToolParameters_NestedDeferralsStillSignalWhenTheInnerOneEndsFirst()
+        {
+            using (var control = Engine.Training())
+            {
+                var parameters = (IToolParameters)control.Workspaces.Add("import").Streams.Add("s").Tools.Add("b", BeldeVia.ToolType.Blue).ParametersBase;
+                var signalled = new List<string>();
+                parameters.Changed += name => signalled.Add(name);
+
+                using (parameters.DeferChangedSignal())
+                {
+                    using (parameters.DeferChangedSignal())
+                        parameters["processing/sampling_density"] = "3";
+                    Assert.Empty(signalled);
+                }
+                Assert.Equal(new[] { "processing/sampling_density" }, signalled);
+            }
+        }
     }
 }
