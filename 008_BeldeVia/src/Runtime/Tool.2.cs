@@ -73,12 +73,17 @@ namespace BeldeVia.Runtime
                         switch (Parent.Type)
                         {
                             case ToolType.Blue:
+                            case ToolType.BlueHighDetail:
                                 regionOfInterest = new BlueRegionOfInterest(Stream.Workspace.LibraryAccess, this, true);
                                 break;
                             case ToolType.Red:
+                            case ToolType.FrequencyRed:
+                            case ToolType.UnsupervisedRed:
                                 regionOfInterest = new RedRegionOfInterest(Stream.Workspace.LibraryAccess, this, true);
                                 break;
                             case ToolType.Green:
+                            case ToolType.GreenHighDetail:
+                            case ToolType.GreenPixelHighDetail:
                                 regionOfInterest = new GreenRegionOfInterest(Stream.Workspace.LibraryAccess, this, true);
                                 break;
                             // Nothing is cached on this path, so each later access throws again.

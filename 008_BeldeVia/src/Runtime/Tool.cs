@@ -89,16 +89,20 @@ namespace BeldeVia.Runtime
                     switch (this.Parent.Type)
                     {
                         case BeldeVia.ToolType.Blue:
+                        case BeldeVia.ToolType.BlueRead:
                             this.regionOfInterest = new BeldeVia.BlueRegionOfInterest(this.Stream.Workspace.LibraryAccess, this, true);
                             break;
                         case BeldeVia.ToolType.RedStandard:
                         case BeldeVia.ToolType.RedProductVariant:
                         case BeldeVia.ToolType.RedLegacy:
+                        case BeldeVia.ToolType.AnomalyDetection:
+                        case BeldeVia.ToolType.RedHighDetailQuick:
                             this.regionOfInterest = new BeldeVia.RedRegionOfInterest(this.Stream.Workspace.LibraryAccess, this, true);
                             break;
                         case BeldeVia.ToolType.GreenStandard:
                         case BeldeVia.ToolType.GreenLegacy:
                         case BeldeVia.ToolType.GreenProductVariant:
+                        case BeldeVia.ToolType.GreenHighDetailQuick:
                             this.regionOfInterest = new BeldeVia.GreenRegionOfInterest(this.Stream.Workspace.LibraryAccess, this, true);
                             break;
                         // Nothing is cached on this path, so every later access throws again.
