@@ -86,6 +86,24 @@ namespace BeldeVia.ObjectModel.Tests
         }
 
         [Fact]
+        public void StreamMarkingTakesOnlyTheWholeFrameFromTheImageCache()
+        {
+            IImage frame = new Mock<IImage>().Object, view = new Mock<IImage>().Object;
+            var cache = new Mock<IImageCache>();
+            cache.Setup(c => c.Get(It.IsAny<Training.IStream>(), It.IsAny<FrameKey>(), It.IsAny<DateTime>(), It.IsAny<string>(), It.IsAny<uint>(), It.IsAny<Training.ITool>())).Returns(frame);
+            library.Setup(l => l.GetMarking(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), It.IsAny<ToolName>(), "a.png[0]", "", null)).Returns("<marking/>");
+            library.Setup(l => l.ToolGetImage(It.IsAny<WorkspaceName>(), It.IsAny<StreamName>(), It.IsAny<ToolName>(), "a.png[0][1]", "", 0, null)).Returns(view);
+            var control = new Mock<BeldeVia.Control>(library.Object);
+            var trainingControl = control.As<Training.IControl>().Object;
+            control.Object.ImageCache = cache.Object;
+
+            var marking = ((Training.IWorkspaceList)new WorkspaceList(trainingControl, library.Object))["ws"].Streams["s"].Database.GetMarking(FrameKey.Parse("a.png[0]"));
+
+            Assert.Same(frame, marking.ViewImage(-1));
+            Assert.Same(view, marking.ViewImage(1));
+        }
+
+        [Fact]
         public void StandardParametersAreReadAndWrittenByPath()
         {
             library.Setup(l => l.ListParameters("workspaces/ws/streams/s/tools/classify", -1, null)).Returns(

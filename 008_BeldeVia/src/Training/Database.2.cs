@@ -137,11 +137,12 @@ namespace BeldeVia.Training
         {
             XmlDocument markingXmlDoc = markingsCache.GetValue(new Tuple<string, string>(frameKey.ToString(), axisFilter));
 
-            // The image loader queries with this database's ToolName. It uses the image cache when
-            // there is one and it returns an image, otherwise the library.
+            // The image loader queries with this database's ToolName. The image cache holds frame
+            // images only, so it serves the whole frame (view index -1) when there is one and it
+            // returns an image; views and misses come from the library.
             return Marking.Create(markingXmlDoc, 
                 uuid => libraryAccess.ResourceGetImage(uuid.ToString()),
-                (toolName, viewIndex) => Stream.Workspace.ImageCache?.Get(Stream, frameKey, GetMarking(frameKey).Added, "", 0, null)
+                (toolName, viewIndex) => (viewIndex < 0 ? Stream.Workspace.ImageCache?.Get(Stream, frameKey, GetMarking(frameKey).Added, "", 0, null) : null)
                     ?? libraryAccess.ToolGetImage(Stream.Workspace.UniqueName, Stream.Name, ToolName, new ViewKey(frameKey, viewIndex).ToString(), "", 0),
                 (toolName, viewIndex, options) => libraryAccess.ToolGetOverlay(Stream.Workspace.UniqueName, Stream.Name, ToolName, new ViewKey(frameKey, viewIndex).ToString(), 0, options));
         }

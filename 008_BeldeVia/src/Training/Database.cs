@@ -166,7 +166,7 @@ namespace BeldeVia.Training
       return Marking.Create(
         this.markingsCache.GetValue(Tuple.Create(frameKey.ToString(), axisFilter)),
         uuid => this.libraryAccess.ResourceGetImage(uuid.ToString(), true),
-        (toolName, viewIndex) => this.Stream.Workspace.ImageCache?.Get(this.Stream, frameKey, this.GetMarking(frameKey).Added) ?? this.libraryAccess.ToolGetImage(this.Stream.Workspace.UniqueName, this.Stream.Name, this.ToolName, new ViewKey(frameKey, viewIndex).ToString(), "", 0),
+        (toolName, viewIndex) => (viewIndex < 0 ? this.Stream.Workspace.ImageCache?.Get(this.Stream, frameKey, this.GetMarking(frameKey).Added) : null) ?? this.libraryAccess.ToolGetImage(this.Stream.Workspace.UniqueName, this.Stream.Name, this.ToolName, new ViewKey(frameKey, viewIndex).ToString(), "", 0),
         (toolName, viewIndex, options) => this.Stream.Workspace.LibraryAccess.ToolGetOverlay(this.Stream.Workspace.UniqueName, this.Stream.Name, this.ToolName, new ViewKey(frameKey, viewIndex).ToString(), 0, options));
     }
 
