@@ -147,7 +147,7 @@ namespace BeldeVia.Training.ModelExtensions
             {
                 IBlueView blueView = database.GetMarking(sortedViewKey).Views[sortedViewKey.Index];
                 var models = labeled ? ((IBlueLabeledView)blueView).LabeledMatches : blueView.Matches;
-                foreach (INodeModelMatch match in models.OfType<INodeModelMatch>())
+                foreach (INodeModelMatch match in models.OfType<INodeModelMatch>().Where((INodeModelMatch m) => m.ModelName == model.Name && m.Score > matchThreshold))
                 {
                     poses.Add(new double[6]
                     {
