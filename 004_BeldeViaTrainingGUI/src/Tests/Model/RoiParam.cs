@@ -67,8 +67,8 @@ namespace BeldeVia.Training.GUI.Tests.Model
         }
 
         /// <summary>
-        /// Creates a new instance from AreaHeight, AreaWidth, IsPercent and IsPixel. OffsetX and
-        /// OffsetY are not assigned in this initializer, so they keep the constructor default of 0.
+        /// Creates a new instance with every value of this one: AreaHeight, AreaWidth, IsPercent,
+        /// IsPixel, OffsetX and OffsetY.
         /// </summary>
         public RoiParam Clone()
         {
@@ -78,6 +78,8 @@ namespace BeldeVia.Training.GUI.Tests.Model
                 AreaWidth = this.AreaWidth,
                 IsPercent = this.IsPercent,
                 IsPixel = this.IsPixel,
+                OffsetX = this.OffsetX,
+                OffsetY = this.OffsetY,
             };
         }
     }
