@@ -28,7 +28,7 @@ namespace AutomaticTest.Core
     {
         #region Action
         /// <summary>
-        /// Clicked Delete Button and wait for no match item visibility
+        /// Clicked Delete Button and wait until the workspace browser is no longer busy
         /// </summary>
         /// <returns></returns>
         private async Task WaitDeleting()
@@ -39,6 +39,10 @@ namespace AutomaticTest.Core
                 while (!_isBusy)
                 {
                     await Task.Delay(SleepTime);
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        _isBusy = !MainWindow.WorkspaceBrowserViewModel.IsBusy;
+                    });
                 }
             });
         }
