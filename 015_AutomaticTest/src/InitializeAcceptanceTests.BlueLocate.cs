@@ -216,7 +216,7 @@ namespace AutomaticTest
                 /*114*/ Train_UntilTheEnd(),
 
                     // Scale New
-                /*115*/ ParameterPanel_Scale_BlueLocate(0.2, firstStepParam),
+                /*115*/ ParameterPanel_Scale_BlueLocate(0.2, secondStepParam),
                 /*116*/ Train_UntilTheEnd(),
 
                     // Aspect Ratio 

@@ -82,6 +82,14 @@ public class AutomaticTestTests
         Assert.Equal(9, param.BlueLocateToolParamTest.SizeRangeHigh);
     }
 
+    [Fact]
+    public void SecondBlueLocatePassKeepsItsNewScaleForLaterSteps()
+    {
+        var steps = Init.InitBlueLocate();
+        Assert.Equal("Tool Parameter(Blue Locate)", steps[117].Content);
+        Assert.Equal(0.2, steps[117].Parameter.BlueLocateToolParamTest.Scale);
+    }
+
     [Theory]
     [InlineData(null, "Change to Red HDM")]
     [InlineData(true, "Change to Red Unsupervised")]
