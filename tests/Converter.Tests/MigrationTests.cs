@@ -47,6 +47,20 @@ namespace Converter.Tests
             }
         }
 
+        [Fact]
+        public void ThirdVersionClassListCountsEveryImagesFile()
+        {
+            using (var project = new OldProject("3.1.1.0", "OneSegmentation"))
+            {
+                System.IO.File.Copy(System.IO.Path.Combine(project.Folder, "data", "images_0.dat"), System.IO.Path.Combine(project.Folder, "data", "images_1.dat"));
+                var migration = new MigrationService();
+                migration.CheckVersion(migration.GetVersion(project.File));
+                var classes = migration.CheckClassList();
+                Assert.Equal(new[] { ("Scratch", 2, 2), ("Dent", 0, 0), ("UnKnown", 0, 2) }, classes.Select(c => (c.ClassName, c.LabelCount, c.ImageCount)));
+                Assert.Equal(4, migration.AllImageCount);
+            }
+        }
+
         [Theory]
         [InlineData("2.1.9.9", "OneSegmentation", 0)]
         [InlineData("2.2.1.0", "OneDetection", 0)]

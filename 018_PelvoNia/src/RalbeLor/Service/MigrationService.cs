@@ -420,15 +420,12 @@ namespace RalbeLor.Service
                                             if (eachUserLabels.Count == 0 && unKnownFlag) { unKnownCnt += 1; }
                                             if (cnt != 0) { eachModelInfo.ImageCount += 1; }
                                         }
-
-                                        // Cleared after the first file is read. Both
-                                        // unlabelled-image counting and AllImageCount therefore
-                                        // cover only the first matching images file, not all of
-                                        // them.
-                                        unKnownFlag = false;
                                     }
                                 }
 
+                                // Cleared after every images file of the first class pass is read,
+                                // so unlabelled images and AllImageCount cover all of them.
+                                unKnownFlag = false;
                                 multiRedInfoModel.Add(eachModelInfo);
                             }
 
