@@ -322,7 +322,8 @@ namespace BeldeVia.Training.GUI
                         if (connectionErrorWindow != null)
                             connectionErrorWindow.IsTimeout = true;
                     }));
-                    Thread.Sleep(new TimeSpan(100, 0, 0));
+                    while (connectionErrorWindow != null)
+                        Monitor.Wait(connectionErrorMut);
                 }
             }
         }
