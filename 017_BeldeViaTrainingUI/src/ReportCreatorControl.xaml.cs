@@ -829,7 +829,7 @@ namespace BeldeVia.Training.UI
                         // note below reports the filtered count separately.
                         w.Write(ResourcesReportCreator._0Samples1Trained, summary.SelectSingleNode("//counts/@views").Value, summary.SelectSingleNode("//counts/@trained").Value);
 
-                        var list = database.List(filter.Value, filter.SortCriteria, filter.Ascending);
+                        var list = filter == null ? database.List("", "", true) : database.List(filter.Value, filter.SortCriteria, filter.Ascending);
                         if (progressControl != null) {
                             // The progress total equals the number of listed views, and the loop
                             // advances the position by one per written group.
