@@ -840,7 +840,16 @@ namespace RalbeLor.ViewModel
             Application.Current.Dispatcher.Invoke(() => { return IsNotBusy = false; });
 
             // 이미지 데이터베이스에 이미지 추가
-            await AddImagesIntoDatabase(stream);
+            try
+            {
+                await AddImagesIntoDatabase(stream);
+            }
+            catch(Exception ex)
+            {
+                WindowService.ShowMessageBox(ex.Message, "Import Plugin Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                Close();
+                return;
+            }
             // A cancel during the image import returns without calling Close, unlike the other
             // exits that go through finally.
             if (cancel.IsCancellationRequested)
